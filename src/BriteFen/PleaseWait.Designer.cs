@@ -1,0 +1,97 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.ComponentModel;
+using System.Drawing;
+using System.Resources;
+using System.Windows.Forms;
+using System.Runtime.Versioning;
+namespace BriteFen;
+
+public class PleaseWait : System.Windows.Forms.Form
+{
+	public System.Windows.Forms.Label label1;
+
+	public System.Windows.Forms.ProgressBar progressBar1;
+
+	private System.ComponentModel.Container components;
+
+	[HandleProcessCorruptedStateExceptions]
+	protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
+	{
+		if (disposing)
+		{
+			try
+			{
+				DisposeComponents();
+			}
+			finally
+			{
+				base.Dispose(true);
+			}
+		}
+		else
+		{
+			base.Dispose(false);
+		}
+	}
+
+	public PleaseWait()
+	{
+		Boolean flag = false;
+		try
+		{
+			InitializeComponent();
+			flag = true;
+		}
+		finally
+		{
+			if (!flag)
+			{
+				base.Dispose(true);
+			}
+		}
+	}
+
+	private void DisposeComponents()
+	{
+		if (components != null)
+		{
+			System.IDisposable disposable = components;
+			if (disposable != null)
+			{
+				disposable.Dispose();
+			}
+		}
+	}
+
+	private void InitializeComponent()
+	{
+		System.ComponentModel.ComponentResourceManager componentResourceManager = null;
+		componentResourceManager = new System.ComponentModel.ComponentResourceManager(typeof(PleaseWait));
+		label1 = new System.Windows.Forms.Label();
+		progressBar1 = new System.Windows.Forms.ProgressBar();
+		SuspendLayout();
+		label1.AutoSize = true;
+		System.Drawing.Point location = (label1.Location = new System.Drawing.Point(12, 9));
+		label1.Name = "label1";
+		System.Drawing.Size size = (label1.Size = new System.Drawing.Size(70, 13));
+		label1.TabIndex = 3;
+		label1.Text = "Please wait...";
+		System.Drawing.Point location2 = (progressBar1.Location = new System.Drawing.Point(15, 36));
+		progressBar1.Name = "progressBar1";
+		System.Drawing.Size size2 = (progressBar1.Size = new System.Drawing.Size(145, 23));
+		progressBar1.TabIndex = 2;
+		SizeF sizeF = (AutoScaleDimensions = new SizeF(6f, 13f));
+		AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+		System.Drawing.Size size3 = (ClientSize = new System.Drawing.Size(177, 74));
+		Controls.Add(label1);
+		Controls.Add(progressBar1);
+		System.Drawing.Icon icon = (Icon = (System.Drawing.Icon)componentResourceManager.GetObject("$this.Icon"));
+		Name = "PleaseWait";
+		Text = "Please Wait";
+		ResumeLayout(false);
+		PerformLayout();
+	}
+}

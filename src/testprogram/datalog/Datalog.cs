@@ -1,0 +1,86 @@
+using System;
+using System.Text;
+using System.IO;
+using System.Windows.Forms;
+using testprogram.testitem;
+
+namespace testprogram.datalog
+{
+    /// <summary>
+    /// This class is to write log output to a datalog file.
+    /// </summary>
+    public class Datalog : IDisposable
+    {
+        //---------------------------------------
+        // Private data
+        //---------------------------------------
+        private StreamWriter m_DlogWriter;     // Datalog output stream
+        private string m_FileName;
+
+        //---------------------------------------
+        // Functions
+        //---------------------------------------
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public Datalog(string p_FileName)
+        {
+            m_FileName = p_FileName;
+        }
+
+        public Datalog()
+        {
+        }
+
+
+
+        public void setFileName(string p_FileName)
+        {
+            m_FileName = p_FileName;
+        }
+
+        /// <summary>
+        /// This method opens the datalog file for appending.
+        /// </summary>
+        /// <returns>True on success, false if the file could not be opened</returns>
+        public Boolean Open()
+        {
+            try
+            {
+                // Opening in append mode keeps the earlier records. ASCII encoding turns any
+                // non-ASCII character into '?'.
+                this.m_DlogWriter = new StreamWriter(this.m_FileName, true, System.Text.Encoding.ASCII);
+                return true;
+            }
+            catch (Exception e)
+            {
+                // Failures are reported to the operator and do not propagate, so callers must
+                // check the return value.
+                MessageBox.Show(e.Message, "P-Tool: Error in opening datalog file", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+        }
+
+        public string FileName
+        {
+            get
+            {
+                return this.m_FileName;
+            }
+        }
+
+        /// <summary>
+        /// The stream writer is not closed here, so nothing is flushed or released when this object
+        /// is disposed.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        { 
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,397 @@
+using System;
+using System.Runtime.InteropServices;
+using testprogram;
+namespace testprogram.testitem
+{
+    public partial class DeviceInfo : TestItem
+    {
+        /// <summary>
+        /// If SetupDesc throws, the base part is disposed before the exception propagates, so a
+        /// half-built item does not keep what the base constructor acquired. The other constructors
+        /// follow the same pattern.
+        /// </summary>
+        public DeviceInfo(TestItem p_TestItem) : base(p_TestItem)
+        {
+            try
+            {
+                SetupDesc(p_TestItem.SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public DeviceInfo(UInt32 p_SubType, TestItem p_TestItem) : base(p_SubType, p_TestItem)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public DeviceInfo(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.SelsatiaDevice p_SelsatiaDevice)
+            : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public DeviceInfo(UInt32 p_SubType, Int32 p_Position, String p_TestName) : base(p_SubType, p_Position, p_TestName)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public DeviceInfo(UInt32 p_SubType, Int32 p_Position) : base(p_SubType, p_Position)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public DeviceInfo(UInt32 p_SubType) : base(p_SubType)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// The try block is empty, so disposing only forwards to the base class, and the finally
+        /// guarantees the base call runs.
+        /// </summary>
+        [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                }  
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+                base.Dispose(false);
+        }
+
+        /// <summary>
+        /// The branches test the field m_SubType, not the parameter p_SubType, so they see whatever
+        /// value the base constructor stored. The parameter is copied into the field only at the
+        /// end of the method.
+        /// </summary>
+        public void SetupDesc(UInt32 p_SubType)
+        {
+            Module1.ConsoleShow("DeviceInfo::SetupDesc()");
+            // Any subtype below 100 selects the firmware ID check. Subtypes from 100 upward that
+            // are not listed leave the descriptive fields unchanged.
+            if (m_SubType < 100)
+            {
+                m_XML_TestType  = "DeviceInfo";
+                m_XML_TestName  = "Check FWID";
+                m_Type          = "DeviceInfo\t: Check FWID";
+                m_Description   = "Device Info is intended to get identifiers of the SelsaTia device, or Panel Dimension";
+            }
+            else if (m_SubType == 107)
+            {
+                m_XML_TestType  = "DeviceInfo";
+                m_XML_TestName  = "Get HW/SN/FW";
+                m_Type          = "DeviceInfo\t: Get HW/SN/FW";
+                m_Description   = "Get HW/SN/FW is intended to get HW_ID, SN and FW_ID values";
+            }
+            else if (m_SubType == 200)
+            {
+                m_XML_TestType  = "DeviceInfo";
+                m_XML_TestName  = "Check RefImg Status";
+                m_Type          = "DeviceInfo\t: Check RefImg Status";
+                m_Description   = "Device Info is intended to compare AUTOCAL_GEN_CONF value in flash";
+            }
+            else if (m_SubType == 300)
+            {
+                m_XML_TestType = "DeviceInfo";
+                m_XML_TestName = "Check Disable HID";
+                m_Type = "DeviceInfo\t: Check Disable HID";
+                m_Description = "Check Disable HID is intended to check disable HID operation can work.";
+            }
+            else if (m_SubType == 400)
+            {
+                m_XML_TestType = "DeviceInfo";
+                m_XML_TestName = "Check Vendor Code";
+                m_Type = "DeviceInfo\t: Check Vendor Code";
+                m_Description = "Check Vendor Code is intended to check vendor code in flash.";
+            }
+
+            m_SubType       = p_SubType;
+            m_enConsole     = true;
+            m_enLog         = true;
+        }
+        public override void Execute()
+        {
+            Module1.ConsoleShow("DeviceInfo::Execute()");
+            
+            ResetProgress(1, 5);
+            m_ErrorCode = 0;
+            m_ErrorMsg  = "";
+            
+            SetProgress(1, 100);
+
+            // CheckModel returning a positive value maps to case 1, and anything else maps to case
+            // 0. The default branch and its error code 1008 are therefore never reached.
+            switch(CheckModel() > 0 ? 1 : 0)
+            {
+                case 0:
+                    // An unlisted subtype leaves m_Result at its previous value, and the pass or
+                    // fail decision below is made from that value.
+                    if (m_SubType < 100)
+                    {
+                        SetRichText("Check FWID ...", true);
+                        m_Result = Check_FWID(m_SubType);
+                    }
+                    else if (m_SubType == 107)
+                    {
+                        SetRichText("Get HW/SN/FW ...", true);
+                        m_Result = Get_HWSN(m_SubType);
+                    }
+                    else if (m_SubType == 200)
+                    {
+                        SetRichText("Check RefImg Status ...", true);
+                        m_Result = Check_RefImg();
+                    }
+                    else if (m_SubType == 300)
+                    {
+                        SetRichText("Check Disable HID ...", true);
+                        m_Result = Check_Disable_HID();
+                    }
+                    else if (m_SubType == 400)
+                    {
+                        SetRichText("Check Vendor Code ...", true);
+                        m_Result = Check_VendorCode();
+                    }
+
+                    // Only exactly 100 counts as a pass, because the check methods return 100 for
+                    // success and 999 for failure.
+                    if (m_Result == 100.0)
+                        m_TestState = t_TState.e_Passed;
+                    else
+                        m_TestState = t_TState.e_Failed;
+                    // m_Result is cleared after the state is set, so the next run starts without a
+                    // carried-over score.
+                    m_Result    = 0;
+                    break;
+                case 1: 
+                    m_ErrorCode = 1001; m_ErrorMsg  = "Open Device Error";                
+                    break;
+                default: 
+                    m_ErrorCode = 1008; m_ErrorMsg  = "Not support this model"; 
+                    break;
+            }            
+            FullProgress();
+        }
+        /// <summary>
+        /// This method clears bit 0x0020 of configuration word 5, reads it back to confirm the
+        /// change took, then writes the saved original value back. Each step runs only while
+        /// m_Result is still 100, so the first failure skips the rest, including the restore.
+        /// </summary>
+        public Int32 Check_Disable_HID()
+        {
+            ushort u16Config;
+            ushort u16Config_New;
+            Exception exce = null;
+
+            Module1.ConsoleShow("DeviceInfo::Check_Disable_HID");
+            m_Result = 999;
+            // The value is saved before the protocol check and before the fresh read, which makes
+            // u16Config_Save the cached value, not the value read from the device below.
+            u16Config = MOD_GetUInt16(5);
+            ushort u16Config_Save = u16Config;
+
+
+            if ((m_SelsatiaDevice.ProtocolVersion == 2))
+            {
+                try
+                {
+                    SetRichText("Reading Configuration ...", true);
+                    if (m_SelsatiaDevice.ControllerGetParams() == true)
+                    {
+                        u16Config = MOD_GetUInt16(5);
+                        m_Result = 100;
+                    }
+                    else
+                    {
+                        m_ErrorCode = 1607;
+                        m_ErrorMsg  = "Reading Configuration Error";
+                        m_Result = 999;
+                    }
+                    Module1.Sleep(50);
+
+
+                    if (m_Result == 100)
+                    {
+                        SetRichText("Writing Configuration ...", true);
+                        // Masking with 0xFFDF clears only bit 5. For example, 0x0025 becomes
+                        // 0x0005.
+                        u16Config &= 0xFFDF;
+                        MOD_SetUInt16(5, u16Config);
+                        
+                        if (!m_SelsatiaDevice.ControllerSendParams())
+                        {
+                            m_ErrorCode = 1608;
+                            m_ErrorMsg = "Writing Configuration Error";
+                            m_Result = 999;
+                        }
+                        
+                    }
+                    Module1.Sleep(50);
+
+
+                    if (m_Result == 100)
+                    {
+                        u16Config_New = 0;
+                        SetRichText("Reading Configuration ...", true);
+                        if (m_SelsatiaDevice.ControllerGetParams() == false)
+                        {
+                            m_ErrorCode = 1607;
+                            m_ErrorMsg  = "Reading Configuration Error";
+                            m_Result = 999;
+                        }
+                        else
+                        {
+
+                            u16Config_New = MOD_GetUInt16(5);
+
+                            // The read-back must equal the masked value exactly, so a change to
+                            // any other bit in word 5 also fails the check.
+                            if (u16Config_New != u16Config)
+                            {
+                                m_ErrorCode = 1609;
+                                m_ErrorMsg = "Disable HID Fail";
+                                m_Result = 999;
+                            }
+                        }
+                    }
+                    Module1.Sleep(50);
+
+                    // The restore writes u16Config_Save, meaning the device is left with the
+                    // configuration it had before the test, not the masked value.
+                    if (m_Result == 100)
+                    {
+                        SetRichText("Writing Configuration ...", true);
+                        MOD_SetUInt16(5, u16Config_Save);
+                        
+                        if (!m_SelsatiaDevice.ControllerSendParams())
+                        {
+                            m_ErrorCode = 1608;
+                            m_ErrorMsg = "Writing Configuration Error";
+                            m_Result = 999;
+                        }
+                    }
+                    Module1.Sleep(50);
+                }
+                catch (Exception ex)
+                {
+                    exce = ex;
+                    m_ErrorCode = 1611;
+                    m_ErrorMsg = exce.Message;
+                    m_Result = 999;
+                }
+            }
+            else
+            {
+                m_ErrorCode = 1610;
+                m_ErrorMsg = "Protocol Version Incorrect";
+                m_Result = 999;
+            }   
+
+            return ((int)m_Result);
+        }
+        /// <summary>
+        /// This check reports pass only when IsVendorCodeValid returns exactly 1. A failure sets a
+        /// message but leaves m_ErrorCode unchanged.
+        /// </summary>
+        public Int32 Check_VendorCode()
+        {
+            Int32 iRet;
+
+            Module1.ConsoleShow("DeviceInfo::Check_Vendor_Code");
+
+            if (m_SelsatiaDevice.IsVendorCodeValid() == 1)
+            {
+                m_Result = 100;
+            }
+            else
+            {
+                m_ErrorMsg = "Vendor Code Incorrect";
+                m_Result = 999;
+            }
+
+            iRet = (Int32)m_Result;
+            return (iRet);
+        }
+        /// <summary>
+        /// This method formats firmwareId as eight uppercase hex digits and builds a label from
+        /// them. A zero ID returns an empty string.
+        /// </summary>
+        public String getFWID()
+        {
+            String FWID = null;
+            String get = null;
+            Module1.ConsoleShow("DeviceInfo::getFWID()");
+                       
+            FWID = "";
+            if(m_SelsatiaDevice.firmwareId == 0)
+                return FWID;
+            get = m_SelsatiaDevice.firmwareId.ToString("X8");
+            ushort b4;
+            b4 = (ushort)get[4].CompareTo('0');
+            // Hex digit 4 picks the prefix: 1 gives T, 2 gives S, and anything else gives X.
+            if (get[4].CompareTo('1') == 0)
+                FWID = "T";
+            else if (get[4].CompareTo('2') == 0)
+                FWID = "S";
+            else FWID = "X";
+            
+            // For firmwareId 0x12341ABC the hex string is "12341ABC", so the result is "T1.2.34
+            // (r2748)". The revision is the low 12 bits shown in decimal, so 0xABC gives 2748.
+            FWID = FWID + get[0];
+            FWID = FWID + "." + get[1];
+            FWID = FWID + "." + get[2];
+            FWID = FWID + get[3];
+            uint FW_ver;
+            FW_ver = (m_SelsatiaDevice.firmwareId) & (0xFFF);//keep the revision number only
+            FWID = FWID + " (r" + FW_ver + ")";
+
+            return FWID;
+        }
+
+    }
+}

@@ -1,0 +1,780 @@
+using System;
+using System.Drawing;
+using System.Timers;
+using System.Windows.Forms;
+using BriteFen;
+
+using pelrevan;
+
+namespace testprogram.testitem
+{
+    public partial class DrawBar:TestItem
+    {
+        private void chm()
+        { 
+                   
+   
+        }
+
+        public Form       m_myForm;
+
+        public void SetupDesc(uint p_SubType)
+        {
+            Module1.ConsoleShow("DrawBar::SetupDesc()");
+
+            // An unknown subtype leaves the names, description and default values as they were.
+            // Only the subtype, the flags and the limits are set.
+            if (p_SubType == 0)
+            {
+                    m_XML_TestType  = "DrawBar";
+                    m_XML_TestName = "Draw Test";
+                    m_Description = "Draw Test is intended to verify that the touches on screen are well acquired.";
+                    m_Type     = "DrawBar\t\t: Draw Test";
+                    m_StrValue = "0;0";
+
+             }
+            else if (p_SubType == 1)
+            {
+                    m_XML_TestType  = "DrawBar";
+                    m_XML_TestName = "Draw Frame/Cross Advanced Test";
+                    m_Description = "Draw Frame/Cross Advanced Test is intended to verify that the touches on screen are well acquired.";
+                    m_Type     = "DrawBar\t\t: Draw Frame/Cross Advanced Test";
+                    m_StrValue = "20;10;0;0;0;480;270;1;0;60;3";
+             }
+            else if (p_SubType == 2)
+            {
+                    m_XML_TestType  = "DrawBar";
+                    m_XML_TestName = "Draw Frame/Cross Simple Test";
+                    m_Description = "Draw Frame/Cross Simple Test is intended to verify that the touches on screen are well acquired.";
+                    m_Type     = "DrawBar\t\t: Draw Frame/Cross Simple Test";
+                    m_StrValue = "20;0;1;0;60;0;3;0;0;1000";
+             }
+
+             else if (p_SubType == 3)
+             {
+                m_XML_TestType = "DrawBar";
+                m_XML_TestName = "Four Points Test";
+                m_Description = "Four Points Test is intended to verify that the touches on screen are well acquired.";
+                m_Type = "DrawBar\t\t: Four Points Test";
+                m_StrValue = "10;60;0;3;0";
+
+             }
+
+             else if (p_SubType == 4)
+             {
+                m_XML_TestType = "DrawBar";
+                m_XML_TestName = "Ten Fingers Test";
+                m_Description = "Ten Fingers Test is intended to verify that the touches on screen are well acquired.";
+                m_Type = "DrawBar\t\t: Ten Fingers Test";
+                m_StrValue = "60;10;0;10";       
+             }
+             
+             else if (p_SubType == 5)
+             {
+                m_XML_TestType = "DrawBar";
+                m_XML_TestName = "Stylus(Pen) Test";
+                m_Description = "Stylus(Pen) test is intended to verify the stylus signal are well acquired on the FPC jig.";
+                m_Type = "DrawBar\t\t: Stylus(Pen) Test";
+                m_StrValue = "20;3;0;1;";       
+             }
+
+
+            // These are set for every subtype, including unknown ones.
+            m_SubType    = p_SubType;
+            m_enConsole = true;
+            m_enLog     = true;
+
+            // Subtypes 0 to 4 get limits of 5. Subtype 5, and any unknown subtype, gets limits of
+            // 1.
+            switch ( p_SubType )
+            {
+                case 0:
+                case 1:
+                case 2:
+                case 3:
+                case 4:
+
+                    m_LowLimit = 5;
+                    m_HighLimit = 5;
+                    break;
+                default:
+                    m_LowLimit  = 1;
+                    m_HighLimit = 1;
+                    break;
+            }
+        }
+
+        public bool m_FreeTest;
+        public int  m_DrawType;
+        public int  m_FingerCount;
+        public int  m_TouchObject;
+        public int  m_PathWidth;
+        public bool m_CrossPassOrFail;
+        public bool m_CrossPass;
+        public bool m_CrossFail;
+        public bool m_NoTouchInCrossTest;
+        public int  m_FrameWidth;
+
+        public int  m_TestType;
+        public int m_DrawTestStage;
+        public int m_DrawTestLineCnt;
+        public int[]  m_PrevXForDirectionCheck;
+        public int[]  m_PrevYForDirectionCheck;
+        public int    m_OppositeCnt;
+        public bool m_stage1clear;
+        public bool m_stage2clear;
+        public bool m_stage3clear;
+        public bool m_stage4clear;
+
+        public static int m_TestNum;
+
+        public int realcount;
+        public Panel m_BarTouches;
+        //==== Dynamic mode
+        public bool m_flagRetry;
+        public bool m_flagNext;
+        public bool m_flagDrawCancel;
+
+        public unsafe short* m_physicalWidth;
+        public unsafe short* m_physicalHeight;
+
+        public int m_SizeFrom;
+
+	
+        public int m_leaveTPCnt;
+        public int m_enableTarget;
+        public bool m_firstTouchPoint;
+        public bool m_passRelay;
+
+        public 	uint m_MaxResolutionWidth;
+        public 	uint m_MaxResolutionHeight;
+
+        public int m_SimpleDrawStageFailCnt;
+
+        public DrawBar(TestItem p_TestItem):base(p_TestItem)
+        {
+            try
+            {
+                SetupDesc(p_TestItem.SubType);
+            }
+            catch
+            {
+                // If setup fails, the partly built object is disposed and the original exception
+                // is passed on to the caller.
+                Dispose(true);
+                throw;
+            }
+        }
+
+        public DrawBar(uint p_SubType, TestItem p_TestItem):base(p_SubType, p_TestItem)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                Dispose(true);
+                throw;
+            }
+        }
+
+        public DrawBar(uint p_SubType, int p_Position, string p_TestName, CooltouchDevice p_CooltouchDevice, IntPtr p_WindowHandle)
+            : base(p_SubType, p_Position, p_TestName, p_CooltouchDevice)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+                m_WindowHandle = p_WindowHandle;
+            }
+            catch
+            {
+                Dispose(true);
+                throw;
+            }
+        }
+        public DrawBar(uint p_SubType, int p_Position, string p_TestName, CooltouchDevice p_CooltouchDevice):base(p_SubType, p_Position, p_TestName, p_CooltouchDevice)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                Dispose(true);
+                throw;
+            }
+        }
+        public DrawBar(uint p_SubType, int p_Position, string p_TestName):base(p_SubType, p_Position, p_TestName)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                Dispose(true);
+                throw;
+            }
+        }
+        public DrawBar(uint p_SubType, int p_Position):base(p_SubType, p_Position)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                Dispose(true);
+                throw;
+            }
+        }
+        public DrawBar(uint p_SubType):base(p_SubType)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                Dispose(true);
+                throw;
+            }
+        }
+
+        public Panel BarTouches
+        {
+            set
+            {
+                m_BarTouches = value;
+            }
+            get
+            {
+                return m_BarTouches;
+            }
+        }
+
+        /// <summary>
+        /// This prepares the drawing state. It must run before update_touches_tab, which reads the
+        /// history array, the palettes, the window size and the full-screen form created here.
+        /// </summary>
+        public override void PrepareEnv(Panel BarTouches, Form myForm, int p_ScreenW, int p_ScreenH)
+        {
+            Module1.ConsoleShow("DrawBar::PrepareEnv()");
+
+            // The history holds 60 IDs by NPOINTS_HISTORY points. Set this before prevCoords is
+            // allocated below.
+            NPOINTS_HISTORY = 6;
+            kr = 1;
+            PaintColor = 1;
+            PaintThickness = 3;
+            PaintLines = true;
+            ScreenWidth = p_ScreenW;
+            ScreenHeight = p_ScreenH;
+            marginTouchWindow = 15;
+            marginExtWindow = 20;
+
+            // The mapping from touches to pixels uses the panel size, not the screen size given as
+            // arguments.
+            touchWindowWidth = BarTouches.Width;
+            touchWindowHeight = BarTouches.Height;
+
+            // create touch panel
+            trackedTouchesImg = new Bitmap(BarTouches.Width, BarTouches.Height);
+            trackedTouchesGfx = BarTouches.CreateGraphics();
+            
+            trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+
+            myBasicColors  = new Brush[10];
+            myLum75Colors  = new Brush[10];
+            myFluoColors   = new Brush[10];
+            myVivaciousColors = new Brush[10];
+            myBasicColors[0] = Brushes.Red;
+            myBasicColors[1] = Brushes.Lime;
+            myBasicColors[2] = Brushes.SteelBlue;
+            myBasicColors[3] = Brushes.HotPink;
+            myBasicColors[4] = Brushes.Orange;
+            myBasicColors[5] = Brushes.White;
+            myBasicColors[6] = Brushes.LightGreen;
+            myBasicColors[7] = Brushes.Cyan;
+            myBasicColors[8] = Brushes.Yellow;
+            myBasicColors[9] = Brushes.Gray;
+
+            Color c1 = Color.FromArgb(30,214,27);
+            myLum75Colors[0] = new SolidBrush(c1);
+            Color c2 = Color.FromArgb(178, 193, 13);
+            myLum75Colors[1] = new SolidBrush(c2);
+            Color c3 = Color.FromArgb(223,178,14);
+            myLum75Colors[2] = new SolidBrush(c3);
+            Color c4 = Color.FromArgb(253,159,145);
+            myLum75Colors[3] = new SolidBrush(c4);
+            Color c5 = Color.FromArgb(253,154,193);
+            myLum75Colors[4] = new SolidBrush(c5);
+            Color c6 = Color.FromArgb(216,165,254);
+            myLum75Colors[5] = new SolidBrush(c6);
+            Color c7 = Color.FromArgb(181,178,255);
+            myLum75Colors[6] = new SolidBrush(c7);
+            Color c8= Color.FromArgb(25,202,253);
+            myLum75Colors[7] = new SolidBrush(c8);
+            Color c9 = Color.FromArgb(27,206,208);
+            myLum75Colors[8] = new SolidBrush(c9);
+            Color c10 = Color.FromArgb(22, 212, 101);
+            myLum75Colors[9] = new SolidBrush(c10);
+
+
+            // The fluorescent and vivid palettes repeat their first five colours in slots 5 to 9.
+            // Contacts five apart therefore share a colour.
+            Color f1  = Color.FromArgb(223,255,0);
+            myFluoColors[0] = new SolidBrush(f1);
+            Color f2 = Color.FromArgb(255, 0, 131);
+            myFluoColors[1] = new SolidBrush(f2);
+            Color f3 = Color.FromArgb(255, 149, 0);
+            myFluoColors[2] = new SolidBrush(f3);
+            Color f4 = Color.FromArgb(0, 255, 58);
+            myFluoColors[3] = new SolidBrush(f4);
+            Color f5 = Color.FromArgb(12, 208, 247);
+            myFluoColors[4] = new SolidBrush(f5);
+            Color f6 = Color.FromArgb(223,255,0);
+            myFluoColors[5] = new SolidBrush(f6);
+            Color f7 = Color.FromArgb(255, 0, 131);
+            myFluoColors[6] = new SolidBrush(f7);
+            Color f8 = Color.FromArgb(255, 149, 0);
+            myFluoColors[7] = new SolidBrush(f8);
+            Color f9 = Color.FromArgb(0, 255, 58);
+            myFluoColors[8] = new SolidBrush(f9);
+            Color f10 = Color.FromArgb(12, 208, 247);
+            myFluoColors[9] = new SolidBrush(f10);
+
+            Color v1 = Color.FromArgb(204, 12, 57);
+            myVivaciousColors[0] = new SolidBrush(v1);
+            Color v2 = Color.FromArgb(230, 120, 30);
+            myVivaciousColors[1] = new SolidBrush(v2);
+            Color v3 = Color.FromArgb(200, 207, 2);
+            myVivaciousColors[2] = new SolidBrush(v3);
+            Color v4 = Color.FromArgb(248, 252, 193);
+            myVivaciousColors[3] = new SolidBrush(v4);
+            Color v5 = Color.FromArgb(22, 147, 167);
+            myVivaciousColors[4] = new SolidBrush(v5);
+            Color v6 = Color.FromArgb(204, 12, 57);
+            myVivaciousColors[5] = new SolidBrush(v6);
+            Color v7 = Color.FromArgb(230, 120, 30);
+            myVivaciousColors[6] = new SolidBrush(v7);
+            Color v8 = Color.FromArgb(200, 207, 2);
+            myVivaciousColors[7] = new SolidBrush(v8);
+            Color v9 = Color.FromArgb(248, 252, 193);
+            myVivaciousColors[8] = new SolidBrush(v9);
+            Color v10 = Color.FromArgb(22, 147, 167);
+            myVivaciousColors[9] = new SolidBrush(v10);
+
+            // This array has 60 rows, one for each possible touch ID (1 to 60).
+            prevCoords = new PointF[60, NPOINTS_HISTORY];
+
+            // The full-screen form is sized to the whole screen and its tracked-touch area is
+            // resized to match. It starts hidden, so it must be shown before drawing appears.
+            m_CooltouchDevice.m_FullScreen = new FullScreen(ScreenWidth, ScreenHeight, PaintLines, 3);
+            trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+
+            m_CooltouchDevice.m_FullScreen.Owner = myForm;
+            m_CooltouchDevice.m_FullScreen.Width = ScreenWidth;
+            m_CooltouchDevice.m_FullScreen.Height = ScreenHeight;
+            m_CooltouchDevice.m_FullScreen.TrackedTouches.Width = ScreenWidth;
+            m_CooltouchDevice.m_FullScreen.TrackedTouches.Height = ScreenHeight;
+            m_CooltouchDevice.m_FullScreen.Hide();
+        }
+
+        /// <summary>
+        /// This is a timer callback that copies DrawingBuffer onto the tracked-touch graphics at
+        /// the origin. DrawingBuffer must be assigned before the timer starts.
+        /// </summary>
+        public void SysTick(object state, ElapsedEventArgs e)
+        {   
+            trackedTouchesGfx.DrawImage(DrawingBuffer, 0, 0);
+        }
+
+        public Graphics trackedTouchesGfxCopy;
+        public Image trackedTouchesImg;
+        public Graphics trackedTouchesGfx;
+        public Bitmap DrawingBuffer;
+
+        public SolidBrush myBrush;
+        public Brush[]    myColors;
+        public Brush[]    myBasicColors;
+        public Brush[]    myLum75Colors;
+        public Brush[]    myFluoColors;
+        public Brush[]    myVivaciousColors;
+
+        public int r;
+        public int c;
+        public int idx;
+        public int radius;
+        public int NPOINTS_HISTORY;
+        public PointF[,] prevCoords;
+        public int kr;
+        public int ximage;
+        public int yimage;
+        public int zimage;
+        public int ScreenWidth;
+        public int ScreenHeight;
+
+        public IntPtr m_WindowHandle;
+        public int m_pointcount;
+        public unsafe coordinate*     crossline;
+        public int m_NbOfFingerTest;
+        public int m_MaxTouches;
+        public bool m_CheckLineInArea;
+        public unsafe coordinate_head* line_head;
+
+        public int touchWindowWidth;
+        public int touchWindowHeight;
+        public int touchPanelWidth;
+        public int touchPanelHeight;
+        public int marginTouchWindow;
+        public int marginExtWindow;
+        public int PaintColor;
+        public int PaintThickness;
+        public bool PaintLines;
+        public int m_tempCountDownTime;
+        public int m_TestTime;
+        public int m_UseTestTime;
+        public long m_IniTime;
+        public int m_FailureTolerance;
+        public int m_TenFingerCountinuousCount;
+        public int m_CountinuousCount;
+        public long m_PreTimeStamp;
+        public int m_UseFailureTolerance;
+        public int m_CountdownAndShowFail;
+        public bool m_FullScreenUsed;
+        public int m_RedBarDelayTime;
+        public bool m_OutOfPathFlag;
+        public int m_TouchStillComing;
+        public int m_LastTouchTime;
+        public bool m_flagOutOfPath;
+        public bool m_AnyFingerRemoveFlag;
+        public int m_DoNotUseAlertWindow;
+        public bool m_GetTouch;
+        public int m_MaxFingerSupport;
+        public pelrevan.PensContainer      m_Pens;
+        public pelrevan.PensContainer      m_prevPens;
+        public pelrevan.TouchesContainer   m_Touches;
+        public pelrevan.TouchesContainer   m_prevTouches;
+
+        public void update_touches_tab(Panel BarTouches)
+        {
+            double angle;
+            double atan0;
+            int d0;
+            int d1;
+            PointF[] points;
+            PointF[] projPts;
+            int xx;
+            int yy;
+            int X2;
+            double distance;
+            int PaintThickness2;
+            double x_dec;
+            double y_dec;
+            Exception ex;
+            PointF Q2;
+            PointF Q3;
+            PointF Q4;
+            PointF Q1;
+            double X1;
+            Rectangle imageRectangle;
+            PointF p3;
+            PointF p2;
+            PointF p1;
+            PointF p0;
+            string ErrMsg;
+            Font fntBig;
+            Font fntMiddle;
+            string trs;
+            Exception ex1;
+            Exception ex2;
+            //
+            
+            bool Unused = true;
+            
+            fntBig = null;
+            fntMiddle = null;
+            trs = null;
+            ex1 = null;
+            projPts = null;
+            ErrMsg = null;
+            ex2 = null;
+            points = null;
+            fntBig = new Font("Arial", 48);
+            fntMiddle = new Font("Arial", 20);
+            
+            // The basic palette is used: index 5 is white for fingers, index 0 is red for
+            // one-pixel pen dots.
+            myColors = myBasicColors;
+            // The graphics object comes from the full-screen form on every call, replacing the one
+            // created in PrepareEnv for the panel.
+            trackedTouchesGfx = m_CooltouchDevice.m_FullScreen.trackedTouchesGfx;
+            // The return code picks the branch: -1 is a read error, 1 means finger touches, 2
+            // means pen data. Any other value skips drawing but still updates the count and the
+            // previous frames.
+            m_TouchObject = m_CooltouchDevice.ControllerGetTouchesAndPens(m_Touches, m_Pens);
+            // A read error (-1) clears the 60 x NPOINTS_HISTORY history and returns early, so the
+            // active-touch count, the previous-frame copies and m_FingerCount stay as they were
+            // after the last good read.
+            if (m_TouchObject == -1) // Erreur lecture
+            {
+                for (r = 0; r < 60; r++)
+                {
+                    for (c = 0; c < NPOINTS_HISTORY; c++)
+                    {
+                        prevCoords[r, c] = new PointF(0, 0);
+                    }
+                }
+                return;
+            }
+            else if (m_TouchObject == 1) // Tracé tactile
+            {
+                for (idx = 0; idx < m_Touches.nMax; idx++)
+                {
+                    // IDs must lie between 1 and 60. That range matches the 60 rows of prevCoords.
+                    if (m_Touches.touches[idx].ID == 0 || m_Touches.touches[idx].ID > 60) continue;
+
+                    // A thickness of 1 maps to zimage 0, which selects a single-pixel dot instead
+                    // of an ellipse.
+                    if (PaintThickness == 1)
+                        zimage = 0;
+                    else
+                        zimage = PaintThickness;
+
+                    // When m_PressF1 equals Unused (true), X is mirrored. With touchWindowWidth
+                    // 800 and x 0.25 the result is 800 - 200 = 600; otherwise it is 200. The same
+                    // rule must be used for the previous point (d0) or segments would join
+                    // mirrored and unmirrored ends.
+                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
+                        ximage = touchWindowWidth - (int)((double)m_Touches.touches[idx].x * (float)(touchWindowWidth));
+                    else
+                        ximage = (int)((double)m_Touches.touches[idx].x * (float)(touchWindowWidth));
+
+                    // Same mirroring for Y, driven by m_PressF2. For example, with height 600 and
+                    // y 0.5 the result is 300 either way, and with y 0.1 it is 540 mirrored or 60
+                    // unmirrored.
+                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == Unused)
+                        yimage = touchWindowHeight - (int)((double)m_Touches.touches[idx].y * (float)(touchWindowHeight));
+                    else
+                        yimage = (int)((double)m_Touches.touches[idx].y * (float)(touchWindowHeight));
+
+                    if (m_Touches.touches[idx].tipsw == true)
+                    {
+                        // If the full-screen surface has been disposed, or has no graphics object,
+                        // the whole update stops. Drawing on it would otherwise throw.
+                        if (m_CooltouchDevice.m_FullScreen.IsDisposed || trackedTouchesGfx == null) return;
+                        if (zimage == 0)
+                        {
+                            trackedTouchesGfx.FillRectangle(myColors[5], (int)ximage, (int)yimage, 1, 1); // Blanc
+                        }
+                        else
+                        {
+                            try
+                            {
+                                imageRectangle = new System.Drawing.Rectangle((int)ximage - (int)(zimage / 2), (int)yimage - (int)(zimage / 2), zimage, zimage);
+                                trackedTouchesGfx.FillEllipse(myColors[5], imageRectangle);
+                            }
+                            catch (Exception exc) { ex = exc; ErrMsg = ex.Message; continue; }
+                        }
+                        if (m_DrawType > 0) // dessin intermédiaire
+                        {
+                            for (int i = 0; i < m_Touches.nMax; i++)
+                            {
+                                // A segment is drawn only when the same ID was in the previous
+                                // frame with its tip down. A finger that has just landed gets a
+                                // dot but no line back to a stale position.
+                                if (m_prevTouches.touches[i].ID == m_Touches.touches[idx].ID && m_prevTouches.touches[i].tipsw == true)
+                                {
+                                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
+                                        d0 = touchWindowWidth - (int)((double)m_prevTouches.touches[i].x * (float)(touchWindowWidth));
+                                    else
+                                        d0 = (int)((double)m_prevTouches.touches[i].x * (float)(touchWindowWidth));
+
+                                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == Unused)
+                                        d1 = touchWindowHeight - (int)((double)m_prevTouches.touches[i].y * (float)(touchWindowHeight));
+                                    else
+                                        d1 = (int)((double)m_prevTouches.touches[i].y * (float)(touchWindowHeight));
+
+                                    X1 = zimage;
+                                    X2 = (yimage - d1);
+                                    x_dec = (ximage - d0);
+                                    // A zero X step is replaced by 1 so the division below never
+                                    // divides by zero. A purely vertical stroke is then treated as
+                                    // nearly vertical.
+                                    if (x_dec == 0) x_dec = 1;
+                                    // X2 is an int, but x_dec is a double, so this is a real
+                                    // division. Math.Atan only returns angles between -pi/2 and
+                                    // pi/2.
+                                    atan0 = Math.Atan(X2 / x_dec);
+                                    // Adding pi when the stroke runs leftward gives the full
+                                    // direction of travel. The corner order of the polygon then
+                                    // stays consistent whichever way the finger moves.
+                                    if (x_dec < 0) atan0 += 3.14159265358979;
+
+                                    // The four corners are the previous and current points, each
+                                    // offset by half the thickness at right angles to the stroke.
+                                    // For example, going from (100,100) to (110,100) with
+                                    // thickness 3 gives atan0 = 0 and corners (100,98.5),
+                                    // (110,98.5), (110,101.5), (100,101.5).
+                                    p0 = new PointF((float)(Convert.ToSingle(d0) + Convert.ToSingle(X1) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(d1) - Convert.ToSingle(X1) / 2 * Math.Cos(atan0)));
+                                    p1 = new PointF((float)(Convert.ToSingle(ximage) + Convert.ToSingle(zimage) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(yimage) - Convert.ToSingle(zimage) / 2 * Math.Cos(atan0)));
+                                    p2 = new PointF((float)(Convert.ToSingle(ximage) - Convert.ToSingle(zimage) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(yimage) + Convert.ToSingle(zimage) / 2 * Math.Cos(atan0)));
+                                    p3 = new PointF((float)(Convert.ToSingle(d0) - Convert.ToSingle(X1) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(d1) + Convert.ToSingle(X1) / 2 * Math.Cos(atan0)));
+
+                                    projPts = new PointF[4];
+                                    projPts[0] = p0;
+                                    projPts[1] = p1;
+                                    projPts[2] = p2;
+                                    projPts[3] = p3;
+
+                                    // The surface is checked again before the segment is drawn,
+                                    // because it can be closed while the update is running.
+                                    if (m_CooltouchDevice.m_FullScreen.IsDisposed || trackedTouchesGfx == null) return;
+                                    if (PaintThickness == 1)
+                                    {
+                                        trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
+                                        // The 0.5 offsets put a one-pixel line on pixel centres,
+                                        // with anti-aliasing off, so it stays one pixel wide.
+                                        trackedTouchesGfx.DrawLine(new Pen(myColors[5], Convert.ToSingle(PaintThickness)), (float)(Convert.ToSingle(d0) + 0.5f), (float)(Convert.ToSingle(d1) + 0.5f), (float)(Convert.ToSingle(ximage) + 0.5f), (float)(Convert.ToSingle(yimage) + 0.5f));
+                                    }
+                                    else if (PaintThickness == 2)
+                                    {
+                                        trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
+                                        trackedTouchesGfx.DrawLine(new Pen(myColors[5], Convert.ToSingle(PaintThickness)), d0, d1, (float)ximage, (float)yimage);
+                                    }
+                                    else
+                                    {
+                                        // Thicknesses of 3 and up are drawn as a filled, outlined
+                                        // quadrilateral. Its ends match the dots of diameter
+                                        // zimage drawn at each point.
+                                        trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                                        trackedTouchesGfx.FillPolygon(myColors[5], projPts);
+                                        trackedTouchesGfx.DrawPolygon(new Pen(myColors[5], 1), projPts);
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            else if (m_TouchObject == 2) // Tracé stylet
+            {
+                for (idx = 0; idx < m_Pens.nMax; idx++)
+                {
+                    // Pens already marked drawn, or with an ID above 5, are skipped.
+                    if (m_Pens.pens[idx].drawn == true || m_Pens.pens[idx].ID > 5) continue;
+
+                    if (PaintThickness == 1)
+                        zimage = 0;
+                    else
+                        zimage = PaintThickness;
+
+                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
+                        ximage = touchWindowWidth - (int)((double)m_Pens.pens[idx].x * (float)(touchWindowWidth));
+                    else
+                        ximage = (int)((double)m_Pens.pens[idx].x * (float)(touchWindowWidth));
+
+                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == Unused)
+                        yimage = touchWindowHeight - (int)((double)m_Pens.pens[idx].y * (float)(touchWindowHeight));
+                    else
+                        yimage = (int)((double)m_Pens.pens[idx].y * (float)(touchWindowHeight));
+
+                    if (m_Pens.pens[idx].tipsw == true)
+                    {
+                        if (m_CooltouchDevice.m_FullScreen.IsDisposed || trackedTouchesGfx == null) return;
+                        if (zimage == 0)
+                        {
+                            // A one-pixel pen dot uses myColors[0] (red in the basic palette).
+                            // Thicker pen dots are painted with myColors[5].
+                            trackedTouchesGfx.FillRectangle(myColors[0], (int)ximage, (int)yimage, 1, 1);
+                        }
+                        else
+                        {
+                            try
+                            {
+                                Rectangle rect = new System.Drawing.Rectangle((int)ximage - (int)(zimage / 2), (int)yimage - (int)(zimage / 2), zimage, zimage);
+                                trackedTouchesGfx.FillEllipse(myColors[5], rect);
+                            }
+                            catch (Exception exc) { ex = exc; ErrMsg = ex.Message; continue; }
+                        }
+                        if (m_DrawType > 0) // dessin intermédiaire
+                        {
+                            for (int i = 0; i < m_Pens.nMax; i++)
+                            {
+                                // A pen is joined to its previous position only when it had the
+                                // same ID and was not marked drawn in the previous frame.
+                                if (m_prevPens.pens[i].ID == m_Pens.pens[idx].ID && m_prevPens.pens[i].drawn == false)
+                                {
+                                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
+                                        d0 = touchWindowWidth - (int)((double)m_prevPens.pens[i].x * (float)(touchWindowWidth));
+                                    else
+                                        d0 = (int)((double)m_prevPens.pens[i].x * (float)(touchWindowWidth));
+
+                                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == Unused)
+                                        d1 = touchWindowHeight - (int)((double)m_prevPens.pens[i].y * (float)(touchWindowHeight));
+                                    else
+                                        d1 = (int)((double)m_prevPens.pens[i].y * (float)(touchWindowHeight));
+
+                                    X1 = zimage;
+                                    X2 = (yimage - d1);
+                                    x_dec = (ximage - d0);
+                                    if (x_dec == 0) x_dec = 1;
+                                    atan0 = Math.Atan(X2 / x_dec);
+                                    if (x_dec < 0) atan0 += 3.14159265358979; // + pi
+
+                                    Q1 = new PointF((float)(Convert.ToSingle(d0) + Convert.ToSingle(X1) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(d1) - Convert.ToSingle(X1) / 2 * Math.Cos(atan0)));
+                                    Q2 = new PointF((float)(Convert.ToSingle(ximage) + Convert.ToSingle(zimage) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(yimage) - Convert.ToSingle(zimage) / 2 * Math.Cos(atan0)));
+                                    Q3 = new PointF((float)(Convert.ToSingle(ximage) - Convert.ToSingle(zimage) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(yimage) + Convert.ToSingle(zimage) / 2 * Math.Cos(atan0)));
+                                    Q4 = new PointF((float)(Convert.ToSingle(d0) - Convert.ToSingle(X1) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(d1) + Convert.ToSingle(X1) / 2 * Math.Cos(atan0)));
+
+                                    projPts = new PointF[4];
+                                    projPts[0] = Q1;
+                                    projPts[1] = Q2;
+                                    projPts[2] = Q3;
+                                    projPts[3] = Q4;
+
+                                    if (m_CooltouchDevice.m_FullScreen.IsDisposed || trackedTouchesGfx == null) return;
+                                    if (PaintThickness == 1)
+                                    {
+                                        trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
+                                        trackedTouchesGfx.DrawLine(new Pen(myColors[0], Convert.ToSingle(PaintThickness)), (float)(Convert.ToSingle(d0) + 0.5f), (float)(Convert.ToSingle(d1) + 0.5f), (float)(Convert.ToSingle(ximage) + 0.5f), (float)(Convert.ToSingle(yimage) + 0.5f));
+                                    }
+                                    else if (PaintThickness == 2)
+                                    {
+                                        trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
+                                        trackedTouchesGfx.DrawLine(new Pen(myColors[0], Convert.ToSingle(PaintThickness)), d0, d1, (float)ximage, (float)yimage);
+                                    }
+                                    else
+                                    {
+                                        trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                                        trackedTouchesGfx.FillPolygon(myColors[0], projPts);
+                                        trackedTouchesGfx.DrawPolygon(new Pen(myColors[0], 1), projPts);
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            // Somme des touches actives
+            realcount = 0;
+            // The count stops at nMax even if nTotal is larger. This keeps the index inside the
+            // touches array.
+            for (idx = 0; idx < m_Touches.nTotal; idx++)
+            {
+                if (idx >= m_Touches.nMax) break;
+                if (m_Touches.touches[idx].tipsw == true)
+                    realcount++;
+            }
+            // Sauvegarde avant rebouclage
+            m_prevTouches.Assign(m_Touches);
+            m_prevPens.Assign(m_Pens);
+            // Comptage pour le nombre max de touches détectées simultanément
+
+            if (realcount > m_FingerCount)
+                m_FingerCount = realcount;
+        }
+    }
+}

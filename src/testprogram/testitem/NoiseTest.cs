@@ -1,0 +1,270 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using testprogram;
+
+
+namespace testprogram.testitem
+{
+    /// <summary>
+    /// This test item holds the golden minimum and maximum arrays for the CS data, one entry per
+    /// column.
+    /// </summary>
+    public class NoiseTest : TestItem
+    {
+        private UInt16[] m_CS_Golden_Min;
+        private UInt16[] m_CS_Golden_Max;
+        private UInt16[] m_CS_Limit;
+        private UInt16[] m_CD_Limit;
+        private Int32 m_ChannelMode;
+        private Int32 m_SaveTestRawdata;
+        public NoiseTest(TestItem p_TestItem)
+            : base(p_TestItem)
+        {
+            try
+            {
+                SetupDesc(p_TestItem.SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public NoiseTest(UInt32 p_SubType, TestItem p_TestItem)
+            : base(p_SubType, p_TestItem)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public NoiseTest(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.SelsatiaDevice p_SelsatiaDevice)
+            : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public NoiseTest(UInt32 p_SubType, Int32 p_Position, String p_TestName) : base(p_SubType, p_Position, p_TestName)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public NoiseTest(UInt32 p_SubType, Int32 p_Position) : base(p_SubType, p_Position)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public NoiseTest(UInt32 p_SubType) : base(p_SubType)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        [HandleProcessCorruptedStateExceptions]
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+                base.Dispose(false);
+        }
+        public void SetupDesc(UInt32 p_SubType)
+        {
+            Module1.ConsoleShow("NoiseTest::SetupDesc()");
+            // Any subtype not matched (0, 1 or 10) falls through to the "Noise Level - Max" setup.
+            if (p_SubType == 0)
+            {
+                m_XML_TestType
+                = "NoiseTest";
+
+                m_XML_TestName
+                    = "ADC Level - Min";
+
+                m_Type
+                    = "NoiseTest\t: ADC Level - Min";
+
+                m_Description
+                    = "ADC level is intended to read raw data, and compute minimum value of each column's signal. Without touching the screen it gives the ADC level";
+
+                m_LowLimit = 0;
+                // The minimum ADC subtype seeds m_StrValue with six semicolon-separated fields,
+                // while the other subtypes seed only two.
+                m_StrValue = "0;0;N/A;N/A;N/A;N/A";
+                // Both IC node fields start at 65535, the largest UInt16 value.
+                m_ICNode0 = 65535;
+                m_ICNode1 = 65535;
+            }
+            else if (p_SubType == 1)
+            {
+                m_XML_TestType
+                = "NoiseTest";
+
+                m_XML_TestName
+                    = "ADC Level - Max";
+
+                m_Type
+                    = "NoiseTest\t: ADC Level - Max";
+
+                m_Description
+                    = "ADC level is intended to read raw data, and compute maximum value of each column's signal. Without touching the screen it gives the ADC level";
+
+                m_HighLimit = 0;
+                m_StrValue = "0;0";
+                m_ICNode0 = 65535;
+                m_ICNode1 = 65535;
+            }
+            else if (p_SubType == 10)
+            {
+                m_XML_TestType
+                = "NoiseTest";
+
+                m_XML_TestName
+                    = "Noise Level - Min";
+
+                m_Type
+                    = "NoiseTest\t: Noise Level - Min";
+
+                m_Description
+                    = "Noise level is intended to read processed data, and compute minimum value of each column's signal. Without touching the screen it gives the ADC level";
+
+                m_LowLimit = 0;
+                m_StrValue = "0;0";
+                m_ICNode0 = 65535;
+                m_ICNode1 = 65535;
+            }
+            else
+            {
+                m_XML_TestType
+                = "NoiseTest";
+
+                m_XML_TestName
+                    = "Noise Level - Max";
+
+                m_Type
+                    = "NoiseTest\t: Noise Level - Max";
+
+                m_Description
+                    = "Noise level is intended to read processed data, and compute maximum value of each column's signal. Without touching the screen it gives the ADC level";
+
+                m_HighLimit = 0;
+                m_StrValue = "0;0";
+                m_ICNode0 = 65535;
+                m_ICNode1 = 65535;
+            }
+
+            m_SubType = p_SubType;
+            m_enConsole = true;
+            m_enLog = true;
+        }
+
+        /// <summary>
+        /// This method allocates both golden arrays with col_total + 1 entries, which is 128 with
+        /// col_total at 127, and fills them with zero. Any earlier contents are discarded.
+        /// </summary>
+        public void CreateGolden()
+        {
+            Module1.ConsoleShow("NoiseTest::CreateGolden()");
+            int Index;
+            int col_total;
+            col_total = 127;
+            // Protocol version 2 also yields 127, so every path allocates the same size.
+            if (m_SelsatiaDevice.ProtocolVersion == 2)
+                col_total = 127;
+            m_CS_Golden_Min = null;
+            m_CS_Golden_Min = new UInt16[col_total + 1];
+            m_CS_Golden_Max = null;
+            m_CS_Golden_Max = new UInt16[col_total + 1];
+
+            for (Index = 0; Index < m_CS_Golden_Min.Length; Index++)
+            {
+                m_CS_Golden_Min[Index] = 0x0;
+            }
+            for (Index = 0; Index < m_CS_Golden_Max.Length; Index++)
+            {
+                m_CS_Golden_Max[Index] = 0x0;
+            }
+        }
+        /// <summary>
+        /// Type 0 selects the minimum array and any other value selects the maximum. Before
+        /// CreateGolden has run this returns 0. Index is not range-checked, so an index of 128 or
+        /// more throws.
+        /// </summary>
+        public UInt16 get_CS_Golden(Int32 Type, Int32 Index)
+        {
+            UInt16 iRet;
+
+            if (m_CS_Golden_Min == null || m_CS_Golden_Max == null)
+            {
+                iRet = 0;
+            }
+            else
+            {
+                if (Type == 0)
+                    iRet = m_CS_Golden_Min[Index];
+                else
+                    iRet = m_CS_Golden_Max[Index];
+            }
+            return (iRet);
+        }
+        /// <summary>
+        /// Before CreateGolden has run, the write is silently dropped. Type follows the same rule
+        /// as get_CS_Golden.
+        /// </summary>
+        public void set_CS_Golden(Int32 Type, Int32 Index, UInt16 Value)
+        {            
+            if (m_CS_Golden_Min == null || m_CS_Golden_Max == null)
+            {
+               
+            }
+            else
+            {
+                if (Type == 0)
+                    m_CS_Golden_Min[Index] = Value; 
+                else
+                    m_CS_Golden_Max[Index] = Value;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,355 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using testprogram;
+
+namespace testprogram.testitem {
+    public abstract class UpdateFlashBehaviorBase
+    {
+        public abstract Int32 setProgramFlashSection();
+        /// <summary>
+        /// Does the Flash programming
+        /// </summary>
+        public abstract void DoProgram();
+        /// <summary>
+        /// Returns whether file to be programmed is same as what's already on the flash
+        /// </summary>
+        /// <returns>whether flash is match</returns>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public abstract bool CheckFileAndFlashAreMatch();
+
+        /// <summary>
+        /// The return value is 2 for the 2M layout and 1 otherwise when the controller is
+        /// recognised, and 3 for any other controller. For U controllers, firmwareId &gt;&gt; 16 is
+        /// the build number and firmwareId &amp; 0xFFF is the revision.
+        /// </summary>
+        public static int CheckIfFlashIs2M(pelrevan.SelsatiaDevice SelsatiaDevice)
+        {
+            int retVal;
+
+            // A U controller with AlgoVersion below 35 is not handled here and falls through to
+            // the final branch, which returns 3.
+            if (SelsatiaDevice.AlgoVersion >= 35 && SelsatiaDevice.ControllerType == "U")
+            {
+                {
+                    if (SelsatiaDevice.FWVersion.StartsWith("2.6"))
+                    {
+                        // For 2.6 firmware, build 9748 or later qualifies directly. Builds 9746
+                        // and 9747 qualify only from revision 2400, so build 9746 at revision 2399
+                        // still returns 1.
+                        if (SelsatiaDevice.firmwareId >> 16 >= 9748)
+                        {
+                            retVal = 2;
+                        }
+                        else if (SelsatiaDevice.firmwareId >> 16 >= 9746)
+                        {
+                            if ((SelsatiaDevice.firmwareId & 0xFFF) >= 2400)
+                            {
+                                retVal = 2;
+                            }
+                            else
+                            {
+                                retVal = 1;
+                            }
+                        }
+                        else
+                        {
+                            retVal = 1;
+                        }
+                    }
+                    else if (SelsatiaDevice.FWVersion.StartsWith("2.7"))
+                    {
+                        // The 2.7 firmware uses the same rule with thresholds 9987 and 9986.
+                        if (SelsatiaDevice.firmwareId >> 16 >= 9987)
+                        {
+                            retVal = 2;
+                        }
+                        else if (SelsatiaDevice.firmwareId >> 16 >= 9986)
+                        {
+                            if ((SelsatiaDevice.firmwareId & 0xFFF) >= 2400)
+                            {
+                                retVal = 2;
+                            }
+                            else
+                            {
+                                retVal = 1;
+                            }
+                        }
+                        else
+                        {
+                            retVal = 1;
+                        }
+                    }
+                    else if (SelsatiaDevice.FWVersion.StartsWith("3.7"))
+                    {
+                        retVal = 2;
+                    }
+                    else
+                    {
+                        retVal = 1;
+                    }
+                }
+            }
+            else if (SelsatiaDevice.ControllerType == "R" && SelsatiaDevice.ProtocolVersion == 2)
+            {
+
+                // For R controllers on protocol version 2, only the revision matters. Revision
+                // 1100 gives 1 and revision 1101 gives 2.
+                if ((SelsatiaDevice.firmwareId & 0xFFF) <= 1100)
+                {
+                    retVal = 1;
+                }
+                else
+                {
+                    retVal = 2;
+                }
+            }
+            else
+            {
+                retVal = 3;
+            }
+            return retVal;
+        }
+        /// <summary>
+        /// The boundary is 0x40000 bytes, which is 256 KiB.
+        /// </summary>
+        public static int get2M4MBinFileBoundarySize()
+        {
+            int retVal = 0x40000;
+
+            return retVal;
+        }
+    }
+
+    public partial class ProgBridgeFlash : TestItem
+    {
+        public UpdateFlashBehaviorBase m_UpdateFlashBehavior;
+        public ProgBridgeFlash(TestItem p_TestItem) : base(p_TestItem)
+        {
+            try
+            {
+                SetupDesc(p_TestItem.SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public ProgBridgeFlash(UInt32 p_SubType, TestItem p_TestItem) : base(p_SubType, p_TestItem)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public ProgBridgeFlash(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.SelsatiaDevice p_SelsatiaDevice)
+            : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public ProgBridgeFlash(UInt32 p_SubType, Int32 p_Position, String p_TestName) : base(p_SubType, p_Position, p_TestName)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public ProgBridgeFlash(UInt32 p_SubType, Int32 p_Position) : base(p_SubType, p_Position)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        public ProgBridgeFlash(UInt32 p_SubType) : base(p_SubType)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                base.Dispose(true);
+                throw;
+            }
+        }
+        [HandleProcessCorruptedStateExceptions]
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+                base.Dispose(false);
+        }
+
+        public void SetupDesc(UInt32 p_SubType)
+        {
+            Module1.ConsoleShow("ProgBridgeFlash::SetupDesc()");
+
+            m_XML_TestType  = "ProgBridgeFlash";
+
+            if (p_SubType == 0)
+            {
+                m_XML_TestName  = "Program Bridge Firmware";
+                m_Type          = "ProgBridgeFlash\t: Program Bridge Firmware";            
+                m_Description   = "Program bridge firmware is intended to program firmware in flash";
+            }
+            else if (p_SubType == 1)
+            {
+                m_XML_TestName  = "Compare Bridge Firmware";
+                m_Type          = "ProgBridgeFlash\t: Compare Bridge Firmware";
+                m_Description   = "Compare bridge firmware is intended to compare firmware in flash";
+            }
+            else if(p_SubType ==2)
+            {
+                m_XML_TestName  = "Get Bridge Firmware Version";
+                m_Type          = "ProgBridgeFlash\t: Get Bridge Firmware Version";
+                m_Description   = "Get Bridge Firmeare Verion in flash";
+            }
+            else if (p_SubType == 3)
+            {
+                m_XML_TestName  = "Get Bridge Firmware CRC";
+                m_Type          = "ProgBridgeFlash\t: Get Bridge Firmware CRC";
+                m_Description   = "Get Bridge firmware CRC in flash";
+            }
+
+            m_SubType       = p_SubType;
+            m_enConsole     = true;
+            m_enLog         = true;
+
+            m_LowLimit      = 0;
+            m_StrValue      = "0";
+        }
+        public override void Execute()
+        {
+            Module1.ConsoleShow("ProgBridgeFlash::Execute()");
+
+            ResetProgress(1, 18);
+            m_ErrorCode = 0;
+            m_ErrorMsg  = "";
+            SetProgress(1, 100);
+
+            switch (CheckModel() > 0 ? 1 : 0)
+            {
+                case 0:
+                    // Forcing the flag false before copying it means flag is always false. As a
+                    // result, the debug interface is always stopped after the run.
+                    m_SelsatiaDevice.DebugInterfaceOpen = false;
+                    Boolean flag = m_SelsatiaDevice.DebugInterfaceOpen;
+                    m_SelsatiaDevice.ControllerStartDebugInterface();
+                    raise_EventStartRun(this, EventArgs.Empty);
+                    Module1.Sleep(200);
+
+                    if (m_SubType == 0)
+                    {                        
+                        SetRichText("Bridge Firmware Update to Flash ...", true);
+                        m_Result = UpdateBridgeFW();
+                    }
+                    else if (m_SubType == 1)
+                    {
+                        SetRichText("Bridge Firmware Compare from Flash ...", true);
+                        m_Result = CompareBridgeFW();                     
+                    }
+                    else if (m_SubType == 2)
+                    {
+                        SetRichText("Getting Bridge Firmware from Flash ...", true);
+                        m_Result = GetBridgeFWVersion();
+                    }
+                    else if (m_SubType == 3)
+                    {
+                        SetRichText("Get Bridge Firmware CRC from Flash ...", true);
+                        m_Result = GetBridgeFWCRC();
+                    }
+
+
+                    
+                    // A result of exactly 100 is required to pass. The result is cleared
+                    // afterwards so it does not affect the next run.
+                    if (m_Result == 100)
+                        m_TestState = t_TState.e_Passed;
+                    else
+                        m_TestState = t_TState.e_Failed;
+                    m_Result    = 0;
+                    
+                    if (!flag)
+                        m_SelsatiaDevice.ControllerStopDebugInterface();
+
+                    FullProgress();
+                    raise_EventStopRun(this, EventArgs.Empty);
+                    break;
+                case 1:
+                    m_ErrorCode = 1001; m_ErrorMsg  = "Open Device Error";
+                    FullProgress();
+                    break;
+                default: 
+                    m_ErrorCode = 1008; m_ErrorMsg  = "Not support this model";
+                    FullProgress();
+                    break;
+            }            
+        }
+        /// <summary>
+        /// Only bytes 3 and 9 of cmd are passed to the flash writer, so cmd must hold at least 10
+        /// bytes. The return value is whatever WriteFlashBridge reports.
+        /// </summary>
+        public Int32 BridgeFlashWrite(Byte[] cmd, UInt32 fileLen)
+        {
+            Int32 result;           
+            UsbHid.usbHidCommunication wudfDevice = null;
+
+            result = -1;
+            
+            wudfDevice = m_SelsatiaDevice.m_HidTouch;
+            result = m_SelsatiaDevice.m_Flash.WriteFlashBridge(wudfDevice, cmd[3], cmd[9], fileLen);                      
+           
+            return result;
+        }
+        public String Console
+        {
+            get { return m_Console; }
+            set { m_Console = value; }
+        }
+        public String LogContent
+        {
+            get { return m_LogContent; }
+            set { m_LogContent = value; }
+        }
+        public Double Result
+        {
+            get { return m_Result; }
+            set { m_Result = value; }
+        } 
+  
+    }//class
+}

@@ -1,0 +1,920 @@
+using System;
+using System.Windows.Forms;
+using System.Xml;
+using System.Drawing;
+using System.IO.Ports;
+
+using System.Xml.Serialization;
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+
+using CoolTouchSNR;
+using BriteFen;
+using System.IO;
+
+using testprogram.tcommon;
+using testprogram.ldmodel;
+using testprogram.cstest;
+
+namespace testprogram.testitem
+{
+   public partial class ShortCheck : TestItem
+   {
+        public System.Windows.Forms.Panel m_BarTouches;                   // Place Holder for touches
+        int m_CdStartChannel = 0;
+
+        int m_ChannelMode   = 0;
+        int m_ShowMatrix    = 0;
+        int m_Y0 = 0;
+        int m_Y1 = 0;
+        int m_THRESHOLD = 0;
+        int m_FREHOPPING_ENABLE = 0;
+        int m_FH_ENABLE = 0;
+        int m_CAL_INIT = 0;
+        int m_CAL_FRAMES = 0;
+        int m_SELFTEST_ENABLE = 0;
+        int m_AUTOCAL_GEN_CONF = 0;
+        int m_GEN_CONF = 0;
+        int m_TEST0 = 0;
+        int m_FREQ_DIV = 0;
+        int m_DAQ_CONF2 = 0;
+        int m_DAQ_CONF3 = 0;
+        int m_DAQ_CONF4 = 0;
+        int m_DAQ_CONF6 = 0;
+        int m_DAQ_CONF8 = 0;
+        int m_DAQ_CONF9 = 0;
+        int m_DAQ_CONF10 = 0;
+        int m_DAQ_CONF11 = 0;
+        int m_DAQ_CONF12 = 0;
+        int m_DAQ_CONF13 = 0;
+        int m_DAQ_CONF14 = 0;
+        int m_DAQ_CONF15 = 0;
+        int m_SampleChannel = 0;
+        int m_SaveData2Log = 0;
+        int m_BURSTNB = 0;
+        int m_BURSTPOL  = 0;
+        int m_USB_DBG_CFG  = 0;
+        int m_CD_CHNSEL0  = 0;
+        int m_CD_CHNSEL1  = 0;
+        int m_CD_CHNSEL2  = 0;
+        int m_CD_CHNSEL3 = 0;
+        int m_CD_CHNSEL4 = 0;
+        int m_CD_CHNSEL5 = 0;
+        int m_CDLL_ON_DLY = 0;
+        int m_CDLL_OFF_DLY = 0;
+        int m_CDCK_ON_DLY = 0;
+        int m_CDCK_OFF_DLY = 0;
+        int m_CDOE_ON_DLY = 0;
+        int m_CDOE_OFF_DLY = 0;
+        int m_EXTENDED0 = 0;
+        int m_EXTENDED1 = 0;
+        int m_EXTENDED2 = 0;
+        int m_EXTENDED3 = 0;
+        int m_ST_LN_CS = 0;
+        int m_SP_LN_CS = 0;
+        int m_ST_LN_CD = 0;
+        int m_SP_LN_CD = 0;
+        int m_CS_CHNSEL0  = 0;
+        int m_CS_CHNSEL1  = 0;
+        int m_CS_CHNSEL2  = 0;
+        int m_CS_CHNSEL3 = 0;
+        int m_CS_CHNSEL4 = 0;
+        int m_CS_CHNSEL5 = 0;
+        int m_CS_CHNSEL_F = 0;
+        int m_CS_CHNSEL_L = 0;
+        int m_NbOfFrames = 0;
+        int m_Boundary = 0;
+        int m_DoCSCalibration = 0;
+        int m_SaveTestRawdata = 0;
+
+
+        int m_MaskThreshold = 0;
+
+        //  case 2
+
+        int m_TotemType = 0;
+        int m_SaveTotemData = 0;
+
+
+        double[] CD_avg;
+
+        //  Method2 Parameters
+        int m_nbOfCD;
+        int m_CS_head;
+        int m_CS_tail;
+        int m_CD_head;
+        int m_CD_tail;
+
+        //  Method3 Parameters
+        int m_edge_diff;
+        int m_edge_ratio;
+
+        // Method4 (for setup 3)
+        int m_doubleLayer;
+
+        // Method5 (for CS Average Window)
+        int m_UseAverageWindow;
+        int m_AverageWindowChannelSize;
+        int m_AverageWindowEffectiveDiffLimit;
+
+        bool m_DebugInterfaceWasOpen;
+
+        int m_CS_check1;
+        int m_CS_check2;
+
+        int m_lowLimit_1;
+        int m_highLimit_1;
+        int m_lowLimit_2;
+        int m_highLimit_2;
+
+
+        private Image trackedTouchesImg;
+        private Graphics trackedTouchesGfx;
+        private SolidBrush myBrush;
+
+        private Brush[] myColors;
+        private Brush[] myBasicColors;
+        private Brush[] myLum75Colors;
+        private Brush[] myFluoColors;
+        private Brush[] myVivaciousColors;
+        
+
+        int touchWindowWidth;
+        int touchWindowHeight;
+        int touchPanelWidth;
+        int touchPanelHeight;
+        int ScreenWidth;
+        int ScreenHeight;
+
+        int m_SaturationBound = 0;
+        int m_ShortTolerence = 0;
+        int m_Ratio = 0;
+        int m_CriteriaOption = 0;
+        int m_Calibration = 0;
+        int m_MarkFailArea = 0;
+
+        int m_TP_Width;
+        int m_TP_Height;
+
+        /// <summary>
+        /// Every constructor calls SetupDesc, and on any exception disposes this item before
+        /// rethrowing, so a half-built item holds no resources.
+        /// </summary>
+        public ShortCheck(TestItem p_TestItem) : base(p_TestItem)
+        {
+            try
+            {
+                SetupDesc(p_TestItem.SubType);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+            return;
+        }
+
+        public ShortCheck(UInt32 p_SubType, TestItem p_TestItem) : base(p_SubType, p_TestItem)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+            return;
+        }
+
+        public ShortCheck(UInt32 p_SubType, int p_Position, string p_TestName, pelrevan.CooltouchDevice p_CooltouchDevice) : base(p_SubType, p_Position, p_TestName, p_CooltouchDevice)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+            return;
+        }
+
+        public ShortCheck(UInt32 p_SubType, int p_Position, string p_TestName) : base(p_SubType, p_Position, p_TestName)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+            return;
+        }
+
+        public ShortCheck(UInt32 p_SubType, int p_Position) : base(p_SubType, p_Position)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+            return;
+        }
+
+        public ShortCheck(UInt32 p_SubType) : base(p_SubType)
+        {
+            try
+            {
+                SetupDesc(p_SubType);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+            return;
+        }
+
+
+        private void chl()
+        {
+            return;
+        }
+
+        public void SetupDesc(UInt32 p_SubType)
+        {
+            Module1.ConsoleShow("ShortCheck::SetupDesc()");
+
+            if (p_SubType == 0)
+            {
+                // CS_check
+                m_XML_TestType = "ShortCheck";
+                // The XML test name serves as a key in saved test scripts, so changing it breaks
+                // the match with existing files.
+                m_XML_TestName = "Short Check - Std";  //  do not change this string !!!
+                m_Type = "ShortCheck\t: Short Check - Std";
+                m_Description = "Short Check test is intended to check bad contact on the CS pins. It reads many raw data frames, and compute the standard deviation of the data per column.";
+                m_LowLimit  = 10;
+                m_HighLimit = 10;
+                // Fields in order, as parsed by CS_check: frames; channel mode; show matrix;
+                // sample channel; save to log; CS head; CS tail; low/high limit 1; low/high limit
+                // 2; do calibration; save raw data; double layer.
+                m_StrValue  = "1;0;0;90;0;0;0;10;10;10;10;1;0;0";
+            }
+            else if (p_SubType == 1)
+            {
+                // CD_check_4points
+                m_XML_TestType = "ShortCheck";
+                m_XML_TestName = "Short Check - CD";  //  do not change this string !!!
+                m_Type = "ShortCheck\t: Short Check - CD";
+                m_Description = "Short Check test is intended to check bad contact on the CD pins. It reads many raw data frames, and compute the averaged of the data per column.";
+                m_LowLimit  = 0;
+                m_HighLimit = 0;
+                m_StrValue  =  "1;0;0;0;0;0;0;0;25;10;0;0";
+            }
+            else if (p_SubType == 2)
+            {
+                // Check_Totem_TM2D1
+                m_XML_TestType = "ShortCheck";
+                m_XML_TestName = "Short Check - Check Totem for TM2.1";  //  do not change this string !!!
+                m_Type = "ShortCheck\t: Short Check - Check Totem for TM2.1";
+                m_Description = "Short Check test is intended to check the Totem we expect for TM2.1.";
+                m_LowLimit  = 0;
+                m_HighLimit = 0;
+
+                // last parameter is selection of totem type - 1 = "Small Totem"; 0 = "Full Totem"
+                // last params before totem type is mask threshold
+                m_StrValue  = "0;0;0;5000;0";  // {N Frames; SaveData2Log; SaveRawdata; MaskThreshold; SeletedTotem (Full|Small)}
+            }
+            else if (p_SubType == 3)
+            {
+                // Check_Totem_TM2D0
+                m_XML_TestType = "ShortCheck";
+                m_XML_TestName = "Short Check - Check Totem for TM2.0";  //  do not change this string !!!
+                m_Type = "ShortCheck\t: Short Check - Check Totem for TM2.0";
+                m_Description = "Short Check test is intended to check the Totem we expect for TM2.0.";
+                m_LowLimit  = 0;
+                m_HighLimit = 0;
+                m_StrValue  = "0;0;0;5000";
+            }
+            else if (p_SubType == 5)
+            {
+                // Check_Totem_Slash
+                m_XML_TestType = "ShortCheck";
+                m_XML_TestName = "Short Check - Check Slash Totem";  //  do not change this string !!!
+                m_Type = "ShortCheck\t: Short Check - Check Slash Totem";
+                m_Description = "Short Check test is intended to check the Totem we expect for Slash Totem.";
+                m_LowLimit  = 0;
+                m_HighLimit = 0;
+                m_StrValue  = "0;0;0;5000";
+            }
+            else if (p_SubType == 6)
+            {
+                // CS_CD_check_CrossShort
+                m_XML_TestType = "ShortCheck";
+                m_XML_TestName = "Short Check - CS and CD cross short";  //  do not change this string !!!
+                m_Type = "ShortCheck\t: Short Check - CS and CD cross short";
+                m_Description = "Short Check test is intended to check cross short between CS and CD.";
+                m_LowLimit  = 0;
+                m_StrValue  = "0;0";
+            }
+            else if (p_SubType == 7)
+            {
+                // CS_check_wh_HW_AverageWindow
+                m_XML_TestType = "ShortCheck";
+                m_XML_TestName = "Short Check - Std Avg. Window";  //  do not change this string !!!
+                m_Type = "ShortCheck\t: Short Check - Std Avg. Window";
+                m_Description = "Short Check test is intended to check bad contact on the CS pins. It reads many raw data frames, and group each average data of CS pins into subgroups, and judge the result.";
+                m_LowLimit  = 90;
+                m_HighLimit = 110;
+                m_StrValue  = "1;0;0;0;16;1000"; // {No. of Frame; SaveData2Log; SaveRawdata; DoCalibration; ChannelSize; Diff}
+            }
+            else if (p_SubType == 8)
+            {
+                // CD_check_DisablePin
+                m_XML_TestType = "ShortCheck";
+                m_XML_TestName = "Short Check - CD use Disable Pin";  //  do not change this string !!!
+                m_Type = "ShortCheck\t: Short Check - CD use Disable Pin";
+                m_Description = "Short Check test is intended to check bad contact on the CD pins use Disable Pin. It reads many raw data frames, and compute the averaged of the data per Enable column.";
+                m_LowLimit  = 130;
+                m_HighLimit = 0;
+                m_StrValue  = "65500;1;0;0;0;0;0";
+            }
+            else if (p_SubType == 9)
+            {
+                // CD_check_DisablePinMerge
+                m_XML_TestType = "ShortCheck";
+                m_XML_TestName = "Short Check - CD use Disable Pin Merge";  //  do not change this string !!!
+                m_Type = "ShortCheck\t: Short Check - CD use Disable Pin Merge";
+                m_Description = "Short Check test is intended to check bad contact on the CD pins use Disable Pin Merge. It reads many raw data frames, and compares rawdata by merging disable pin rawdata.";
+                m_LowLimit  = 0;
+                m_HighLimit = 0;
+                m_StrValue  = "1;0;0;0;0";
+            }
+            else if (p_SubType == 10)
+            {
+                // CS_check_Ratio
+                m_XML_TestType = "ShortCheck";
+                m_XML_TestName = "Short Check - CS use Disable Pin(Ratio)";  //  do not change this string !!!
+                m_Type = "ShortCheck\t: Short Check - CS use Disable Pin(Ratio)";
+                m_Description = "Short Check test is intended to check bad contact on the CS pins use Disable Pin. It reads many raw data frames, and compute the averaged of the data per Enable column. And use ratio between original raw data and raw data use disable pin to do shortcheck.";
+                m_LowLimit  = 1.5;
+                m_HighLimit = 130;
+                m_StrValue  = "0;1;0;0;1;0;0;0;0";
+            }
+            else
+            {
+                // customize subtype of Short Check
+                m_SubType   = p_SubType;
+                m_enConsole = true;
+                m_enLog     = true;
+                m_StrValue  = "1;0;0;90;0";
+            }
+
+            return;
+        }
+
+        public override void Execute()
+        {
+            Module1.ConsoleShow("ShortCheck::Execute()");
+
+            if (m_SubType == 0)
+            {
+                // CS_check
+                CS_check();
+            }
+            else if (m_SubType == 1)
+            {
+                // CD_check_4points
+                CD_check_4points();
+            }
+            else if (m_SubType == 2)
+            {
+                // Check_Totem_TM2D1
+                Check_Totem_TM2D1();
+            }
+            else if (m_SubType == 3)
+            {
+                // Check_Totem_TM2D0
+                Check_Totem_TM2D0();
+            }
+            else if (m_SubType == 5)
+            {
+                // Check_Totem_Slash
+                Check_Totem_Slash();
+            }
+            else if (m_SubType == 6)
+            {
+                // CS_CD_check_CrossShort
+                CS_CD_check_CrossShort();
+            }
+            else if (m_SubType == 7)
+            {
+                // CS_check_wh_HW_AverageWindow
+                CS_check_wh_HW_AverageWindow();
+            }
+            else if (m_SubType == 8)
+            {
+                // CD_check_DisablePin
+                CD_check_DisablePin();
+            }
+            else if (m_SubType == 9)
+            {
+                // CD_check_DisablePinMerge
+                CD_check_DisablePinMerge();
+            }
+            else if(m_SubType == 10)
+            {
+                // CS_check_Ratio
+                CS_check_Ratio();
+            }
+
+            return;
+        }
+
+        public override void PrepareEnv(Panel BarTouches, Form myForm, int p_ScreenW, int p_ScreenH)
+        {
+            Module1.ConsoleShow("ShortCheck::PrepareEnv()");
+            
+            ScreenWidth  = p_ScreenW;
+            ScreenHeight = p_ScreenH;
+            
+            // Save the dimensions of the current touch panel to use in offset later
+            touchWindowWidth  = BarTouches.Width;
+            touchWindowHeight = BarTouches.Height;
+            
+            // Need to assign this to something to get the graphics creation to work.
+            m_BarTouches = new Panel();
+            
+            //  Setup the graphics for the current touch panel
+            trackedTouchesImg = new Bitmap(BarTouches.Width, BarTouches.Height);
+            // The Graphics comes from the live control rather than from trackedTouchesImg, so
+            // drawing appears on screen directly and is lost when the control repaints.
+            trackedTouchesGfx = BarTouches.CreateGraphics();
+            trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+            
+            // color list for touches
+            myBasicColors = new Brush[10];
+            // Only slots 0 to 5 and 8 of myColors are filled. Slots 6, 7 and 9 stay null and must
+            // not be used as brushes.
+            myColors      = new Brush[10];
+            myBasicColors[0] = Brushes.Red ;
+            myBasicColors[1] = Brushes.Lime ;
+            myBasicColors[2] = Brushes.SteelBlue ;
+            myBasicColors[3] = Brushes.HotPink ;
+            myBasicColors[4] = Brushes.Orange ;
+            myBasicColors[5] = Brushes.White ;
+            myBasicColors[6] = Brushes.LightGreen ;
+            myBasicColors[7] = Brushes.Cyan ;
+            myBasicColors[8] = Brushes.Yellow ;
+            myBasicColors[9] = Brushes.Gray ;
+            
+            myColors[0] = Brushes.Blue ;
+            myColors[1] = Brushes.Teal ;
+            myColors[2] = Brushes.HotPink ;
+            myColors[3] = Brushes.Red ;
+            myColors[4] = Brushes.White ;
+            myColors[5] = Brushes.Lime ;
+            myColors[8] = Brushes.Yellow ;
+            
+            // A full-screen window is created here and kept hidden until show_matrix. It is owned
+            // by myForm, so it stays above that form.
+            m_CooltouchDevice.m_FullScreen = new FullScreen(ScreenWidth, ScreenHeight, true, 3);
+            trackedTouchesGfx.SmoothingMode   = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+            m_CooltouchDevice.m_FullScreen.Owner = myForm;
+            m_CooltouchDevice.m_FullScreen.Width = ScreenWidth;
+            m_CooltouchDevice.m_FullScreen.Height = ScreenHeight;
+            m_CooltouchDevice.m_FullScreen.TrackedTouches.Width  = ScreenWidth;
+            m_CooltouchDevice.m_FullScreen.TrackedTouches.Height = ScreenHeight;
+            m_CooltouchDevice.m_FullScreen.Hide();
+        }
+
+        public void show_matrix()
+        {
+            Module1.ConsoleShow("ShortCheck::show_matrix()");
+            
+            // Closing the matrix disposes the form, so it is recreated before each new show.
+            if (m_CooltouchDevice.m_FullScreen.IsDisposed) m_CooltouchDevice.m_FullScreen = new FullScreen(ScreenWidth, ScreenHeight, true, 3);
+            
+            // The Graphics from PrepareEnv is released first, and drawing then targets the
+            // full-screen form's own Graphics.
+            trackedTouchesGfx?.Dispose();
+            trackedTouchesGfx = m_CooltouchDevice.m_FullScreen.trackedTouchesGfx;
+            m_CooltouchDevice.m_FullScreen.Show();
+            m_CooltouchDevice.m_FullScreen.BringToFront();
+            m_CooltouchDevice.m_FullScreen.trackedTouchesGfx.Clear(System.Drawing.Color.Empty);
+            // After the switch, the window size reflects the full screen, so later scaling uses
+            // these dimensions.
+            touchWindowWidth  = m_CooltouchDevice.m_FullScreen.Width;
+            touchWindowHeight = m_CooltouchDevice.m_FullScreen.Height;
+            trackedTouchesGfx.Clear(Color.Empty);
+        }
+
+
+        public void close_matrix()
+        {
+            Module1.ConsoleShow("ShortCheck::close_matrix()");
+            
+            // The check avoids calling Close on a form that has already been disposed.
+            if (!m_CooltouchDevice.m_FullScreen.IsDisposed)
+                m_CooltouchDevice.m_FullScreen.Close();
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool Setup5Params(
+          [MarshalAs(UnmanagedType.U1)] bool DebugValue, 
+          int FlashSize)
+        {
+            Module1.ConsoleShow("ShortCheck::Setup5Params()");
+
+            // Only the low 12 bits of firmwareId are compared. Example: 0x17D4 & 0xFFF = 0x7D4 =
+            // 2004, which takes the 2000-and-later path.
+            if((m_CooltouchDevice.firmwareId & 0xFFF) < 2000 )
+                return ShortCheckStd_Parameters_FwVersion_Before_2000(DebugValue, FlashSize);
+            else
+                return ShortCheckStd_Parameters_FwVersion_After_2000(DebugValue, FlashSize);
+        }
+
+
+        public void CS_check()
+        {
+            String[] myString = null;
+
+            ResetProgress(1, 14);
+            m_ErrorCode = 0;
+            m_ErrorMsg = "";
+
+            SetProgress(1, 100);
+            // CheckModel() > 0 maps to case 1, the device open error 1001. Because the switch only
+            // ever yields 0 or 1, the default branch and its 1008 code are not reached from this
+            // switch.
+            switch(CheckModel() > 0 ? 1 : 0)
+            {
+                case 0:
+                    myString = StrValue.Split(new char[] { ';' });
+
+                    // An unparsable frame count falls back to 8. A parsed value is cast to uint
+                    // before Min, so a negative number becomes a large unsigned value and clamps
+                    // to 32 instead of going below 1. Range after the next check: 1..32.
+                    if (!int.TryParse(myString[0], out m_NbOfFrames))
+                        m_NbOfFrames = 8;
+                    else
+                        m_NbOfFrames = (int)Math.Min((uint)m_NbOfFrames, 32u);
+                    // Only 0 reaches this check, because negatives were already clamped to 32
+                    // above.
+                    if (m_NbOfFrames < 1)
+                        m_NbOfFrames = 1;
+
+                    // Each field after the first is optional. A missing or unparsable field gets
+                    // the default on its line, so short strings such as older parameter sets still
+                    // run.
+                    if (myString.Length <= 1 || !int.TryParse(myString[1], out m_ChannelMode))
+                        m_ChannelMode = 0;
+                    if (myString.Length <= 2 || !int.TryParse(myString[2], out m_ShowMatrix))
+                        m_ShowMatrix = 0;
+                    if (myString.Length <= 3 || !int.TryParse(myString[3], out m_SampleChannel))
+                        m_SampleChannel = 90;
+                    // The sample channel value is clamped to the range 10..100, with 90 used when
+                    // it is absent.
+                    if (m_SampleChannel < 10)
+                        m_SampleChannel = 10;
+                    else if (m_SampleChannel > 100)
+                        m_SampleChannel = 100;
+                    if (myString.Length <= 4 || !int.TryParse(myString[4], out m_SaveData2Log))
+                        m_SaveData2Log = 0;
+                    if (myString.Length <= 5 || !int.TryParse(myString[5], out m_CS_head))
+                        m_CS_head = 0;
+                    if (myString.Length <= 6 || !int.TryParse(myString[6], out m_CS_tail))
+                        m_CS_tail = 0;
+                    if (myString.Length <= 7 || !int.TryParse(myString[7], out m_lowLimit_1))
+                        m_lowLimit_1 = 0;
+                    if (myString.Length <= 8 || !int.TryParse(myString[8], out m_highLimit_1))
+                        m_highLimit_1 = 10;
+                    if (myString.Length <= 9 || !int.TryParse(myString[9], out m_lowLimit_2))
+                        m_lowLimit_2 = 10;
+                    if (myString.Length <= 10 || !int.TryParse(myString[10], out m_highLimit_2))
+                        m_highLimit_2 = 10;
+                    if (myString.Length <= 11 || !int.TryParse(myString[11], out m_DoCSCalibration))
+                        m_DoCSCalibration = 1;
+                    if (myString.Length <= 12 || !int.TryParse(myString[12], out m_SaveTestRawdata))
+                        m_SaveTestRawdata = 0;
+                    if (myString.Length <= 13 || !int.TryParse(myString[13], out m_doubleLayer))
+                        m_doubleLayer = 0;
+
+                    // Zero selects the hardware path, and any other value selects the path without
+                    // it.
+                    if (m_doubleLayer == 0)
+                        CS_check_wh_HW();
+                    else
+                        CS_check_wo_HW();
+
+                    // Calibration runs after the check, so the check measures the panel as it is.
+                    // It runs by default when field 11 is absent.
+                    if (m_DoCSCalibration != 0)
+                    {
+                        SetRichText("Start calibration ...", true);
+                        StartCalibration();
+                    }
+                    FullProgress();
+                    break;
+
+                case 1:
+                    m_ErrorCode = 1001;
+                    m_ErrorMsg = "Open Device Error";
+                    FullProgress();
+                    break;
+
+                default:
+                    m_ErrorCode = 1008;
+                    m_ErrorMsg = "Not support this model";
+                    FullProgress();
+                    break;
+            }
+        }
+
+        public string CD_checkValid(int cd_index, int threshold, int diff, int ratio)
+        {
+            string result = "Succ";
+            int index = cd_index;
+
+            // Edge lookups mirror at the ends: with no previous line, the value two lines ahead
+            // stands in, and with no line two ahead, the previous one stands in. The caller must
+            // keep cd_index + 1 below m_nbOfCD, or nextAvg reads past the array, and m_nbOfCD must
+            // be at least 3 so the mirrored indexes exist.
+            int prevAvg  = (index - 1 < 0) ? (int)CD_avg[index + 2] : (int)CD_avg[index - 1];
+            int curAvg   = (int)CD_avg[index];
+            int nextAvg  = (int)CD_avg[index + 1];
+            int afterAvg = (index + 2 >= m_nbOfCD) ? (int)CD_avg[index - 1] : (int)CD_avg[index + 2];
+
+            // leftDiff is the step up into this line and rightDiff the step down after the next
+            // line. A flag needs leftDiff > 0 and rightDiff < 0, a rise then a fall.
+            int leftDiff  = curAvg - prevAvg;
+            int rightDiff = afterAvg - nextAvg;
+            // Example: prev 100, cur 160, next 158, after 98 gives leftDiff 60, rightDiff -60,
+            // edgeDiff 120, avgDiff 2 and edgeRatio 1, a symmetric bump across two lines.
+            int edgeDiff  = Module1.abs(rightDiff - leftDiff);
+
+            // 11 is the ratio used when both diffs are zero. Then leftDiff > 0 fails, so nothing
+            // is flagged however the ratio limit is set.
+            int edgeRatio = 11;
+            // The larger magnitude is divided by the smaller using integer division, so the ratio
+            // is at least 1 and truncates, for example 70/30 = 2. The zero checks keep the divisor
+            // from being zero.
+            if (Module1.abs(leftDiff) > Module1.abs(rightDiff) && rightDiff != 0)
+                edgeRatio = Module1.abs(leftDiff) / Module1.abs(rightDiff);
+            else if (leftDiff != 0)
+                edgeRatio = Module1.abs(rightDiff) / Module1.abs(leftDiff);
+
+            int avgDiff = Module1.abs(curAvg - nextAvg);
+            // All five conditions must hold: a large edge step, almost equal averages on the two
+            // middle lines, steps of similar size, and rise-then-fall polarity. Any string other
+            // than "Succ" means this line failed.
+            if (edgeDiff > threshold && avgDiff < diff && edgeRatio < ratio && leftDiff > 0 && rightDiff < 0)
+            {
+                result = " Diff = " + edgeDiff.ToString() + "(" + threshold.ToString() + ")"
+                       + " AVG_diff = " + avgDiff.ToString() + "(" + diff.ToString() + ")"
+                       + " Ratio = " + edgeRatio.ToString() + " (" + ratio.ToString() + ")";
+            }
+
+            return result;
+        }
+
+        public void Check_Totem_CD_Short(int row, int column, int nbOfCD, int nbOfCS, UInt16[] CD_failed_line, UInt16[] resultImg)
+        {
+            // A neighbour three columns away is checked diagonally on the rows above and below.
+            // hasLeft and hasRight keep the column index inside the row of nbOfCS cells.
+            bool hasLeft  = column - 3 >= 0;
+            bool hasRight = column + 3 < nbOfCS;
+
+            if (row - 1 >= 0)
+            {
+                // resultImg is row-major with nbOfCS cells per row, so a cell's index is row *
+                // nbOfCS + column. CD_failed_line must hold at least nbOfCD entries.
+                int upperRow = (row - 1) * nbOfCS;
+                if ((hasLeft && resultImg[upperRow + (column - 3)] == 1) || (hasRight && resultImg[upperRow + (column + 3)] == 1))
+                {
+                    // Both CD lines next to the hit are marked, because a short between two lines
+                    // affects both. Marks only ever go from 0 to 1 here.
+                    CD_failed_line[row] = 1;
+                    CD_failed_line[row - 1] = 1;
+                }
+            }
+
+            if (row + 1 < nbOfCD)
+            {
+                int lowerRow = (row + 1) * nbOfCS;
+                if ((hasLeft && resultImg[lowerRow + (column - 3)] == 1) || (hasRight && resultImg[lowerRow + (column + 3)] == 1))
+                {
+                    CD_failed_line[row] = 1;
+                    CD_failed_line[row + 1] = 1;
+                }
+            }
+        }
+
+        public void Check_Totem_TM2D1()
+        {
+            String[] myString = null;
+
+            ResetProgress(1, 14);
+            m_ErrorCode = 0;
+            m_ErrorMsg = "";
+
+            SetProgress(1, 100);
+            switch(CheckModel() > 0 ? 1 : 0)
+            {
+                case 0:
+                    myString = StrValue.Split(new char[] { ';' });
+
+                    // Split always returns at least one element, so this guard always passes. An
+                    // empty string fails TryParse and falls back to 8 frames.
+                    if (myString.Length > 0)
+                    {
+                        if (!int.TryParse(myString[0], out m_NbOfFrames))
+                            m_NbOfFrames = 8;
+                        else
+                            m_NbOfFrames = (int)Math.Min((uint)m_NbOfFrames, 32u);
+                    }
+                    if (m_NbOfFrames < 1)
+                        m_NbOfFrames = 1;
+
+                    if (myString.Length <= 1 || !int.TryParse(myString[1], out m_SaveData2Log))
+                        m_SaveData2Log = 0;
+                    if (myString.Length <= 2 || !int.TryParse(myString[2], out m_SaveTestRawdata))
+                        m_SaveTestRawdata = 0;
+                    if (myString.Length <= 3 || !int.TryParse(myString[3], out m_MaskThreshold))
+                        m_MaskThreshold = 0;
+                    if (myString.Length <= 4 || !int.TryParse(myString[4], out m_TotemType))
+                        m_TotemType = 0;
+
+                    // Totem type 0 means the full totem, and any other value means the smaller
+                    // one, matching the last field of the default string.
+                    if (m_TotemType == 0)
+                        Check_Totem_TM2D1_FullChannel();
+                    else
+                        Check_Totem_TM2D1_SmallerScale();
+
+                    SetProgress(1, 100);
+                    FullProgress();
+                    break;
+
+                case 1:
+                    m_ErrorCode = 1001;
+                    m_ErrorMsg = "Open Device Error";
+                    FullProgress();
+                    break;
+
+                default:
+                    m_ErrorCode = 1008;
+                    m_ErrorMsg = "Not support this model";
+                    FullProgress();
+                    break;
+            }
+        }
+
+        public void Check_Totem_TM2D0()
+        {
+            String[] myString = null;
+
+            ResetProgress(1, 14);
+            m_ErrorCode = 0;
+            m_ErrorMsg = "";
+
+            SetProgress(1, 100);
+            switch(CheckModel() > 0 ? 1 : 0)
+            {
+                case 0:
+                    myString = StrValue.Split(new char[] { ';' });
+
+                    if (myString.Length > 0)
+                    {
+                        if (!int.TryParse(myString[0], out m_NbOfFrames))
+                            m_NbOfFrames = 8;
+                        else
+                            m_NbOfFrames = (int)Math.Min((uint)m_NbOfFrames, 32u);
+                    }
+                    if (m_NbOfFrames < 1)
+                        m_NbOfFrames = 1;
+
+                    if (myString.Length <= 1 || !int.TryParse(myString[1], out m_SaveData2Log))
+                        m_SaveData2Log = 0;
+                    if (myString.Length <= 2 || !int.TryParse(myString[2], out m_SaveTestRawdata))
+                        m_SaveTestRawdata = 0;
+                    if (myString.Length <= 3 || !int.TryParse(myString[3], out m_MaskThreshold))
+                        m_MaskThreshold = 0;
+
+                    Check_Totem_TM2D0_FullChannel();
+
+                    SetProgress(1, 100);
+                    FullProgress();
+                    break;
+
+                case 1:
+                    m_ErrorCode = 1001;
+                    m_ErrorMsg = "Open Device Error";
+                    FullProgress();
+                    break;
+
+                default:
+                    m_ErrorCode = 1008;
+                    m_ErrorMsg = "Not support this model";
+                    FullProgress();
+                    break;
+            }
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool ReadTotemScriptFile(FileStream fileStream, ref string errorMsg, ref UInt16[] totemImg)
+        {
+            Module1.ConsoleShow("ShortCheck::ReadTotemScriptFile()");
+
+            XmlDocument xmlDoc = new XmlDocument();
+            // A null resolver keeps the loaded pattern file from fetching external DTDs or
+            // entities.
+            xmlDoc.XmlResolver = null;
+            int nbOfCD = 1;
+            int nbOfCS = 1;
+
+            try
+            {
+                // A stream that cannot be read is reported as "File Not Found" rather than an
+                // exception.
+                if (!fileStream.CanRead)
+                {
+                    errorMsg = "File Not Found";
+                    return false;
+                }
+
+                xmlDoc.Load(fileStream);
+                XmlElement root = xmlDoc.DocumentElement;
+                XmlNode header = root.SelectSingleNode("TotemHeader");
+                // The counts are parsed as UInt16, so each must be between 0 and 65535. Larger
+                // values, negative values or a missing node throw, and that exception's message
+                // comes back through errorMsg.
+                nbOfCS = Convert.ToUInt16(header.SelectSingleNode("NumberOfCS").InnerText);
+                nbOfCD = Convert.ToUInt16(header.SelectSingleNode("NumberOfCD").InnerText);
+                // totemImg is only replaced after the header parses. On an early failure the
+                // caller's array is left as it was.
+                totemImg = new UInt16[nbOfCD * nbOfCS];
+
+                // Each listed cell is set to 1 and every other cell stays 0. Duplicate cells just
+                // set the same flag again.
+                XmlNodeList cells = root.SelectNodes("Totem/Cell");
+                foreach (XmlNode cell in cells)
+                {
+                    int cdIndex = Convert.ToInt32(cell.SelectSingleNode("CD_Index").InnerText);
+                    int csIndex = Convert.ToInt32(cell.SelectSingleNode("CS_Index").InnerText);
+                    // The indexes are not checked against the header counts, so an out-of-range
+                    // cell throws IndexOutOfRange, which is caught and returns false with a partly
+                    // filled image.
+                    totemImg[cdIndex * nbOfCS + csIndex] = 1;
+                }
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                errorMsg = ex.Message;
+                return false;
+            }
+        }
+
+        public void CD_check_DisablePin()
+        {
+        }
+
+        /// <summary>
+        /// This attribute lets cleanup run even when native device code has corrupted process
+        /// state.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    chl();
+                }
+                finally
+                {
+                    // base.Dispose runs in finally, so base resources are released even if local
+                    // cleanup throws.
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                base.Dispose(false);
+            }
+        }
+   }
+}
