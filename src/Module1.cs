@@ -1,173 +1,194 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.Security;
 using System.Threading;
+using System.Windows.Forms;
 
+/// <summary>
+/// The C runtime and system routines the sources call, and the program-wide flags.
+/// </summary>
 internal partial class Module1
 {
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static Boolean ReleaseExitLock()
+	/// <summary>
+	/// Set when the editor closes, so that the main window reloads the program.
+	/// </summary>
+	public static bool g_UpdateConfig;
+
+	/// <summary>
+	/// Set while a batch file runs the program.
+	/// </summary>
+	public static bool p_RunBatchFile;
+
+	internal static void ConsoleShow(string p_Text)
 	{
-		Boolean bl = false;
-		// Monitor.Exit runs only when cch reports true. Otherwise nothing is released and the
-		// method returns false.
-		if (cch())
-		{
-			Monitor.Exit(ccf());
-			bl = true;
-		}
-		return bl;
+		Console.WriteLine(p_Text);
 	}
 
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static Boolean InitializeExitLock()
+	internal static void Sleep(uint p_Milliseconds)
 	{
-		cci();
-		return cch();
-	}
-
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	internal static void RemoveExitLockReference()
-	{
-		// The helper ccg runs only when the count drops exactly to zero.
-		bdf--;
-		if (bdf == 0)
-		{
-			ccg();
-		}
+		Thread.Sleep((int)p_Milliseconds);
 	}
 
 	/// <summary>
-	/// Registers func in an encoded-pointer table of 4-byte entries. Returns 0 on success and -1 if
-	/// func is null, the lock is not obtained or memory runs out.
+	/// Milliseconds on a running clock, as clock() and GetTickCount give them.
 	/// </summary>
-	[SecurityCritical]
-	internal static unsafe int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
+	internal static int clock()
 	{
-		Boolean flag = true;
-		delegate*<void> registered = null;
-		if (func == null)
-		{
-			return -1;
-		}
-		// The table is only touched while the exit lock is held; the finally below releases it on
-		// every path, including the out-of-memory catch.
-		if (ccm() == flag)
-		{
-			try
-			{
-				try
-				{
-					delegate*<void>* begin = (delegate*<void>*)DecodePointer(*__ponexitbegin_e);
-					delegate*<void>* end = (delegate*<void>*)DecodePointer(*__ponexitend_e);
-					// This is a byte distance. Shifting it right by 2 turns it into an entry count
-					// at 4 bytes per entry.
-					int used = (int)((nint)end - (nint)begin);
-					// True once every slot is used: capacity - 1 < used entries.
-					if ((uint)(*__pexit_list_size - 1) < ((uint)used >> 2))
-					{
-						try
-						{
-							// Grows by the current byte size, capped at 2048 bytes, and by the
-							// entry count, capped at 512 entries. With 32 entries: 128 + 128 = 256
-							// bytes, and the capacity becomes 64.
-							uint size = *__pexit_list_size * 4;
-							uint grow = ((size < 2048u) ? size : 2048u);
-							System.IntPtr block = Marshal.ReAllocHGlobal(new System.IntPtr(begin), new System.IntPtr((int)(size + grow)));
-							end = (delegate*<void>*)((nint)block.ToPointer() + used);
-							begin = (delegate*<void>*)block.ToPointer();
-							uint count = *__pexit_list_size;
-							uint extra = ((512u < count) ? 512u : count);
-							*__pexit_list_size = count + extra;
-						}
-						catch (OutOfMemoryException)
-						{
-							// If the doubling fails, a much smaller reallocation is tried before
-							// giving up.
-							System.IntPtr block = Marshal.ReAllocHGlobal(new System.IntPtr(begin), new System.IntPtr((int)(*__pexit_list_size * 4 + 8)));
-							// The old begin is subtracted so that end keeps its offset inside the
-							// moved block.
-							end = (delegate*<void>*)((nint)block.ToPointer() - (nint)begin + (nint)end);
-							begin = (delegate*<void>*)block.ToPointer();
-							*__pexit_list_size += 4;
-						}
-					}
-					*end = func;
-					end++;
-					registered = func;
-					*__ponexitbegin_e = (delegate*<void>*)EncodePointer(begin);
-					*__ponexitend_e = (delegate*<void>*)EncodePointer(end);
-				}
-				catch (OutOfMemoryException)
-				{
-				}
-			}
-			finally
-			{
-				ReleaseExitLock();
-			}
-		}
-		// Success is judged by whether the store was reached, not by the lock outcome.
-		return ((registered == null) ? (-1) : 0);
+		return Environment.TickCount;
 	}
 
-	[SecurityCritical]
-	[DebuggerStepThrough]
-	internal static unsafe int _initatexit_m()
+	internal static uint GetTickCount()
 	{
-		// Starts with 128 bytes and 32 entries at 4 bytes each. begin and end both point to the
-		// same empty table and are stored encoded.
-		Boolean flag = true;
-		int result = 0;
-		if (InitializeExitLock() == flag)
+		return (uint)Environment.TickCount;
+	}
+
+	/// <summary>
+	/// time(NULL): seconds since 1970. The argument is the null pointer the callers pass.
+	/// </summary>
+	internal static long cab(int p_Null)
+	{
+		return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+	}
+
+	internal static unsafe void* malloc(uint p_Size)
+	{
+		return Marshal.AllocHGlobal((int)p_Size).ToPointer();
+	}
+
+	internal static unsafe void free(void* p_Block)
+	{
+		Marshal.FreeHGlobal(new IntPtr(p_Block));
+	}
+
+	/// <summary>
+	/// new byte[p_Size]; cdv releases it.
+	/// </summary>
+	internal static unsafe void* cdw(uint p_Size)
+	{
+		return malloc(p_Size);
+	}
+
+	internal static unsafe void cdv(void* p_Block)
+	{
+		free(p_Block);
+	}
+
+	internal static unsafe void delete(void* p_Block)
+	{
+		free(p_Block);
+	}
+
+	internal static int abs(int p_Value)
+	{
+		return Math.Abs(p_Value);
+	}
+
+	internal static double pow(double p_Base, double p_Exponent)
+	{
+		return Math.Pow(p_Base, p_Exponent);
+	}
+
+	internal static double sqrt(double p_Value)
+	{
+		return Math.Sqrt(p_Value);
+	}
+
+	/// <summary>
+	/// The folder of the program, without a separator at the end.
+	/// </summary>
+	internal static string GetCurrentPath()
+	{
+		return AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+	}
+
+	internal static string AppendCurrentPath(string p_FileName)
+	{
+		return Path.Combine(GetCurrentPath(), p_FileName);
+	}
+
+	/// <summary>
+	/// Reads hex digits, after an optional "0x", up to the first other character, as strtoul
+	/// does: "0x1A" and "1Az" give 26, and text without digits gives 0.
+	/// </summary>
+	internal static uint HexStr0x2Int(string p_Text)
+	{
+		uint value = 0;
+		int i = 0;
+		string text = p_Text.Trim();
+		if (text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+			i = 2;
+		for (; i < text.Length && Uri.IsHexDigit(text[i]); i++)
+			value = (value << 4) + (uint)Convert.ToInt32(text[i].ToString(), 16);
+		return value;
+	}
+
+	internal static bool IsDouble(string p_Text)
+	{
+		double value;
+		return double.TryParse(p_Text, NumberStyles.Float, CultureInfo.CurrentCulture, out value);
+	}
+
+	internal static bool IsDigital(string p_Text)
+	{
+		int value;
+		return int.TryParse(p_Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out value);
+	}
+
+	/// <summary>
+	/// SM_CXSCREEN (0) and SM_CYSCREEN (1): the size of the primary screen.
+	/// </summary>
+	internal static int GetSystemMetrics(int p_Index)
+	{
+		if (p_Index == 0)
+			return Screen.PrimaryScreen.Bounds.Width;
+		if (p_Index == 1)
+			return Screen.PrimaryScreen.Bounds.Height;
+		return 0;
+	}
+
+	/// <summary>
+	/// Program files are kept as saveProgram writes them; the readable copy that Preset opens
+	/// is a copy of the file. Returns false when the file can't be read.
+	/// </summary>
+	internal static bool Decrypt_file(string p_FileName)
+	{
+		try
 		{
-			System.IntPtr hGlobal = Marshal.AllocHGlobal(128);
-			bdc = (delegate*<void>*)EncodePointer(hGlobal.ToPointer());
-			bdd = bdc;
-			bdb = 32u;
-			result = 1;
+			File.Copy(p_FileName, Dec_fileName(p_FileName), true);
+			return true;
 		}
-		return result;
-	}
-
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	internal static unsafe int _initatexit_app_domain()
-	{
-		// Unlike _initatexit_m, this returns 1 even when the lock is not obtained.
-		Boolean flag = true;
-		if (InitializeExitLock() == flag)
+		catch (Exception)
 		{
-			System.IntPtr hGlobal = Marshal.AllocHGlobal(128);
-			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(hGlobal.ToPointer());
-			__onexitend_app_domain = __onexitbegin_app_domain;
-			__exit_list_size_app_domain = 32u;
+			return false;
 		}
-		return 1;
 	}
 
-	[DebuggerStepThrough]
-	internal static System.ModuleHandle GetThisModuleHandle()
+	internal static string Dec_fileName(string p_FileName)
 	{
-		return typeof(f.ThisModule).Module.ModuleHandle;
+		return p_FileName + ".dec";
 	}
 
-	[DebuggerStepThrough]
-	[SecurityCritical]
-	internal static unsafe delegate*<void*> ResolveFunctionPointer(delegate*<void*> methodToken)
+	internal static unsafe int CloseHandle(void* p_Handle)
 	{
-		System.RuntimeMethodHandle methodHandle;
-		System.ModuleHandle moduleHandle = GetThisModuleHandle();
-		// The pointer's value is used as a metadata token of this module, not as an address.
-		methodHandle = moduleHandle.ResolveMethodHandle((int)(void*)methodToken);
-		System.IntPtr functionPointer = methodHandle.GetFunctionPointer();
-		return (delegate*<void*>)functionPointer.ToPointer();
+		throw new NotImplementedException();
+	}
+
+	internal static unsafe int CancelIo(void* p_Handle)
+	{
+		throw new NotImplementedException();
+	}
+
+	internal static unsafe uint WaitForSingleObject(void* p_Handle, uint p_Milliseconds)
+	{
+		throw new NotImplementedException();
+	}
+
+	internal static unsafe byte HidD_FreePreparsedData(uint** p_PreparsedData)
+	{
+		throw new NotImplementedException();
 	}
 }

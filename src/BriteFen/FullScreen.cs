@@ -472,5 +472,10 @@ namespace BriteFen
 				m_PressF2 = m_PressF2 != true;
 
 		}
+
+		public void clearScreen()
+		{
+			throw new NotImplementedException();
+		}
 	}	
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using PCMan;
-using PCCTDebugTool;
-using TestProbeMethods;
 
 namespace BriteFen {
     public partial class PTool_Params : Form {

@@ -29,7 +29,7 @@ namespace BriteFen
         private RichTextBox richTextBox_params;
         private ProgressBar progressBar_params;
         PTool_ItemList PTool_ItemList_wnd;
-        SelsatiaDevice m_SelsatiaDevice;
+        CooltouchDevice m_SelsatiaDevice;
         TestProgram m_TestProgram;
         String m_FileName;
         String m_NewFileName;
@@ -43,7 +43,7 @@ namespace BriteFen
         private bool b_BypassPassword;
         private System.ComponentModel.Container components;
 
-        public PTool_Params(SelsatiaDevice p_SelsatiaDevice, RichTextBox p_richTextBox_params, ProgressBar p_progressBar_params)
+        public PTool_Params(CooltouchDevice p_SelsatiaDevice, RichTextBox p_richTextBox_params, ProgressBar p_progressBar_params)
         {
             richTextBox_params = p_richTextBox_params;
             progressBar_params = p_progressBar_params;
@@ -381,7 +381,7 @@ namespace BriteFen
             if (m_TestProgram != null)
                 m_TestProgram.Dispose();
             m_TestProgram = new TestProgram();
-            m_TestProgram.m_SelsatiaDevice = this.m_SelsatiaDevice;
+            m_TestProgram.m_CooltouchDevice = this.m_SelsatiaDevice;
             m_TestProgram.m_UpdateStatus = false;
             if (Module1.Decrypt_file(m_FileName) == status)
             {
@@ -561,7 +561,7 @@ namespace BriteFen
 
             // A new program starts empty, so UpdateButton below disables the step buttons.
             m_TestProgram = new TestProgram();
-            m_TestProgram.m_SelsatiaDevice = this.m_SelsatiaDevice;
+            m_TestProgram.m_CooltouchDevice = this.m_SelsatiaDevice;
             m_TestProgram.m_UpdateStatus = false;
             listView1.Items.Clear();
 

@@ -14,6 +14,11 @@ using System.Runtime.InteropServices;
 
 namespace testprogram
 {
+    public enum tPState
+    {
+        PSTATE_OFFLINE, PSTATE_BUSY, PSTATE_PAUSED, PSTATE_ERROR, PSTATE_GOODGOLDEN
+    }
+
     public partial class TestProgram : IDisposable
     {        
         public event System.EventHandler EventTPMonitorReset;
@@ -1279,6 +1284,11 @@ namespace testprogram
             return list;
         }
 
+        public int getItemCount()
+        {
+            return m_TestList.Count;
+        }
+
         /// <summary>
         /// Takes the caller's list itself, not a copy. Items in it are not wired to the device or
         /// events, and their positions are not renumbered.
@@ -1341,21 +1351,6 @@ namespace testprogram
             {
                 ResultForm.Close();
             }
-        }
-
-        /// <summary>
-        /// Makes a temporary ANSI copy of s in unmanaged memory, hands it to Module1.AssignString,
-        /// then frees it. AssignString must copy the bytes, because the pointer is invalid once
-        /// FreeHGlobal returns.
-        /// </summary>
-        public unsafe void MarshalString(string s, std.NativeString* os)
-        {
-            sbyte* ptr;
-            IntPtr p = Marshal.StringToHGlobalAnsi(s);
-            ptr = (sbyte*)p.ToPointer();
-            Module1.AssignString(os, ptr);
-            IntPtr p2 = new IntPtr(ptr);
-            Marshal.FreeHGlobal(p2);
         }
 
         /// <summary>
@@ -1928,6 +1923,27 @@ namespace testprogram
             System.Xml.XmlTextWriter xmlwriter = new System.Xml.XmlTextWriter(p_File, null);
             xmlwriter.Formatting = System.Xml.Formatting.Indented;
             document.Save(xmlwriter);
+        }
+
+        public void loadProgram(FileStream p_File)
+        {
+            throw new NotImplementedException();
+        }
+
+        private void WorkerThread()
+        {
+            throw new NotImplementedException();
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        private bool CheckTPExist()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void GetInitRefImage(ref int[] p_globalAllImg, ref int[] p_globalWindowImg, TestItem p_TestItem)
+        {
+            throw new NotImplementedException();
         }
 
         #region Event Handling

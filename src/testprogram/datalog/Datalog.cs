@@ -61,6 +61,18 @@ namespace testprogram.datalog
             }
         }
 
+        /// <summary>
+        /// This method closes the datalog file; Open appends to it again.
+        /// </summary>
+        public void Close()
+        {
+            if (this.m_DlogWriter != null)
+            {
+                this.m_DlogWriter.Close();
+                this.m_DlogWriter = null;
+            }
+        }
+
         public string FileName
         {
             get

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 
 using pelrevan;
 using BriteFen;
-using ct_engine;
-using ct_record;
 
 namespace testprogram.testitem
 {
@@ -46,7 +44,7 @@ namespace testprogram.testitem
             }
         }
 
-        public ConnepelreVan(uint p_SubType, int p_Position, string p_TestName, pelrevan.SelsatiaDevice p_SelsatiaDevice)
+        public ConnepelreVan(uint p_SubType, int p_Position, string p_TestName, pelrevan.CooltouchDevice p_SelsatiaDevice)
             : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
         {
             try
@@ -229,8 +227,8 @@ namespace testprogram.testitem
             // VID and PID exactly.
             if (m_SubType == 0)//---Vnd_VID_PID_Connect
             {
-                MyUsbVID = (ushort)m_SelsatiaDevice.m_Parameters.getMyUsbVid();
-                MyUsbPID = (ushort)m_SelsatiaDevice.m_Parameters.getMyUsbPid();
+                MyUsbVID = (ushort)m_CooltouchDevice.m_Parameters.getMyUsbVid();
+                MyUsbPID = (ushort)m_CooltouchDevice.m_Parameters.getMyUsbPid();
                 // Each line shows the value read from the device, then the expected value in
                 // brackets.
                 text_PID = "PID(H)=" + MyUsbPID.ToString("X4") + " (" + LowLimit.ToString("X4") + ")";
@@ -266,8 +264,8 @@ namespace testprogram.testitem
 
                 // Either the normal PID or the bridge PID under the same VID counts as found, and
                 // the normal PID is searched first.
-                if (m_SelsatiaDevice.m_HidTouch.findDeviceBridge(HighLimit, LowLimit)
-                    || (m_SelsatiaDevice.m_HidTouch.findDeviceBridge(HighLimit, LowLimitCS)))
+                if (m_CooltouchDevice.m_HidTouch.findDeviceBridge(HighLimit, LowLimit)
+                    || (m_CooltouchDevice.m_HidTouch.findDeviceBridge(HighLimit, LowLimitCS)))
                 {
                     m_Result = 100;
                     m_TestState = t_TState.Pass;
@@ -284,11 +282,11 @@ namespace testprogram.testitem
             {
                 // The flag is cleared before it is read, so isRunTest is always false here and the
                 // debug interface is always stopped again after the flash is disabled.
-                m_SelsatiaDevice.DebugInterfaceOpen = false;
+                m_CooltouchDevice.DebugInterfaceOpen = false;
 
-                bool isRunTest = m_SelsatiaDevice.DebugInterfaceOpen;
+                bool isRunTest = m_CooltouchDevice.DebugInterfaceOpen;
 
-                m_SelsatiaDevice.ControllerStartDebugInterface();
+                m_CooltouchDevice.ControllerStartDebugInterface();
 
                 // Gives the debug interface a second to come up before the flash command is sent.
                 Module1.Sleep(1000);
@@ -298,16 +296,16 @@ namespace testprogram.testitem
 
                 if (!isRunTest)
                 {
-                    m_SelsatiaDevice.ControllerStopDebugInterface();
+                    m_CooltouchDevice.ControllerStopDebugInterface();
                 }
 
 
                 SetRichText("Please wait while watchdog counter expires ...", true);
                 MOD_SoftReset();
-                m_SelsatiaDevice.DebugInterfaceOpen = false;
+                m_CooltouchDevice.DebugInterfaceOpen = false;
                 // RebootDevice works as a handshake state: 1 after the soft reset, 2 while
                 // waiting, 22 when the reset is finished, 23 to restart the wait, and 0 when idle.
-                m_SelsatiaDevice.RebootDevice = 1;
+                m_CooltouchDevice.RebootDevice = 1;
 
                 int nCount = 0;
 
@@ -316,8 +314,8 @@ namespace testprogram.testitem
 
                 if (m_Result == 100)
                 {
-                    m_SelsatiaDevice.IsParametersCleaned = false;
-                    m_SelsatiaDevice.RebootDevice = 2;
+                    m_CooltouchDevice.IsParametersCleaned = false;
+                    m_CooltouchDevice.RebootDevice = 2;
 
                     SetRichText("Please wait while device reset ...", true);
 
@@ -325,11 +323,11 @@ namespace testprogram.testitem
                     nCount = 0;
                     // Polls every 2 s and gives up after 31 polls, about one minute; a value of 23
                     // sends the wait back to state 2 without resetting the count.
-                    while (m_SelsatiaDevice.RebootDevice != 22)
+                    while (m_CooltouchDevice.RebootDevice != 22)
                     {
-                        if (m_SelsatiaDevice.RebootDevice == 23)
+                        if (m_CooltouchDevice.RebootDevice == 23)
                         {
-                            m_SelsatiaDevice.RebootDevice = 2;
+                            m_CooltouchDevice.RebootDevice = 2;
                         }
                         Module1.Sleep(2000);
                         nCount++;
@@ -340,8 +338,8 @@ namespace testprogram.testitem
                         }
 
                     }
-                    m_SelsatiaDevice.IsParametersCleaned = false;
-                    if (m_SelsatiaDevice.RebootDevice != 22)
+                    m_CooltouchDevice.IsParametersCleaned = false;
+                    if (m_CooltouchDevice.RebootDevice != 22)
                     {
                         m_Result = 999;
                         m_ErrorCode = 1909;
@@ -361,13 +359,13 @@ namespace testprogram.testitem
                     Module1.ConsoleShow("Reset done !!");
                 }
                 // The handshake is returned to idle whatever the outcome.
-                m_SelsatiaDevice.RebootDevice = 0;
+                m_CooltouchDevice.RebootDevice = 0;
 
                 if (m_Result == 100)
                 {
                     // The security key is checked only after a successful reboot, and only a
                     // return value of 1 passes.
-                    if (m_SelsatiaDevice.Vnd_Check_HashCode() != 1)
+                    if (m_CooltouchDevice.Vnd_Check_HashCode() != 1)
                     {
                         m_Result = 999;
                         m_ErrorCode = 1007;
@@ -412,5 +410,12 @@ namespace testprogram.testitem
             raise_EventStopRun(this, EventArgs.Empty);		// 呼叫主視窗的函式
         }
         //---------------------------------------------------------------------------------------------------
+    }
+
+    /// <summary>
+    /// Window of the device parameters.
+    /// </summary>
+    public class DeviceParameters : Form
+    {
     }
 }

@@ -34,7 +34,7 @@ namespace testprogram.testitem
                 throw;
             }
         }
-        public DeviceInfo(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.SelsatiaDevice p_SelsatiaDevice)
+        public DeviceInfo(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.CooltouchDevice p_SelsatiaDevice)
             : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
         {
             try
@@ -236,12 +236,12 @@ namespace testprogram.testitem
             ushort u16Config_Save = u16Config;
 
 
-            if ((m_SelsatiaDevice.ProtocolVersion == 2))
+            if ((m_CooltouchDevice.ProtocolVersion == 2))
             {
                 try
                 {
                     SetRichText("Reading Configuration ...", true);
-                    if (m_SelsatiaDevice.ControllerGetParams() == true)
+                    if (m_CooltouchDevice.ControllerGetParams() == true)
                     {
                         u16Config = MOD_GetUInt16(5);
                         m_Result = 100;
@@ -263,7 +263,7 @@ namespace testprogram.testitem
                         u16Config &= 0xFFDF;
                         MOD_SetUInt16(5, u16Config);
                         
-                        if (!m_SelsatiaDevice.ControllerSendParams())
+                        if (!m_CooltouchDevice.ControllerSendParams())
                         {
                             m_ErrorCode = 1608;
                             m_ErrorMsg = "Writing Configuration Error";
@@ -278,7 +278,7 @@ namespace testprogram.testitem
                     {
                         u16Config_New = 0;
                         SetRichText("Reading Configuration ...", true);
-                        if (m_SelsatiaDevice.ControllerGetParams() == false)
+                        if (m_CooltouchDevice.ControllerGetParams() == false)
                         {
                             m_ErrorCode = 1607;
                             m_ErrorMsg  = "Reading Configuration Error";
@@ -308,7 +308,7 @@ namespace testprogram.testitem
                         SetRichText("Writing Configuration ...", true);
                         MOD_SetUInt16(5, u16Config_Save);
                         
-                        if (!m_SelsatiaDevice.ControllerSendParams())
+                        if (!m_CooltouchDevice.ControllerSendParams())
                         {
                             m_ErrorCode = 1608;
                             m_ErrorMsg = "Writing Configuration Error";
@@ -344,7 +344,7 @@ namespace testprogram.testitem
 
             Module1.ConsoleShow("DeviceInfo::Check_Vendor_Code");
 
-            if (m_SelsatiaDevice.IsVendorCodeValid() == 1)
+            if (m_CooltouchDevice.IsVendorCodeValid() == 1)
             {
                 m_Result = 100;
             }
@@ -368,9 +368,9 @@ namespace testprogram.testitem
             Module1.ConsoleShow("DeviceInfo::getFWID()");
                        
             FWID = "";
-            if(m_SelsatiaDevice.firmwareId == 0)
+            if(m_CooltouchDevice.firmwareId == 0)
                 return FWID;
-            get = m_SelsatiaDevice.firmwareId.ToString("X8");
+            get = m_CooltouchDevice.firmwareId.ToString("X8");
             ushort b4;
             b4 = (ushort)get[4].CompareTo('0');
             // Hex digit 4 picks the prefix: 1 gives T, 2 gives S, and anything else gives X.
@@ -387,11 +387,26 @@ namespace testprogram.testitem
             FWID = FWID + "." + get[2];
             FWID = FWID + get[3];
             uint FW_ver;
-            FW_ver = (m_SelsatiaDevice.firmwareId) & (0xFFF);//keep the revision number only
+            FW_ver = (m_CooltouchDevice.firmwareId) & (0xFFF);//keep the revision number only
             FWID = FWID + " (r" + FW_ver + ")";
 
             return FWID;
         }
 
+
+        public Int32 Check_FWID(UInt32 p_SubType)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 Get_HWSN(UInt32 p_SubType)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 Check_RefImg()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

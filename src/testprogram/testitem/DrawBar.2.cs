@@ -162,7 +162,7 @@ namespace testprogram.testitem
                 }
                 // If the read fails, the frame is skipped and m_prevTouches is left unchanged, so
                 // the next line segment joins from the last good frame.
-                if (!m_SelsatiaDevice.ControllerGetTouches(this.m_Touches))
+                if (!m_CooltouchDevice.ControllerGetTouches(this.m_Touches))
                 {
                     return;
                 }
@@ -193,7 +193,7 @@ namespace testprogram.testitem
                         // when mirrored. The same mirroring has to be used for the previous points
                         // further down, otherwise the segments would join mirrored and unmirrored
                         // positions.
-                        if (this.m_SelsatiaDevice.m_FullScreen.m_PressF1 == true)
+                        if (this.m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                         {
                             this.ximage = this.touchWindowWidth - (int)((double)this.m_Touches.touches[idx].x * (Single)this.touchWindowWidth);
                         }
@@ -201,7 +201,7 @@ namespace testprogram.testitem
                         {
                             this.ximage = (int)((double)this.m_Touches.touches[idx].x * (Single)this.touchWindowWidth);
                         }
-                        if (this.m_SelsatiaDevice.m_FullScreen.m_PressF2 == true)
+                        if (this.m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                         {
                             this.yimage = this.touchWindowHeight - (int)((double)this.m_Touches.touches[idx].y * (Single)this.touchWindowHeight);
                         }
@@ -274,7 +274,7 @@ namespace testprogram.testitem
 
                         // The form or its graphics may already be gone after a dialog or after
                         // closing; drawing would then throw.
-                        if (this.m_SelsatiaDevice.m_FullScreen.IsDisposed || (trackedTouchesGfx == null))
+                        if (this.m_CooltouchDevice.m_FullScreen.IsDisposed || (trackedTouchesGfx == null))
                         {
                             return;
                         }
@@ -307,7 +307,7 @@ namespace testprogram.testitem
                             {
                                 if ((this.m_prevTouches.touches[i].ID == this.m_Touches.touches[idx].ID) && (this.m_prevTouches.touches[i].tipsw == true))
                                 {
-                                    if (this.m_SelsatiaDevice.m_FullScreen.m_PressF1 == true)
+                                    if (this.m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                                     {
                                         this.m_PrevXForDirectionCheck[i] = this.touchWindowWidth - (int)((double)this.m_prevTouches.touches[i].x * (Single)this.touchWindowWidth);
 
@@ -317,7 +317,7 @@ namespace testprogram.testitem
                                         this.m_PrevXForDirectionCheck[i] = (int)((double)this.m_prevTouches.touches[i].x * (Single)this.touchWindowWidth);
 
                                     }
-                                    if (this.m_SelsatiaDevice.m_FullScreen.m_PressF2 == true)
+                                    if (this.m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                                     {
                                         this.m_PrevYForDirectionCheck[i] = this.touchWindowHeight - (int)((double)this.m_prevTouches.touches[i].y * (Single)this.touchWindowHeight);
 
@@ -417,7 +417,7 @@ namespace testprogram.testitem
                                         this.m_pointcount = this.m_pointcount + 1;
                                     }
 
-                                    if (this.m_SelsatiaDevice.m_FullScreen.IsDisposed || (this.trackedTouchesGfx == null))
+                                    if (this.m_CooltouchDevice.m_FullScreen.IsDisposed || (this.trackedTouchesGfx == null))
                                     {
                                         return;
                                     }

@@ -120,7 +120,7 @@ namespace testprogram.testitem
 
             // If no touch report is read in this pass, the method returns before the lift and
             // completion checks, and m_prevTouches keeps the older frame.
-            if (!m_SelsatiaDevice.ControllerGetTouches(m_Touches))
+            if (!m_CooltouchDevice.ControllerGetTouches(m_Touches))
             {
                 return;
             }
@@ -192,11 +192,11 @@ namespace testprogram.testitem
                     // The F1 and F2 flags mirror the x and y axes. The stored previous point is
                     // mirrored the same way below, so both ends of a segment use one frame of
                     // reference.
-                    if (m_SelsatiaDevice.m_FullScreen.m_PressF1 == true)
+                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                         ximage = touchWindowWidth - (int)((double)m_Touches.touches[idx].x * (float)touchWindowWidth);
                     else
                         ximage = (int)((double)m_Touches.touches[idx].x * (float)touchWindowWidth);
-                    if (m_SelsatiaDevice.m_FullScreen.m_PressF2 == true)
+                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                         yimage = touchWindowHeight - (int)((double)m_Touches.touches[idx].y * (float)touchWindowHeight);
                     else
                         yimage = (int)((double)m_Touches.touches[idx].y * (float)touchWindowHeight);
@@ -240,7 +240,7 @@ namespace testprogram.testitem
 
                     // The screen can be closed while polling continues. Drawing on a disposed
                     // surface is avoided by leaving at once.
-                    if (m_SelsatiaDevice.m_FullScreen.IsDisposed == true || null == trackedTouchesGfx)
+                    if (m_CooltouchDevice.m_FullScreen.IsDisposed == true || null == trackedTouchesGfx)
                         return;
                     if (zimage == 0)
                     {
@@ -272,11 +272,11 @@ namespace testprogram.testitem
                                 float PW;
                                 prev_xx = 0;
                                 prev_yy = 0;
-                                if (m_SelsatiaDevice.m_FullScreen.m_PressF1 == true)
+                                if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                                     prev_xx = touchWindowWidth - (int)((double)(m_prevTouches.touches[i].x) * (float)touchWindowWidth);
                                 else
                                     prev_xx = (int)((double)(m_prevTouches.touches[i].x) * (float)touchWindowWidth);
-                                if (m_SelsatiaDevice.m_FullScreen.m_PressF2 == true)
+                                if (m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                                     prev_yy = touchWindowHeight - (int)((double)(m_prevTouches.touches[i].y) * (float)touchWindowHeight);
                                 else
                                     prev_yy = (int)((double)(m_prevTouches.touches[i].y) * (float)touchWindowHeight);
@@ -366,7 +366,7 @@ namespace testprogram.testitem
                                             new PointF(p3.X,p3.Y),
                                             new PointF(p4.X,p4.Y)
                                         };
-                                if (m_SelsatiaDevice.m_FullScreen.IsDisposed == true || null == trackedTouchesGfx)
+                                if (m_CooltouchDevice.m_FullScreen.IsDisposed == true || null == trackedTouchesGfx)
                                     return;
                                 // This forces the next passes into single-pixel dots (zimage 0)
                                 // once any segment has been drawn.

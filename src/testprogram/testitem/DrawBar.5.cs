@@ -105,7 +105,7 @@ namespace testprogram.testitem
                 }
             }// count down timer
 
-            if (m_SelsatiaDevice.ControllerGetTouches(m_Touches))
+            if (m_CooltouchDevice.ControllerGetTouches(m_Touches))
             {
                 if (m_Touches.nTotal == 0)
                 {
@@ -149,11 +149,11 @@ namespace testprogram.testitem
                         // F1 and F2 mirror the x and y axes, so the drawing matches a flipped
                         // screen; the previous point is mirrored the same way below so both ends
                         // of a segment share one frame.
-                        if (m_SelsatiaDevice.m_FullScreen.m_PressF1 == true)
+                        if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                             ximage = touchWindowWidth - (int)(m_Touches.touches[idx].x * (double)touchWindowWidth);
                         else
                             ximage = (int)(m_Touches.touches[idx].x * (double)touchWindowWidth);
-                        if (m_SelsatiaDevice.m_FullScreen.m_PressF2 == true)
+                        if (m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                             yimage = touchWindowHeight - (int)(m_Touches.touches[idx].y * (double)touchWindowHeight);
                         else
                             yimage = (int)(m_Touches.touches[idx].y * (double)touchWindowHeight);
@@ -185,7 +185,7 @@ namespace testprogram.testitem
 
                         // The screen may be closed while a poll is running; painting on a disposed
                         // surface would throw.
-                        if (m_SelsatiaDevice.m_FullScreen.IsDisposed || trackedTouchesGfx == null)
+                        if (m_CooltouchDevice.m_FullScreen.IsDisposed || trackedTouchesGfx == null)
                             return;
 
                         if (zimage == 0)
@@ -221,11 +221,11 @@ namespace testprogram.testitem
                                     m_prevTouches.touches[k].tipsw == true)
                                 {
                                     int ux = 0, uy = 0;
-                                    if (m_SelsatiaDevice.m_FullScreen.m_PressF1 == true)
+                                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                                         ux = touchWindowWidth - (int)(m_prevTouches.touches[k].x * (double)touchWindowWidth);
                                     else
                                         ux = (int)(m_prevTouches.touches[k].x * (double)touchWindowWidth);
-                                    if (m_SelsatiaDevice.m_FullScreen.m_PressF2 == true)
+                                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                                         uy = touchWindowHeight - (int)(m_prevTouches.touches[k].y * (double)touchWindowHeight);
                                     else
                                         uy = (int)(m_prevTouches.touches[k].y * (double)touchWindowHeight);
@@ -296,7 +296,7 @@ namespace testprogram.testitem
                                     }
 
 
-                                    if (m_SelsatiaDevice.m_FullScreen.IsDisposed || trackedTouchesGfx == null)
+                                    if (m_CooltouchDevice.m_FullScreen.IsDisposed || trackedTouchesGfx == null)
                                         return;
                                     // From here on segments are drawn 1 px wide without
                                     // anti-aliasing, and the thickness is reset for the following

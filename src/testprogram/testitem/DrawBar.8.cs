@@ -3,22 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.InteropServices;
 namespace testprogram.testitem {
-    public class DrawBar : TestItem {
-
-        public int m_FingerCount;
-        public int m_PathWidth;
-        public bool m_CrossPass;
-
-        public int m_TestType;
-
-        public int realcount;
-        public bool m_flagRetry = false;
-        public bool m_flagNext = false;
-
-        public bool m_flagDrawCancel = false;
-
-
-        public Panel BarTouches { get; set; }
+    public partial class DrawBar : TestItem {
 
         public unsafe  void ten_touches_check(Panel BarTouches) {
             Module1.ConsoleShow("DrawBar::ten_touches_check()");
@@ -84,7 +69,7 @@ namespace testprogram.testitem {
           
             // The method returns early when no touches are read or the count is zero, so
             // realcount, the continuity counter and m_prevTouches keep their previous values.
-            if (!m_SelsatiaDevice.ControllerGetTouches(m_Touches)) return;
+            if (!m_CooltouchDevice.ControllerGetTouches(m_Touches)) return;
             if (m_Touches.nTotal == 0) return;
             // Draws every valid slot up to nMax, not just nTotal. Slot IDs outside 1..60 are
             // treated as empty.
@@ -101,7 +86,7 @@ namespace testprogram.testitem {
                 {
                     zimage = PaintThickness;
                 }
-                if (m_SelsatiaDevice.m_FullScreen.m_PressF1 == true ) {
+                if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true ) {
              
                     // With F1 pressed the X axis is mirrored. x is a 0..1 fraction, so 0.25 on an
                     // 800-wide window gives 600 instead of 200.
@@ -111,7 +96,7 @@ namespace testprogram.testitem {
                 {
                     ximage = (int) (m_Touches.touches[idx].x * (float)touchWindowWidth);
                 }
-                if (m_SelsatiaDevice.m_FullScreen.m_PressF2 == true)
+                if (m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                 {
                     // F2 mirrors the Y axis the same way.
                     yimage = touchWindowHeight -  (int)((float)m_Touches.touches[idx].y* (float)touchWindowHeight);
@@ -124,7 +109,7 @@ namespace testprogram.testitem {
                 // The coordinates are computed before this check, but only touching contacts are
                 // painted.
                 if (m_Touches.touches[idx].tipsw == false) continue;
-                if (m_SelsatiaDevice.m_FullScreen.IsDisposed || trackedTouchesGfx==null) 
+                if (m_CooltouchDevice.m_FullScreen.IsDisposed || trackedTouchesGfx==null) 
                     return;
 
                 if (zimage == 0)
@@ -617,36 +602,5 @@ namespace testprogram.testitem {
                 base.Dispose(false);
             }
         }
-        public int idx;
-        public int radius;
-        public int ximage;
-        public int yimage;
-        public int zimage;
-
-         public Int32 m_NbOfFingerTest;
-        public Int32 m_tempCountDownTime;
-        public Int32 m_TestTime;
-         public long m_IniTime ;
-        public Int32 m_TenFingerCountinuousCount;
-        public Int32 m_CountinuousCount;
-
-        public Int64 m_PreTimeStamp;   
-
-        public Int32 m_CountdownAndShowFail;
-
-        /// <summary>
-        /// Both containers are reused every frame. m_Touches is refilled by ControllerGetTouches
-        /// and then copied into m_prevTouches.
-        /// </summary>
-        public pelrevan.TouchesContainer m_Touches=new pelrevan.TouchesContainer();
-        public pelrevan.TouchesContainer m_prevTouches = new pelrevan.TouchesContainer();
-        public unsafe  UInt32 m_MaxResolutionWidth;
-        public unsafe UInt32 m_MaxResolutionHeight;
-        public Int32 touchWindowWidth;
-        public Int32 touchWindowHeight;
-        public IntPtr m_WindowHandle;
-        public unsafe Int32 PaintThickness;
-        public Graphics trackedTouchesGfx;
-        public Brush[] myColors;
     }
 }

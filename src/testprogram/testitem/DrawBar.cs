@@ -242,6 +242,14 @@ namespace testprogram.testitem
             }
         }
 
+        /// <summary>
+        /// y of the line y = k * x + b at x.
+        /// </summary>
+        public double get_y_value_in_equation(double k, double b, int x)
+        {
+            return k * x + b;
+        }
+
         public Panel BarTouches
         {
             set
@@ -455,8 +463,12 @@ namespace testprogram.testitem
         public int m_MaxFingerSupport;
         public pelrevan.PensContainer      m_Pens;
         public pelrevan.PensContainer      m_prevPens;
-        public pelrevan.TouchesContainer   m_Touches;
-        public pelrevan.TouchesContainer   m_prevTouches;
+        /// <summary>
+        /// Both containers are reused every frame. m_Touches is refilled by ControllerGetTouches
+        /// and then copied into m_prevTouches.
+        /// </summary>
+        public pelrevan.TouchesContainer   m_Touches = new pelrevan.TouchesContainer();
+        public pelrevan.TouchesContainer   m_prevTouches = new pelrevan.TouchesContainer();
 
         public void update_touches_tab(Panel BarTouches)
         {

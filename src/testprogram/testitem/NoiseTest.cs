@@ -44,7 +44,7 @@ namespace testprogram.testitem
                 throw;
             }
         }
-        public NoiseTest(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.SelsatiaDevice p_SelsatiaDevice)
+        public NoiseTest(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.CooltouchDevice p_SelsatiaDevice)
             : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
         {
             try
@@ -209,7 +209,7 @@ namespace testprogram.testitem
             int col_total;
             col_total = 127;
             // Protocol version 2 also yields 127, so every path allocates the same size.
-            if (m_SelsatiaDevice.ProtocolVersion == 2)
+            if (m_CooltouchDevice.ProtocolVersion == 2)
                 col_total = 127;
             m_CS_Golden_Min = null;
             m_CS_Golden_Min = new UInt16[col_total + 1];
@@ -266,5 +266,10 @@ namespace testprogram.testitem
             }
         }
 
+
+        public bool NoiseGolden()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

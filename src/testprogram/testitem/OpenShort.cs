@@ -476,5 +476,10 @@ namespace testprogram.testitem
                 base.Dispose(false);
             }
         }
+
+        public bool OpenShortGolden()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

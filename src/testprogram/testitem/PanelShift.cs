@@ -100,7 +100,7 @@ namespace testprogram.testitem
         /// <summary>
         /// Constructor
         /// </summary>
-        public PanelShift(UInt32 p_SubType, Int32 p_Position, string p_TestName, SelsatiaDevice p_SelsatiaDevice, IntPtr p_WindowHandle)
+        public PanelShift(UInt32 p_SubType, Int32 p_Position, string p_TestName, CooltouchDevice p_SelsatiaDevice, IntPtr p_WindowHandle)
             : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
         {
 
@@ -119,7 +119,7 @@ namespace testprogram.testitem
         /// <summary>
         /// Constructor
         /// </summary>
-        public PanelShift(UInt32 p_SubType, Int32 p_Position, string p_TestName, SelsatiaDevice p_SelsatiaDevice)
+        public PanelShift(UInt32 p_SubType, Int32 p_Position, string p_TestName, CooltouchDevice p_SelsatiaDevice)
             : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
         {
 
@@ -283,11 +283,11 @@ namespace testprogram.testitem
             {
                 // Succeed
                 // Start debug interface
-                m_SelsatiaDevice.DebugInterfaceOpen = false;   // Force debug interface start mode
+                m_CooltouchDevice.DebugInterfaceOpen = false;   // Force debug interface start mode
                 // The flag is cleared on the line above, so this always reads false and the debug
                 // interface is always stopped at the end.
-                Boolean PrevDebugInterfaceOpen = m_SelsatiaDevice.DebugInterfaceOpen;
-                m_SelsatiaDevice.ControllerStartDebugInterface();                 // Start debug interface mode
+                Boolean PrevDebugInterfaceOpen = m_CooltouchDevice.DebugInterfaceOpen;
+                m_CooltouchDevice.ControllerStartDebugInterface();                 // Start debug interface mode
 
                 raise_EventStartRun(this, EventArgs.Empty);
 
@@ -317,7 +317,7 @@ namespace testprogram.testitem
 
                 // Stop debug interface
                 if (PrevDebugInterfaceOpen == false)
-                    m_SelsatiaDevice.ControllerStopDebugInterface();
+                    m_CooltouchDevice.ControllerStopDebugInterface();
 
                 this.FullProgress();
 
@@ -470,7 +470,7 @@ namespace testprogram.testitem
                 if (p_SpotIndex != 0) Module1.Sleep(1500);
                 // The handler is attached only for the duration of this spot's loop and is removed
                 // below, so touches are collected for one spot at a time.
-                m_SelsatiaDevice.m_HidTouch.EventNewData += new EventHandler(CatchTouch);
+                m_CooltouchDevice.m_HidTouch.EventNewData += new EventHandler(CatchTouch);
                 EndTime = Module1.clock() + (Int32)m_PrepareTime*1000;
                 // The timeout applies only after the first spot. The first spot waits until enough
                 // touches arrive or the test is cancelled.
@@ -491,7 +491,7 @@ namespace testprogram.testitem
                     Application.DoEvents();
                 }
 
-                m_SelsatiaDevice.m_HidTouch.EventNewData -= new EventHandler(CatchTouch);
+                m_CooltouchDevice.m_HidTouch.EventNewData -= new EventHandler(CatchTouch);
             }
 
         }
@@ -793,6 +793,21 @@ namespace testprogram.testitem
                 this.m_WindowHandle = value;
             }
         }
+
+        public Int32 MeasureSpot()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 InverseEdge()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CatchTouch(object Sender, EventArgs e)
+        {
+            throw new NotImplementedException();
+        }
     }
 
     /// <summary>
@@ -847,7 +862,7 @@ namespace testprogram.testitem
         /// <summary>
         /// Constructor
         /// </summary>
-        public BarCodeInfo(UInt32 p_SubType, Int32 p_Position, string p_TestName, SelsatiaDevice p_SelsatiaDevice)
+        public BarCodeInfo(UInt32 p_SubType, Int32 p_Position, string p_TestName, CooltouchDevice p_SelsatiaDevice)
             : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
         {
 

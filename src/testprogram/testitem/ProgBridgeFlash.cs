@@ -10,7 +10,7 @@ namespace testprogram.testitem {
         /// <summary>
         /// Does the Flash programming
         /// </summary>
-        public abstract void DoProgram();
+        public abstract Int32 DoProgram();
         /// <summary>
         /// Returns whether file to be programmed is same as what's already on the flash
         /// </summary>
@@ -23,7 +23,7 @@ namespace testprogram.testitem {
         /// recognised, and 3 for any other controller. For U controllers, firmwareId &gt;&gt; 16 is
         /// the build number and firmwareId &amp; 0xFFF is the revision.
         /// </summary>
-        public static int CheckIfFlashIs2M(pelrevan.SelsatiaDevice SelsatiaDevice)
+        public static int CheckIfFlashIs2M(pelrevan.CooltouchDevice SelsatiaDevice)
         {
             int retVal;
 
@@ -148,7 +148,7 @@ namespace testprogram.testitem {
                 throw;
             }
         }
-        public ProgBridgeFlash(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.SelsatiaDevice p_SelsatiaDevice)
+        public ProgBridgeFlash(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.CooltouchDevice p_SelsatiaDevice)
             : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
         {
             try
@@ -266,9 +266,9 @@ namespace testprogram.testitem {
                 case 0:
                     // Forcing the flag false before copying it means flag is always false. As a
                     // result, the debug interface is always stopped after the run.
-                    m_SelsatiaDevice.DebugInterfaceOpen = false;
-                    Boolean flag = m_SelsatiaDevice.DebugInterfaceOpen;
-                    m_SelsatiaDevice.ControllerStartDebugInterface();
+                    m_CooltouchDevice.DebugInterfaceOpen = false;
+                    Boolean flag = m_CooltouchDevice.DebugInterfaceOpen;
+                    m_CooltouchDevice.ControllerStartDebugInterface();
                     raise_EventStartRun(this, EventArgs.Empty);
                     Module1.Sleep(200);
 
@@ -304,7 +304,7 @@ namespace testprogram.testitem {
                     m_Result    = 0;
                     
                     if (!flag)
-                        m_SelsatiaDevice.ControllerStopDebugInterface();
+                        m_CooltouchDevice.ControllerStopDebugInterface();
 
                     FullProgress();
                     raise_EventStopRun(this, EventArgs.Empty);
@@ -330,8 +330,8 @@ namespace testprogram.testitem {
 
             result = -1;
             
-            wudfDevice = m_SelsatiaDevice.m_HidTouch;
-            result = m_SelsatiaDevice.m_Flash.WriteFlashBridge(wudfDevice, cmd[3], cmd[9], fileLen);                      
+            wudfDevice = m_CooltouchDevice.m_HidTouch;
+            result = m_CooltouchDevice.m_Flash.WriteFlashBridge(wudfDevice, cmd[3], cmd[9], fileLen);                      
            
             return result;
         }
@@ -351,5 +351,25 @@ namespace testprogram.testitem {
             set { m_Result = value; }
         } 
   
+
+        public Int32 UpdateBridgeFW()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 CompareBridgeFW()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 GetBridgeFWVersion()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 GetBridgeFWCRC()
+        {
+            throw new NotImplementedException();
+        }
     }//class
 }

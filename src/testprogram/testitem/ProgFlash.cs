@@ -425,6 +425,36 @@ namespace testprogram.testitem
 		}
 
 
+		public int Errorcode
+		{
+			get
+			{
+				return (int)m_ErrorCode;
+			}
+
+			set
+			{
+				m_ErrorCode = (uint)value;
+			}
+
+		}
+
+
+		public string ErrorMsg
+		{
+			get
+			{
+				return m_ErrorMsg;
+			}
+
+			set
+			{
+				m_ErrorMsg = value;
+			}
+
+		}
+
+
 		public double Result
 		{
 			get
@@ -474,5 +504,25 @@ namespace testprogram.testitem
 
 		}
 
+
+		public Int32 UpdateFirmware()
+		{
+			throw new NotImplementedException();
+		}
+
+		public Int32 CompareFirmware()
+		{
+			throw new NotImplementedException();
+		}
+
+		public Int32 UpdateWIF()
+		{
+			throw new NotImplementedException();
+		}
+
+		public Int32 CompareWIF()
+		{
+			throw new NotImplementedException();
+		}
 	}
 }

@@ -35,7 +35,7 @@ namespace testprogram.testitem
                 throw;
             }
         }
-        public SelfTest(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.SelsatiaDevice p_SelsatiaDevice)
+        public SelfTest(UInt32 p_SubType, Int32 p_Position, String p_TestName, pelrevan.CooltouchDevice p_SelsatiaDevice)
             : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
         {
             try
@@ -175,5 +175,15 @@ namespace testprogram.testitem
             FullProgress();
         }
 
+
+        public Int32 Test_UART_Connection()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 Test_Bridge_Connection()
+        {
+            throw new NotImplementedException();
+        }
     }//class
 }

@@ -277,5 +277,15 @@ namespace testprogram.testitem
                 base.Dispose(false);
             }
         }
+
+        public int UpdateConfig(bool UpdateAll, bool p_ToFlash)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int CompareConfig(bool p_CompareAll)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

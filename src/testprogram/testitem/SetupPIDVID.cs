@@ -3,9 +3,6 @@ using System.Windows.Forms;
 
 using pelrevan;
 using BriteFen;
-using ct_engine;
-using ct_record;
-using ct_modbus;
 
 namespace testprogram.testitem
 {
@@ -45,7 +42,7 @@ namespace testprogram.testitem
             }
         }
 
-        public SetupPIDVID(uint p_SubType, int p_Position, string p_TestName, pelrevan.SelsatiaDevice p_SelsatiaDevice)
+        public SetupPIDVID(uint p_SubType, int p_Position, string p_TestName, pelrevan.CooltouchDevice p_SelsatiaDevice)
             : base(p_SubType, p_Position, p_TestName, p_SelsatiaDevice)
         {
             try
@@ -194,9 +191,9 @@ namespace testprogram.testitem
 
             // The flag is cleared before it is read, so isRunTest is always false and the debug
             // interface opened here is always stopped again at the end.
-            m_SelsatiaDevice.DebugInterfaceOpen = false;
-            bool isRunTest = m_SelsatiaDevice.DebugInterfaceOpen;
-            m_SelsatiaDevice.ControllerStartDebugInterface();
+            m_CooltouchDevice.DebugInterfaceOpen = false;
+            bool isRunTest = m_CooltouchDevice.DebugInterfaceOpen;
+            m_CooltouchDevice.ControllerStartDebugInterface();
 
             raise_EventStartRun(this, EventArgs.Empty);		// 呼叫主視窗的函式
             // Short pause after the interface starts before flash is accessed.
@@ -230,7 +227,7 @@ namespace testprogram.testitem
             // told the step has finished only after the device is released.
             if (!isRunTest)
             {
-                m_SelsatiaDevice.ControllerStopDebugInterface();
+                m_CooltouchDevice.ControllerStopDebugInterface();
             }
 
             FullProgress();
@@ -238,5 +235,15 @@ namespace testprogram.testitem
             raise_EventStopRun(this, EventArgs.Empty);		// 呼叫主視窗的函式
         }
         //---------------------------------------------------------------------------------------------------
+
+        public Int32 UpdatePidVid()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 ComparePidVid()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

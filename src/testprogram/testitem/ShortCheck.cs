@@ -8,13 +8,9 @@ using System.Xml.Serialization;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 
-using CoolTouchSNR;
 using BriteFen;
 using System.IO;
 
-using testprogram.tcommon;
-using testprogram.ldmodel;
-using testprogram.cstest;
 
 namespace testprogram.testitem
 {
@@ -915,6 +911,76 @@ namespace testprogram.testitem
             {
                 base.Dispose(false);
             }
+        }
+
+        public void CS_check_wh_HW()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CS_check_wo_HW()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CS_check_wh_HW_AverageWindow()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CD_check_4points()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Check_Totem_Slash()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CS_CD_check_CrossShort()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CD_check_DisablePinMerge()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CS_check_Ratio()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Check_Totem_TM2D1_FullChannel()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Check_Totem_TM2D1_SmallerScale()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Check_Totem_TM2D0_FullChannel()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void StartCalibration()
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool ShortCheckStd_Parameters_FwVersion_Before_2000(bool DebugValue, int FlashSize)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool ShortCheckStd_Parameters_FwVersion_After_2000(bool DebugValue, int FlashSize)
+        {
+            throw new NotImplementedException();
         }
    }
 }

@@ -1,4 +1,3 @@
-using testprogram.cool_touch;
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
@@ -26,7 +25,7 @@ namespace testprogram.testitem
         //*****************************************************
         // Constructor
         //*****************************************************
-        public TouchPanel(cool_touch.TestItem p_TestItem)
+        public TouchPanel(TestItem p_TestItem)
             : base(p_TestItem)
         {
             // If setup throws, the base is disposed before the exception is rethrown, so a
@@ -42,7 +41,7 @@ namespace testprogram.testitem
             }
         }
         // Constructor
-        public TouchPanel(uint p_SubType, cool_touch.TestItem p_TestItem)
+        public TouchPanel(uint p_SubType, TestItem p_TestItem)
             : base(p_SubType, p_TestItem)
         {
             try
@@ -1113,6 +1112,41 @@ namespace testprogram.testitem
                 base.Dispose(false);
             }
             return;
+        }
+
+        public Int32 GetXYData()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 SaveRawData()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 LocalMinCheck()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 UseGlobalReferenceImage()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 Ctrl_AutoCal(Int32 p_Mode)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 Ctrl_DxDy(Int16 p_DX, Int16 p_DY)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Int32 SetPOPMaskCommand(UsbHid.usbHidCommunication hHidComm, String p_ControllerType, FLASH_REQ_POPMASK_GROUP p_Group)
+        {
+            throw new NotImplementedException();
         }
     }
 

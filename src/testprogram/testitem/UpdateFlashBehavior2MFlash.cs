@@ -228,6 +228,8 @@ namespace testprogram.testitem
 			return _Status;
 		}
 
+		public override int DoProgram() { return ProgramFlash(); }
+
 		public int ProgramFlash()
 		{
 			(m_ProgFlash).SetRichText("Programming ...", true);

@@ -1,0 +1,458 @@
+global using unsafe coordinate_head = testprogram.testitem.coordinate*;
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using pelrevan;
+
+namespace testprogram.testitem
+{
+    /// <summary>
+    /// Verdict of an item. The items name the same two values in five spellings; Fail is the
+    /// zero value, so an item that never reaches a verdict counts as failed.
+    /// </summary>
+    public enum t_TState
+    {
+        Fail = 0, e_Failed = 0, enFail = 0, STATE_FAIL = 0, fail = 0,
+        Pass = 1, e_Passed = 1, enPass = 1, STATE_PASS = 1, pass = 1
+    }
+
+    public enum OpenShortTestType
+    {
+        OpenShort = 0, OpenShort_Std = 1,
+        OpenShort_Adv = 10, OpenShort_Adv_Std = 11,
+        OpenShort_Cell = 20, OpenShort_Cell_Std = 21,
+        OpenShort_Line2Line = 30, OpenShort_Dot2Dot = 31, OpenShort_DoubleDrive = 32, OpenShort_DoubleDriveMultiple = 33
+    }
+
+    public enum SetupConfigTestType
+    {
+        SetupConfig_XMLS_Prog_Flash = 0, SetupConfig_XMLS_Compare_Flash = 1, SetupConfig_Enable_HID = 2, SetupConfig_XMLS_Prog_RAM = 6
+    }
+
+    public enum TestErrorCode
+    {
+        Code_1001 = 1001, Code_1008 = 1008
+    }
+
+    public enum ERROR_CODES
+    {
+        ERR_NONE = 0, ERR_CODE_DEVICE_OPEN_FAILED = 1001, ERR_DEVICE_NOT_SUPPORT = 1008, ERR_USER_CANCEL_ACTION = 1100,
+        ERR_NOISE_OVER_RANGE = 1200, ERR_FLASH_ENTER_PARAMETER_MODE = 1300, ERR_SET_MASK = 1301, ERR_REMOVE_MASK = 1302,
+        ERR_SPECIAL = 1400
+    }
+
+    /// <summary>
+    /// Word index of the configuration ID in the parameter block.
+    /// </summary>
+    public enum XMLS
+    {
+        E_ROM_XMLS_NUM = 6
+    }
+
+    public enum FLASH_REQ_POPMASK_GROUP
+    {
+        SET = 0, REMOVE = 1
+    }
+
+    /// <summary>
+    /// Bit flags: which statistics of the touch data are shown and logged.
+    /// </summary>
+    public enum SHOW_TOUCH_DAT_OP
+    {
+        EN_OP_MAX = 1, EN_OP_MIN = 2, EN_OP_MEAN = 4, EN_OP_STD = 8
+    }
+
+    public enum SHOW_GAUSSIAN_DAT_OP
+    {
+        EN_OP_MAX = 1, EN_OP_MIN = 2, EN_OP_MEAN = 4, EN_OP_STD = 8
+    }
+
+    /// <summary>
+    /// Image source selected with MOD_SetImageSrc.
+    /// </summary>
+    public enum SHOW_TOUCH_DATA_TYPE
+    {
+        PROCESSING_DATA = 0, REFERENCE_DATA = 1
+    }
+
+    /// <summary>
+    /// One point of a drawn stroke, in a list linked by next. DrawBar.3 names the same three
+    /// fields coordinate_x, coordinate_y and point_next.
+    /// </summary>
+    [StructLayout(LayoutKind.Explicit)]
+    public unsafe struct coordinate
+    {
+        [FieldOffset(0)] public int x;
+        [FieldOffset(0)] public int coordinate_x;
+        [FieldOffset(4)] public int y;
+        [FieldOffset(4)] public int coordinate_y;
+        [FieldOffset(8)] public coordinate* next;
+        [FieldOffset(8)] public coordinate* point_next;
+    }
+
+    /// <summary>
+    /// Base of every test item: its identity in a test program (type, name, sub-type, position),
+    /// its limits and string value, the device it tests, its verdict, and the progress bar and
+    /// rich text box it reports to.
+    /// </summary>
+    public class TestItem : IDisposable
+    {
+        public CooltouchDevice m_CooltouchDevice;
+
+        public string m_XML_TestType;
+        public string m_XML_TestName;
+        public string m_Type;
+        public string m_Description;
+        public string m_TestName;
+        public uint m_SubType;
+        public int m_Position;
+
+        public bool m_enConsole;
+        public bool m_enLog;
+
+        public double m_LowLimit;
+        public double m_HighLimit;
+        public int m_CSLimit;
+        public int m_CDLimit;
+        public int m_CSEdgeLimit;
+        public int m_CDEdgeLimit;
+        public int m_ICEdgeChannel0;
+        public int m_ICEdgeChannel1;
+        public int m_ICEdgeChannel2;
+        public int m_ICEdgeLimit;
+        public int m_Limit;
+        public int m_DotNumLimit;
+        public int m_DriveNumLimit;
+        public int m_ICNode0;
+        public int m_ICNode1;
+        public string m_StrValue;
+
+        public double m_Result;
+        public t_TState m_TestState;
+        public uint m_ErrorCode;
+        public string m_ErrorMsg;
+        public string m_Console;
+        public string m_LogContent;
+
+        /// <summary>
+        /// Datalog writer of the running lot; TestProgram hands it in before Execute.
+        /// </summary>
+        public StreamWriter m_SaveFileStream;
+
+        protected ProgressBar m_progressBar;
+        protected RichTextBox m_richTextBox;
+
+        public event EventHandler EventMonitorReset;
+        public event EventHandler EventStartRun;
+        public event EventHandler EventStopRun;
+
+        public TestItem(uint p_SubType)
+        {
+            m_SubType = p_SubType;
+            m_Position = 0;
+            m_TestName = "";
+            m_XML_TestType = "";
+            m_XML_TestName = "";
+            m_Type = "";
+            m_Description = "";
+            m_StrValue = "";
+            m_ErrorMsg = "";
+            m_Console = "";
+            m_LogContent = "";
+            m_TestState = t_TState.Fail;
+        }
+
+        public TestItem(uint p_SubType, int p_Position) : this(p_SubType)
+        {
+            m_Position = p_Position;
+        }
+
+        public TestItem(uint p_SubType, int p_Position, string p_TestName) : this(p_SubType, p_Position)
+        {
+            m_TestName = p_TestName;
+        }
+
+        public TestItem(uint p_SubType, int p_Position, string p_TestName, CooltouchDevice p_CooltouchDevice) : this(p_SubType, p_Position, p_TestName)
+        {
+            m_CooltouchDevice = p_CooltouchDevice;
+        }
+
+        /// <summary>
+        /// Copies the program settings of p_TestItem: identity, limits, value, flags and device.
+        /// The verdict and the texts of a run are not copied.
+        /// </summary>
+        public TestItem(TestItem p_TestItem) : this(p_TestItem.m_SubType, p_TestItem.m_Position, p_TestItem.m_TestName, p_TestItem.m_CooltouchDevice)
+        {
+            m_XML_TestType = p_TestItem.m_XML_TestType;
+            m_XML_TestName = p_TestItem.m_XML_TestName;
+            m_Type = p_TestItem.m_Type;
+            m_Description = p_TestItem.m_Description;
+            m_enConsole = p_TestItem.m_enConsole;
+            m_enLog = p_TestItem.m_enLog;
+            m_LowLimit = p_TestItem.m_LowLimit;
+            m_HighLimit = p_TestItem.m_HighLimit;
+            m_CSLimit = p_TestItem.m_CSLimit;
+            m_CDLimit = p_TestItem.m_CDLimit;
+            m_CSEdgeLimit = p_TestItem.m_CSEdgeLimit;
+            m_CDEdgeLimit = p_TestItem.m_CDEdgeLimit;
+            m_ICEdgeChannel0 = p_TestItem.m_ICEdgeChannel0;
+            m_ICEdgeChannel1 = p_TestItem.m_ICEdgeChannel1;
+            m_ICEdgeChannel2 = p_TestItem.m_ICEdgeChannel2;
+            m_ICEdgeLimit = p_TestItem.m_ICEdgeLimit;
+            m_Limit = p_TestItem.m_Limit;
+            m_DotNumLimit = p_TestItem.m_DotNumLimit;
+            m_DriveNumLimit = p_TestItem.m_DriveNumLimit;
+            m_ICNode0 = p_TestItem.m_ICNode0;
+            m_ICNode1 = p_TestItem.m_ICNode1;
+            m_StrValue = p_TestItem.m_StrValue;
+        }
+
+        public TestItem(uint p_SubType, TestItem p_TestItem) : this(p_TestItem)
+        {
+            m_SubType = p_SubType;
+        }
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Runs the item. Each item overrides it; an item without a test of its own reaches no
+        /// verdict.
+        /// </summary>
+        public virtual void Execute()
+        {
+            Module1.ConsoleShow("TestItem::Execute()");
+        }
+
+        /// <summary>
+        /// Drawing items take the panel, the form and the screen size they draw on.
+        /// </summary>
+        public virtual void PrepareEnv(Panel p_panelBar, Form p_formBar, int p_ScreenW, int p_ScreenH)
+        {
+        }
+
+        /// <summary>
+        /// Clears the verdict and the texts of the last run.
+        /// </summary>
+        public virtual void Reset()
+        {
+            m_TestState = t_TState.Fail;
+            m_Result = 0;
+            m_ErrorCode = 0;
+            m_ErrorMsg = "";
+            m_Console = "";
+            m_LogContent = "";
+        }
+
+        #region Progress and messages
+        public void DefProgress(ProgressBar p_progressBar, RichTextBox p_richTextBox)
+        {
+            m_progressBar = p_progressBar;
+            m_richTextBox = p_richTextBox;
+        }
+
+        /// <summary>
+        /// Empties the bar and divides it into p_Count segments of p_Step.
+        /// </summary>
+        public void ResetProgress(int p_Step, int p_Count)
+        {
+            if (m_progressBar == null)
+                return;
+            m_progressBar.Minimum = 0;
+            m_progressBar.Maximum = p_Count;
+            m_progressBar.Step = p_Step;
+            m_progressBar.Value = 0;
+        }
+
+        /// <summary>
+        /// Moves the bar p_Step segments on, but not past p_Percent percent of it.
+        /// </summary>
+        public void SetProgress(int p_Step, int p_Percent)
+        {
+            if (m_progressBar == null)
+                return;
+            m_progressBar.Value = Math.Min(m_progressBar.Value + p_Step, m_progressBar.Maximum * p_Percent / 100);
+        }
+
+        public void FullProgress()
+        {
+            if (m_progressBar == null)
+                return;
+            m_progressBar.Value = m_progressBar.Maximum;
+        }
+
+        public void SetRichText(string p_Text, [MarshalAs(UnmanagedType.U1)] bool p_NewLine)
+        {
+            if (m_richTextBox == null)
+                return;
+            m_richTextBox.AppendText(p_NewLine ? p_Text + Environment.NewLine : p_Text);
+            m_richTextBox.ScrollToCaret();
+        }
+
+        public string getConsole()
+        {
+            return m_Console;
+        }
+        #endregion
+
+        #region Events
+        [SpecialName]
+        protected void raise_EventMonitorReset(object value0, EventArgs value1)
+        {
+            EventHandler handler = EventMonitorReset;
+            if (handler != null)
+                handler(value0, value1);
+        }
+
+        [SpecialName]
+        protected void raise_EventStartRun(object value0, EventArgs value1)
+        {
+            EventHandler handler = EventStartRun;
+            if (handler != null)
+                handler(value0, value1);
+        }
+
+        [SpecialName]
+        protected void raise_EventStopRun(object value0, EventArgs value1)
+        {
+            EventHandler handler = EventStopRun;
+            if (handler != null)
+                handler(value0, value1);
+        }
+        #endregion
+
+        #region Device helpers
+        /// <summary>
+        /// Returns 0 when a supported device is open, and above 0 otherwise.
+        /// </summary>
+        public int CheckModel()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void MOD_SoftReset()
+        {
+            throw new NotImplementedException();
+        }
+
+        public int MOD_EnableFlash()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void MOD_DisableFlash()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void MOD_EnableTouch()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void MOD_DisableTouch()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void MOD_RestartDevice()
+        {
+            throw new NotImplementedException();
+        }
+
+        public ushort MOD_GetUInt16(int p_Index)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void MOD_SetUInt16(int p_Index, ushort p_Value)
+        {
+            throw new NotImplementedException();
+        }
+
+        public uint MOD_GetUInt32(int p_Index)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void MOD_SetImageSrc(int p_ImageSrc, [MarshalAs(UnmanagedType.U1)] bool p_Wait)
+        {
+            throw new NotImplementedException();
+        }
+        #endregion
+
+        #region Get/Set
+        public string getXmlTestType() { return m_XML_TestType; }
+        public string getXmlTestName() { return m_XML_TestName; }
+        public string getTestName() { return m_TestName; }
+        public double getLowLimit() { return m_LowLimit; }
+        public double getHighLimit() { return m_HighLimit; }
+        public string getStrValue() { return m_StrValue; }
+
+        public void setTestType(string p_TestType) { m_XML_TestType = p_TestType; }
+        public void setTestName(string p_TestName) { m_TestName = p_TestName; }
+        public void setSubType(uint p_SubType) { m_SubType = p_SubType; }
+        public void setEnConsole([MarshalAs(UnmanagedType.U1)] bool p_enConsole) { m_enConsole = p_enConsole; }
+        public void setEnLog([MarshalAs(UnmanagedType.U1)] bool p_enLog) { m_enLog = p_enLog; }
+        public void setLowLimit(double p_LowLimit) { m_LowLimit = p_LowLimit; }
+        public void setHighLimit(double p_HighLimit) { m_HighLimit = p_HighLimit; }
+        public void setCSLimit(int p_Limit) { m_CSLimit = p_Limit; }
+        public void setCDLimit(int p_Limit) { m_CDLimit = p_Limit; }
+        public void setCSEdgeLimit(int p_Limit) { m_CSEdgeLimit = p_Limit; }
+        public void setCDEdgeLimit(int p_Limit) { m_CDEdgeLimit = p_Limit; }
+        public void setICEdgeChannel0(int p_Channel) { m_ICEdgeChannel0 = p_Channel; }
+        public void setICEdgeChannel1(int p_Channel) { m_ICEdgeChannel1 = p_Channel; }
+        public void setICEdgeChannel2(int p_Channel) { m_ICEdgeChannel2 = p_Channel; }
+        public void setICEdgeLimit(int p_Limit) { m_ICEdgeLimit = p_Limit; }
+        public void setLimit(int p_Limit) { m_Limit = p_Limit; }
+        public void setDotNumLimit(int p_Limit) { m_DotNumLimit = p_Limit; }
+        public void setDriveNumLimit(int p_Limit) { m_DriveNumLimit = p_Limit; }
+        public void setICNode0(int p_Node) { m_ICNode0 = p_Node; }
+        public void setICNode1(int p_Node) { m_ICNode1 = p_Node; }
+        public void setStrValue(string p_StrValue) { m_StrValue = p_StrValue; }
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// Type and Description are bound by name in the item list of the editor.
+        /// </summary>
+        public string Type { get { return m_Type; } }
+        public string Description { get { return m_Description; } }
+        public string XML_TestName { get { return m_XML_TestName; } }
+        public uint SubType { get { return m_SubType; } }
+        public int Position { get { return m_Position; } set { m_Position = value; } }
+        public bool enConsole { get { return m_enConsole; } }
+        public bool enLog { get { return m_enLog; } }
+        public double LowLimit { get { return m_LowLimit; } }
+        public double HighLimit { get { return m_HighLimit; } }
+        public int CSLimit { get { return m_CSLimit; } }
+        public int CDLimit { get { return m_CDLimit; } }
+        public int CSEdgeLimit { get { return m_CSEdgeLimit; } }
+        public int CDEdgeLimit { get { return m_CDEdgeLimit; } }
+        public int ICEdgeChannel0 { get { return m_ICEdgeChannel0; } }
+        public int ICEdgeChannel1 { get { return m_ICEdgeChannel1; } }
+        public int ICEdgeChannel2 { get { return m_ICEdgeChannel2; } }
+        public int ICEdgeLimit { get { return m_ICEdgeLimit; } }
+        public int Limit { get { return m_Limit; } }
+        public int DotNumLimit { get { return m_DotNumLimit; } }
+        public int DriveNumLimit { get { return m_DriveNumLimit; } }
+        public int ICNode0 { get { return m_ICNode0; } }
+        public int ICNode1 { get { return m_ICNode1; } }
+        public string StrValue { get { return m_StrValue; } }
+
+        /// <summary>
+        /// The verdict as the result list shows it.
+        /// </summary>
+        public string sState { get { return m_TestState == t_TState.Pass ? "PASS" : "FAIL"; } }
+        #endregion
+    }
+}
