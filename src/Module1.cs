@@ -171,24 +171,4 @@ internal partial class Module1
 	{
 		return p_FileName + ".dec";
 	}
-
-	internal static unsafe int CloseHandle(void* p_Handle)
-	{
-		throw new NotImplementedException();
-	}
-
-	internal static unsafe int CancelIo(void* p_Handle)
-	{
-		throw new NotImplementedException();
-	}
-
-	internal static unsafe uint WaitForSingleObject(void* p_Handle, uint p_Milliseconds)
-	{
-		throw new NotImplementedException();
-	}
-
-	internal static unsafe byte HidD_FreePreparsedData(uint** p_PreparsedData)
-	{
-		throw new NotImplementedException();
-	}
 }

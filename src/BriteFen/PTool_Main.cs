@@ -64,6 +64,40 @@ namespace BriteFen
 
             m_CooltouchDevice = new CooltouchDevice();
             NewTestProgram();
+            OpenDevice();
+        }
+
+        /// <summary>
+        /// Finds and opens the device's touch and custom interfaces, streams the touch reports and
+        /// reads the identity. Returns whether the device is there.
+        /// </summary>
+        public bool OpenDevice()
+        {
+            CooltouchDevice device = m_CooltouchDevice;
+            device.m_HidTouch.AbordThread();
+            device.m_HidTouch.detachUsbDevice();
+            device.m_HidCustom.detachUsbDevice();
+            device.closeRandomAccessParameters();
+            bool open = device.m_HidTouch.attachUsbDevice(0, 0)
+                && device.m_HidCustom.attachUsbDevice((ushort)device.m_HidTouch.Real_VID, (ushort)device.m_HidTouch.Real_PID)
+                && device.getHidCapabilities() && device.parseLinkCollectionNode();
+            if (open)
+            {
+                device.NTouchPerReport = (byte)device.m_HidTouch.MaxTouchesPerReport;
+                device.m_HidTouch.enableStreaming();
+                device.readDeviceID();
+                label_device.Text = "Firmware " + device.FWVersion + " (" + device.get_fwIdString() + "), controller type " + device.ControllerType;
+            }
+            else
+                label_device.Text = "No device";
+            return open;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                m_CooltouchDevice.Dispose();
+            base.Dispose(disposing);
         }
 
         private static void AddButton(FlowLayoutPanel p_Panel, string p_Text, EventHandler p_Click)
@@ -184,8 +218,14 @@ namespace BriteFen
             richTextBox_main.AppendText((done ? "Golden file saved: " : "Golden file not saved: ") + Module1.AppendCurrentPath("ptool_golden_limit.ini") + Environment.NewLine);
         }
 
+        /// <summary>
+        /// An item waits for the device to come back after a soft reset: 22 when it is back and
+        /// open again, 23 to wait on.
+        /// </summary>
         public void CatchMonitorReset(object Sender, EventArgs e)
         {
+            if (m_CooltouchDevice.RebootDevice == 2)
+                m_CooltouchDevice.RebootDevice = OpenDevice() ? 22 : 23;
         }
 
         public void CatchStartRun(object Sender, EventArgs e)

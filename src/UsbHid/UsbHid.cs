@@ -650,10 +650,6 @@ namespace UsbHid
 			ReadHandle = (void*)(-1);
 			if (DetailedInterfaceDataStructure != null)
 			{
-				Module1.delete(DetailedInterfaceDataStructure);
-			}
-			if (DetailedInterfaceDataStructure != null)
-			{
 				Module1.free(DetailedInterfaceDataStructure);
 				DetailedInterfaceDataStructure = null;
 			}

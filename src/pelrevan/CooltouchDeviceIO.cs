@@ -15,66 +15,278 @@ namespace pelrevan
         public fixed sbyte PM[2];
     }
 
+    /// <summary>
+    /// Commands and reports of the controller. Commands go out in the feature report 0xC2 as
+    /// [0xC2, cmd, val lo, val hi, args]; a reply comes back in the same feature report. The read
+    /// command 0x01 (val 0x009F) names a data set in byte 4 and a chunk in byte 5, and the reply
+    /// starts [0xC2, set]. Touches come in input reports [0x01, records, time lo, time hi, count],
+    /// each record a status byte (bit 0 tip switch, the contact id above reportBitID) and X, Y.
+    /// </summary>
     public partial class CooltouchDevice
     {
-        public void ControllerSendCommand(usbHidCommunication hHidComm, byte cmd, ushort val)
+        private const byte TOUCH_REPORT_ID = 0x01;
+        private const byte DATASET_IDENTITY = 0x01;
+        private const byte DATASET_STATUS = 0x02;
+        private const byte DATASET_IMAGE = 0x03;
+        private const byte DATASET_PARAMS = 0x04;
+        private const byte DATASET_SECURITY_KEY = 0x05;
+        public const byte CMD_SOFT_RESET = 0xA0;
+        public const byte CMD_IMAGE_SOURCE = 0xA3;
+        public const byte CMD_WRITE_PARAM = 0xA4;
+        public const byte CMD_FLASH_MODE = 0xA6;
+        public const byte CMD_TOUCH = 0xA7;
+        public const byte CMD_RESTART = 0xA9;
+
+        /// <summary>
+        /// Sends cmd with the 16-bit val. Returns false when the device refuses it.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool ControllerSendCommand(usbHidCommunication hHidComm, byte cmd, ushort val)
         {
-            throw new NotImplementedException();
+            return SendFeature(hHidComm, cmd, (byte)val, (byte)(val >> 8));
         }
 
+        private static bool SendFeature(usbHidCommunication hHidComm, params byte[] p_Bytes)
+        {
+            byte[] feature = new byte[hHidComm.getFeatureByteLength()];
+            if (feature.Length <= p_Bytes.Length)
+                return false;
+            feature[0] = 0xC2;
+            Array.Copy(p_Bytes, 0, feature, 1, p_Bytes.Length);
+            return hHidComm.hid_set_feature(feature);
+        }
+
+        private static byte[] GetFeature(usbHidCommunication hHidComm, ref bool p_Status)
+        {
+            byte[] feature = new byte[hHidComm.getFeatureByteLength()];
+            p_Status = feature.Length > 1;
+            if (p_Status)
+            {
+                feature[0] = 0xC2;
+                p_Status = hHidComm.hid_get_feature(feature);
+            }
+            return p_Status ? feature : new byte[0];
+        }
+
+        /// <summary>
+        /// The reply of the last command, report id first; empty when it can't be read.
+        /// </summary>
         public byte[] ControllerGetBuffer(ref bool p_Status)
         {
-            throw new NotImplementedException();
+            return GetFeature(m_HidTouch, ref p_Status);
         }
 
+        /// <summary>
+        /// Reads one chunk of a data set; empty when the device refuses it.
+        /// </summary>
+        private static byte[] ReadDataSet(usbHidCommunication hHidComm, byte p_Set, byte p_Chunk)
+        {
+            bool status = SendFeature(hHidComm, 0x01, 0x9F, 0x00, p_Set, p_Chunk);
+            byte[] reply = status ? GetFeature(hHidComm, ref status) : new byte[0];
+            return (status && reply[1] == p_Set) ? reply : new byte[0];
+        }
+
+        /// <summary>
+        /// Reads a data set of 16-bit words sent in chunks [0xC2, set, chunk, n, total lo, total
+        /// hi, n words]; null when a chunk can't be read.
+        /// </summary>
+        private static int[] ReadWords(usbHidCommunication hHidComm, byte p_Set, bool p_Signed)
+        {
+            int[] words = null;
+            int count = 0;
+            for (byte chunk = 0; words == null || count < words.Length; chunk++)
+            {
+                byte[] reply = ReadDataSet(hHidComm, p_Set, chunk);
+                if (reply.Length == 0 || reply[2] != chunk)
+                    return null;
+                if (words == null)
+                    words = new int[reply[4] | reply[5] << 8];
+                for (int i = 0; i < reply[3] && count < words.Length; i++, count++)
+                {
+                    ushort word = (ushort)(reply[6 + 2 * i] | reply[7 + 2 * i] << 8);
+                    words[count] = p_Signed ? (short)word : word;
+                }
+            }
+            return words;
+        }
+
+        /// <summary>
+        /// Reads the identity: firmware id, hardware id, serial number, the password of the
+        /// editor and the panel size (CS x CD) of the image.
+        /// </summary>
         public void readFeatureReport()
         {
-            throw new NotImplementedException();
+            byte[] reply = ReadDataSet(m_HidTouch, DATASET_IDENTITY, 0);
+            if (reply.Length < 25)
+                return;
+            firmwareId = BitConverter.ToUInt32(reply, 2);
+            hardwareId = BitConverter.ToUInt32(reply, 6);
+            serialNo = BitConverter.ToUInt32(reply, 10);
+            m_DefinedPSW = new byte[8];
+            Array.Copy(reply, 14, m_DefinedPSW, 0, 8);
+            FrameWidth = reply[22];
+            FrameHeight = reply[23];
+            m_SignedImg = reply[24];
         }
 
+        /// <summary>
+        /// Reads the status flags, in the order of the Status_ fields from bit 0, the reset counter
+        /// and the image source.
+        /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public bool ControllerUpdateStatus()
         {
-            throw new NotImplementedException();
+            byte[] reply = ReadDataSet(m_HidTouch, DATASET_STATUS, 0);
+            if (reply.Length < 7)
+                return false;
+            int flags = reply[2] | reply[3] << 8;
+            Status_SoftReset = (flags & 0x0001) != 0;
+            Status_ParameterMode = (flags & 0x0002) != 0;
+            Status_FlashMode = (flags & 0x0004) != 0;
+            Status_UpdateFW = (flags & 0x0008) != 0;
+            Status_UpdatePFlash = (flags & 0x0010) != 0;
+            Status_UpdateRefImg = (flags & 0x0020) != 0;
+            Status_RetrievePFlash = (flags & 0x0040) != 0;
+            Status_RetrieveRefImg = (flags & 0x0080) != 0;
+            Status_RetrieveVCFlash = (flags & 0x0100) != 0;
+            Status_AlgoEnable = (flags & 0x0200) != 0;
+            Status_CalibrationFull = (flags & 0x0400) != 0;
+            Status_CalibrationAuto = (flags & 0x0800) != 0;
+            Status_TouchesDetected = (flags & 0x1000) != 0;
+            Status_ResetCounter = reply[4];
+            Status_ImgSource = (ushort)(reply[5] | reply[6] << 8);
+            return true;
         }
 
+        /// <summary>
+        /// 1 while a calibration runs, 0 when none does, -1 when the status can't be read.
+        /// </summary>
+        public int CalibrationOnGoing()
+        {
+            if (!ControllerUpdateStatus())
+                return -1;
+            return (Status_CalibrationFull || Status_CalibrationAuto) ? 1 : 0;
+        }
+
+        /// <summary>
+        /// Reads the frame of the selected image source into m_Image.
+        /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public bool updateImageData()
         {
-            throw new NotImplementedException();
+            int[] image = ReadWords(m_HidTouch, DATASET_IMAGE, m_SignedImg != 0);
+            if (image == null)
+                return false;
+            m_Image = image;
+            if (EventNewImage != null)
+                EventNewImage(this, EventArgs.Empty);
+            return true;
         }
 
+        /// <summary>
+        /// Takes the last touch report, if one came in since the last read, into p_Touches: each
+        /// record goes to the slot of its contact id.
+        /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        public bool ControllerGetTouches(TouchesContainer p_Touches)
+        public unsafe bool ControllerGetTouches(TouchesContainer p_Touches)
         {
-            throw new NotImplementedException();
+            int length = m_HidTouch.getInBufLen();
+            byte[] report = new byte[length];
+            fixed (byte* inBuf = report)
+            {
+                ushort index = 1;
+                int end = 1 + 5 * NTouchPerReport;
+                if (length < end + 3 || !m_HidTouch.read_bytes(inBuf, (ushort)length) || inBuf[0] != TOUCH_REPORT_ID)
+                    return false;
+                p_Touches.TimeStamp = (ushort)(inBuf[end] | inBuf[end + 1] << 8);
+                p_Touches.nTotal = inBuf[end + 2];
+                while (index < end)
+                {
+                    byte status = inBuf[index];
+                    byte id = (byte)((status >> (int)TouchDescriptor.reportBitID) & (int)TouchDescriptor.maskTouchID);
+                    index = (ushort)(index + 1);
+                    if (id == 0 || id >= p_Touches.nMax)
+                    {
+                        index = (ushort)(index + 4);
+                        continue;
+                    }
+                    StoreTouchReportInfo_WithoutWidthHeightInfo(ref p_Touches, inBuf, id, &index);
+                    p_Touches.touches[id].ID = id;
+                    p_Touches.touches[id].tipsw = (status & 1) != 0;
+                }
+            }
+            m_TouchesContainer.Assign(p_Touches);
+            if (EventNewTouch != null)
+                EventNewTouch(this, EventArgs.Empty);
+            return true;
         }
 
+        /// <summary>
+        /// Takes the last report into p_Touches or p_Pens: 1 for touches, 2 for a pen, 0 when no
+        /// report came in since the last read, -1 when none can be read.
+        /// </summary>
         public int ControllerGetTouchesAndPens(TouchesContainer p_Touches, PensContainer p_Pens)
         {
-            throw new NotImplementedException();
+            if (!m_HidTouch.isDeviceAttached())
+                return -1;
+            if (!m_HidTouch.isActive())
+                return 0;
+            if (m_HidTouch.read_reportID() == TOUCH_REPORT_ID)
+                return ControllerGetTouches(p_Touches) ? 1 : -1;
+            return ControllerGetPens(p_Pens) ? 2 : -1;
         }
 
-        public int CalibrationOnGoing()
-        {
-            throw new NotImplementedException();
-        }
-
+        /// <summary>
+        /// Reads the parameter block over the random access link into m_RandomAccessParameters,
+        /// one 16-bit word a parameter at its byte address, all up to date.
+        /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public bool ControllerGetParams()
         {
-            throw new NotImplementedException();
+            openRandomAccessParameters();
+            if (!m_HidParams.attachUsbDevice((ushort)m_HidTouch.Real_VID, (ushort)m_HidTouch.Real_PID))
+                return false;
+            int[] words = ReadWords(m_HidParams, DATASET_PARAMS, false);
+            if (words == null)
+                return false;
+            m_RandomAccessParameters = new RandomAccessParameter[words.Length];
+            for (int i = 0; i < words.Length; i++)
+            {
+                m_RandomAccessParameters[i] = new RandomAccessParameter("P" + i, "", "", "", (uint)(2 * i), 1, 2, words[i].ToString());
+                m_RandomAccessParameters[i].UpToDate = true;
+            }
+            return true;
         }
 
+        /// <summary>
+        /// Writes every parameter that is not up to date. Returns false at the first one the
+        /// device refuses.
+        /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public bool ControllerSendParams()
         {
-            throw new NotImplementedException();
+            if (m_RandomAccessParameters == null || m_HidParams == null)
+                return false;
+            foreach (RandomAccessParameter parameter in m_RandomAccessParameters)
+            {
+                if (parameter.UpToDate)
+                    continue;
+                ushort value = Convert.ToUInt16(parameter.Value);
+                if (!SendFeature(m_HidParams, CMD_WRITE_PARAM, (byte)parameter.Address, (byte)(parameter.Address >> 8), (byte)value, (byte)(value >> 8)))
+                    return false;
+                parameter.UpToDate = true;
+            }
+            return true;
         }
 
+        /// <summary>
+        /// The device's feedback on its security key: 1 when the key is right, -1 when it gives
+        /// none.
+        /// </summary>
         public int Vnd_Check_HashCode()
         {
-            throw new NotImplementedException();
+            byte[] reply = ReadDataSet(m_HidTouch, DATASET_SECURITY_KEY, 0);
+            return reply.Length < 3 ? -1 : reply[2];
         }
     }
 }

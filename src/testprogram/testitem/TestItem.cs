@@ -332,61 +332,105 @@ namespace testprogram.testitem
 
         #region Device helpers
         /// <summary>
-        /// Returns 0 when a supported device is open, and above 0 otherwise.
+        /// Returns 0 when an identified device is open, and 1 otherwise.
         /// </summary>
         public int CheckModel()
         {
-            throw new NotImplementedException();
+            bool open = m_CooltouchDevice != null && m_CooltouchDevice.m_HidTouch.isDeviceAttached() && m_CooltouchDevice.firmwareId != 0;
+            return open ? 0 : 1;
         }
 
+        private bool MOD_SendCommand(byte p_Command, ushort p_Value)
+        {
+            return m_CooltouchDevice.ControllerSendCommand(m_CooltouchDevice.m_HidTouch, p_Command, p_Value);
+        }
+
+        /// <summary>
+        /// The device drops off the bus and comes back; see RebootDevice for the wait.
+        /// </summary>
         public void MOD_SoftReset()
         {
-            throw new NotImplementedException();
+            MOD_SendCommand(CooltouchDevice.CMD_SOFT_RESET, 0);
         }
 
+        /// <summary>
+        /// Enters the flash and parameter mode: 0 when the device did, -1 when it refused.
+        /// </summary>
         public int MOD_EnableFlash()
         {
-            throw new NotImplementedException();
+            return MOD_SendCommand(CooltouchDevice.CMD_FLASH_MODE, 1) ? 0 : -1;
         }
 
         public void MOD_DisableFlash()
         {
-            throw new NotImplementedException();
+            MOD_SendCommand(CooltouchDevice.CMD_FLASH_MODE, 0);
         }
 
         public void MOD_EnableTouch()
         {
-            throw new NotImplementedException();
+            MOD_SendCommand(CooltouchDevice.CMD_TOUCH, 1);
         }
 
         public void MOD_DisableTouch()
         {
-            throw new NotImplementedException();
+            MOD_SendCommand(CooltouchDevice.CMD_TOUCH, 0);
         }
 
+        /// <summary>
+        /// Restarts the touch algorithm of the device, which calibrates again.
+        /// </summary>
         public void MOD_RestartDevice()
         {
-            throw new NotImplementedException();
+            MOD_SendCommand(CooltouchDevice.CMD_RESTART, 0);
+        }
+
+        /// <summary>
+        /// The parameter word p_Index as last read or set; the block is read from the device
+        /// when none has been yet. Null when it can't be.
+        /// </summary>
+        private RandomAccessParameter MOD_Parameter(int p_Index)
+        {
+            if (m_CooltouchDevice.m_RandomAccessParameters == null)
+                m_CooltouchDevice.ControllerGetParams();
+            if (m_CooltouchDevice.m_RandomAccessParameters == null || p_Index >= m_CooltouchDevice.m_RandomAccessParameters.Length)
+                return null;
+            return m_CooltouchDevice.m_RandomAccessParameters[p_Index];
         }
 
         public ushort MOD_GetUInt16(int p_Index)
         {
-            throw new NotImplementedException();
+            RandomAccessParameter parameter = MOD_Parameter(p_Index);
+            return parameter == null ? (ushort)0 : Convert.ToUInt16(parameter.Value);
         }
 
+        /// <summary>
+        /// Sets the word in the parameters; ControllerSendParams writes it to the device.
+        /// </summary>
         public void MOD_SetUInt16(int p_Index, ushort p_Value)
         {
-            throw new NotImplementedException();
+            RandomAccessParameter parameter = MOD_Parameter(p_Index);
+            if (parameter != null)
+                parameter.Value = p_Value.ToString();
         }
 
+        /// <summary>
+        /// The words p_Index (low) and p_Index + 1 (high).
+        /// </summary>
         public uint MOD_GetUInt32(int p_Index)
         {
-            throw new NotImplementedException();
+            return MOD_GetUInt16(p_Index) | (uint)MOD_GetUInt16(p_Index + 1) << 16;
         }
 
+        /// <summary>
+        /// Selects the image the device sends (see SHOW_TOUCH_DATA_TYPE); with p_Wait, until its
+        /// status shows it, for at most a second.
+        /// </summary>
         public void MOD_SetImageSrc(int p_ImageSrc, [MarshalAs(UnmanagedType.U1)] bool p_Wait)
         {
-            throw new NotImplementedException();
+            MOD_SendCommand(CooltouchDevice.CMD_IMAGE_SOURCE, (ushort)p_ImageSrc);
+            m_CooltouchDevice.currentImgSrc = (ushort)p_ImageSrc;
+            for (int i = 0; p_Wait && i < 20 && !(m_CooltouchDevice.ControllerUpdateStatus() && m_CooltouchDevice.Status_ImgSource == p_ImageSrc); i++)
+                Module1.Sleep(50);
         }
         #endregion
 

@@ -1,0 +1,279 @@
+// Stand-in for the touch controller that the program tests, which can't be had here. It keeps its
+// own state and answers from it; its settings (identity, password, panel size) are in
+// stubs/controller.ini. Windows' HID stack, which the program reaches it through, is stood in for
+// by stubs/Win32Hid.cs. While the left mouse button is down, the pointer's screen position is
+// reported as one touch.
+//
+// Framing, chosen here and followed by src/UsbHid/UsbHidDevice.cs and src/pelrevan/CooltouchDeviceIO.cs:
+// - Two HID interfaces: MI_00 (touch: a touch screen collection with one finger collection per
+//   touch of a report, 65-byte input reports, the 64-byte feature report 0xC2) and MI_01 (custom,
+//   vendor page, 65-byte input reports; it sends none while the debug interface runs on protocol 2).
+// - A command is a SetFeature [0xC2, cmd, val lo, val hi, args]; a command the device does not know
+//   fails. The reply is read with a GetFeature [0xC2, ...].
+//   0x01 read data set (val 0x009F, byte 4 the set, byte 5 the chunk); the reply starts [0xC2, set]:
+//     0x01 identity: firmware id, hardware id, serial number (4 bytes LE each), password (8), CS, CD,
+//          1 if the image is signed;
+//     0x02 status: flags (2 bytes LE, bits in the order of CooltouchDevice's Status_ fields), reset
+//          counter, image source (2 bytes LE);
+//     0x03 image (CS x CD, row by row of CD) and 0x04 parameter block (64 words), in chunks
+//          [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words a chunk.
+//   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s.
+//   0xA2 start calibration (val 0xFF) and 0xA9 restart: a calibration runs for 1.5 s; the first
+//        takes the reference frame.
+//   0xA3 image source (val 0 raw, 1 reference); 0xA4 write parameter word (val its byte address,
+//        bytes 4-5 the value); 0xA5 debug interface (val 1 open, 0 close); 0xA6 flash and parameter
+//        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
+// - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
+//   contact count]; status bit 0 is the tip switch, the contact id sits above the firmware's
+//   reportBitID; X and Y span 0..32767 over the screen.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace stubs
+{
+    internal class TouchController
+    {
+        public const int TouchesPerReport = 10;
+        public const int InputReportLength = 65;
+        public const int FeatureReportLength = 64;
+        private const int ParameterWords = 64;
+        private const int WordsPerChunk = 29;
+        private const int ResetTime = 1500;
+        private const int CalibrationTime = 1500;
+
+        public static readonly TouchController Device = new TouchController(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "controller.ini"));
+
+        public readonly ushort VID;
+        public readonly ushort PID;
+        public readonly uint FirmwareId;
+        private readonly uint m_HardwareId;
+        private readonly uint m_SerialNo;
+        private readonly byte[] m_Password;
+        private readonly int m_CS;
+        private readonly int m_CD;
+        private readonly int m_IdShift;
+
+        private int m_Generation;
+        private int m_BackAt = Environment.TickCount;
+        private bool m_SoftReset;
+        private byte m_ResetCounter;
+        private bool m_FlashMode;
+        private bool m_DebugOpen;
+        private bool m_TouchOn = true;
+        private ushort m_ImageSource;
+        private int m_CalibrationEnd = Environment.TickCount;
+        private bool m_AutoCalibration;
+        private readonly ushort[] m_Parameters = new ushort[ParameterWords];
+        private ushort[] m_Reference;
+        private readonly Random m_Noise = new Random();
+        private byte[] m_Reply = new byte[0];
+        private bool m_Down;
+        private ushort m_X;
+        private ushort m_Y;
+
+        private TouchController(string p_Settings)
+        {
+            Dictionary<string, string> settings = new Dictionary<string, string>();
+            foreach (string line in File.ReadAllLines(p_Settings))
+            {
+                string[] pair = line.Split('=');
+                if (pair.Length == 2 && !line.StartsWith(";"))
+                    settings[pair[0].Trim()] = pair[1].Trim();
+            }
+            FirmwareId = uint.Parse(settings["FirmwareId"], NumberStyles.HexNumber);
+            m_HardwareId = uint.Parse(settings["HardwareId"], NumberStyles.HexNumber);
+            m_SerialNo = uint.Parse(settings["SerialNo"], NumberStyles.HexNumber);
+            VID = ushort.Parse(settings["VID"], NumberStyles.HexNumber);
+            PID = ushort.Parse(settings["PID"], NumberStyles.HexNumber);
+            m_Password = System.Text.Encoding.ASCII.GetBytes(settings["Password"].PadRight(8).Substring(0, 8));
+            m_CS = int.Parse(settings["CS"], NumberStyles.HexNumber);
+            m_CD = int.Parse(settings["CD"], NumberStyles.HexNumber);
+            // The firmware version decides where the contact id sits in a touch record.
+            string version = FirmwareId.ToString("X8");
+            m_IdShift = (int)new pelrevan.TouchUSBDescriptor(version[0] + "." + version[1] + "." + version[2] + version[3]).reportBitID;
+            m_Reference = Frame(false);
+        }
+
+        /// <summary>
+        /// Whether the device is on the bus: not during the 1.5 s after a soft reset.
+        /// </summary>
+        public bool Present
+        {
+            get { return Environment.TickCount - m_BackAt >= 0; }
+        }
+
+        public int Generation
+        {
+            get { return m_Generation; }
+        }
+
+        private bool Calibrating
+        {
+            get { return Environment.TickCount - m_CalibrationEnd < 0; }
+        }
+
+        /// <summary>
+        /// A frame of the panel: a fixed pattern around 1000, with noise of a few counts unless it
+        /// is the reference.
+        /// </summary>
+        private ushort[] Frame(bool p_Noise)
+        {
+            ushort[] frame = new ushort[m_CS * m_CD];
+            for (int i = 0; i < frame.Length; i++)
+                frame[i] = (ushort)(1000 + (i % m_CS) * 3 + (i / m_CS) * 2 + (p_Noise ? m_Noise.Next(-3, 4) : 0));
+            return frame;
+        }
+
+        /// <summary>
+        /// A command in the feature report; false when the device does not know it.
+        /// </summary>
+        public bool SetFeature(byte[] p_Report)
+        {
+            lock (this)
+            {
+                int value = p_Report[2] | p_Report[3] << 8;
+                switch (p_Report[1])
+                {
+                    case 0x01:
+                        return value == 0x009F && ReadDataSet(p_Report[4], p_Report[5]);
+                    case 0xA0:
+                        m_Generation++;
+                        m_BackAt = Environment.TickCount + ResetTime;
+                        m_SoftReset = true;
+                        m_ResetCounter++;
+                        m_FlashMode = m_DebugOpen = false;
+                        return true;
+                    case 0xA2:
+                    case 0xA9:
+                        m_CalibrationEnd = Environment.TickCount + CalibrationTime;
+                        m_AutoCalibration = p_Report[1] == 0xA9;
+                        if (!m_AutoCalibration)
+                            m_Reference = Frame(false);
+                        return true;
+                    case 0xA3:
+                        if (value > 1)
+                            return false;
+                        m_ImageSource = (ushort)value;
+                        return true;
+                    case 0xA4:
+                        if (value / 2 >= ParameterWords)
+                            return false;
+                        m_Parameters[value / 2] = (ushort)(p_Report[4] | p_Report[5] << 8);
+                        return true;
+                    case 0xA5:
+                        m_DebugOpen = value != 0;
+                        return true;
+                    case 0xA6:
+                        m_FlashMode = value != 0;
+                        return true;
+                    case 0xA7:
+                        m_TouchOn = value != 0;
+                        return true;
+                    default:
+                        return false;
+                }
+            }
+        }
+
+        private bool ReadDataSet(byte p_Set, byte p_Chunk)
+        {
+            byte[] reply = new byte[FeatureReportLength];
+            reply[0] = 0xC2;
+            reply[1] = p_Set;
+            switch (p_Set)
+            {
+                case 0x01:
+                    BitConverter.GetBytes(FirmwareId).CopyTo(reply, 2);
+                    BitConverter.GetBytes(m_HardwareId).CopyTo(reply, 6);
+                    BitConverter.GetBytes(m_SerialNo).CopyTo(reply, 10);
+                    m_Password.CopyTo(reply, 14);
+                    reply[22] = (byte)m_CS;
+                    reply[23] = (byte)m_CD;
+                    break;
+                case 0x02:
+                    int flags = (m_SoftReset ? 0x0001 : 0) | (m_FlashMode ? 0x0006 : 0) | (m_TouchOn ? 0x0200 : 0)
+                        | (Calibrating ? (m_AutoCalibration ? 0x0800 : 0x0400) : 0) | (m_Down ? 0x1000 : 0);
+                    reply[2] = (byte)flags;
+                    reply[3] = (byte)(flags >> 8);
+                    reply[4] = m_ResetCounter;
+                    reply[5] = (byte)m_ImageSource;
+                    break;
+                case 0x03:
+                case 0x04:
+                    ushort[] words = p_Set == 0x04 ? m_Parameters : (m_ImageSource == 1 ? m_Reference : Frame(true));
+                    int first = p_Chunk * WordsPerChunk;
+                    int count = Math.Max(0, Math.Min(WordsPerChunk, words.Length - first));
+                    reply[2] = p_Chunk;
+                    reply[3] = (byte)count;
+                    reply[4] = (byte)words.Length;
+                    reply[5] = (byte)(words.Length >> 8);
+                    for (int i = 0; i < count; i++)
+                        BitConverter.GetBytes(words[first + i]).CopyTo(reply, 6 + 2 * i);
+                    break;
+                default:
+                    return false;
+            }
+            m_Reply = reply;
+            return true;
+        }
+
+        /// <summary>
+        /// The reply to the last command.
+        /// </summary>
+        public bool GetFeature(byte[] p_Report)
+        {
+            lock (this)
+            {
+                Array.Copy(m_Reply, p_Report, Math.Min(m_Reply.Length, p_Report.Length));
+                return true;
+            }
+        }
+
+        [DllImport("libX11.so.6")]
+        private static extern IntPtr XOpenDisplay(IntPtr p_Name);
+
+        [DllImport("libX11.so.6")]
+        private static extern IntPtr XDefaultRootWindow(IntPtr p_Display);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XQueryPointer(IntPtr p_Display, IntPtr p_Window, out IntPtr p_Root, out IntPtr p_Child, out int p_RootX, out int p_RootY, out int p_X, out int p_Y, out uint p_Mask);
+
+        private IntPtr m_Display;
+
+        /// <summary>
+        /// Fills p_Report with a touch report when there is one to send: while the left button is
+        /// down, and once more when it comes up.
+        /// </summary>
+        public bool ReadTouchReport(byte[] p_Report)
+        {
+            IntPtr root, child;
+            int x = 0, y = 0, winX, winY;
+            uint mask;
+            if (m_Display == IntPtr.Zero)
+                m_Display = XOpenDisplay(IntPtr.Zero);
+            bool down = m_TouchOn && m_Display != IntPtr.Zero && XQueryPointer(m_Display, XDefaultRootWindow(m_Display), out root, out child, out x, out y, out winX, out winY, out mask) != 0
+                && (mask & 0x100) != 0;
+            if (!down && !m_Down)
+                return false;
+            if (down)
+            {
+                System.Drawing.Rectangle screen = Screen.PrimaryScreen.Bounds;
+                m_X = (ushort)Math.Min(32767, x * 32767 / screen.Width);
+                m_Y = (ushort)Math.Min(32767, y * 32767 / screen.Height);
+            }
+            m_Down = down;
+            Array.Clear(p_Report, 0, p_Report.Length);
+            p_Report[0] = 0x01;
+            p_Report[1] = (byte)((down ? 1 : 0) | 1 << m_IdShift);
+            BitConverter.GetBytes(m_X).CopyTo(p_Report, 2);
+            BitConverter.GetBytes(m_Y).CopyTo(p_Report, 4);
+            BitConverter.GetBytes((ushort)Environment.TickCount).CopyTo(p_Report, 1 + 5 * TouchesPerReport);
+            p_Report[3 + 5 * TouchesPerReport] = (byte)(down ? 1 : 0);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using BriteFen;
+using pelrevan;
+using testprogram.testitem;
+using Xunit;
+
+public class DeviceTests
+{
+    /// <summary>
+    /// A setting of the stand-in device (stubs/controller.ini).
+    /// </summary>
+    public static string Setting(string p_Name)
+    {
+        string line = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "controller.ini")).First(l => l.StartsWith(p_Name + "="));
+        return line.Substring(p_Name.Length + 1);
+    }
+
+    private static void XDoTool(string p_Arguments)
+    {
+        using (Process process = Process.Start(new ProcessStartInfo("xdotool", p_Arguments) { UseShellExecute = false }))
+            process.WaitForExit();
+    }
+
+    [Fact]
+    public void IdentityIsReadAtStart()
+    {
+        using (PTool_Main main = new PTool_Main())
+        {
+            CooltouchDevice device = main.m_CooltouchDevice;
+            Assert.Equal(Convert.ToUInt32(Setting("FirmwareId"), 16), device.firmwareId);
+            Assert.Equal(Convert.ToUInt32(Setting("SerialNo"), 16), device.serialNo);
+            Assert.Equal(Setting("Password"), System.Text.Encoding.ASCII.GetString(device.m_DefinedPSW));
+            Assert.Equal("U", device.ControllerType);
+            Assert.Equal(2, device.ProtocolVersion);
+            Assert.Contains(device.FWVersion, main.label_device.Text);
+        }
+    }
+
+    [Fact]
+    public void HeldMouseButtonIsReadAsTouchAtPointer()
+    {
+        using (PTool_Main main = new PTool_Main())
+        {
+            TouchesContainer touches = new TouchesContainer();
+            System.Drawing.Rectangle screen = Screen.PrimaryScreen.Bounds;
+            XDoTool("mousemove " + screen.Width / 4 + " " + screen.Height / 2 + " mousedown 1");
+            try
+            {
+                Stopwatch wait = Stopwatch.StartNew();
+                while (!main.m_CooltouchDevice.ControllerGetTouches(touches) && wait.ElapsedMilliseconds < 2000)
+                    Thread.Sleep(10);
+            }
+            finally
+            {
+                XDoTool("mouseup 1");
+            }
+            OneTouch touch = touches.touches.First(t => t.ID != 0);
+            Assert.True(touch.tipsw);
+            Assert.Equal(1, touches.nTotal);
+            Assert.InRange(touch.x, 0.24, 0.26);
+            Assert.InRange(touch.y, 0.49, 0.51);
+        }
+    }
+
+    [Fact]
+    public void DebugInterfaceStartsAndStops()
+    {
+        using (PTool_Main main = new PTool_Main())
+        {
+            main.m_CooltouchDevice.ControllerStartDebugInterface();
+            Assert.True(main.m_CooltouchDevice.DebugInterfaceOpen);
+            main.m_CooltouchDevice.ControllerStopDebugInterface();
+            Assert.False(main.m_CooltouchDevice.DebugInterfaceOpen);
+        }
+    }
+
+    [Fact]
+    public void DeviceIsBackAfterSoftReset()
+    {
+        using (PTool_Main main = new PTool_Main())
+        {
+            ProgFlash item = new ProgFlash(0, 0, "Program Firmware", main.m_CooltouchDevice);
+            main.m_TestProgram.addAfterTestItem(0, item);
+            item.Result = 100;
+            item.RebootDevice();
+            Assert.Equal(22, main.m_CooltouchDevice.RebootDevice);
+            Assert.NotEqual(1909, item.Errorcode);
+            Assert.True(main.m_CooltouchDevice.m_HidTouch.isDeviceAttached());
+            Assert.True(main.m_CooltouchDevice.ControllerUpdateStatus() && main.m_CooltouchDevice.Status_SoftReset);
+        }
+    }
+
+    [Fact]
+    public void RefusedCommandFailsAndKnownOneSucceeds()
+    {
+        using (PTool_Main main = new PTool_Main())
+        {
+            CooltouchDevice device = main.m_CooltouchDevice;
+            Assert.False(device.ControllerSendCommand(device.m_HidTouch, 0x77, 0));
+            Assert.True(device.ControllerSendCommand(device.m_HidTouch, CooltouchDevice.CMD_TOUCH, 1));
+        }
+    }
+
+    [Fact]
+    public void ParameterWordWrittenIsReadBack()
+    {
+        using (PTool_Main main = new PTool_Main())
+        {
+            DeviceInfo item = new DeviceInfo(300, 0, "Check Disable HID", main.m_CooltouchDevice);
+            Assert.Equal(100, item.Check_Disable_HID());
+        }
+    }
+}
