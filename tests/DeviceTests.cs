@@ -14,7 +14,7 @@ public class DeviceTests
     /// <summary>
     /// A setting of the stand-in device (stubs/controller.ini).
     /// </summary>
-    public static string Setting(string p_Name)
+    internal static string Setting(string p_Name)
     {
         string line = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "controller.ini")).First(l => l.StartsWith(p_Name + "="));
         return line.Substring(p_Name.Length + 1);

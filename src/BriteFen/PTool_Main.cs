@@ -74,10 +74,7 @@ namespace BriteFen
         public bool OpenDevice()
         {
             CooltouchDevice device = m_CooltouchDevice;
-            device.m_HidTouch.AbordThread();
-            device.m_HidTouch.detachUsbDevice();
-            device.m_HidCustom.detachUsbDevice();
-            device.closeRandomAccessParameters();
+            device.ControllerDetach();
             bool open = device.m_HidTouch.attachUsbDevice(0, 0)
                 && device.m_HidCustom.attachUsbDevice((ushort)device.m_HidTouch.Real_VID, (ushort)device.m_HidTouch.Real_PID)
                 && device.getHidCapabilities() && device.parseLinkCollectionNode();
@@ -175,6 +172,8 @@ namespace BriteFen
 
         private void button_run_Click(object sender, EventArgs e)
         {
+            if (m_TestProgram.getState() == tPState.PSTATE_BUSY)
+                return;
             Rectangle screen = Screen.PrimaryScreen.Bounds;
             m_TestProgram.DefProgress(progressBar_main, richTextBox_main);
             m_TestProgram.PrepareEnv(panel_bar, this, screen.Width, screen.Height);

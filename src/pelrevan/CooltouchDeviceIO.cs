@@ -127,6 +127,21 @@ namespace pelrevan
             FrameWidth = reply[22];
             FrameHeight = reply[23];
             m_SignedImg = reply[24];
+            FirstCS = 0;
+            LastCS = (ushort)(FrameWidth - 1);
+            FirstCD = 0;
+            LastCD = (ushort)(FrameHeight - 1);
+        }
+
+        /// <summary>
+        /// Stops the touch reports and closes the links to the device.
+        /// </summary>
+        public void ControllerDetach()
+        {
+            m_HidTouch.AbordThread();
+            m_HidTouch.detachUsbDevice();
+            m_HidCustom.detachUsbDevice();
+            closeRandomAccessParameters();
         }
 
         /// <summary>

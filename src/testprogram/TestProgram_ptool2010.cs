@@ -1930,20 +1930,109 @@ namespace testprogram
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// The run that Execute starts. Each item in list order is reset, executed and counted
+        /// into Tested, Passed and Failed; its verdict and, if enabled, its console text go to the
+        /// console, and its line and, if enabled, its log to the datalog, which the items also
+        /// write to. An item that throws fails with the exception's message. A pause stops the run
+        /// before the next item, and a run of a batch file stops at the first failure unless told
+        /// not to. With m_DoPreTest the panel is checked and calibrated first.
+        /// </summary>
         private void WorkerThread()
         {
-            throw new NotImplementedException();
+            int[] globalAllImg = null;
+            int[] globalWindowImg = null;
+            string errorMsg = "";
+            StreamWriter log = null;
+
+            Module1.ConsoleShow("TestProgram::WorkerThread()");
+            m_ProgramState = tPState.PSTATE_BUSY;
+            Module1.p_RunBatchFile = m_RunBatchFile;
+            if (m_Datalog != null && (m_Datalog.Writer != null || m_Datalog.Open()))
+            {
+                log = m_Datalog.Writer;
+                log.WriteLine("[" + DateTime.Now + "] " + m_ProgramName);
+            }
+            if (m_DoPreTest && m_TestList.Count > 0 && !DoPreTest(ref globalAllImg, ref globalWindowImg, m_TestList.First.Value, ref errorMsg))
+            {
+                m_Console += errorMsg + Environment.NewLine;
+                m_ProgramState = tPState.PSTATE_ERROR;
+            }
+
+            foreach (TestItem testitem in m_TestList)
+            {
+                if (m_ProgramState != tPState.PSTATE_BUSY)
+                    break;
+                testitem.Reset();
+                testitem.m_SaveFileStream = log;
+                try
+                {
+                    testitem.Execute();
+                }
+                catch (Exception e)
+                {
+                    testitem.m_TestState = t_TState.Fail;
+                    testitem.m_ErrorMsg = e.Message;
+                }
+
+                m_Tested++;
+                if (testitem.m_TestState == t_TState.Pass)
+                    m_Passed++;
+                else
+                    m_Failed++;
+                m_Console += testitem.getTestName() + " : " + testitem.sState + Environment.NewLine;
+                if (testitem.enConsole)
+                    m_Console += testitem.getConsole();
+                if (log != null)
+                {
+                    log.WriteLine(testitem.Position + "," + testitem.getTestName() + "," + testitem.sState + "," + testitem.m_ErrorCode + "," + testitem.m_ErrorMsg);
+                    if (testitem.enLog)
+                        log.Write(testitem.m_LogContent);
+                }
+                if (testitem.m_TestState != t_TState.Pass && m_RunBatchFile && !m_RunBatch_NoStop)
+                    break;
+            }
+
+            if (log != null)
+                log.Flush();
+            if (m_DisconnectWhenDone)
+                m_CooltouchDevice.ControllerDetach();
+            if (m_ProgramState == tPState.PSTATE_BUSY)
+                m_ProgramState = tPState.PSTATE_OFFLINE;
         }
 
+        /// <summary>
+        /// Whether the device is open and a touch panel answers on it: a frame with a cell that is
+        /// not 0.
+        /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         private bool CheckTPExist()
         {
-            throw new NotImplementedException();
+            int[] frame = new int[m_CooltouchDevice.FrameWidth * m_CooltouchDevice.FrameHeight];
+
+            return m_CooltouchDevice.m_HidTouch.isDeviceAttached() && m_CooltouchDevice.ControllerGetImg(frame, true) && Array.Exists(frame, value => value != 0);
         }
 
+        /// <summary>
+        /// Reads the reference frame of the device into p_globalAllImg, and the cells of its
+        /// channel window (FirstCS..LastCS by FirstCD..LastCD) into p_globalWindowImg, then selects
+        /// the processing data again.
+        /// </summary>
         public void GetInitRefImage(ref int[] p_globalAllImg, ref int[] p_globalWindowImg, TestItem p_TestItem)
         {
-            throw new NotImplementedException();
+            CooltouchDevice device = m_CooltouchDevice;
+            int width = device.LastCS - device.FirstCS + 1;
+            int height = device.LastCD - device.FirstCD + 1;
+
+            p_TestItem.MOD_SetImageSrc((int)SHOW_TOUCH_DATA_TYPE.REFERENCE_DATA, true);
+            p_globalAllImg = new int[device.FrameWidth * device.FrameHeight];
+            p_globalWindowImg = new int[width * height];
+            if (device.ControllerGetImg(p_globalAllImg, true))
+            {
+                for (int cd = 0; cd < height; cd++)
+                    Array.Copy(p_globalAllImg, (device.FirstCD + cd) * device.FrameWidth + device.FirstCS, p_globalWindowImg, cd * width, width);
+            }
+            p_TestItem.MOD_SetImageSrc((int)SHOW_TOUCH_DATA_TYPE.PROCESSING_DATA, true);
         }
 
         #region Event Handling

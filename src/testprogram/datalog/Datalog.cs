@@ -73,6 +73,17 @@ namespace testprogram.datalog
             }
         }
 
+        /// <summary>
+        /// The open datalog file, null when it is not open.
+        /// </summary>
+        public StreamWriter Writer
+        {
+            get
+            {
+                return this.m_DlogWriter;
+            }
+        }
+
         public string FileName
         {
             get
