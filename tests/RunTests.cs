@@ -9,13 +9,13 @@ using Xunit;
 public class RunTests
 {
     /// <summary>
-    /// Runs the main window's test program with its Run button, as the operator does.
+    /// Runs the main window's test program with its Run button, as the operator does; the run
+    /// thread touches the window, which Main allows.
     /// </summary>
     internal static void ClickRun(PTool_Main p_Main)
     {
         Control.CheckForIllegalCrossThreadCalls = false;
-        p_Main.Show();
-        p_Main.Controls.OfType<FlowLayoutPanel>().First().Controls.OfType<Button>().First(b => b.Text == "Run").PerformClick();
+        MainWindowTests.Click(p_Main, "Run");
     }
 
     [Fact]

@@ -170,11 +170,14 @@ namespace BriteFen
             }
         }
 
+        /// <summary>
+        /// The button stays disabled while the run goes on, since the window keeps handling
+        /// clicks meanwhile.
+        /// </summary>
         private void button_run_Click(object sender, EventArgs e)
         {
-            if (m_TestProgram.getState() == tPState.PSTATE_BUSY)
-                return;
             Rectangle screen = Screen.PrimaryScreen.Bounds;
+            ((Button)sender).Enabled = false;
             m_TestProgram.DefProgress(progressBar_main, richTextBox_main);
             m_TestProgram.PrepareEnv(panel_bar, this, screen.Width, screen.Height);
             m_TestProgram.StartLot(m_TestProgram.getProgramName());
@@ -183,6 +186,7 @@ namespace BriteFen
             m_TestProgram.showTestListResult();
             richTextBox_main.AppendText(m_TestProgram.getConsole() + Environment.NewLine);
             label_counts.Text = "Tested: " + m_TestProgram.Tested + "   Passed: " + m_TestProgram.Passed + "   Failed: " + m_TestProgram.Failed;
+            ((Button)sender).Enabled = true;
         }
 
         private void button_pause_Click(object sender, EventArgs e)
