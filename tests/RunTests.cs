@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BriteFen;
+using testprogram;
 using testprogram.testitem;
 using Xunit;
 
@@ -50,6 +51,30 @@ public class RunTests
             ClickRun(main);
             Assert.Equal(1, main.m_TestProgram.Tested);
             Assert.Equal(1, main.m_TestProgram.Passed);
+        }
+    }
+
+    [Fact]
+    public void PreTestCalibratesBeforeTheRunAndStopsItWithoutPanel()
+    {
+        using (PTool_Main main = new PTool_Main())
+        {
+            main.m_TestProgram.addAfterTestItem(-1, new DeviceInfo(300, 0, "Check Disable HID"));
+            TestProgram.m_DoPreTest = true;
+            try
+            {
+                ClickRun(main);
+                Assert.Contains("Start Calibration", main.richTextBox_main.Text);
+                Assert.Equal(1, main.m_TestProgram.Passed);
+                main.m_CooltouchDevice.ControllerDetach();
+                ClickRun(main);
+                Assert.Contains("There is no TP", main.m_TestProgram.getConsole());
+                Assert.Equal(0, main.m_TestProgram.Tested);
+            }
+            finally
+            {
+                TestProgram.m_DoPreTest = false;
+            }
         }
     }
 }

@@ -369,10 +369,10 @@ namespace UsbHid
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool WakeUp_Device()
 		{
-			byte[] feature = new byte[m_FeatureByteLength];
+			byte[] feature = new byte[Math.Max(m_FeatureByteLength, (ushort)1)];
 			raise_EventStartWakingUp(this, EventArgs.Empty);
 			feature[0] = 0xC2;
-			bool awake = feature.Length > 0 && hid_get_feature(feature);
+			bool awake = hid_get_feature(feature);
 			raise_EventStopWakingUp(this, EventArgs.Empty);
 			return awake;
 		}
