@@ -31,6 +31,8 @@ public class RunTests
             Assert.Equal(1, main.m_TestProgram.Passed);
             Assert.Equal(1, main.m_TestProgram.Failed);
             Assert.Contains("Passed: 1", main.label_counts.Text);
+            ListView result = Application.OpenForms.OfType<PassFailItemList>().Last().Controls.OfType<ListView>().Single();
+            Assert.Equal(new[] { "Check Disable HID PASS", "Check Vendor Code FAIL" }, result.Items.Cast<ListViewItem>().Select(row => row.Text + " " + row.SubItems[1].Text));
             string log = File.ReadAllText(main.m_TestProgram.getDatalogName());
             Assert.Contains("0,Check Disable HID,PASS,0,", log);
             Assert.Contains("1,Check Vendor Code,FAIL,0,Vendor Code Incorrect", log);
