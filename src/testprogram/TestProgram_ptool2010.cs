@@ -1925,9 +1925,148 @@ namespace testprogram
             document.Save(xmlwriter);
         }
 
+        /// <summary>
+        /// Reads back a plan as saveProgram writes it: the root's name attribute becomes the
+        /// program name, and each TestItem element becomes an item of the class its TestType names
+        /// (OpenShort_Adv and OpenShort_Cell are OpenShort items, NoiseTest_Adv a NoiseTest item),
+        /// appended through that class's add method so that it gets this program's device and
+        /// events. Numbers are read with the current culture, as saveProgram writes them. An
+        /// element without the limit fields keeps the defaults of its class for them. The stream
+        /// is not closed here.
+        /// </summary>
         public void loadProgram(FileStream p_File)
         {
-            throw new NotImplementedException();
+            XmlDocument document = null;
+            XmlElement root = null;
+            TestItem testitem = null;
+            string testType = null;
+            string testName = null;
+            uint subType;
+            int position;
+            Module1.ConsoleShow("TestProgram::loadProgram()");
+            document = new XmlDocument();
+            document.Load(p_File);
+
+            root = document.DocumentElement;
+            setProgramName(root.GetAttribute("name"));
+
+            foreach (XmlElement element in root.SelectNodes("TestItem"))
+            {
+                testType = element["TestType"].InnerText;
+                testName = element["TestName"].InnerText;
+                subType = 0;
+                if (element["SubType"] != null)
+                    subType = Convert.ToUInt32(element["SubType"].InnerText);
+                position = getItemCount();
+
+                // Each class goes through its own overload, which wires its events; BarCodeInfo,
+                // like a plain TestItem, has only the generic one.
+                switch (testType)
+                {
+                    case "ConnepelreVan":
+                        ConnepelreVan connepelreVan = new ConnepelreVan(subType, position, testName);
+                        addAfterTestItem(position, connepelreVan);
+                        testitem = connepelreVan;
+                        break;
+                    case "DeviceInfo":
+                        DeviceInfo deviceInfo = new DeviceInfo(subType, position, testName);
+                        addAfterTestItem(position, deviceInfo);
+                        testitem = deviceInfo;
+                        break;
+                    case "ShortCheck":
+                        ShortCheck shortCheck = new ShortCheck(subType, position, testName);
+                        addAfterTestItem(position, shortCheck);
+                        testitem = shortCheck;
+                        break;
+                    case "OpenShort":
+                    case "OpenShort_Adv":
+                    case "OpenShort_Cell":
+                        OpenShort openShort = new OpenShort(subType, position, testName);
+                        addAfterTestItem(position, openShort);
+                        testitem = openShort;
+                        break;
+                    case "NoiseTest":
+                    case "NoiseTest_Adv":
+                        NoiseTest noiseTest = new NoiseTest(subType, position, testName);
+                        addAfterTestItem(position, noiseTest);
+                        testitem = noiseTest;
+                        break;
+                    case "ProgFlash":
+                        ProgFlash progFlash = new ProgFlash(subType, position, testName);
+                        addAfterTestItem(position, progFlash);
+                        testitem = progFlash;
+                        break;
+                    case "SetupConfig":
+                        SetupConfig setupConfig = new SetupConfig(subType, position, testName);
+                        addAfterTestItem(position, setupConfig);
+                        testitem = setupConfig;
+                        break;
+                    case "DrawBar":
+                        DrawBar drawBar = new DrawBar(subType, position, testName);
+                        addAfterTestItem(position, drawBar);
+                        testitem = drawBar;
+                        break;
+                    case "SetupPIDVID":
+                        SetupPIDVID setupPIDVID = new SetupPIDVID(subType, position, testName);
+                        addAfterTestItem(position, setupPIDVID);
+                        testitem = setupPIDVID;
+                        break;
+                    case "TouchPanel":
+                        TouchPanel touchPanel = new TouchPanel(subType, position, testName);
+                        addAfterTestItem(position, touchPanel);
+                        testitem = touchPanel;
+                        break;
+                    case "PanelShift":
+                        PanelShift panelShift = new PanelShift(subType, position, testName);
+                        addAfterTestItem(position, panelShift);
+                        testitem = panelShift;
+                        break;
+                    case "SelfTest":
+                        SelfTest selfTest = new SelfTest(subType, position, testName);
+                        addAfterTestItem(position, selfTest);
+                        testitem = selfTest;
+                        break;
+                    case "ProgBridgeFlash":
+                        ProgBridgeFlash progBridgeFlash = new ProgBridgeFlash(subType, position, testName);
+                        addAfterTestItem(position, progBridgeFlash);
+                        testitem = progBridgeFlash;
+                        break;
+                    case "BarCodeInfo":
+                        testitem = new BarCodeInfo(subType, position, testName);
+                        addAfterTestItem(position, testitem);
+                        break;
+                    // saveProgram names a plain TestItem "TestItem".
+                    default:
+                        testitem = new TestItem(subType, position, testName);
+                        addAfterTestItem(position, testitem);
+                        break;
+                }
+
+                if (testType != testitem.GetType().Name)
+                    testitem.setTestType(testType);
+                testitem.setEnConsole(Convert.ToBoolean(element["EnableConsole"].InnerText));
+                testitem.setEnLog(Convert.ToBoolean(element["EnableLog"].InnerText));
+
+                if (element["SubType"] != null)
+                {
+                    testitem.setLowLimit(Convert.ToDouble(element["LowLimit"].InnerText));
+                    testitem.setHighLimit(Convert.ToDouble(element["HighLimit"].InnerText));
+                    testitem.setCSLimit(Convert.ToInt32(element["CSLimit"].InnerText));
+                    testitem.setCDLimit(Convert.ToInt32(element["CDLimit"].InnerText));
+                    testitem.setCSEdgeLimit(Convert.ToInt32(element["CSEdgeLimit"].InnerText));
+                    testitem.setCDEdgeLimit(Convert.ToInt32(element["CDEdgeLimit"].InnerText));
+                    testitem.setICEdgeChannel0(Convert.ToInt32(element["ICEdgeChannel0"].InnerText));
+                    testitem.setICEdgeChannel1(Convert.ToInt32(element["ICEdgeChannel1"].InnerText));
+                    testitem.setICEdgeChannel2(Convert.ToInt32(element["ICEdgeChannel2"].InnerText));
+                    testitem.setICEdgeLimit(Convert.ToInt32(element["ICEdgeLimit"].InnerText));
+                    testitem.setLimit(Convert.ToInt32(element["Limit"].InnerText));
+                    testitem.setDotNumLimit(Convert.ToInt32(element["DotNumLimit"].InnerText));
+                    testitem.setDriveNumLimit(Convert.ToInt32(element["DriveNumLimit"].InnerText));
+                    testitem.setICNode0(Convert.ToInt32(element["ICNode0"].InnerText));
+                    testitem.setICNode1(Convert.ToInt32(element["ICNode1"].InnerText));
+                    testitem.setStrValue(element["StrValue"].InnerText);
+                }
+            }
         }
 
         private void WorkerThread()
