@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Security;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 
 /// <summary>
 /// The C runtime and system routines the sources call, and the program-wide flags.
@@ -152,12 +153,18 @@ internal partial class Module1
 
 	/// <summary>
 	/// Program files are kept as saveProgram writes them; the readable copy that Preset opens
-	/// is a copy of the file. Returns false when the file can't be read.
+	/// is a copy of the file. Returns false, and makes no copy, when the file can't be read as
+	/// a program file: when it is missing or unreadable, is no XML, or its root is not the
+	/// TestProgram element that saveProgram writes.
 	/// </summary>
 	internal static bool Decrypt_file(string p_FileName)
 	{
+		XmlDocument document = new XmlDocument();
 		try
 		{
+			document.Load(p_FileName);
+			if (document.DocumentElement.Name != "TestProgram")
+				return false;
 			File.Copy(p_FileName, Dec_fileName(p_FileName), true);
 			return true;
 		}
