@@ -46,7 +46,7 @@ namespace BriteFen
 					{
 						// This takes the folder of the chosen file. A folder shorter than the
 						// application path cannot lie inside it, so the full path is stored.
-						idx = dlg_File.FileName.LastIndexOf("\\");
+						idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 						loadFileOrg = dlg_File.FileName.ToString().Substring(0, idx);
 						if (loadFileOrg.Length < Module1.GetCurrentPath().Length)
 							arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.FileName;
@@ -58,7 +58,7 @@ namespace BriteFen
 							fileDir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
 							if (string.Compare(fileDir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0)
 							{
-								idx = dlg_File.FileName.LastIndexOf("\\");
+								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 								fileDir = dlg_File.FileName.ToString().Substring(0, idx);
 								// The file sits directly in the application folder, so only its
 								// name is stored. For example, application path C:\App and file
@@ -95,7 +95,7 @@ namespace BriteFen
 					Application.DoEvents();
 					if (result == DialogResult.OK)
 					{
-						idx = dlg_File.FileName.LastIndexOf("\\");
+						idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 						loadFile = dlg_File.FileName.ToString().Substring(0, idx);
 						if (loadFile.Length < Module1.GetCurrentPath().Length)
 							arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.FileName;
@@ -106,7 +106,7 @@ namespace BriteFen
 							fileDir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
 							if (string.Compare(fileDir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0)
 							{
-								idx = dlg_File.FileName.LastIndexOf("\\");
+								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 								fileDir = dlg_File.FileName.ToString().Substring(0, idx);
 								if (fileDir.Length == Module1.GetCurrentPath().Length)
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.SafeFileName;
@@ -136,7 +136,7 @@ namespace BriteFen
 					Application.DoEvents();
 					if (result == DialogResult.OK)
 					{
-						idx = dlg_File.FileName.LastIndexOf("\\");
+						idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 						selectFile = dlg_File.FileName.ToString().Substring(0, idx);
 						if (selectFile.Length < Module1.GetCurrentPath().Length)
 							arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.FileName;
@@ -147,7 +147,7 @@ namespace BriteFen
 							dir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
 							if (string.Compare(dir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0)
 							{
-								idx = dlg_File.FileName.LastIndexOf("\\");
+								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 								dir = dlg_File.FileName.ToString().Substring(0, idx);
 								if (dir.Length == Module1.GetCurrentPath().Length)
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.SafeFileName;
@@ -177,7 +177,7 @@ namespace BriteFen
 					Application.DoEvents();
 					if (result == DialogResult.OK)
 					{
-						idx = dlg_File.FileName.LastIndexOf("\\");
+						idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 						selectFile = dlg_File.FileName.ToString().Substring(0, idx);
 						if (selectFile.Length < Module1.GetCurrentPath().Length)
 							arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.FileName;
@@ -187,7 +187,7 @@ namespace BriteFen
 							dir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
 							if (string.Compare(dir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0)
 							{
-								idx = dlg_File.FileName.LastIndexOf("\\");
+								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 								dir = dlg_File.FileName.ToString().Substring(0, idx);
 								if (dir.Length == Module1.GetCurrentPath().Length)
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.SafeFileName;
