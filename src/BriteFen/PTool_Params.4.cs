@@ -45,20 +45,5 @@ namespace BriteFen
 				base.Dispose(false);
 			}
 		}
-
-		private void button_open_Click(object sender, EventArgs e)
-		{
-			throw new NotImplementedException();
-		}
-
-		private void button_saveas_Click(object sender, EventArgs e)
-		{
-			throw new NotImplementedException();
-		}
-
-		private void getItemDetail()
-		{
-			throw new NotImplementedException();
-		}
 	}
 }

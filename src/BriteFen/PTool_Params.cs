@@ -569,6 +569,59 @@ namespace BriteFen
             UpdateButton();
         }
 
+        /// <summary>
+        /// Loads the chosen program file through Preset, which shows an empty program when the
+        /// file can't be read.
+        /// </summary>
+        private void button_open_Click(object sender, EventArgs e)
+        {
+            OpenFileDialog dlg_File = null;
+            DialogResult result;
+
+            dlg_File = new OpenFileDialog();
+            dlg_File.InitialDirectory = Module1.GetCurrentPath();
+            dlg_File.Title = "Open Test Program";
+            dlg_File.Filter = "XML files (*.xml)|*.xml|All files (*.*)|*.*";
+            result = dlg_File.ShowDialog();
+            this.BringToFront();
+            Application.DoEvents();
+
+            if (result == DialogResult.OK)
+            {
+                Preset(dlg_File.FileName);
+            }
+            dlg_File.Dispose();
+        }
+
+        /// <summary>
+        /// Saves the program under the name in the Program File box to the chosen file, and makes
+        /// that file the one the main window loads when this window closes.
+        /// </summary>
+        private void button_saveas_Click(object sender, EventArgs e)
+        {
+            SaveFileDialog dlg_File = null;
+            FileStream fl = null;
+            DialogResult result;
+
+            dlg_File = new SaveFileDialog();
+            dlg_File.InitialDirectory = Module1.GetCurrentPath();
+            dlg_File.Title = "Save Test Program";
+            dlg_File.Filter = "XML files (*.xml)|*.xml";
+            result = dlg_File.ShowDialog();
+            this.BringToFront();
+            Application.DoEvents();
+
+            if (result == DialogResult.OK)
+            {
+                m_TestProgram.setProgramName(textBox_FileName.Text);
+                fl = new FileStream(dlg_File.FileName, FileMode.Create);
+                m_TestProgram.saveProgram(fl);
+                fl.Close();
+                setNewFileName(dlg_File.FileName);
+            }
+            dlg_File.Dispose();
+        }
+
         private void button_delItem_Click(object sender, EventArgs e)
         {
             int index;
