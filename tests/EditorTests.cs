@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using BriteFen;
+using testprogram;
+using testprogram.testitem;
+using Xunit;
+
+public class EditorTests
+{
+    /// <summary>
+    /// Acts once on the first open form p_Match takes, as soon as it shows (a modal dialog
+    /// included, whose loop runs the timer).
+    /// </summary>
+    static void WhenOpen(Func<Form, bool> p_Match, Action<Form> p_Act)
+    {
+        Timer timer = new Timer();
+        timer.Interval = 50;
+        timer.Tick += (s, e) =>
+        {
+            Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(p_Match);
+            if (form == null)
+                return;
+            timer.Dispose();
+            p_Act(form);
+        };
+        timer.Start();
+    }
+
+    static T Find<T>(Control p_Parent, string p_Name) where T : Control
+    {
+        return (T)p_Parent.Controls.Find(p_Name, true)[0];
+    }
+
+    static void Click(Form p_Form, string p_Text)
+    {
+        p_Form.Controls.OfType<Button>().First(b => b.Text == p_Text).PerformClick();
+    }
+
+    static string Describe(TestItem i)
+    {
+        return string.Join("|", i.GetType().Name, i.getXmlTestType(), i.getXmlTestName(), i.getTestName(), i.SubType,
+            i.Position, i.enConsole, i.enLog, i.LowLimit, i.HighLimit, i.CSLimit, i.CDLimit, i.CSEdgeLimit, i.CDEdgeLimit,
+            i.ICEdgeChannel0, i.ICEdgeChannel1, i.ICEdgeChannel2, i.ICEdgeLimit, i.Limit, i.DotNumLimit,
+            i.DriveNumLimit, i.ICNode0, i.ICNode1, i.StrValue);
+    }
+
+    static string Save(TestProgram p_Program)
+    {
+        string file = Path.GetTempFileName();
+        using (FileStream fl = new FileStream(file, FileMode.Create))
+            p_Program.saveProgram(fl);
+        return file;
+    }
+
+    [Fact]
+    public void SaveThenLoadGivesSameItemsAndValues()
+    {
+        TestProgram saved = new TestProgram();
+        saved.setProgramName("Line 7");
+        int n = 0;
+        foreach (TestItem item in new TestItem[] { new OpenShort(21, 0, "Open Short_Cell - Std"), new NoiseTest(1, 0, "Noise Test - Max"),
+            new DrawBar(1, 0, "Draw Frame/Cross Advanced Test"), new ConnepelreVan(1, 0, "Customer PID/VID"), new BarCodeInfo(0, 0, "Get BarCode") })
+        {
+            item.setEnLog(false);
+            item.setLowLimit(1.5 + n);
+            item.setCSLimit(7 + n);
+            item.setICNode1(9 + n);
+            item.setStrValue("3;x" + n++);
+            saved.addAfterTestItem(-1, item);
+        }
+
+        using (PTool_Main main = new PTool_Main())
+        {
+            main.LoadProgram(Save(saved));
+            Assert.Equal("Line 7", main.m_TestProgram.getProgramName());
+            Assert.Equal(saved.getTestList().Select(Describe), main.m_TestProgram.getTestList().Select(Describe));
+            Assert.All(main.m_TestProgram.getTestList(), i => Assert.Same(main.m_CooltouchDevice, i.m_CooltouchDevice));
+            Assert.Equal(main.m_TestProgram.WindowHandle, ((DrawBar)main.m_TestProgram.getTestItem(2)).WindowHandle);
+        }
+    }
+
+    [Fact]
+    public void GridEditReachesItemOnUpdateAndSurvivesSaveAs()
+    {
+        TestProgram saved = new TestProgram();
+        saved.addAfterTestItem(-1, new ShortCheck(0, 0, "Short Check - Std"));
+        string newFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+
+        using (PTool_Main main = new PTool_Main())
+        using (PTool_Params editor = new PTool_Params(main.m_CooltouchDevice, main.richTextBox_main, main.progressBar_main))
+        {
+            editor.Preset(Save(saved));
+            editor.Show();
+            Find<ListView>(editor, "listView1").Items[0].Selected = true;
+            DataGridView grid = Find<TabControl>(editor, "tabControl1").SelectedTab.Controls.OfType<DataGridView>().Single();
+            Assert.Equal("No. of Frames", grid.Rows[4].Cells["Name"].Value);
+            grid.CurrentCell = grid.Rows[4].Cells["Value"];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "12";
+            grid.EndEdit();
+            Find<Button>(editor, "button_Update").PerformClick();
+
+            WhenOpen(f => f.Text == "Save Test Program", f =>
+            {
+                f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = newFile;
+                Click(f, "Save");
+            });
+            Find<Button>(editor, "button_saveas").PerformClick();
+
+            main.LoadProgram(editor.getNewFileName());
+            Assert.Equal("12;0;0;90;0;0;0;10;10;10;10;1;0;0", main.m_TestProgram.getTestItem(0).getStrValue());
+        }
+    }
+
+    [Fact]
+    public void WrongPasswordInsertsNothingRightOneOpensItemList()
+    {
+        using (PTool_Main main = new PTool_Main())
+        using (PTool_Params editor = new PTool_Params(main.m_CooltouchDevice, main.richTextBox_main, main.progressBar_main))
+        {
+            main.m_CooltouchDevice.m_DefinedPSW = Encoding.ASCII.GetBytes("Pass1234");
+            editor.Show();
+            Find<Button>(editor, "button_new").PerformClick();
+            Action<string> insertWith = password =>
+            {
+                WhenOpen(f => f is PasswordForm, f =>
+                {
+                    f.Controls.OfType<TextBox>().Single().Text = password;
+                    Click(f, "OK");
+                });
+                Find<Button>(editor, "button_addItem").PerformClick();
+            };
+
+            WhenOpen(f => f.Text == "Error Message", f => f.Close());
+            insertWith("Wrong123");
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is PTool_ItemList);
+            Assert.Empty(Find<ListView>(editor, "listView1").Items);
+
+            insertWith("Pass1234");
+            Form itemList = Application.OpenForms.Cast<Form>().Single(f => f is PTool_ItemList);
+            itemList.Close();
+        }
+    }
+
+    [Fact]
+    public void FileThatCannotBeReadGivesEmptyProgram()
+    {
+        string notProgram = Path.GetTempFileName();
+        File.WriteAllText(notProgram, "not a test program");
+        foreach (string file in new string[] { notProgram, Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml") })
+        {
+            using (PTool_Main main = new PTool_Main())
+            using (PTool_Params editor = new PTool_Params(main.m_CooltouchDevice, main.richTextBox_main, main.progressBar_main))
+            {
+                editor.Preset(file);
+                Assert.Empty(Find<ListView>(editor, "listView1").Items);
+                Assert.Equal("DefaultProgramName", Find<TextBox>(editor, "textBox_FileName").Text);
+            }
+        }
+    }
+}
