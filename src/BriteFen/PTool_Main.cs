@@ -125,8 +125,8 @@ namespace BriteFen
             Module1.g_UpdateConfig = false;
             using (PTool_Params params_wnd = new PTool_Params(m_CooltouchDevice, richTextBox_main, progressBar_main))
             {
-                if (m_ProgramFile != null)
-                    params_wnd.Preset(m_ProgramFile);
+                // With no program file yet, Preset gives the editor an empty program.
+                params_wnd.Preset(m_ProgramFile);
                 params_wnd.ShowDialog(this);
                 if (Module1.g_UpdateConfig)
                 {
