@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using BriteFen;
 using testprogram;
@@ -14,7 +13,7 @@ public class EditorTests
     /// Acts once on the first open form p_Match takes, as soon as it shows (a modal dialog
     /// included, whose loop runs the timer).
     /// </summary>
-    static void WhenOpen(Func<Form, bool> p_Match, Action<Form> p_Act)
+    internal static void WhenOpen(Func<Form, bool> p_Match, Action<Form> p_Act)
     {
         Timer timer = new Timer();
         timer.Interval = 50;
@@ -121,7 +120,6 @@ public class EditorTests
         using (PTool_Main main = new PTool_Main())
         using (PTool_Params editor = new PTool_Params(main.m_CooltouchDevice, main.richTextBox_main, main.progressBar_main))
         {
-            main.m_CooltouchDevice.m_DefinedPSW = Encoding.ASCII.GetBytes("Pass1234");
             editor.Show();
             Find<Button>(editor, "button_new").PerformClick();
             Action<string> insertWith = password =>
@@ -139,7 +137,7 @@ public class EditorTests
             Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is PTool_ItemList);
             Assert.Empty(Find<ListView>(editor, "listView1").Items);
 
-            insertWith("Pass1234");
+            insertWith(DeviceTests.Setting("Password"));
             Form itemList = Application.OpenForms.Cast<Form>().Single(f => f is PTool_ItemList);
             itemList.Close();
         }
@@ -159,6 +157,36 @@ public class EditorTests
                 Assert.Empty(Find<ListView>(editor, "listView1").Items);
                 Assert.Equal("DefaultProgramName", Find<TextBox>(editor, "textBox_FileName").Text);
             }
+        }
+    }
+
+    [Fact]
+    public void EditedProgramIsReloadedWhenTheEditorCloses()
+    {
+        TestProgram saved = new TestProgram();
+        saved.addAfterTestItem(-1, new DeviceInfo(300, 0, "Check Disable HID"));
+        saved.addAfterTestItem(-1, new DeviceInfo(400, 1, "Check Vendor Code"));
+        string newFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+
+        using (PTool_Main main = new PTool_Main())
+        {
+            main.LoadProgram(Save(saved));
+            WhenOpen(f => f is PTool_Params, editor =>
+            {
+                Find<ListView>(editor, "listView1").Items[0].Selected = true;
+                Find<Button>(editor, "button_delItem").PerformClick();
+                WhenOpen(f => f.Text == "Save Test Program", f =>
+                {
+                    f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = newFile;
+                    Click(f, "Save");
+                });
+                Find<Button>(editor, "button_saveas").PerformClick();
+                editor.Close();
+            });
+            MainWindowTests.Click(main, "Edit program");
+            Assert.Equal(newFile, main.m_ProgramFile);
+            Assert.Equal("Check Vendor Code", main.m_TestProgram.getTestItem(0).getTestName());
+            Assert.Equal(1, main.m_TestProgram.getItemCount());
         }
     }
 }

@@ -15,24 +15,6 @@ public class MainWindowTests
         p_Main.Controls.OfType<FlowLayoutPanel>().First().Controls.OfType<Button>().First(b => b.Text == p_Button).PerformClick();
     }
 
-    /// <summary>
-    /// Answers the dialog of type T, once it shows, on the window's own thread.
-    /// </summary>
-    internal static void Answer<T>(Action<T> p_Answer) where T : Form
-    {
-        Timer timer = new Timer { Interval = 100 };
-        timer.Tick += (sender, e) =>
-        {
-            T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(form => form.Visible);
-            if (dialog != null)
-            {
-                timer.Dispose();
-                p_Answer(dialog);
-            }
-        };
-        timer.Start();
-    }
-
     [Fact]
     public void StartCreatesDeviceAndTestProgram()
     {
@@ -50,7 +32,7 @@ public class MainWindowTests
     {
         using (PTool_Main main = new PTool_Main())
         {
-            Answer<PasswordEntry>(dialog =>
+            EditorTests.WhenOpen(form => form is PasswordEntry, dialog =>
             {
                 TextBox[] boxes = dialog.Controls.OfType<TextBox>().OrderBy(box => box.TabIndex).ToArray();
                 boxes[0].Text = DeviceTests.Setting("Password");
