@@ -115,4 +115,17 @@ public class DeviceTests
             Assert.Equal(100, item.Check_Disable_HID());
         }
     }
+
+    [Fact]
+    public void BridgeIsFoundByItsExactIds()
+    {
+        using (PTool_Main main = new PTool_Main())
+        {
+            ushort vid = Convert.ToUInt16(Setting("VID"), 16);
+            ushort pid = Convert.ToUInt16(Setting("PID"), 16);
+            Assert.True(main.m_CooltouchDevice.m_HidTouch.findDeviceBridge(vid, pid));
+            Assert.False(main.m_CooltouchDevice.m_HidTouch.findDeviceBridge(vid, (ushort)(pid + 1)));
+            Assert.False(main.m_CooltouchDevice.m_HidTouch.findDeviceBridge(vid, 0));
+        }
+    }
 }

@@ -172,12 +172,12 @@ namespace UsbHid
 		}
 
 		/// <summary>
-		/// Whether a device with this VID and PID is on the bus.
+		/// Whether a device with this VID and PID is on the bus; a zero id names none.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool findDeviceBridge(ushort p_VID, ushort p_PID)
 		{
-			return findDevice(p_VID, p_PID, -1, false);
+			return p_VID != 0 && p_PID != 0 && findDevice(p_VID, p_PID, -1, false);
 		}
 
 		/// <summary>
