@@ -1,6 +1,7 @@
 // Stand-in for the touch controller that the program tests, which can't be had here. It keeps its
 // own state and answers from it; its settings (identity, password, panel size) are in
-// stubs/controller.ini. Windows' HID stack, which the program reaches it through, is stood in for
+// stubs/controller.ini, read at start; settings that other members read through Setting take a
+// change of the file at once. Windows' HID stack, which the program reaches it through, is stood in for
 // by stubs/Win32Hid.cs. While the left mouse button is down, the pointer's screen position is
 // reported as one touch.
 //
@@ -15,7 +16,7 @@
 //          1 if the image is signed;
 //     0x02 status: flags (2 bytes LE, bits in the order of CooltouchDevice's Status_ fields), reset
 //          counter, image source (2 bytes LE);
-//     0x03 image (CS x CD, row by row of CD) and 0x04 parameter block (64 words), in chunks
+//     0x03 image (CS x CD, row by row of CD) and 0x04 parameter block (128 words), in chunks
 //          [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words a chunk.
 //   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s.
 //   0xA2 start calibration (val 0xFF) and 0xA9 restart: a calibration runs for 1.5 s; the first
@@ -40,12 +41,14 @@ namespace stubs
         public const int TouchesPerReport = 10;
         public const int InputReportLength = 65;
         public const int FeatureReportLength = 64;
-        private const int ParameterWords = 64;
+        private const int ParameterWords = 128;
         private const int WordsPerChunk = 29;
         private const int ResetTime = 1500;
         private const int CalibrationTime = 1500;
 
         public static readonly TouchController Device = new TouchController(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "controller.ini"));
+
+        private readonly string m_SettingsFile;
 
         public readonly ushort VID;
         public readonly ushort PID;
@@ -77,13 +80,8 @@ namespace stubs
 
         private TouchController(string p_Settings)
         {
-            Dictionary<string, string> settings = new Dictionary<string, string>();
-            foreach (string line in File.ReadAllLines(p_Settings))
-            {
-                string[] pair = line.Split('=');
-                if (pair.Length == 2 && !line.StartsWith(";"))
-                    settings[pair[0].Trim()] = pair[1].Trim();
-            }
+            m_SettingsFile = p_Settings;
+            Dictionary<string, string> settings = Settings();
             FirmwareId = uint.Parse(settings["FirmwareId"], NumberStyles.HexNumber);
             m_HardwareId = uint.Parse(settings["HardwareId"], NumberStyles.HexNumber);
             m_SerialNo = uint.Parse(settings["SerialNo"], NumberStyles.HexNumber);
@@ -96,6 +94,27 @@ namespace stubs
             string version = FirmwareId.ToString("X8");
             m_IdShift = (int)new pelrevan.TouchUSBDescriptor(version[0] + "." + version[1] + "." + version[2] + version[3]).reportBitID;
             m_Reference = Frame(false);
+        }
+
+        private Dictionary<string, string> Settings()
+        {
+            Dictionary<string, string> settings = new Dictionary<string, string>();
+            foreach (string line in File.ReadAllLines(m_SettingsFile))
+            {
+                string[] pair = line.Split('=');
+                if (pair.Length == 2 && !line.StartsWith(";"))
+                    settings[pair[0].Trim()] = pair[1].Trim();
+            }
+            return settings;
+        }
+
+        /// <summary>
+        /// The setting p_Name as controller.ini holds it now; empty when it is not there.
+        /// </summary>
+        public string Setting(string p_Name)
+        {
+            string value;
+            return Settings().TryGetValue(p_Name, out value) ? value : "";
         }
 
         /// <summary>

@@ -20,7 +20,26 @@ public class DeviceTests
         return line.Substring(p_Name.Length + 1);
     }
 
-    private static void XDoTool(string p_Arguments)
+    /// <summary>
+    /// Runs p_Act with the stand-in's setting p_Name at p_Value in the program folder's
+    /// controller.ini, then puts the file back.
+    /// </summary>
+    internal static void WithSetting(string p_Name, string p_Value, Action p_Act)
+    {
+        string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "controller.ini");
+        string[] saved = File.ReadAllLines(file);
+        File.WriteAllLines(file, saved.Where(l => !l.StartsWith(p_Name + "=")).Concat(new[] { p_Name + "=" + p_Value }));
+        try
+        {
+            p_Act();
+        }
+        finally
+        {
+            File.WriteAllLines(file, saved);
+        }
+    }
+
+    internal static void XDoTool(string p_Arguments)
     {
         using (Process process = Process.Start(new ProcessStartInfo("xdotool", p_Arguments) { UseShellExecute = false }))
             process.WaitForExit();

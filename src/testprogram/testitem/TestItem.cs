@@ -44,11 +44,15 @@ namespace testprogram.testitem
     }
 
     /// <summary>
-    /// Word index of the configuration ID in the parameter block.
+    /// Word index of each parameter of the parameter block that the items name. A value of more
+    /// than one word, or an array, takes the words after its first one, low word first:
+    /// E_ROM_XMLS_NUM two words, CALIBRATION_A four floats of two words (A00, A01, A10, A11),
+    /// CALIBRATION_B two signed words (B0, B1). GEN_CONF is the configuration word.
     /// </summary>
     public enum XMLS
     {
-        E_ROM_XMLS_NUM = 6
+        USB_VID = 0, USB_PID = 1, AUTOCAL_GEN_CONF = 4, GEN_CONF = 5, E_ROM_XMLS_NUM = 6,
+        X0 = 8, Xn = 9, Y0 = 10, Yn = 11, CALIBRATION_A = 12, CALIBRATION_B = 20, DX = 22, DY = 23
     }
 
     public enum FLASH_REQ_POPMASK_GROUP
