@@ -13,17 +13,22 @@
 //   fails. The reply is read with a GetFeature [0xC2, ...].
 //   0x01 read data set (val 0x009F, byte 4 the set, byte 5 the chunk); the reply starts [0xC2, set]:
 //     0x01 identity: firmware id, hardware id, serial number (4 bytes LE each), password (8), CS, CD,
-//          1 if the image is signed;
+//          1 if the image is signed, the length of the touch serial number and its characters;
 //     0x02 status: flags (2 bytes LE, bits in the order of CooltouchDevice's Status_ fields), reset
 //          counter, image source (2 bytes LE);
 //     0x03 image (CS x CD, row by row of CD) and 0x04 parameter block (128 words), in chunks
-//          [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words a chunk.
+//          [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words a chunk. The program
+//          names the words in the XMLS enum of TestItem.cs; words 12-21 hold the panel-shift
+//          calibration that PanelShift writes and reads back: CALIBRATION_A (A00, A01, A10, A11,
+//          floats of two words, low word first) and CALIBRATION_B (B0, B1, signed words).
 //   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s.
 //   0xA2 start calibration (val 0xFF) and 0xA9 restart: a calibration runs for 1.5 s; the first
 //        takes the reference frame.
 //   0xA3 image source (val 0 raw, 1 reference); 0xA4 write parameter word (val its byte address,
 //        bytes 4-5 the value); 0xA5 debug interface (val 1 open, 0 close); 0xA6 flash and parameter
 //        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
+//   0xB4 program a serial number (val 0 touch, 1 system, 2 key; byte 4 its length n, at most 38,
+//        bytes 5.. its n characters); the identity then reports the touch serial number.
 // - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
 //   contact count]; status bit 0 is the tip switch, the contact id sits above the firmware's
 //   reportBitID; X and Y span 0..32767 over the screen.
@@ -45,6 +50,7 @@ namespace stubs
         private const int WordsPerChunk = 29;
         private const int ResetTime = 1500;
         private const int CalibrationTime = 1500;
+        private const int SerialNumberLength = 38;
 
         public static readonly TouchController Device = new TouchController(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "controller.ini"));
 
@@ -71,6 +77,7 @@ namespace stubs
         private int m_CalibrationEnd = Environment.TickCount;
         private bool m_AutoCalibration;
         private readonly ushort[] m_Parameters = new ushort[ParameterWords];
+        private readonly string[] m_SerialNumbers = { "", "", "" };
         private ushort[] m_Reference;
         private readonly Random m_Noise = new Random();
         private byte[] m_Reply = new byte[0];
@@ -192,6 +199,11 @@ namespace stubs
                     case 0xA7:
                         m_TouchOn = value != 0;
                         return true;
+                    case 0xB4:
+                        if (value >= m_SerialNumbers.Length || p_Report[4] > SerialNumberLength)
+                            return false;
+                        m_SerialNumbers[value] = System.Text.Encoding.ASCII.GetString(p_Report, 5, p_Report[4]);
+                        return true;
                     default:
                         return false;
                 }
@@ -212,6 +224,8 @@ namespace stubs
                     m_Password.CopyTo(reply, 14);
                     reply[22] = (byte)m_CS;
                     reply[23] = (byte)m_CD;
+                    reply[25] = (byte)m_SerialNumbers[0].Length;
+                    System.Text.Encoding.ASCII.GetBytes(m_SerialNumbers[0]).CopyTo(reply, 26);
                     break;
                 case 0x02:
                     int flags = (m_SoftReset ? 0x0001 : 0) | (m_FlashMode ? 0x0006 : 0) | (m_TouchOn ? 0x0200 : 0)

@@ -470,6 +470,10 @@ namespace BriteFen
 				m_PressF1 = m_PressF1 != true;
 			else if (e.KeyCode == System.Windows.Forms.Keys.F2)
 				m_PressF2 = m_PressF2 != true;
+			// Escape reaches here when no dialog-key processing took it for the Cancel button, as
+			// when Application.DoEvents pumps the messages under Mono.
+			else if (e.KeyCode == System.Windows.Forms.Keys.Escape)
+				button_escape_Click(sender, e);
 
 		}
 

@@ -320,8 +320,9 @@ namespace BriteFen {
             }
             else if ((index == 1101) || (index == 1102))
             {
-                setItemDetail("Low Limit", lowLimit.ToString(), "0.00", "100.00");
-                setItemDetail("High Limit", highLimit.ToString(), "0.00", "100.00");
+                // The panel size, as PanelShift.MeasureSpot reads the limits.
+                setItemDetail("Panel Width (mm)", ((int)lowLimit).ToString(), "0", "65535");
+                setItemDetail("Panel Height (mm)", ((int)highLimit).ToString(), "0", "65535");
                 if (index == 1101)
                 {
                     // The fields as PanelShift.startSequence reads them for Measure Spots.

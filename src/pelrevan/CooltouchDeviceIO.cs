@@ -36,6 +36,10 @@ namespace pelrevan
         public const byte CMD_FLASH_MODE = 0xA6;
         public const byte CMD_TOUCH = 0xA7;
         public const byte CMD_RESTART = 0xA9;
+        public const byte CMD_SERIAL_NUMBER = 0xB4;
+        public const ushort SN_TOUCH = 0;
+        public const ushort SN_SYSTEM = 1;
+        public const ushort SN_KEY = 2;
 
         /// <summary>
         /// Sends cmd with the 16-bit val. Returns false when the device refuses it.
@@ -111,13 +115,29 @@ namespace pelrevan
         }
 
         /// <summary>
+        /// Programs the serial number p_Which (SN_TOUCH, SN_SYSTEM or SN_KEY) with the text
+        /// p_SerialNumber. Returns false when the device refuses it.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool ControllerSendSerialNumber(ushort p_Which, string p_SerialNumber)
+        {
+            byte[] text = System.Text.Encoding.ASCII.GetBytes(p_SerialNumber);
+            byte[] command = new byte[4 + text.Length];
+            command[0] = CMD_SERIAL_NUMBER;
+            command[1] = (byte)p_Which;
+            command[3] = (byte)text.Length;
+            text.CopyTo(command, 4);
+            return SendFeature(m_HidTouch, command);
+        }
+
+        /// <summary>
         /// Reads the identity: firmware id, hardware id, serial number, the password of the
-        /// editor and the panel size (CS x CD) of the image.
+        /// editor, the panel size (CS x CD) of the image and the touch serial number.
         /// </summary>
         public void readFeatureReport()
         {
             byte[] reply = ReadDataSet(m_HidTouch, DATASET_IDENTITY, 0);
-            if (reply.Length < 25)
+            if (reply.Length < 26)
                 return;
             firmwareId = BitConverter.ToUInt32(reply, 2);
             hardwareId = BitConverter.ToUInt32(reply, 6);
@@ -127,6 +147,7 @@ namespace pelrevan
             FrameWidth = reply[22];
             FrameHeight = reply[23];
             m_SignedImg = reply[24];
+            TouchSerialNumberForVendorDefined = System.Text.Encoding.ASCII.GetString(reply, 26, Math.Min(reply[25], reply.Length - 26));
             FirstCS = 0;
             LastCS = (ushort)(FrameWidth - 1);
             FirstCD = 0;

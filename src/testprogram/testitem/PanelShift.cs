@@ -381,7 +381,7 @@ namespace testprogram.testitem
                     // The corner dialog is shown only for the first spot. Later spots read the
                     // corner values it keeps after it has been disposed.
                     m_PSEdgeForm = new PSEdgeForm(m_PointTxtFile);
-                    if (m_PSEdgeForm.ShowDialog() == DialogResult.Cancel)
+                    if (ShowDialog(m_PSEdgeForm, m_richTextBox) == DialogResult.Cancel)
                         m_TestCanceled = true;
                     if (m_PSEdgeForm != null) m_PSEdgeForm.Dispose();
                     Application.DoEvents();
@@ -737,10 +737,10 @@ namespace testprogram.testitem
             for (i=0;i<dim;i++)
             {
                 // A pivot that is near zero is fixed by adding later columns into it until it is
-                // large enough.
+                // large enough or none is left.
                 temp=m[i*dim+i];
                 ret=0;
-                while (Math.Abs(temp)<1e-9)
+                while ((Math.Abs(temp)<1e-9) && (ret<dim-1-i))
                 {
                     ret++;
                     for (k=0;k<dim;k++)
@@ -782,6 +782,18 @@ namespace testprogram.testitem
 
         }
         
+        /// <summary>
+        /// Shows p_Dialog on the thread of p_Window, the window the item reports to, when there
+        /// is one: under Mono a text box of the run thread races that window's painting for the
+        /// caret.
+        /// </summary>
+        internal static DialogResult ShowDialog(Form p_Dialog, Control p_Window)
+        {
+            if ((p_Window != null) && p_Window.InvokeRequired)
+                return (DialogResult)p_Window.Invoke(new Func<DialogResult>(p_Dialog.ShowDialog));
+            return p_Dialog.ShowDialog();
+        }
+
         public IntPtr WindowHandle
         {
             get
@@ -794,19 +806,194 @@ namespace testprogram.testitem
             }
         }
 
+        /// <summary>
+        /// Takes a touch at each spot (a cross held on the screen, or a corner of PSEdgeForm),
+        /// fits the coefficients to them, shows and logs them and writes them to the device RAM.
+        /// The panel size in mm is the low (width) and high (height) limit.
+        /// </summary>
+        /// <returns>100 when the coefficients are written, else 999</returns>
         public Int32 MeasureSpot()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("PanelShift::MeasureSpot()");
+            string[] mySetting = m_StrValue.Split(';');
+            UInt16 RasterSpots = 0;
+            Boolean bCorners;
+            Int32 i, j, Count;
+            Int32[] Pos = { 3276, 16383, 29490 };  // 10, 50 and 90 % of the axis
+            string strValue;
+
+            if ((m_SubType == 0) && (mySetting[0].Length > 0))
+                RasterSpots = (UInt16)(Convert.ToInt16(mySetting[0]));
+            // The spots as computeCoefficients counts them; four corners as startSequence takes them.
+            bCorners = (m_SubType != 0) || (RasterSpots == 4);
+            if (bCorners)
+                m_TargetedXY = new Point[] { new Point(0, 0), new Point(32767, 0), new Point(32767, 32767), new Point(0, 32767) };
+            else if (RasterSpots == 2)
+            {
+                m_TargetedXY = new Point[9];
+                for (i = 0; i < 9; i++)
+                    m_TargetedXY[i] = new Point(Pos[i % 3], Pos[i / 3]);
+            }
+            else if (RasterSpots == 1)
+                m_TargetedXY = new Point[] { new Point(Pos[0], Pos[0]), new Point(Pos[2], Pos[0]), new Point(Pos[2], Pos[2]), new Point(Pos[0], Pos[2]), new Point(Pos[1], Pos[1]) };
+            else
+                m_TargetedXY = new Point[] { new Point(Pos[0], Pos[0]), new Point(Pos[2], Pos[1]), new Point(Pos[1], Pos[2]) };
+            Count = m_TargetedXY.Length;
+            m_ReceivedXY = new Point[m_NbOfTouchPerSpot];
+            m_AveragedXY = new double[Count, 2];
+            m_TP_Width = (int)m_LowLimit;
+            m_TP_Height = (int)m_HighLimit;
+            m_TestCanceled = false;
+
+            try
+            {
+                if (bCorners == false)
+                {
+                    Rectangle screen = Screen.PrimaryScreen.Bounds;
+                    m_FullScreen = new FullScreen(screen.Width, screen.Height, true);
+                    m_FullScreen.EventCatchEsc += new EventHandler(stopSequence);
+                    // The screen takes the keys (Escape cancels) and is painted before the first cross.
+                    m_FullScreen.Show();
+                    m_FullScreen.Focus();
+                    m_FullScreen.Refresh();
+                }
+
+                for (i = 0; i < Count; i++)
+                {
+                    m_SpotIndex = (UInt16)i;
+                    m_SequenceFinished = false;
+                    startSequence((UInt16)i);
+                    if (m_TestCanceled)
+                    {
+                        m_ErrorCode = (uint)ERROR_CODES.ERR_USER_CANCEL_ACTION;
+                        m_ErrorMsg = "User cancel action";
+                        return 999;
+                    }
+                    if (m_TouchesReceived == 0)
+                    {
+                        m_ErrorMsg = "No touch at spot " + (i + 1);
+                        return 999;
+                    }
+                    m_AveragedXY[i, 0] = 0;
+                    m_AveragedXY[i, 1] = 0;
+                    for (j = 0; j < m_TouchesReceived; j++)
+                    {
+                        m_AveragedXY[i, 0] += (double)m_ReceivedXY[j].X / m_TouchesReceived;
+                        m_AveragedXY[i, 1] += (double)m_ReceivedXY[j].Y / m_TouchesReceived;
+                    }
+                    // Without Auto Next the next spot waits until the panel is released.
+                    while ((m_AutoNext == 0) && (m_TestCanceled == false) && m_CooltouchDevice.ControllerUpdateStatus()
+                           && m_CooltouchDevice.Status_TouchesDetected)
+                    {
+                        Application.DoEvents();
+                        Module1.Sleep(10);
+                    }
+                }
+            }
+            finally
+            {
+                if (m_FullScreen != null)
+                {
+                    m_FullScreen.EventCatchEsc -= new EventHandler(stopSequence);
+                    m_FullScreen.Dispose();
+                    m_FullScreen = null;
+                }
+            }
+
+            if (computeCoefficients() == false)
+            {
+                m_ErrorMsg = "Coefficients can't be computed";
+                return 999;
+            }
+            strValue = "A00=" + m_A00.ToString("F4") + Environment.NewLine + "A01=" + m_A01.ToString("F4") + Environment.NewLine
+                     + "A10=" + m_A10.ToString("F4") + Environment.NewLine + "A11=" + m_A11.ToString("F4") + Environment.NewLine
+                     + "B0=" + m_B0 + Environment.NewLine + "B1=" + m_B1 + Environment.NewLine
+                     + "Angle=" + m_Angle.ToString("F2") + Environment.NewLine;
+            this.SetRichText(strValue, false);
+            m_Console += strValue;
+            m_LogContent += strValue;
+
+            // CALIBRATION_A: four floats of two words, low word first; CALIBRATION_B: two signed words.
+            if (m_CooltouchDevice.ControllerGetParams() == false)
+            {
+                m_ErrorMsg = "Write Coefficients Error";
+                return 999;
+            }
+            Single[] A = { m_A00, m_A01, m_A10, m_A11 };
+            for (i = 0; i < 4; i++)
+            {
+                UInt32 Bits = BitConverter.ToUInt32(BitConverter.GetBytes(A[i]), 0);
+                MOD_SetUInt16((int)XMLS.CALIBRATION_A + 2 * i, (UInt16)Bits);
+                MOD_SetUInt16((int)XMLS.CALIBRATION_A + 2 * i + 1, (UInt16)(Bits >> 16));
+            }
+            MOD_SetUInt16((int)XMLS.CALIBRATION_B, (UInt16)m_B0);
+            MOD_SetUInt16((int)XMLS.CALIBRATION_B + 1, (UInt16)m_B1);
+            if (m_CooltouchDevice.ControllerSendParams() == false)
+            {
+                m_ErrorMsg = "Write Coefficients Error";
+                return 999;
+            }
+            return 100;
         }
 
+        /// <summary>
+        /// Reads the coefficients stored in the device and shows, for each corner T in reading
+        /// order, the shift DXn, DYn = R - T of the touch R = A⁻¹(T - B) that they map onto it, on
+        /// the 0..32767 scale.
+        /// </summary>
+        /// <returns>100, or 999 when A can't be inverted</returns>
         public Int32 InverseEdge()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("PanelShift::InverseEdge()");
+            double[] A = new double[4];
+            double[] Inv = new double[4];
+            Point[] Corners = { new Point(0, 0), new Point(32767, 0), new Point(0, 32767), new Point(32767, 32767) };
+            string strValue = "";
+            int i;
+
+            if (m_CooltouchDevice.ControllerGetParams() == false)
+            {
+                m_ErrorMsg = "Reading Coefficients Error";
+                return 999;
+            }
+            for (i = 0; i < 4; i++)
+                A[i] = BitConverter.ToSingle(BitConverter.GetBytes(MOD_GetUInt32((int)XMLS.CALIBRATION_A + 2 * i)), 0);
+            if (inverseMatrix(A, Inv, 2) == false)
+            {
+                m_ErrorMsg = "No coefficients stored";
+                return 999;
+            }
+            double B0 = (Int16)MOD_GetUInt16((int)XMLS.CALIBRATION_B);
+            double B1 = (Int16)MOD_GetUInt16((int)XMLS.CALIBRATION_B + 1);
+            for (i = 0; i < 4; i++)
+            {
+                double X = Corners[i].X - B0, Y = Corners[i].Y - B1;
+                strValue += "DX" + i + "=" + Math.Round(Inv[0] * X + Inv[1] * Y - Corners[i].X) + Environment.NewLine
+                          + "DY" + i + "=" + Math.Round(Inv[2] * X + Inv[3] * Y - Corners[i].Y) + Environment.NewLine;
+            }
+            this.SetRichText(strValue, false);
+            m_Console += strValue;
+            m_LogContent += strValue;
+            return 100;
         }
 
+        /// <summary>
+        /// Takes the first contact with its tip down of a new touch report into m_ReceivedXY, up
+        /// to m_NbOfTouchPerSpot touches a spot.
+        /// </summary>
         public void CatchTouch(object Sender, EventArgs e)
         {
-            throw new NotImplementedException();
+            TouchesContainer Touches = new TouchesContainer();
+            if ((m_TouchesReceived >= m_NbOfTouchPerSpot) || (m_CooltouchDevice.ControllerGetTouches(Touches) == false))
+                return;
+            foreach (OneTouch Touch in Touches.touches)
+            {
+                if (Touch.tipsw)
+                {
+                    m_ReceivedXY[m_TouchesReceived++] = new Point(Touch.xu, Touch.yu);
+                    return;
+                }
+            }
         }
     }
 
@@ -979,6 +1166,83 @@ namespace testprogram.testitem
             this.m_enLog = true;
             m_HighLimit = 1;
             m_LowLimit = 0;
+        }
+
+        /// <summary>
+        /// Takes a bar code, typed or scanned, of Bar Code Length characters, logs it and programs
+        /// it as the serial numbers the item names.
+        /// </summary>
+        public override void Execute()
+        {
+            Module1.ConsoleShow("BarCodeInfo::Execute()");
+            string[] mySetting = m_StrValue.Split(';');
+            Int32[] Fields = new Int32[5];
+            string BarCode;
+
+            for (int i = 0; i < Fields.Length; i++)
+                if ((i < mySetting.Length) && (mySetting[i].Length > 0))
+                    Fields[i] = Convert.ToInt32(mySetting[i]);
+            m_BarCodeLength = Fields[0];
+            m_UseCountdown = Fields[1];
+            m_ProgramBarCodeAsTouchSN = Fields[2];
+            m_ProgramBarCodeAsSystemSN = Fields[3];
+            m_ProgramBarCodeAsKeySN = Fields[4];
+
+            ResetProgress(1, 5);
+            m_ErrorCode = 0;
+            m_ErrorMsg = "";
+            SetProgress(1, 100);
+            SetRichText("Get BarCode ...", true);
+
+            using (PasswordForm Entry = new PasswordForm())
+            {
+                Entry.setTitle("Bar Code (" + m_BarCodeLength + " characters)", 32767);
+                foreach (Control Box in Entry.Controls)
+                {
+                    if (Box is TextBox)
+                    {
+                        ((TextBox)Box).PasswordChar = '\0';
+                        // The countdown: how many characters are still missing.
+                        EventHandler Countdown = delegate { Entry.Text = Math.Max(0, m_BarCodeLength - Box.Text.Length) + " characters missing"; };
+                        if (m_UseCountdown != 0)
+                        {
+                            Box.TextChanged += Countdown;
+                            Countdown(Box, EventArgs.Empty);
+                        }
+                    }
+                }
+                if (PanelShift.ShowDialog(Entry, m_richTextBox) != DialogResult.OK)
+                {
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_USER_CANCEL_ACTION;
+                    m_ErrorMsg = "User cancel action";
+                    FullProgress();
+                    return;
+                }
+                BarCode = Entry.getPasswordText();
+            }
+
+            SetRichText("BarCode: " + BarCode, true);
+            m_Console += "BarCode: " + BarCode + Environment.NewLine;
+            m_LogContent += "BarCode," + BarCode + Environment.NewLine;
+            if (BarCode.Length != m_BarCodeLength)
+                m_ErrorMsg = "BarCode Length Error";
+            else if ((m_ProgramBarCodeAsTouchSN != 0) || (m_ProgramBarCodeAsSystemSN != 0) || (m_ProgramBarCodeAsKeySN != 0))
+            {
+                if (CheckModel() > 0)
+                {
+                    m_ErrorCode = 1001;
+                    m_ErrorMsg = "Open Device Error";
+                }
+                else if (((m_ProgramBarCodeAsTouchSN != 0) && !m_CooltouchDevice.ControllerSendSerialNumber(CooltouchDevice.SN_TOUCH, BarCode))
+                      || ((m_ProgramBarCodeAsSystemSN != 0) && !m_CooltouchDevice.ControllerSendSerialNumber(CooltouchDevice.SN_SYSTEM, BarCode))
+                      || ((m_ProgramBarCodeAsKeySN != 0) && !m_CooltouchDevice.ControllerSendSerialNumber(CooltouchDevice.SN_KEY, BarCode)))
+                    m_ErrorMsg = "Program SN Error";
+                else
+                    m_TestState = t_TState.STATE_PASS;
+            }
+            else
+                m_TestState = t_TState.STATE_PASS;
+            FullProgress();
         }
     }
 }
