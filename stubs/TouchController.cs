@@ -18,12 +18,18 @@
 //          counter, image source (2 bytes LE);
 //     0x03 image (CS x CD, row by row of CD) and 0x04 parameter block (128 words), in chunks
 //          [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words a chunk.
-//   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s.
+//   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s, running the stored
+//        parameter block, under the VID and PID in its words.
 //   0xA2 start calibration (val 0xFF) and 0xA9 restart: a calibration runs for 1.5 s; the first
 //        takes the reference frame.
 //   0xA3 image source (val 0 raw, 1 reference); 0xA4 write parameter word (val its byte address,
 //        bytes 4-5 the value); 0xA5 debug interface (val 1 open, 0 close); 0xA6 flash and parameter
 //        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
+//   0xB0 UART link test and 0xB1 bridge link test: the reply is [0xC2, cmd, 1 when the link works,
+//        else 0], from the settings UartLink and BridgeLink.
+// - The parameter block is kept twice: stored (flash) and running, both from controller.ini at
+//   start (VID and PID in their words). In flash mode the set 0x04 and the command 0xA4 address the
+//   stored block, else the running one.
 // - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
 //   contact count]; status bit 0 is the tip switch, the contact id sits above the firmware's
 //   reportBitID; X and Y span 0..32767 over the screen.
@@ -33,6 +39,7 @@ using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using testprogram.testitem;
 
 namespace stubs
 {
@@ -50,8 +57,8 @@ namespace stubs
 
         private readonly string m_SettingsFile;
 
-        public readonly ushort VID;
-        public readonly ushort PID;
+        public ushort VID { get; private set; }
+        public ushort PID { get; private set; }
         public readonly uint FirmwareId;
         private readonly uint m_HardwareId;
         private readonly uint m_SerialNo;
@@ -71,6 +78,7 @@ namespace stubs
         private int m_CalibrationEnd = Environment.TickCount;
         private bool m_AutoCalibration;
         private readonly ushort[] m_Parameters = new ushort[ParameterWords];
+        private readonly ushort[] m_StoredParameters = new ushort[ParameterWords];
         private ushort[] m_Reference;
         private readonly Random m_Noise = new Random();
         private byte[] m_Reply = new byte[0];
@@ -85,8 +93,9 @@ namespace stubs
             FirmwareId = uint.Parse(settings["FirmwareId"], NumberStyles.HexNumber);
             m_HardwareId = uint.Parse(settings["HardwareId"], NumberStyles.HexNumber);
             m_SerialNo = uint.Parse(settings["SerialNo"], NumberStyles.HexNumber);
-            VID = ushort.Parse(settings["VID"], NumberStyles.HexNumber);
-            PID = ushort.Parse(settings["PID"], NumberStyles.HexNumber);
+            m_StoredParameters[(int)XMLS.USB_VID] = ushort.Parse(settings["VID"], NumberStyles.HexNumber);
+            m_StoredParameters[(int)XMLS.USB_PID] = ushort.Parse(settings["PID"], NumberStyles.HexNumber);
+            RunStoredParameters();
             m_Password = System.Text.Encoding.ASCII.GetBytes(settings["Password"].PadRight(8).Substring(0, 8));
             m_CS = int.Parse(settings["CS"], NumberStyles.HexNumber);
             m_CD = int.Parse(settings["CD"], NumberStyles.HexNumber);
@@ -94,6 +103,16 @@ namespace stubs
             string version = FirmwareId.ToString("X8");
             m_IdShift = (int)new pelrevan.TouchUSBDescriptor(version[0] + "." + version[1] + "." + version[2] + version[3]).reportBitID;
             m_Reference = Frame(false);
+        }
+
+        /// <summary>
+        /// The device runs the stored parameter block, under the VID and PID in its words.
+        /// </summary>
+        private void RunStoredParameters()
+        {
+            Array.Copy(m_StoredParameters, m_Parameters, ParameterWords);
+            VID = m_Parameters[(int)XMLS.USB_VID];
+            PID = m_Parameters[(int)XMLS.USB_PID];
         }
 
         private Dictionary<string, string> Settings()
@@ -165,6 +184,7 @@ namespace stubs
                         m_SoftReset = true;
                         m_ResetCounter++;
                         m_FlashMode = m_DebugOpen = false;
+                        RunStoredParameters();
                         return true;
                     case 0xA2:
                     case 0xA9:
@@ -181,7 +201,7 @@ namespace stubs
                     case 0xA4:
                         if (value / 2 >= ParameterWords)
                             return false;
-                        m_Parameters[value / 2] = (ushort)(p_Report[4] | p_Report[5] << 8);
+                        (m_FlashMode ? m_StoredParameters : m_Parameters)[value / 2] = (ushort)(p_Report[4] | p_Report[5] << 8);
                         return true;
                     case 0xA5:
                         m_DebugOpen = value != 0;
@@ -191,6 +211,10 @@ namespace stubs
                         return true;
                     case 0xA7:
                         m_TouchOn = value != 0;
+                        return true;
+                    case 0xB0:
+                    case 0xB1:
+                        m_Reply = new byte[] { 0xC2, p_Report[1], (byte)(Setting(p_Report[1] == 0xB0 ? "UartLink" : "BridgeLink") == "1" ? 1 : 0) };
                         return true;
                     default:
                         return false;
@@ -223,7 +247,7 @@ namespace stubs
                     break;
                 case 0x03:
                 case 0x04:
-                    ushort[] words = p_Set == 0x04 ? m_Parameters : (m_ImageSource == 1 ? m_Reference : Frame(true));
+                    ushort[] words = p_Set == 0x04 ? (m_FlashMode ? m_StoredParameters : m_Parameters) : (m_ImageSource == 1 ? m_Reference : Frame(true));
                     int first = p_Chunk * WordsPerChunk;
                     int count = Math.Max(0, Math.Min(WordsPerChunk, words.Length - first));
                     reply[2] = p_Chunk;

@@ -69,7 +69,7 @@ namespace BriteFen
 
         /// <summary>
         /// Finds and opens the device's touch and custom interfaces, streams the touch reports and
-        /// reads the identity. Returns whether the device is there.
+        /// reads the identity and the parameters. Returns whether the device is there.
         /// </summary>
         public bool OpenDevice()
         {
@@ -83,7 +83,9 @@ namespace BriteFen
                 device.NTouchPerReport = (byte)device.m_HidTouch.MaxTouchesPerReport;
                 device.m_HidTouch.enableStreaming();
                 device.readDeviceID();
-                label_device.Text = "Firmware " + device.FWVersion + " (" + device.get_fwIdString() + "), controller type " + device.ControllerType;
+                device.clearParameters();
+                device.ControllerGetParams();
+                label_device.Text = "Device " + device.m_HidTouch.Real_VID.ToString("X4") + ":" + device.m_HidTouch.Real_PID.ToString("X4") + ", firmware " + device.FWVersion + " (" + device.get_fwIdString() + "), controller type " + device.ControllerType;
             }
             else
                 label_device.Text = "No device";

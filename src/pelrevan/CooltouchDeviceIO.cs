@@ -36,6 +36,8 @@ namespace pelrevan
         public const byte CMD_FLASH_MODE = 0xA6;
         public const byte CMD_TOUCH = 0xA7;
         public const byte CMD_RESTART = 0xA9;
+        public const byte CMD_UART_LINK_TEST = 0xB0;
+        public const byte CMD_BRIDGE_LINK_TEST = 0xB1;
 
         /// <summary>
         /// Sends cmd with the 16-bit val. Returns false when the device refuses it.
@@ -253,7 +255,7 @@ namespace pelrevan
 
         /// <summary>
         /// Reads the parameter block over the random access link into m_RandomAccessParameters,
-        /// one 16-bit word a parameter at its byte address, all up to date.
+        /// one 16-bit word a parameter at its byte address, all up to date, and into m_Parameters.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public bool ControllerGetParams()
@@ -270,6 +272,7 @@ namespace pelrevan
                 m_RandomAccessParameters[i] = new RandomAccessParameter("P" + i, "", "", "", (uint)(2 * i), 1, 2, words[i].ToString());
                 m_RandomAccessParameters[i].UpToDate = true;
             }
+            m_Parameters.setWords(words);
             return true;
         }
 

@@ -244,6 +244,7 @@ namespace testprogram.testitem
                 }
                 else
                 {
+                    m_Result = 999;
                     m_ErrorCode = 1004;
                     m_ErrorMsg = "Unknown Device";
                     m_TestState = t_TState.Fail;

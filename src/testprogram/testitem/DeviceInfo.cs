@@ -394,19 +394,69 @@ namespace testprogram.testitem
         }
 
 
+        /// <summary>
+        /// m_StrValue is the FWID text followed by two numbers of eight hex digits each, as
+        /// UpdateItemDetail builds it. This passes when getFWID starts with the text and the
+        /// revision (firmwareId & 0xFFF) lies between the two numbers.
+        /// </summary>
         public Int32 Check_FWID(UInt32 p_SubType)
         {
-            throw new NotImplementedException();
+            String text = m_StrValue;
+            int value1 = 0;
+            int value2 = 0;
+            Module1.ConsoleShow("DeviceInfo::Check_FWID()");
+            if (m_StrValue.Length >= 16)
+            {
+                text = m_StrValue.Substring(0, m_StrValue.Length - 16);
+                value1 = (int)Module1.HexStr0x2Int(m_StrValue.Substring(m_StrValue.Length - 16, 8));
+                value2 = (int)Module1.HexStr0x2Int(m_StrValue.Substring(m_StrValue.Length - 8));
+            }
+            String FWID = getFWID();
+            uint FW_ver = m_CooltouchDevice.firmwareId & 0xFFF;
+            String info = "FW_ID=" + FWID + " (" + text + " r" + value1 + "-" + value2 + ")" + Environment.NewLine;
+            m_LogContent += info;
+            m_Console += info;
+            if (FWID.StartsWith(text, StringComparison.Ordinal) && FW_ver >= value1 && FW_ver <= value2)
+                return 100;
+            m_ErrorCode = 1601;
+            m_ErrorMsg = "FWID Incorrect";
+            return 999;
         }
 
+        /// <summary>
+        /// Reads the identity of the device and logs its hardware id, serial number and firmware
+        /// id.
+        /// </summary>
         public Int32 Get_HWSN(UInt32 p_SubType)
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("DeviceInfo::Get_HWSN()");
+            m_CooltouchDevice.readFeatureReport();
+            String info = "HW_ID=" + m_CooltouchDevice.hardwareId.ToString("X8") + Environment.NewLine
+                + "SN=" + m_CooltouchDevice.serialNo.ToString("X8") + Environment.NewLine
+                + "FW_ID=" + getFWID() + Environment.NewLine;
+            m_LogContent += info;
+            m_Console += info;
+            return 100;
         }
 
+        /// <summary>
+        /// Passes when AUTOCAL_GEN_CONF in flash equals the low limit; both are logged.
+        /// </summary>
         public Int32 Check_RefImg()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("DeviceInfo::Check_RefImg()");
+            ushort LowLimit = (ushort)(uint)m_LowLimit;
+            if (MOD_AccessParameters(true, null) != 100)
+                return 999;
+            ushort u16AutoCal = MOD_GetUInt16((int)XMLS.AUTOCAL_GEN_CONF);
+            String info = "AUTOCAL_GEN_CONF(H)=" + u16AutoCal.ToString("X4") + " (" + LowLimit.ToString("X4") + ")" + Environment.NewLine;
+            m_LogContent += info;
+            m_Console += info;
+            if (u16AutoCal == LowLimit)
+                return 100;
+            m_ErrorCode = 1602;
+            m_ErrorMsg = "RefImg Status Incorrect";
+            return 999;
         }
     }
 }

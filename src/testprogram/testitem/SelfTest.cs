@@ -178,12 +178,33 @@ namespace testprogram.testitem
 
         public Int32 Test_UART_Connection()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("SelfTest::Test_UART_Connection()");
+            if (TestLink(pelrevan.CooltouchDevice.CMD_UART_LINK_TEST))
+                return 100;
+            m_ErrorCode = 1701;
+            m_ErrorMsg = "UART Connection Fail";
+            return 999;
         }
 
         public Int32 Test_Bridge_Connection()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("SelfTest::Test_Bridge_Connection()");
+            if (TestLink(pelrevan.CooltouchDevice.CMD_BRIDGE_LINK_TEST))
+                return 100;
+            m_ErrorCode = 1702;
+            m_ErrorMsg = "Bridge Connection Fail";
+            return 999;
+        }
+
+        /// <summary>
+        /// Sends the link test p_Command; its reply [report id, command, state] tells whether the
+        /// link works (state 1).
+        /// </summary>
+        private bool TestLink(byte p_Command)
+        {
+            bool status = m_CooltouchDevice.ControllerSendCommand(m_CooltouchDevice.m_HidTouch, p_Command, 0);
+            byte[] reply = status ? m_CooltouchDevice.ControllerGetBuffer(ref status) : new byte[0];
+            return status && reply.Length > 2 && reply[1] == p_Command && reply[2] == 1;
         }
     }//class
 }

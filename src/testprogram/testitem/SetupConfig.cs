@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
 using pelrevan;
 using System.Windows.Forms;
 
@@ -9,6 +12,8 @@ namespace testprogram.testitem
     /// </summary>
     public partial class SetupConfig : TestItem
     {
+        private const int ParameterWords = 128;
+
         /// <summary>
         /// Constructor
         /// </summary>
@@ -278,14 +283,102 @@ namespace testprogram.testitem
             }
         }
 
-        public int UpdateConfig(bool UpdateAll, bool p_ToFlash)
+        /// <summary>
+        /// The entries of the XMLS file that m_StrValue names (a full path, or a path under the
+        /// program's folder): RandomAccessParameter elements with the attributes Name, Address
+        /// (the byte address of the word in the parameter block) and Value, decimal. Null, with
+        /// "XMLS File Error", when the file is missing or unreadable, holds no entry or names an
+        /// address outside the block.
+        /// </summary>
+        private RandomAccessParameter[] ReadXmls()
         {
-            throw new NotImplementedException();
+            List<RandomAccessParameter> entries = new List<RandomAccessParameter>();
+            string file = m_StrValue;
+
+            Module1.ConsoleShow("SetupConfig::ReadXmls()");
+            if (!Path.IsPathRooted(file) || !File.Exists(file))
+                file = Module1.GetCurrentPath() + Path.DirectorySeparatorChar + m_StrValue.TrimStart('\\', '/');
+            try
+            {
+                XmlDocument document = new XmlDocument();
+                document.Load(file);
+                foreach (XmlElement element in document.DocumentElement.SelectNodes("RandomAccessParameter"))
+                {
+                    RandomAccessParameter entry = new RandomAccessParameter();
+                    entry.Name = element.GetAttribute("Name");
+                    entry.Address = Convert.ToUInt32(element.GetAttribute("Address"));
+                    entry.Value = Convert.ToUInt16(element.GetAttribute("Value")).ToString();
+                    entries.Add(entry);
+                }
+                if (entries.Count > 0 && entries.TrueForAll(entry => entry.Address < 2 * ParameterWords))
+                    return entries.ToArray();
+            }
+            catch (Exception ex) when (ex is IOException || ex is XmlException || ex is FormatException || ex is OverflowException || ex is UnauthorizedAccessException)
+            {
+            }
+            m_ErrorCode = 1501;
+            m_ErrorMsg = "XMLS File Error";
+            return null;
         }
 
+        /// <summary>
+        /// Sets the words of the XMLS file in the parameter block (UpdateAll: every entry; else
+        /// only those that differ), in flash with p_ToFlash, and then reboots the device so that
+        /// it runs them. Returns 100, or 999 with the error. The device is left untouched when
+        /// the file can't be used.
+        /// </summary>
+        public int UpdateConfig(bool UpdateAll, bool p_ToFlash)
+        {
+            Module1.ConsoleShow("SetupConfig::UpdateConfig()");
+            RandomAccessParameter[] entries = ReadXmls();
+            if (entries == null)
+                return 999;
+            int retval = MOD_AccessParameters(p_ToFlash, delegate
+            {
+                foreach (RandomAccessParameter entry in entries)
+                {
+                    RandomAccessParameter parameter = m_CooltouchDevice.m_RandomAccessParameters[entry.Address / 2];
+                    parameter.Value = entry.Value;
+                    if (UpdateAll)
+                        parameter.UpToDate = false;
+                }
+            });
+            if (retval == 100 && p_ToFlash && !MOD_RebootDevice())
+            {
+                m_ErrorCode = 1909;
+                m_ErrorMsg = "Timeout to Reboot Device";
+                retval = 999;
+            }
+            return retval;
+        }
+
+        /// <summary>
+        /// Compares the parameter block in flash with the XMLS file and logs each differing
+        /// address as "device (file)" (CompareAll: all, else the first). Returns 100 when none
+        /// differ, else 999 with the error.
+        /// </summary>
         public int CompareConfig(bool p_CompareAll)
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("SetupConfig::CompareConfig()");
+            RandomAccessParameter[] entries = ReadXmls();
+            if (entries == null || MOD_AccessParameters(true, null) != 100)
+                return 999;
+            int retval = 100;
+            foreach (RandomAccessParameter entry in entries)
+            {
+                string device = m_CooltouchDevice.m_RandomAccessParameters[entry.Address / 2].Value;
+                if (device == entry.Value)
+                    continue;
+                string text = "Address " + entry.Address + " " + entry.Name + "=" + device + " (" + entry.Value + ")";
+                m_LogContent += text + Environment.NewLine;
+                m_Console += text + Environment.NewLine;
+                m_ErrorCode = 1502;
+                m_ErrorMsg = "XMLS Compare Error";
+                retval = 999;
+                if (!p_CompareAll)
+                    break;
+            }
+            return retval;
         }
     }
 }

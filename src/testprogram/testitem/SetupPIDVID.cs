@@ -236,14 +236,49 @@ namespace testprogram.testitem
         }
         //---------------------------------------------------------------------------------------------------
 
+        /// <summary>
+        /// Writes the high limit (VID) and the low limit (PID) into their words in flash and
+        /// reboots the device, which comes back under them. Returns 100, or 999 with the error.
+        /// </summary>
         public Int32 UpdatePidVid()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("SetupPIDVID::UpdatePidVid()");
+            Int32 retval = MOD_AccessParameters(true, delegate
+            {
+                MOD_SetUInt16((int)XMLS.USB_VID, (ushort)(uint)m_HighLimit);
+                MOD_SetUInt16((int)XMLS.USB_PID, (ushort)(uint)m_LowLimit);
+            });
+            if (retval == 100 && !MOD_RebootDevice())
+            {
+                m_ErrorCode = 1909;
+                m_ErrorMsg = "Timeout to Reboot Device";
+                retval = 999;
+            }
+            return retval;
         }
 
+        /// <summary>
+        /// Reads the VID and PID words in flash and logs each, with the limit it must equal in
+        /// brackets, as Connect does. Returns 100 when both equal their limits, else 999.
+        /// </summary>
         public Int32 ComparePidVid()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("SetupPIDVID::ComparePidVid()");
+            ushort HighLimit = (ushort)(uint)m_HighLimit;
+            ushort LowLimit = (ushort)(uint)m_LowLimit;
+            if (MOD_AccessParameters(true, null) != 100)
+                return 999;
+            ushort MyUsbVID = MOD_GetUInt16((int)XMLS.USB_VID);
+            ushort MyUsbPID = MOD_GetUInt16((int)XMLS.USB_PID);
+            string text_Merge = "PID(H)=" + MyUsbPID.ToString("X4") + " (" + LowLimit.ToString("X4") + ")" + Environment.NewLine
+                + "VID(H)=" + MyUsbVID.ToString("X4") + " (" + HighLimit.ToString("X4") + ")";
+            m_LogContent += text_Merge + Environment.NewLine;
+            m_Console += text_Merge + Environment.NewLine;
+            if (HighLimit == MyUsbVID && LowLimit == MyUsbPID)
+                return 100;
+            m_ErrorCode = 1503;
+            m_ErrorMsg = "PID/VID Mismatch";
+            return 999;
         }
     }
 }

@@ -389,6 +389,71 @@ namespace testprogram.testitem
         }
 
         /// <summary>
+        /// Soft-resets the device and waits for it with the RebootDevice handshake that the main
+        /// window answers (22 back, 23 wait on), polling every 2 s for about a minute. Returns
+        /// whether the device is back.
+        /// </summary>
+        public bool MOD_RebootDevice()
+        {
+            Module1.ConsoleShow("TestItem::MOD_RebootDevice()");
+            MOD_SoftReset();
+            m_CooltouchDevice.DebugInterfaceOpen = false;
+            m_CooltouchDevice.IsParametersCleaned = false;
+            m_CooltouchDevice.RebootDevice = 2;
+            Module1.Sleep(1000);
+            for (int nCount = 0; m_CooltouchDevice.RebootDevice != 22 && nCount <= 30; nCount++)
+            {
+                if (m_CooltouchDevice.RebootDevice == 23)
+                    m_CooltouchDevice.RebootDevice = 2;
+                Module1.Sleep(2000);
+                raise_EventMonitorReset(this, EventArgs.Empty);
+            }
+            bool back = m_CooltouchDevice.RebootDevice == 22;
+            m_CooltouchDevice.RebootDevice = 0;
+            if (back)
+                Module1.Sleep(2000);
+            return back;
+        }
+
+        /// <summary>
+        /// Reads the parameter block, in flash (between MOD_EnableFlash and MOD_DisableFlash) with
+        /// p_InFlash, else the running one; p_Change, if given, then sets words of it and
+        /// ControllerSendParams writes them. Returns 100, or 999 with the error of the step that
+        /// failed: the mode refused, the read or the write.
+        /// </summary>
+        public int MOD_AccessParameters(bool p_InFlash, Action p_Change)
+        {
+            int result = 999;
+            Module1.ConsoleShow("TestItem::MOD_AccessParameters()");
+            if (p_InFlash && MOD_EnableFlash() != 0)
+            {
+                m_ErrorCode = (uint)ERROR_CODES.ERR_FLASH_ENTER_PARAMETER_MODE;
+                m_ErrorMsg = "Enter Parameter Mode Error";
+                return result;
+            }
+            if (!m_CooltouchDevice.ControllerGetParams())
+            {
+                m_ErrorCode = 1607;
+                m_ErrorMsg = "Reading Configuration Error";
+            }
+            else
+            {
+                if (p_Change != null)
+                    p_Change();
+                if (p_Change != null && !m_CooltouchDevice.ControllerSendParams())
+                {
+                    m_ErrorCode = 1608;
+                    m_ErrorMsg = "Writing Configuration Error";
+                }
+                else
+                    result = 100;
+            }
+            if (p_InFlash)
+                MOD_DisableFlash();
+            return result;
+        }
+
+        /// <summary>
         /// The parameter word p_Index as last read or set; the block is read from the device
         /// when none has been yet. Null when it can't be.
         /// </summary>
