@@ -138,12 +138,13 @@ namespace stubs
         /// <summary>
         /// A frame of the panel: a fixed pattern around 1000, with noise of a few counts unless it
         /// is the reference.
+        /// The pattern rises from 1000 at the middle cell, its one local minimum (2 counts deep).
         /// </summary>
         private ushort[] Frame(bool p_Noise)
         {
             ushort[] frame = new ushort[m_CS * m_CD];
             for (int i = 0; i < frame.Length; i++)
-                frame[i] = (ushort)(1000 + (i % m_CS) * 3 + (i / m_CS) * 2 + (p_Noise ? m_Noise.Next(-3, 4) : 0));
+                frame[i] = (ushort)(1000 + Math.Abs(i % m_CS - m_CS / 2) * 3 + Math.Abs(i / m_CS - m_CD / 2) * 2 + (p_Noise ? m_Noise.Next(-3, 4) : 0));
             return frame;
         }
 
