@@ -19,11 +19,17 @@
 //     0x03 image (CS x CD, row by row of CD) and 0x04 parameter block (128 words), in chunks
 //          [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words a chunk.
 //   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s.
-//   0xA2 start calibration (val 0xFF) and 0xA9 restart: a calibration runs for 1.5 s; the first
-//        takes the reference frame.
+//   0xA2 start calibration and 0xA9 restart: a calibration runs for 1.5 s; the first takes the
+//        reference frame. 0xA2's val is the mode: 0xFF full, 2 calibrate only, 1 calibrate (a
+//        restart follows), 0 calibrate and keep the reference in flash (status bit 0x0020 for
+//        0.5 s after it); refused while the mouse button is down.
 //   0xA3 image source (val 0 raw, 1 reference); 0xA4 write parameter word (val its byte address,
 //        bytes 4-5 the value); 0xA5 debug interface (val 1 open, 0 close); 0xA6 flash and parameter
 //        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
+//   0xAA mask request (val the group: 0 set, 1 remove), refused outside flash mode; the reply is
+//        [0xC2, 0xAA, group, 1 if masked]. The mask is kept over a soft reset.
+// - Parameter words X0..CALIBRATION_B (XMLS in TestItem.cs) start as a panel over the full range,
+//   CALIBRATION_A the identity; every word keeps what is written.
 // - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
 //   contact count]; status bit 0 is the tip switch, the contact id sits above the firmware's
 //   reportBitID; X and Y span 0..32767 over the screen.
@@ -45,6 +51,7 @@ namespace stubs
         private const int WordsPerChunk = 29;
         private const int ResetTime = 1500;
         private const int CalibrationTime = 1500;
+        private const int StoreTime = 500;
 
         public static readonly TouchController Device = new TouchController(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "controller.ini"));
 
@@ -70,6 +77,8 @@ namespace stubs
         private ushort m_ImageSource;
         private int m_CalibrationEnd = Environment.TickCount;
         private bool m_AutoCalibration;
+        private int m_StoreEnd = Environment.TickCount;
+        private bool m_Masked;
         private readonly ushort[] m_Parameters = new ushort[ParameterWords];
         private ushort[] m_Reference;
         private readonly Random m_Noise = new Random();
@@ -94,6 +103,9 @@ namespace stubs
             string version = FirmwareId.ToString("X8");
             m_IdShift = (int)new pelrevan.TouchUSBDescriptor(version[0] + "." + version[1] + "." + version[2] + version[3]).reportBitID;
             m_Reference = Frame(false);
+            // X0 0, Xn 32767, Y0 0, Yn 32767; A00 and A11 1.0f (0x3F800000, high words 13 and 19).
+            m_Parameters[9] = m_Parameters[11] = 32767;
+            m_Parameters[13] = m_Parameters[19] = 0x3F80;
         }
 
         private Dictionary<string, string> Settings()
@@ -169,10 +181,15 @@ namespace stubs
                         return true;
                     case 0xA2:
                     case 0xA9:
+                        int x, y;
+                        if (p_Report[1] == 0xA2 && ((value > 2 && value != 0xFF) || ButtonDown(out x, out y)))
+                            return false;
                         m_CalibrationEnd = Environment.TickCount + CalibrationTime;
                         m_AutoCalibration = p_Report[1] == 0xA9;
                         if (!m_AutoCalibration)
                             m_Reference = Frame(false);
+                        if (!m_AutoCalibration && value == 0)
+                            m_StoreEnd = m_CalibrationEnd + StoreTime;
                         return true;
                     case 0xA3:
                         if (value > 1)
@@ -192,6 +209,12 @@ namespace stubs
                         return true;
                     case 0xA7:
                         m_TouchOn = value != 0;
+                        return true;
+                    case 0xAA:
+                        if (!m_FlashMode || value > 1)
+                            return false;
+                        m_Masked = value == 0;
+                        m_Reply = new byte[] { 0xC2, 0xAA, (byte)value, (byte)(m_Masked ? 1 : 0) };
                         return true;
                     default:
                         return false;
@@ -216,7 +239,8 @@ namespace stubs
                     break;
                 case 0x02:
                     int flags = (m_SoftReset ? 0x0001 : 0) | (m_FlashMode ? 0x0006 : 0) | (m_TouchOn ? 0x0200 : 0)
-                        | (Calibrating ? (m_AutoCalibration ? 0x0800 : 0x0400) : 0) | (m_Down ? 0x1000 : 0);
+                        | (Calibrating ? (m_AutoCalibration ? 0x0800 : 0x0400) : 0) | (m_Down ? 0x1000 : 0)
+                        | (Environment.TickCount - m_StoreEnd < 0 ? 0x0020 : 0);
                     reply[2] = (byte)flags;
                     reply[3] = (byte)(flags >> 8);
                     reply[4] = m_ResetCounter;
@@ -265,18 +289,31 @@ namespace stubs
         private IntPtr m_Display;
 
         /// <summary>
+        /// Whether the left mouse button is down, and where the pointer is on the screen.
+        /// </summary>
+        private bool ButtonDown(out int p_X, out int p_Y)
+        {
+            IntPtr root, child;
+            int winX, winY;
+            uint mask;
+            p_X = p_Y = 0;
+            lock (this)
+            {
+                if (m_Display == IntPtr.Zero)
+                    m_Display = XOpenDisplay(IntPtr.Zero);
+                return m_Display != IntPtr.Zero && XQueryPointer(m_Display, XDefaultRootWindow(m_Display), out root, out child, out p_X, out p_Y, out winX, out winY, out mask) != 0
+                    && (mask & 0x100) != 0;
+            }
+        }
+
+        /// <summary>
         /// Fills p_Report with a touch report when there is one to send: while the left button is
         /// down, and once more when it comes up.
         /// </summary>
         public bool ReadTouchReport(byte[] p_Report)
         {
-            IntPtr root, child;
-            int x = 0, y = 0, winX, winY;
-            uint mask;
-            if (m_Display == IntPtr.Zero)
-                m_Display = XOpenDisplay(IntPtr.Zero);
-            bool down = m_TouchOn && m_Display != IntPtr.Zero && XQueryPointer(m_Display, XDefaultRootWindow(m_Display), out root, out child, out x, out y, out winX, out winY, out mask) != 0
-                && (mask & 0x100) != 0;
+            int x, y;
+            bool down = m_TouchOn & ButtonDown(out x, out y);
             if (!down && !m_Down)
                 return false;
             if (down)

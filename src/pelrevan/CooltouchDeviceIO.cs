@@ -31,11 +31,13 @@ namespace pelrevan
         private const byte DATASET_PARAMS = 0x04;
         private const byte DATASET_SECURITY_KEY = 0x05;
         public const byte CMD_SOFT_RESET = 0xA0;
+        public const byte CMD_CALIBRATION = 0xA2;
         public const byte CMD_IMAGE_SOURCE = 0xA3;
         public const byte CMD_WRITE_PARAM = 0xA4;
         public const byte CMD_FLASH_MODE = 0xA6;
         public const byte CMD_TOUCH = 0xA7;
         public const byte CMD_RESTART = 0xA9;
+        public const byte CMD_POPMASK = 0xAA;
 
         /// <summary>
         /// Sends cmd with the 16-bit val. Returns false when the device refuses it.

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.ExceptionServices;
 using BriteFen; 
+using pelrevan;
 
 namespace testprogram.testitem
 {
@@ -1114,39 +1115,277 @@ namespace testprogram.testitem
             return;
         }
 
+        //*****************************************************
+        // This function is intended to get X/Y and calibration values
+        //*****************************************************
         public Int32 GetXYData()
         {
-            throw new NotImplementedException();
+            String strValue = null;
+            Int32 i;
+            Module1.ConsoleShow("TouchPanel::GetXYData()");
+
+            if (!m_CooltouchDevice.ControllerGetParams())
+            {
+                m_Console += "Warning: Read parameters error !!" + Environment.NewLine;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_READ_PARAMETERS;
+                m_ErrorMsg = "Read Parameters Error";
+                return 999;
+            }
+
+            strValue = "X0=" + MOD_GetUInt16((Int32)XMLS.X0) + Environment.NewLine
+                     + "Xn=" + MOD_GetUInt16((Int32)XMLS.Xn) + Environment.NewLine
+                     + "Y0=" + MOD_GetUInt16((Int32)XMLS.Y0) + Environment.NewLine
+                     + "Yn=" + MOD_GetUInt16((Int32)XMLS.Yn) + Environment.NewLine;
+            // CALIBRATION_A holds four floats of two words each, low word first; CALIBRATION_B two
+            // signed words.
+            for (i = 0; i < 4; i++)
+                strValue += "CALIBRATION_A[" + i + "]=" + BitConverter.ToSingle(BitConverter.GetBytes(MOD_GetUInt32((Int32)XMLS.CALIBRATION_A + 2 * i)), 0) + Environment.NewLine;
+            for (i = 0; i < 2; i++)
+                strValue += "CALIBRATION_B[" + i + "]=" + (Int16)MOD_GetUInt16((Int32)XMLS.CALIBRATION_B + i) + Environment.NewLine;
+            m_Console += strValue;
+            m_LogContent += strValue;
+            return 100;
         }
 
+        //*****************************************************
+        // This function is intended to save N frames of raw data to a CSV file
+        //*****************************************************
         public Int32 SaveRawData()
         {
-            throw new NotImplementedException();
+            String fileName = m_StrValue;
+            Int32 n, cd;
+            Module1.ConsoleShow("TouchPanel::SaveRawData()");
+
+            // "0" or no name saves beside the program.
+            if (String.IsNullOrEmpty(fileName) || fileName == "0")
+                fileName = Module1.AppendCurrentPath("RawData_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".csv");
+
+            MOD_SetImageSrc((Int32)SHOW_TOUCH_DATA_TYPE.PROCESSING_DATA, true);
+            Int32 width = m_CooltouchDevice.FrameWidth;
+            Int32[] frame = new Int32[width * m_CooltouchDevice.FrameHeight];
+            try
+            {
+                using (System.IO.StreamWriter file = new System.IO.StreamWriter(fileName))
+                {
+                    // One "Frame n" line, then the CS values of each CD on a line.
+                    for (n = 1; n <= (Int32)m_LowLimit; n++)
+                    {
+                        if (!m_CooltouchDevice.ControllerGetImg(frame, true))
+                        {
+                            m_Console += "Warning: Read raw data error !!" + Environment.NewLine;
+                            m_ErrorCode = (uint)ERROR_CODES.ERR_READ_IMAGE;
+                            m_ErrorMsg = "Read Raw Data Error";
+                            return 999;
+                        }
+                        file.WriteLine("Frame " + n);
+                        for (cd = 0; cd < m_CooltouchDevice.FrameHeight; cd++)
+                            file.WriteLine(String.Join(",", new ArraySegment<Int32>(frame, cd * width, width)));
+                    }
+                }
+            }
+            catch (Exception e) when (e is System.IO.IOException || e is UnauthorizedAccessException)
+            {
+                m_Console += "Warning: " + e.Message + Environment.NewLine;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_SAVE_RAW_DATA;
+                m_ErrorMsg = e.Message;
+                return 999;
+            }
+
+            String strValue = "Raw data of " + (Int32)m_LowLimit + " frames saved to " + fileName + Environment.NewLine;
+            m_Console += strValue;
+            m_LogContent += strValue;
+            return 100;
         }
 
+        //*****************************************************
+        // This function is intended to check the local minima of the reference frame
+        //*****************************************************
         public Int32 LocalMinCheck()
         {
-            throw new NotImplementedException();
+            Int32 limit = 0;
+            Int32 cs, cd, i, j;
+            Int32 worstCS = 0, worstCD = 0, worstDepth = 0;
+            Module1.ConsoleShow("TouchPanel::LocalMinCheck()");
+
+            // The first field of m_StrValue is the deepest local minimum allowed.
+            Int32.TryParse(m_StrValue.Split(';')[0], out limit);
+            Int32[] frame = GetRefImage();
+            if (frame == null)
+                return 999;
+
+            // A cell lower than all its neighbours is a local minimum, as deep as its lowest
+            // neighbour is above it.
+            Int32 width = m_CooltouchDevice.FrameWidth, height = m_CooltouchDevice.FrameHeight;
+            for (cd = 0; cd < height; cd++)
+            {
+                for (cs = 0; cs < width; cs++)
+                {
+                    Int32 lowest = Int32.MaxValue;
+                    for (j = Math.Max(0, cd - 1); j <= Math.Min(height - 1, cd + 1); j++)
+                        for (i = Math.Max(0, cs - 1); i <= Math.Min(width - 1, cs + 1); i++)
+                            if (i != cs || j != cd)
+                                lowest = Math.Min(lowest, frame[j * width + i]);
+                    Int32 depth = lowest - frame[cd * width + cs];
+                    if (depth <= 0)
+                        continue;
+                    String strValue = "Local_Min CS=" + cs + ", CD=" + cd + ", depth=" + depth + Environment.NewLine;
+                    m_Console += strValue;
+                    m_LogContent += strValue;
+                    if (depth > worstDepth)
+                    {
+                        worstCS = cs;
+                        worstCD = cd;
+                        worstDepth = depth;
+                    }
+                }
+            }
+
+            if (worstDepth > limit)
+            {
+                m_ErrorCode = (uint)ERROR_CODES.ERR_LOCAL_MIN;
+                m_ErrorMsg = "Local minimum too deep at CS=" + worstCS + ", CD=" + worstCD + ", depth " + worstDepth;
+                return 999;
+            }
+            return 100;
         }
 
+        //*****************************************************
+        // This function is intended to calibrate once and read the reference image
+        //*****************************************************
         public Int32 UseGlobalReferenceImage()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("TouchPanel::UseGlobalReferenceImage()");
+
+            if (Ctrl_AutoCal(2) != 100)
+                return 999;
+            Int32[] frame = GetRefImage();
+            if (frame == null)
+                return 999;
+
+            String strValue = "Reference_Max=" + System.Linq.Enumerable.Max(frame) + Environment.NewLine
+                            + "Reference_Min=" + System.Linq.Enumerable.Min(frame) + Environment.NewLine;
+            m_Console += strValue;
+            m_LogContent += strValue;
+            return 100;
         }
 
+        //*****************************************************
+        // This function reads the reference frame, then selects processing data again; null when
+        // it can't be read or holds only 0 (no touch panel), with the error set.
+        //*****************************************************
+        private Int32[] GetRefImage()
+        {
+            Int32[] frame = new Int32[m_CooltouchDevice.FrameWidth * m_CooltouchDevice.FrameHeight];
+            MOD_SetImageSrc((Int32)SHOW_TOUCH_DATA_TYPE.REFERENCE_DATA, true);
+            bool read = m_CooltouchDevice.ControllerGetImg(frame, true);
+            MOD_SetImageSrc((Int32)SHOW_TOUCH_DATA_TYPE.PROCESSING_DATA, true);
+            if (!read)
+            {
+                m_Console += "Warning: Read ref image error !!" + Environment.NewLine;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_READ_IMAGE;
+                m_ErrorMsg = "Read Ref Image Error";
+                return null;
+            }
+            if (Array.TrueForAll(frame, value => value == 0))
+            {
+                m_Console += "Warning : There is no TP. Please check the device." + Environment.NewLine;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_NO_TP;
+                m_ErrorMsg = "There is no TP";
+                return null;
+            }
+            return frame;
+        }
+
+        //*****************************************************
+        // This function is intended to run a calibration: mode 2 calibrates only, 1 calibrates
+        // before a restart, 0 calibrates and keeps the reference in flash.
+        //*****************************************************
         public Int32 Ctrl_AutoCal(Int32 p_Mode)
         {
-            throw new NotImplementedException();
+            Int32 timeout = 0;
+            Module1.ConsoleShow("TouchPanel::Ctrl_AutoCal()");
+
+            if (!m_CooltouchDevice.ControllerSendCommand(m_CooltouchDevice.m_HidTouch, CooltouchDevice.CMD_CALIBRATION, (UInt16)p_Mode))
+            {
+                m_Console += "Warning: Calibration error !!" + Environment.NewLine;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_CALIBRATION;
+                m_ErrorMsg = "Calibration Error";
+                return 999;
+            }
+
+            // As TestProgram.DoPreTest: once a second for up to 30 s, in mode 0 until the reference
+            // is stored too.
+            Module1.Sleep(1000);
+            while ((m_CooltouchDevice.CalibrationOnGoing() != 0 || (p_Mode == 0 && m_CooltouchDevice.Status_UpdateRefImg)) && timeout < 30)
+            {
+                timeout++;
+                Module1.Sleep(1000);
+            }
+            if (timeout >= 30)
+            {
+                m_Console += "Error : Calibration is timeout !!" + Environment.NewLine;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_CALIBRATION_TIMEOUT;
+                m_ErrorMsg = "Calibration is timeout";
+                return 999;
+            }
+            m_Console += "Calibration (mode " + p_Mode + ") done." + Environment.NewLine;
+            return 100;
         }
 
+        //*****************************************************
+        // This function is intended to write the DX, DY words and read them back
+        //*****************************************************
         public Int32 Ctrl_DxDy(Int16 p_DX, Int16 p_DY)
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("TouchPanel::Ctrl_DxDy()");
+
+            if (!Check_DXDY_Model())
+            {
+                m_Console += "Warning: DX/DY is not supported by this model !!" + Environment.NewLine;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_DEVICE_NOT_SUPPORT;
+                m_ErrorMsg = "Not support this model";
+                return 999;
+            }
+
+            bool done = m_CooltouchDevice.ControllerGetParams();
+            if (done)
+            {
+                MOD_SetUInt16((Int32)XMLS.DX, (UInt16)p_DX);
+                MOD_SetUInt16((Int32)XMLS.DY, (UInt16)p_DY);
+                done = m_CooltouchDevice.ControllerSendParams() && m_CooltouchDevice.ControllerGetParams()
+                    && MOD_GetUInt16((Int32)XMLS.DX) == (UInt16)p_DX && MOD_GetUInt16((Int32)XMLS.DY) == (UInt16)p_DY;
+            }
+            if (!done)
+            {
+                m_Console += "Warning: Write DX/DY error !!" + Environment.NewLine;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_WRITE_PARAMETERS;
+                m_ErrorMsg = "Write DX/DY Error";
+                return 999;
+            }
+
+            String strValue = "DX=" + p_DX + Environment.NewLine + "DY=" + p_DY + Environment.NewLine;
+            m_Console += strValue;
+            m_LogContent += strValue;
+            return 100;
         }
 
+        //*****************************************************
+        // This function sends the mask request of p_Group: 0 when the reply confirms it, else -1
+        //*****************************************************
         public Int32 SetPOPMaskCommand(UsbHid.usbHidCommunication hHidComm, String p_ControllerType, FLASH_REQ_POPMASK_GROUP p_Group)
         {
-            throw new NotImplementedException();
+            bool status = false;
+            Module1.ConsoleShow("TouchPanel::SetPOPMaskCommand()");
+
+            // The reply [0xC2, 0xAA, group, masked] confirms the request.
+            if (m_CooltouchDevice.ControllerSendCommand(hHidComm, CooltouchDevice.CMD_POPMASK, (UInt16)p_Group))
+            {
+                byte[] reply = m_CooltouchDevice.ControllerGetBuffer(ref status);
+                status = status && reply[1] == CooltouchDevice.CMD_POPMASK && reply[2] == (byte)p_Group
+                    && reply[3] == (p_Group == FLASH_REQ_POPMASK_GROUP.SET ? 1 : 0);
+            }
+            Module1.Sleep(1);
+            return status ? 0 : -1;
         }
     }
 
