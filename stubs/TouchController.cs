@@ -1,11 +1,12 @@
 // Stand-in for the touch controller that the program tests, which can't be had here. It keeps its
-// own state and answers from it; its settings (identity, password, panel size) are in
-// stubs/controller.ini, read at start; settings that other members read through Setting take a
-// change of the file at once. Windows' HID stack, which the program reaches it through, is stood in for
-// by stubs/Win32Hid.cs. While the left mouse button is down, the pointer's screen position is
-// reported as one touch.
+// own state and answers from it; its settings (identity, password, panel size, flash and bridge
+// sizes, flash section addresses) are in stubs/controller.ini, read at start; settings that other
+// members read through Setting take a change of the file at once. Windows' HID stack, which the
+// program reaches it through, is stood in for by stubs/Win32Hid.cs. While the left mouse button is
+// down, the pointer's screen position is reported as one touch.
 //
-// Framing, chosen here and followed by src/UsbHid/UsbHidDevice.cs and src/pelrevan/CooltouchDeviceIO.cs:
+// Framing, chosen here and followed by src/UsbHid/UsbHidDevice.cs, src/pelrevan/CooltouchDeviceIO.cs
+// and src/flash/Flash.cs:
 // - Two HID interfaces: MI_00 (touch: a touch screen collection with one finger collection per
 //   touch of a report, 65-byte input reports, the 64-byte feature report 0xC2) and MI_01 (custom,
 //   vendor page, 65-byte input reports; it sends none while the debug interface runs on protocol 2).
@@ -18,12 +19,29 @@
 //          counter, image source (2 bytes LE);
 //     0x03 image (CS x CD, row by row of CD) and 0x04 parameter block (128 words), in chunks
 //          [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words a chunk.
+//     0x10 flash and 0x12 the bridge's image: byte 5 a count n (at most 56), bytes 6-9 an address
+//          (LE); the reply [0xC2, set, n, n bytes]. Refused past the end, and 0x10 outside flash mode.
+//     0x11 start address of the flash section of the type in byte 5 (settings FlashSection<type>):
+//          [0xC2, 0x11, type, address (4 bytes LE)]; refused outside flash mode or for a type with none.
+//     0x13 bridge: [0xC2, 0x13, version major, version minor, image length (4 bytes LE), CRC-32 of the
+//          image (4 bytes LE, as zlib's crc32)].
 //   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s.
 //   0xA2 start calibration (val 0xFF) and 0xA9 restart: a calibration runs for 1.5 s; the first
 //        takes the reference frame.
 //   0xA3 image source (val 0 raw, 1 reference); 0xA4 write parameter word (val its byte address,
 //        bytes 4-5 the value); 0xA5 debug interface (val 1 open, 0 close); 0xA6 flash and parameter
 //        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
+//   Flash (FlashSize bytes, erased to 0xFF) and the bridge; bytes 4-7 hold an address or a length
+//   (LE), the bytes to write start at byte 8. Flash commands are refused outside flash mode, and
+//   all but 0xC2 while flash is protected:
+//   0xC0 erase (bytes 8-11 the length): the bytes become 0xFF; refused past the end.
+//   0xC1 write (val the count, at most 56); refused past the end or onto a byte that is not 0xFF.
+//   0xC2 protect (val 1 on, 0 off).
+//   0xC3 erase configuration: the words of the stored parameter block become 0xFFFF.
+//   0xD0 bridge image start (val the version: byte 2 major, byte 3 minor; bytes 4-7 the length, at
+//        most BridgeSize): the bridge's image becomes that many 0xFF bytes.
+//   0xD1 bridge image write (val the count, at most 56, bytes 4-7 the offset); refused past its end.
+//   A soft reset keeps flash, its protection and the bridge.
 // - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
 //   contact count]; status bit 0 is the tip switch, the contact id sits above the firmware's
 //   reportBitID; X and Y span 0..32767 over the screen.
@@ -31,6 +49,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -71,6 +90,12 @@ namespace stubs
         private int m_CalibrationEnd = Environment.TickCount;
         private bool m_AutoCalibration;
         private readonly ushort[] m_Parameters = new ushort[ParameterWords];
+        private readonly ushort[] m_StoredParameters = new ushort[ParameterWords];
+        private readonly byte[] m_Flash;
+        private bool m_Protected;
+        private readonly int m_BridgeSize;
+        private byte[] m_Bridge = new byte[0];
+        private ushort m_BridgeVersion;
         private ushort[] m_Reference;
         private readonly Random m_Noise = new Random();
         private byte[] m_Reply = new byte[0];
@@ -90,6 +115,8 @@ namespace stubs
             m_Password = System.Text.Encoding.ASCII.GetBytes(settings["Password"].PadRight(8).Substring(0, 8));
             m_CS = int.Parse(settings["CS"], NumberStyles.HexNumber);
             m_CD = int.Parse(settings["CD"], NumberStyles.HexNumber);
+            m_Flash = Enumerable.Repeat((byte)0xFF, int.Parse(settings["FlashSize"], NumberStyles.HexNumber)).ToArray();
+            m_BridgeSize = int.Parse(settings["BridgeSize"], NumberStyles.HexNumber);
             // The firmware version decides where the contact id sits in a touch record.
             string version = FirmwareId.ToString("X8");
             m_IdShift = (int)new pelrevan.TouchUSBDescriptor(version[0] + "." + version[1] + "." + version[2] + version[3]).reportBitID;
@@ -155,10 +182,11 @@ namespace stubs
             lock (this)
             {
                 int value = p_Report[2] | p_Report[3] << 8;
+                uint number = BitConverter.ToUInt32(p_Report, 4);
                 switch (p_Report[1])
                 {
                     case 0x01:
-                        return value == 0x009F && ReadDataSet(p_Report[4], p_Report[5]);
+                        return value == 0x009F && ReadDataSet(p_Report[4], p_Report[5], BitConverter.ToUInt32(p_Report, 6));
                     case 0xA0:
                         m_Generation++;
                         m_BackAt = Environment.TickCount + ResetTime;
@@ -192,13 +220,78 @@ namespace stubs
                     case 0xA7:
                         m_TouchOn = value != 0;
                         return true;
+                    case 0xC0:
+                        return m_FlashMode && !m_Protected && Erase(m_Flash, number, BitConverter.ToUInt32(p_Report, 8));
+                    case 0xC1:
+                        return m_FlashMode && !m_Protected && Write(m_Flash, number, value, p_Report, true);
+                    case 0xC2:
+                        m_Protected = m_FlashMode ? value != 0 : m_Protected;
+                        return m_FlashMode;
+                    case 0xC3:
+                        if (!m_FlashMode || m_Protected)
+                            return false;
+                        for (int i = 0; i < ParameterWords; i++)
+                            m_StoredParameters[i] = 0xFFFF;
+                        return true;
+                    case 0xD0:
+                        if (number > m_BridgeSize)
+                            return false;
+                        m_Bridge = new byte[number];
+                        m_BridgeVersion = (ushort)value;
+                        return Erase(m_Bridge, 0, number);
+                    case 0xD1:
+                        return Write(m_Bridge, number, value, p_Report, false);
                     default:
                         return false;
                 }
             }
         }
 
-        private bool ReadDataSet(byte p_Set, byte p_Chunk)
+        /// <summary>
+        /// Sets p_Length bytes of p_Memory from p_Address to 0xFF; false past its end.
+        /// </summary>
+        private static bool Erase(byte[] p_Memory, uint p_Address, uint p_Length)
+        {
+            if (p_Address + (long)p_Length > p_Memory.Length)
+                return false;
+            for (long i = p_Address; i < p_Address + (long)p_Length; i++)
+                p_Memory[i] = 0xFF;
+            return true;
+        }
+
+        /// <summary>
+        /// Copies p_Count bytes from byte 8 of p_Report to p_Memory at p_Address; false past the
+        /// end of either, or, with p_OntoErased, onto a byte that is not 0xFF.
+        /// </summary>
+        private static bool Write(byte[] p_Memory, uint p_Address, int p_Count, byte[] p_Report, bool p_OntoErased)
+        {
+            if (p_Count > FeatureReportLength - 8 || p_Address + (long)p_Count > p_Memory.Length)
+                return false;
+            for (int i = 0; p_OntoErased && i < p_Count; i++)
+            {
+                if (p_Memory[p_Address + i] != 0xFF)
+                    return false;
+            }
+            Array.Copy(p_Report, 8, p_Memory, p_Address, p_Count);
+            return true;
+        }
+
+        /// <summary>
+        /// The CRC-32 of p_Bytes, as zlib's crc32 gives it.
+        /// </summary>
+        private static uint Crc32(byte[] p_Bytes)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in p_Bytes)
+            {
+                crc ^= b;
+                for (int bit = 0; bit < 8; bit++)
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+            }
+            return ~crc;
+        }
+
+        private bool ReadDataSet(byte p_Set, byte p_Chunk, uint p_Address)
         {
             byte[] reply = new byte[FeatureReportLength];
             reply[0] = 0xC2;
@@ -232,6 +325,27 @@ namespace stubs
                     reply[5] = (byte)(words.Length >> 8);
                     for (int i = 0; i < count; i++)
                         BitConverter.GetBytes(words[first + i]).CopyTo(reply, 6 + 2 * i);
+                    break;
+                case 0x10:
+                case 0x12:
+                    byte[] memory = p_Set == 0x10 ? m_Flash : m_Bridge;
+                    if ((p_Set == 0x10 && !m_FlashMode) || p_Chunk > FeatureReportLength - 8 || p_Address + (long)p_Chunk > memory.Length)
+                        return false;
+                    reply[2] = p_Chunk;
+                    Array.Copy(memory, p_Address, reply, 3, p_Chunk);
+                    break;
+                case 0x11:
+                    string start = Setting("FlashSection" + p_Chunk);
+                    if (!m_FlashMode || start == "")
+                        return false;
+                    reply[2] = p_Chunk;
+                    BitConverter.GetBytes(uint.Parse(start, NumberStyles.HexNumber)).CopyTo(reply, 3);
+                    break;
+                case 0x13:
+                    reply[2] = (byte)m_BridgeVersion;
+                    reply[3] = (byte)(m_BridgeVersion >> 8);
+                    BitConverter.GetBytes(m_Bridge.Length).CopyTo(reply, 4);
+                    BitConverter.GetBytes(Crc32(m_Bridge)).CopyTo(reply, 8);
                     break;
                 default:
                     return false;

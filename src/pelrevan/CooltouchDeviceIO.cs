@@ -46,7 +46,7 @@ namespace pelrevan
             return SendFeature(hHidComm, cmd, (byte)val, (byte)(val >> 8));
         }
 
-        private static bool SendFeature(usbHidCommunication hHidComm, params byte[] p_Bytes)
+        internal static bool SendFeature(usbHidCommunication hHidComm, params byte[] p_Bytes)
         {
             byte[] feature = new byte[hHidComm.getFeatureByteLength()];
             if (feature.Length <= p_Bytes.Length)
@@ -56,7 +56,7 @@ namespace pelrevan
             return hHidComm.hid_set_feature(feature);
         }
 
-        private static byte[] GetFeature(usbHidCommunication hHidComm, ref bool p_Status)
+        internal static byte[] GetFeature(usbHidCommunication hHidComm, ref bool p_Status)
         {
             byte[] feature = new byte[hHidComm.getFeatureByteLength()];
             p_Status = feature.Length > 1;

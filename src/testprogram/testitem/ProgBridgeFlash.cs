@@ -17,9 +17,11 @@ namespace testprogram.testitem {
         /// <returns>whether flash is match</returns>
         [return: MarshalAs(UnmanagedType.U1)]
         public abstract bool CheckFileAndFlashAreMatch();
+        public abstract Int32 EraseConfig();
+        public abstract Int32 EraseFlash();
 
         /// <summary>
-        /// The return value is 2 for the 2M layout and 1 otherwise when the controller is
+        /// The return value is 1 for the 2M layout and 2 for the 4M layout when the controller is
         /// recognised, and 3 for any other controller. For U controllers, firmwareId &gt;&gt; 16 is
         /// the build number and firmwareId &amp; 0xFFF is the revision.
         /// </summary>
@@ -352,24 +354,114 @@ namespace testprogram.testitem {
         } 
   
 
+        /// <summary>
+        /// The bridge image of the file in the string value, which becomes the one section of the
+        /// flash object, at address 0; null, with the error set, when the file is missing or too
+        /// short to hold its version (bytes 3 and 9).
+        /// </summary>
+        private Byte[] ReadBridgeImage()
+        {
+            String file = flash.Flash.FilePath(m_StrValue);
+            Byte[] image = System.IO.File.Exists(file) ? System.IO.File.ReadAllBytes(file) : new Byte[0];
+
+            if (image.Length < 10)
+            {
+                m_ErrorCode = 1901; m_ErrorMsg = "Cannot Read File " + file;
+                return null;
+            }
+            m_CooltouchDevice.m_Flash.m_Sections = new flash.FlashSection[] { new flash.FlashSection { Data = image, Checked = true } };
+            return image;
+        }
+
+        /// <summary>
+        /// Shows p_Text in the window, the console and the log.
+        /// </summary>
+        private void ShowValue(String p_Text)
+        {
+            SetRichText(p_Text, true);
+            m_Console += p_Text + Environment.NewLine;
+            m_LogContent += p_Text + Environment.NewLine;
+        }
+
         public Int32 UpdateBridgeFW()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ProgBridgeFlash::UpdateBridgeFW()");
+
+            Byte[] image = ReadBridgeImage();
+            if (image == null)
+                return 999;
+
+            SetRichText("Programming ...", true);
+            if (BridgeFlashWrite(image, (UInt32)image.Length) != 0)
+            {
+                m_ErrorCode = 1921; m_ErrorMsg = "Bridge Flash Write Error";
+                return 999;
+            }
+            return 100;
         }
 
         public Int32 CompareBridgeFW()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ProgBridgeFlash::CompareBridgeFW()");
+
+            String version;
+            UInt32 length, crc;
+            Byte[] image = ReadBridgeImage();
+            if (image == null)
+                return 999;
+
+            Byte[] bridge = null;
+            if (m_CooltouchDevice.m_Flash.ReadBridgeInfo(m_CooltouchDevice.m_HidTouch, out version, out length, out crc))
+                bridge = m_CooltouchDevice.m_Flash.ReadFlashBridge(m_CooltouchDevice.m_HidTouch, length);
+            if (bridge == null)
+            {
+                m_ErrorCode = 1922; m_ErrorMsg = "Read Bridge Flash Error";
+                return 999;
+            }
+            if (!System.Linq.Enumerable.SequenceEqual(bridge, image))
+            {
+                m_ErrorCode = 1923; m_ErrorMsg = "Bridge Firmware Mismatch";
+                return 999;
+            }
+            return 100;
         }
 
         public Int32 GetBridgeFWVersion()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ProgBridgeFlash::GetBridgeFWVersion()");
+
+            String version;
+            UInt32 length, crc;
+            if (!m_CooltouchDevice.m_Flash.ReadBridgeInfo(m_CooltouchDevice.m_HidTouch, out version, out length, out crc))
+            {
+                m_ErrorCode = 1922; m_ErrorMsg = "Read Bridge Flash Error";
+                return 999;
+            }
+            ShowValue("Bridge Firmware Version : " + version);
+            return 100;
         }
 
+        /// <summary>
+        /// Passes when the bridge's CRC equals the hex value of the string value ("0x" optional).
+        /// </summary>
         public Int32 GetBridgeFWCRC()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ProgBridgeFlash::GetBridgeFWCRC()");
+
+            String version;
+            UInt32 length, crc;
+            if (!m_CooltouchDevice.m_Flash.ReadBridgeInfo(m_CooltouchDevice.m_HidTouch, out version, out length, out crc))
+            {
+                m_ErrorCode = 1922; m_ErrorMsg = "Read Bridge Flash Error";
+                return 999;
+            }
+            ShowValue("Bridge Firmware CRC : 0x" + crc.ToString("X8") + " (" + m_StrValue + ")");
+            if (crc != Module1.HexStr0x2Int(m_StrValue))
+            {
+                m_ErrorCode = 1924; m_ErrorMsg = "Bridge Firmware CRC Mismatch";
+                return 999;
+            }
+            return 100;
         }
     }//class
 }

@@ -507,22 +507,169 @@ namespace testprogram.testitem
 
 		public Int32 UpdateFirmware()
 		{
-			throw new NotImplementedException();
+			Module1.ConsoleShow("ProgFlash::UpdateFirmware()");
+			return UpdateFlash(false);
 		}
 
 		public Int32 CompareFirmware()
 		{
-			throw new NotImplementedException();
+			Module1.ConsoleShow("ProgFlash::CompareFirmware()");
+			return CompareFlash(false);
 		}
 
 		public Int32 UpdateWIF()
 		{
-			throw new NotImplementedException();
+			Module1.ConsoleShow("ProgFlash::UpdateWIF()");
+			return UpdateFlash(true);
 		}
 
 		public Int32 CompareWIF()
 		{
-			throw new NotImplementedException();
+			Module1.ConsoleShow("ProgFlash::CompareWIF()");
+			return CompareFlash(true);
+		}
+
+		/// <summary>
+		/// Leaves flash mode and fails the step with p_ErrorCode and p_ErrorMsg; returns 999.
+		/// </summary>
+		private Int32 FailFlash(int p_ErrorCode, string p_ErrorMsg)
+		{
+			MOD_DisableFlash();
+			SetRichText(p_ErrorMsg + " ...", true);
+			m_Result = 999;
+			m_ErrorCode = (uint)p_ErrorCode;
+			m_ErrorMsg = p_ErrorMsg;
+			return 999;
+		}
+
+		/// <summary>
+		/// Reads the file of field 0, enters flash mode, takes the flash behaviour of the device
+		/// and checks the file against it, then selects the sections: every one, or those that
+		/// setProgramFlashSection picks. False, out of flash mode and with the error set, when a
+		/// step fails.
+		/// </summary>
+		private bool PrepareFlash(bool p_AllSections, bool p_ForceWrite)
+		{
+			string _File = flash.Flash.FilePath(m_StrValue.Split(';')[0]);
+
+			if (m_CooltouchDevice.m_Flash.Load(_File) == false)
+			{
+				FailFlash(1901, "Cannot Read File " + _File);
+				return false;
+			}
+
+			if (MOD_EnableFlash() != 0)
+			{
+				FailFlash(1902, "Enter Flash Mode Error");
+				return false;
+			}
+
+			switch (UpdateFlashBehaviorBase.CheckIfFlashIs2M(m_CooltouchDevice))
+			{
+				case 1:
+					m_UpdateFlashBehavior = new UpdateFlashBehavior2MFlash(this);
+					break;
+
+				case 2:
+					m_UpdateFlashBehavior = new UpdateFlashBehavior4MFlash(this, p_ForceWrite);
+					break;
+
+				default:
+					FailFlash(1913, "Unknown Device");
+					return false;
+			}
+
+			if (m_UpdateFlashBehavior.CheckFileAndFlashAreMatch() == false)
+			{
+				FailFlash(1916, "File And Flash Size Mismatch");
+				return false;
+			}
+
+			if (p_AllSections)
+			{
+				foreach (flash.FlashSection _Section in m_CooltouchDevice.m_Flash.m_Sections)
+				{
+					_Section.Checked = true;
+				}
+
+				return true;
+			}
+
+			return m_UpdateFlashBehavior.setProgramFlashSection() == 100;
+		}
+
+		/// <summary>
+		/// Programs the selected sections: the low limit asks for the configuration to be erased
+		/// first, and field 1 of a firmware's string value (1) for every section to be written
+		/// whatever the device's start addresses. The 4M behaviour unprotects flash before and
+		/// protects it after. The device is reset at the end.
+		/// </summary>
+		private Int32 UpdateFlash(bool p_AllSections)
+		{
+			string[] _Fields = m_StrValue.Split(';');
+			UpdateFlashBehavior4MFlash _Behavior4M;
+
+			if (PrepareFlash(p_AllSections, !p_AllSections && _Fields.Length > 1 && _Fields[1] == "1") == false)
+			{
+				return 999;
+			}
+
+			_Behavior4M = m_UpdateFlashBehavior as UpdateFlashBehavior4MFlash;
+
+			if (_Behavior4M != null && _Behavior4M.ProtectFlash(false) != 0)
+			{
+				return FailFlash(1906, "Unprotect Flash Error");
+			}
+
+			if (m_LowLimit != 0 && m_UpdateFlashBehavior.EraseConfig() != 0)
+			{
+				return FailFlash(1903, "Erase Config Error");
+			}
+
+			if (m_UpdateFlashBehavior.EraseFlash() != 0)
+			{
+				return FailFlash(1904, "Erase Flash Error");
+			}
+
+			if (m_UpdateFlashBehavior.DoProgram() != 0)
+			{
+				return FailFlash(1905, "Program Flash Error");
+			}
+
+			if (_Behavior4M != null && _Behavior4M.ProtectFlash(true) != 0)
+			{
+				return FailFlash(1907, "Protect Flash Error");
+			}
+
+			MOD_DisableFlash();
+
+			m_Result = 100;
+
+			RebootDevice();
+
+			return (Int32)m_Result;
+		}
+
+		/// <summary>
+		/// Reads back the sections that programming selects and compares them with the file.
+		/// </summary>
+		private Int32 CompareFlash(bool p_AllSections)
+		{
+			if (PrepareFlash(p_AllSections, false) == false)
+			{
+				return 999;
+			}
+
+			SetRichText("Comparing ...", true);
+
+			if (m_CooltouchDevice.m_Flash.VerifyFlash(m_CooltouchDevice.m_HidTouch) != 0)
+			{
+				return FailFlash(1908, "Flash Data Mismatch");
+			}
+
+			MOD_DisableFlash();
+
+			return 100;
 		}
 	}
 }

@@ -209,7 +209,7 @@ namespace testprogram.testitem
 
 		}
 
-		public int EraseConfig()
+		public override int EraseConfig()
 		{
 			(m_ProgFlash).SetRichText("Erasing Config ...", true);
             Module1.ConsoleShow("ProgFlash::Erasing Config ...");
@@ -219,7 +219,7 @@ namespace testprogram.testitem
 			return _Status;
 		}
 
-		public int EraseFlash()
+		public override int EraseFlash()
 		{
 			(m_ProgFlash).SetRichText("Erasing ...", true);
             Module1.ConsoleShow("ProgFlash::Erasing Program ...");
