@@ -60,6 +60,16 @@ public class FlashTests
         return file;
     }
 
+    static void InOrder(string p_Text, params string[] p_Parts)
+    {
+        int at = 0;
+        foreach (string part in p_Parts)
+        {
+            at = p_Text.IndexOf(part, at);
+            Assert.True(at >= 0, part + " (in order) in: " + p_Text);
+        }
+    }
+
     static void Verdict(TestItem p_Item, string p_State, uint p_ErrorCode)
     {
         Assert.Equal(p_State + " " + p_ErrorCode, p_Item.sState + " " + p_Item.m_ErrorCode);
@@ -76,7 +86,7 @@ public class FlashTests
             ProgFlash none = Flash(1, "0");
             Run(main, program, same, changed, none);
             string text = main.richTextBox_main.Text;
-            Assert.True(text.IndexOf("Erasing ...") < text.IndexOf("Programming ...") && text.IndexOf("Programming ...") < text.IndexOf("Please wait while device reset ..."), text);
+            InOrder(text, "Erasing ...", "Programming ...", "Please wait while device reset ...");
             Assert.DoesNotContain("Erasing Config", text);
             Assert.Equal(SecurityKeyError, program.m_ErrorMsg);
             Assert.Equal("PASS", same.sState);
@@ -183,8 +193,7 @@ public class FlashTests
             {
                 device.firmwareId = (id & 0xFFFFF000) | 2608;
                 Run(main, program);
-                string text = main.richTextBox_main.Text;
-                Assert.True(text.IndexOf("Unprotect Flash ...") < text.IndexOf("Erasing ...") && text.IndexOf("Programming ...") < text.IndexOf("Protect Flash ..."), text);
+                InOrder(main.richTextBox_main.Text, "Unprotect Flash ...", "Erasing ...", "Programming ...", "Protect Flash ...");
                 Assert.Equal(SecurityKeyError, program.m_ErrorMsg);
                 device.firmwareId = id;
                 Run(main, again);
@@ -193,9 +202,10 @@ public class FlashTests
             finally
             {
                 device.firmwareId = id;
-                again.MOD_EnableFlash();
+                ProgFlash unprotect = new ProgFlash(0, 0, "Unprotect", device);
+                unprotect.MOD_EnableFlash();
                 device.m_Flash.UnprotectFlash(device.m_HidCustom, device.m_HidTouch, device.ControllerType, device.ProtocolVersion);
-                again.MOD_DisableFlash();
+                unprotect.MOD_DisableFlash();
             }
         }
     }

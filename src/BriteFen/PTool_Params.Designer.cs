@@ -179,14 +179,15 @@ namespace BriteFen {
             }
             else if (index == 6000)
             {
-                setItemDetail("Low Limit", (lowLimit != 0).ToString(), "False", "True");
+                // ProgFlash reads the low limit and field 1 as these two options.
+                setItemDetail("Erase Config", (lowLimit != 0).ToString(), "False", "True");
                 setItemDetail("High Limit", ((int)highLimit).ToString(), "0", "65535");
                 setItemDetail("Firmware File", getField(fields, 0, "0"), "bin", "-");
-                setItemDetail("Option 2", getFlag(fields, 1), "False", "True");
+                setItemDetail("Force Write All Sections", getFlag(fields, 1), "False", "True");
             }
             else if (index == 6002)
             {
-                setItemDetail("Low Limit", (lowLimit != 0).ToString(), "False", "True");
+                setItemDetail("Erase Config", (lowLimit != 0).ToString(), "False", "True");
                 setItemDetail("High Limit", (highLimit != 0).ToString(), "False", "True");
                 setItemDetail("WIF File", getField(fields, 0, "0"), "wif", "N/A");
                 setItemDetail("Option 2", getFlag(fields, 1), "False", "True");
