@@ -144,6 +144,37 @@ public class EditorTests
     }
 
     [Fact]
+    public void ItemInsertedThroughTheItemListShowsInTheEditorsList()
+    {
+        TestProgram saved = new TestProgram();
+        saved.addAfterTestItem(-1, new DeviceInfo(400, 0, "Check Vendor Code"));
+
+        string[] rows = null;
+        using (PTool_Main main = new PTool_Main())
+        {
+            main.LoadProgram(Save(saved));
+            WhenOpen(f => f is PTool_Params, editor =>
+            {
+                ListView list = Find<ListView>(editor, "listView1");
+                list.Items[0].Selected = true;
+                WhenOpen(f => f is PasswordForm, f =>
+                {
+                    f.Controls.OfType<TextBox>().Single().Text = DeviceTests.Setting("Password");
+                    Click(f, "OK");
+                });
+                Find<Button>(editor, "button_addItem").PerformClick();
+                Form itemList = Application.OpenForms.Cast<Form>().Single(f => f is PTool_ItemList);
+                Find<ListBox>(itemList, "listBox1").SelectedIndex = 0;
+                Find<Button>(itemList, "button_add").PerformClick();
+                rows = list.Items.Cast<ListViewItem>().Select(r => r.Text + "|" + r.SubItems[2].Text).ToArray();
+                editor.Close();
+            });
+            MainWindowTests.Click(main, "Edit program");
+        }
+        Assert.Equal(new[] { "0|Connect", "1|Check Vendor Code" }, rows);
+    }
+
+    [Fact]
     public void FileThatCannotBeReadGivesEmptyProgram()
     {
         string notProgram = Path.GetTempFileName();

@@ -534,6 +534,9 @@ namespace BriteFen
             if (PTool_ItemList_wnd == null || PTool_ItemList_wnd.IsDisposed == true)
             {
                 PTool_ItemList_wnd = new PTool_ItemList(m_TestProgram);
+                // Not every host activates this form again when the item list closes, so its
+                // closing runs the same update check.
+                PTool_ItemList_wnd.FormClosed += new FormClosedEventHandler(this.PTool_Params_Activated);
             }
 
             // A new item goes in at the selected row. With no selection it goes in at
