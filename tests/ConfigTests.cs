@@ -32,7 +32,7 @@ public class ConfigTests
     /// <summary>
     /// An XMLS file of the words at the byte addresses and values given in pairs.
     /// </summary>
-    static string Xmls(string p_File, params int[] p_AddressValue)
+    internal static string Xmls(string p_File, params int[] p_AddressValue)
     {
         string entries = "";
         for (int i = 0; i < p_AddressValue.Length; i += 2)

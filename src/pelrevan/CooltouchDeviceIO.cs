@@ -31,11 +31,13 @@ namespace pelrevan
         private const byte DATASET_PARAMS = 0x04;
         private const byte DATASET_SECURITY_KEY = 0x05;
         public const byte CMD_SOFT_RESET = 0xA0;
+        public const byte CMD_CALIBRATION = 0xA2;
         public const byte CMD_IMAGE_SOURCE = 0xA3;
         public const byte CMD_WRITE_PARAM = 0xA4;
         public const byte CMD_FLASH_MODE = 0xA6;
         public const byte CMD_TOUCH = 0xA7;
         public const byte CMD_RESTART = 0xA9;
+        public const byte CMD_POPMASK = 0xAA;
         public const byte CMD_UART_LINK_TEST = 0xB0;
         public const byte CMD_BRIDGE_LINK_TEST = 0xB1;
 
@@ -48,7 +50,7 @@ namespace pelrevan
             return SendFeature(hHidComm, cmd, (byte)val, (byte)(val >> 8));
         }
 
-        private static bool SendFeature(usbHidCommunication hHidComm, params byte[] p_Bytes)
+        internal static bool SendFeature(usbHidCommunication hHidComm, params byte[] p_Bytes)
         {
             byte[] feature = new byte[hHidComm.getFeatureByteLength()];
             if (feature.Length <= p_Bytes.Length)
@@ -58,7 +60,7 @@ namespace pelrevan
             return hHidComm.hid_set_feature(feature);
         }
 
-        private static byte[] GetFeature(usbHidCommunication hHidComm, ref bool p_Status)
+        internal static byte[] GetFeature(usbHidCommunication hHidComm, ref bool p_Status)
         {
             byte[] feature = new byte[hHidComm.getFeatureByteLength()];
             p_Status = feature.Length > 1;

@@ -316,7 +316,7 @@ namespace testprogram.testitem
             catch (Exception ex) when (ex is IOException || ex is XmlException || ex is FormatException || ex is OverflowException || ex is UnauthorizedAccessException)
             {
             }
-            m_ErrorCode = 1501;
+            m_ErrorCode = 1801;
             m_ErrorMsg = "XMLS File Error";
             return null;
         }
@@ -372,7 +372,7 @@ namespace testprogram.testitem
                 string text = "Address " + entry.Address + " " + entry.Name + "=" + device + " (" + entry.Value + ")";
                 m_LogContent += text + Environment.NewLine;
                 m_Console += text + Environment.NewLine;
-                m_ErrorCode = 1502;
+                m_ErrorCode = 1802;
                 m_ErrorMsg = "XMLS Compare Error";
                 retval = 999;
                 if (!p_CompareAll)

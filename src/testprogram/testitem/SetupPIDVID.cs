@@ -276,7 +276,7 @@ namespace testprogram.testitem
             m_Console += text_Merge + Environment.NewLine;
             if (HighLimit == MyUsbVID && LowLimit == MyUsbPID)
                 return 100;
-            m_ErrorCode = 1503;
+            m_ErrorCode = 1803;
             m_ErrorMsg = "PID/VID Mismatch";
             return 999;
         }
