@@ -1,11 +1,12 @@
 // Stand-in for the touch controller that the program tests, which can't be had here. It keeps its
-// own state and answers from it; its settings (identity, password, panel size) are in
-// stubs/controller.ini, read at start; settings that other members read through Setting take a
-// change of the file at once. Windows' HID stack, which the program reaches it through, is stood in for
-// by stubs/Win32Hid.cs. While the left mouse button is down, the pointer's screen position is
-// reported as one touch.
+// own state and answers from it; its settings (identity, password, panel size, flash and bridge
+// sizes, flash section addresses, UART and bridge links) are in stubs/controller.ini, read at
+// start; settings that other members read through Setting take a change of the file at once.
+// Windows' HID stack, which the program reaches it through, is stood in for by stubs/Win32Hid.cs.
+// While the left mouse button is down, the pointer's screen position is reported as one touch.
 //
-// Framing, chosen here and followed by src/UsbHid/UsbHidDevice.cs and src/pelrevan/CooltouchDeviceIO.cs:
+// Framing, chosen here and followed by src/UsbHid/UsbHidDevice.cs, src/pelrevan/CooltouchDeviceIO.cs
+// and src/flash/Flash.cs:
 // - Two HID interfaces: MI_00 (touch: a touch screen collection with one finger collection per
 //   touch of a report, 65-byte input reports, the 64-byte feature report 0xC2) and MI_01 (custom,
 //   vendor page, 65-byte input reports; it sends none while the debug interface runs on protocol 2).
@@ -17,18 +18,46 @@
 //     0x02 status: flags (2 bytes LE, bits in the order of CooltouchDevice's Status_ fields), reset
 //          counter, image source (2 bytes LE);
 //     0x03 image (CS x CD, row by row of CD) and 0x04 parameter block (128 words), in chunks
-//          [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words a chunk. The program
-//          names the words in the XMLS enum of TestItem.cs; words 12-21 hold the panel-shift
-//          calibration that PanelShift writes and reads back: CALIBRATION_A (A00, A01, A10, A11,
-//          floats of two words, low word first) and CALIBRATION_B (B0, B1, signed words).
-//   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s.
-//   0xA2 start calibration (val 0xFF) and 0xA9 restart: a calibration runs for 1.5 s; the first
-//        takes the reference frame.
+//          [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words a chunk.
+//     0x10 flash and 0x12 the bridge's image: byte 5 a count n (at most 56), bytes 6-9 an address
+//          (LE); the reply [0xC2, set, n, n bytes]. Refused past the end, and 0x10 outside flash mode.
+//     0x11 start address of the flash section of the type in byte 5 (settings FlashSection<type>):
+//          [0xC2, 0x11, type, address (4 bytes LE)]; refused outside flash mode or for a type with none.
+//     0x13 bridge: [0xC2, 0x13, version major, version minor, image length (4 bytes LE), CRC-32 of the
+//          image (4 bytes LE, as zlib's crc32)].
+//   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s, running the stored
+//        parameter block, under the VID and PID in its words.
+//   0xA2 start calibration and 0xA9 restart: a calibration runs for 1.5 s; the first takes the
+//        reference frame. 0xA2's val is the mode: 0xFF full, 2 calibrate only, 1 calibrate (a
+//        restart follows), 0 calibrate and keep the reference in flash (status bit 0x0020 for
+//        0.5 s after it); refused while the mouse button is down.
 //   0xA3 image source (val 0 raw, 1 reference); 0xA4 write parameter word (val its byte address,
 //        bytes 4-5 the value); 0xA5 debug interface (val 1 open, 0 close); 0xA6 flash and parameter
 //        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
+//   0xAA mask request (val the group: 0 set, 1 remove), refused outside flash mode; the reply is
+//        [0xC2, 0xAA, group, 1 if masked]. The mask is kept over a soft reset.
+//   0xB0 UART link test and 0xB1 bridge link test: the reply is [0xC2, cmd, 1 when the link works,
+//        else 0], from the settings UartLink and BridgeLink.
 //   0xB4 program a serial number (val 0 touch, 1 system, 2 key; byte 4 its length n, at most 38,
 //        bytes 5.. its n characters); the identity then reports the touch serial number.
+//   Flash (FlashSize bytes, erased to 0xFF) and the bridge; bytes 4-7 hold an address or a length
+//   (LE), the bytes to write start at byte 8. Flash commands are refused outside flash mode, and
+//   all but 0xC2 while flash is protected:
+//   0xC0 erase (bytes 8-11 the length): the bytes become 0xFF; refused past the end.
+//   0xC1 write (val the count, at most 56); refused past the end or onto a byte that is not 0xFF.
+//   0xC2 protect (val 1 on, 0 off).
+//   0xC3 erase configuration: the words of the stored parameter block become 0xFFFF.
+//   0xD0 bridge image start (val the version: byte 2 major, byte 3 minor; bytes 4-7 the length, at
+//        most BridgeSize): the bridge's image becomes that many 0xFF bytes.
+//   0xD1 bridge image write (val the count, at most 56, bytes 4-7 the offset); refused past its end.
+//   A soft reset keeps flash, its protection and the bridge.
+// - The parameter block is kept twice: stored (flash) and running, both from controller.ini at
+//   start (VID and PID in their words). In flash mode the set 0x04 and the command 0xA4 address the
+//   stored block, else the running one.
+// - Parameter words X0..CALIBRATION_B (XMLS in TestItem.cs) start as a panel over the full range,
+//   CALIBRATION_A the identity; every word keeps what is written. PanelShift writes and reads
+//   back CALIBRATION_A (A00, A01, A10, A11, floats of two words, low word first) and
+//   CALIBRATION_B (B0, B1, signed words).
 // - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
 //   contact count]; status bit 0 is the tip switch, the contact id sits above the firmware's
 //   reportBitID; X and Y span 0..32767 over the screen.
@@ -36,8 +65,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using testprogram.testitem;
 
 namespace stubs
 {
@@ -50,14 +81,15 @@ namespace stubs
         private const int WordsPerChunk = 29;
         private const int ResetTime = 1500;
         private const int CalibrationTime = 1500;
+        private const int StoreTime = 500;
         private const int SerialNumberLength = 38;
 
         public static readonly TouchController Device = new TouchController(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "controller.ini"));
 
         private readonly string m_SettingsFile;
 
-        public readonly ushort VID;
-        public readonly ushort PID;
+        public ushort VID { get; private set; }
+        public ushort PID { get; private set; }
         public readonly uint FirmwareId;
         private readonly uint m_HardwareId;
         private readonly uint m_SerialNo;
@@ -76,7 +108,15 @@ namespace stubs
         private ushort m_ImageSource;
         private int m_CalibrationEnd = Environment.TickCount;
         private bool m_AutoCalibration;
+        private int m_StoreEnd = Environment.TickCount;
+        private bool m_Masked;
         private readonly ushort[] m_Parameters = new ushort[ParameterWords];
+        private readonly ushort[] m_StoredParameters = new ushort[ParameterWords];
+        private readonly byte[] m_Flash;
+        private bool m_Protected;
+        private readonly int m_BridgeSize;
+        private byte[] m_Bridge = new byte[0];
+        private ushort m_BridgeVersion;
         private readonly string[] m_SerialNumbers = { "", "", "" };
         private ushort[] m_Reference;
         private readonly Random m_Noise = new Random();
@@ -92,15 +132,31 @@ namespace stubs
             FirmwareId = uint.Parse(settings["FirmwareId"], NumberStyles.HexNumber);
             m_HardwareId = uint.Parse(settings["HardwareId"], NumberStyles.HexNumber);
             m_SerialNo = uint.Parse(settings["SerialNo"], NumberStyles.HexNumber);
-            VID = ushort.Parse(settings["VID"], NumberStyles.HexNumber);
-            PID = ushort.Parse(settings["PID"], NumberStyles.HexNumber);
+            m_StoredParameters[(int)XMLS.USB_VID] = ushort.Parse(settings["VID"], NumberStyles.HexNumber);
+            m_StoredParameters[(int)XMLS.USB_PID] = ushort.Parse(settings["PID"], NumberStyles.HexNumber);
             m_Password = System.Text.Encoding.ASCII.GetBytes(settings["Password"].PadRight(8).Substring(0, 8));
             m_CS = int.Parse(settings["CS"], NumberStyles.HexNumber);
             m_CD = int.Parse(settings["CD"], NumberStyles.HexNumber);
+            m_Flash = Enumerable.Repeat((byte)0xFF, int.Parse(settings["FlashSize"], NumberStyles.HexNumber)).ToArray();
+            m_BridgeSize = int.Parse(settings["BridgeSize"], NumberStyles.HexNumber);
             // The firmware version decides where the contact id sits in a touch record.
             string version = FirmwareId.ToString("X8");
             m_IdShift = (int)new pelrevan.TouchUSBDescriptor(version[0] + "." + version[1] + "." + version[2] + version[3]).reportBitID;
             m_Reference = Frame(false);
+            // X0 0, Xn 32767, Y0 0, Yn 32767; A00 and A11 1.0f (0x3F800000, high words 13 and 19).
+            m_StoredParameters[9] = m_StoredParameters[11] = 32767;
+            m_StoredParameters[13] = m_StoredParameters[19] = 0x3F80;
+            RunStoredParameters();
+        }
+
+        /// <summary>
+        /// The device runs the stored parameter block, under the VID and PID in its words.
+        /// </summary>
+        private void RunStoredParameters()
+        {
+            Array.Copy(m_StoredParameters, m_Parameters, ParameterWords);
+            VID = m_Parameters[(int)XMLS.USB_VID];
+            PID = m_Parameters[(int)XMLS.USB_PID];
         }
 
         private Dictionary<string, string> Settings()
@@ -145,12 +201,13 @@ namespace stubs
         /// <summary>
         /// A frame of the panel: a fixed pattern around 1000, with noise of a few counts unless it
         /// is the reference.
+        /// The pattern rises from 1000 at the middle cell, its one local minimum (2 counts deep).
         /// </summary>
         private ushort[] Frame(bool p_Noise)
         {
             ushort[] frame = new ushort[m_CS * m_CD];
             for (int i = 0; i < frame.Length; i++)
-                frame[i] = (ushort)(1000 + (i % m_CS) * 3 + (i / m_CS) * 2 + (p_Noise ? m_Noise.Next(-3, 4) : 0));
+                frame[i] = (ushort)(1000 + Math.Abs(i % m_CS - m_CS / 2) * 3 + Math.Abs(i / m_CS - m_CD / 2) * 2 + (p_Noise ? m_Noise.Next(-3, 4) : 0));
             return frame;
         }
 
@@ -162,23 +219,30 @@ namespace stubs
             lock (this)
             {
                 int value = p_Report[2] | p_Report[3] << 8;
+                uint number = BitConverter.ToUInt32(p_Report, 4);
                 switch (p_Report[1])
                 {
                     case 0x01:
-                        return value == 0x009F && ReadDataSet(p_Report[4], p_Report[5]);
+                        return value == 0x009F && ReadDataSet(p_Report[4], p_Report[5], BitConverter.ToUInt32(p_Report, 6));
                     case 0xA0:
                         m_Generation++;
                         m_BackAt = Environment.TickCount + ResetTime;
                         m_SoftReset = true;
                         m_ResetCounter++;
                         m_FlashMode = m_DebugOpen = false;
+                        RunStoredParameters();
                         return true;
                     case 0xA2:
                     case 0xA9:
+                        int x, y;
+                        if (p_Report[1] == 0xA2 && ((value > 2 && value != 0xFF) || ButtonDown(out x, out y)))
+                            return false;
                         m_CalibrationEnd = Environment.TickCount + CalibrationTime;
                         m_AutoCalibration = p_Report[1] == 0xA9;
                         if (!m_AutoCalibration)
                             m_Reference = Frame(false);
+                        if (!m_AutoCalibration && value == 0)
+                            m_StoreEnd = m_CalibrationEnd + StoreTime;
                         return true;
                     case 0xA3:
                         if (value > 1)
@@ -188,7 +252,7 @@ namespace stubs
                     case 0xA4:
                         if (value / 2 >= ParameterWords)
                             return false;
-                        m_Parameters[value / 2] = (ushort)(p_Report[4] | p_Report[5] << 8);
+                        (m_FlashMode ? m_StoredParameters : m_Parameters)[value / 2] = (ushort)(p_Report[4] | p_Report[5] << 8);
                         return true;
                     case 0xA5:
                         m_DebugOpen = value != 0;
@@ -199,6 +263,37 @@ namespace stubs
                     case 0xA7:
                         m_TouchOn = value != 0;
                         return true;
+                    case 0xB0:
+                    case 0xB1:
+                        m_Reply = new byte[] { 0xC2, p_Report[1], (byte)(Setting(p_Report[1] == 0xB0 ? "UartLink" : "BridgeLink") == "1" ? 1 : 0) };
+                        return true;
+                    case 0xAA:
+                        if (!m_FlashMode || value > 1)
+                            return false;
+                        m_Masked = value == 0;
+                        m_Reply = new byte[] { 0xC2, 0xAA, (byte)value, (byte)(m_Masked ? 1 : 0) };
+                        return true;
+                    case 0xC0:
+                        return m_FlashMode && !m_Protected && Erase(m_Flash, number, BitConverter.ToUInt32(p_Report, 8));
+                    case 0xC1:
+                        return m_FlashMode && !m_Protected && Write(m_Flash, number, value, p_Report, true);
+                    case 0xC2:
+                        m_Protected = m_FlashMode ? value != 0 : m_Protected;
+                        return m_FlashMode;
+                    case 0xC3:
+                        if (!m_FlashMode || m_Protected)
+                            return false;
+                        for (int i = 0; i < ParameterWords; i++)
+                            m_StoredParameters[i] = 0xFFFF;
+                        return true;
+                    case 0xD0:
+                        if (number > m_BridgeSize)
+                            return false;
+                        m_Bridge = new byte[number];
+                        m_BridgeVersion = (ushort)value;
+                        return Erase(m_Bridge, 0, number);
+                    case 0xD1:
+                        return Write(m_Bridge, number, value, p_Report, false);
                     case 0xB4:
                         if (value >= m_SerialNumbers.Length || p_Report[4] > SerialNumberLength)
                             return false;
@@ -210,7 +305,51 @@ namespace stubs
             }
         }
 
-        private bool ReadDataSet(byte p_Set, byte p_Chunk)
+        /// <summary>
+        /// Sets p_Length bytes of p_Memory from p_Address to 0xFF; false past its end.
+        /// </summary>
+        private static bool Erase(byte[] p_Memory, uint p_Address, uint p_Length)
+        {
+            if (p_Address + (long)p_Length > p_Memory.Length)
+                return false;
+            for (long i = p_Address; i < p_Address + (long)p_Length; i++)
+                p_Memory[i] = 0xFF;
+            return true;
+        }
+
+        /// <summary>
+        /// Copies p_Count bytes from byte 8 of p_Report to p_Memory at p_Address; false past the
+        /// end of either, or, with p_OntoErased, onto a byte that is not 0xFF.
+        /// </summary>
+        private static bool Write(byte[] p_Memory, uint p_Address, int p_Count, byte[] p_Report, bool p_OntoErased)
+        {
+            if (p_Count > FeatureReportLength - 8 || p_Address + (long)p_Count > p_Memory.Length)
+                return false;
+            for (int i = 0; p_OntoErased && i < p_Count; i++)
+            {
+                if (p_Memory[p_Address + i] != 0xFF)
+                    return false;
+            }
+            Array.Copy(p_Report, 8, p_Memory, p_Address, p_Count);
+            return true;
+        }
+
+        /// <summary>
+        /// The CRC-32 of p_Bytes, as zlib's crc32 gives it.
+        /// </summary>
+        private static uint Crc32(byte[] p_Bytes)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in p_Bytes)
+            {
+                crc ^= b;
+                for (int bit = 0; bit < 8; bit++)
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+            }
+            return ~crc;
+        }
+
+        private bool ReadDataSet(byte p_Set, byte p_Chunk, uint p_Address)
         {
             byte[] reply = new byte[FeatureReportLength];
             reply[0] = 0xC2;
@@ -229,7 +368,8 @@ namespace stubs
                     break;
                 case 0x02:
                     int flags = (m_SoftReset ? 0x0001 : 0) | (m_FlashMode ? 0x0006 : 0) | (m_TouchOn ? 0x0200 : 0)
-                        | (Calibrating ? (m_AutoCalibration ? 0x0800 : 0x0400) : 0) | (m_Down ? 0x1000 : 0);
+                        | (Calibrating ? (m_AutoCalibration ? 0x0800 : 0x0400) : 0) | (m_Down ? 0x1000 : 0)
+                        | (Environment.TickCount - m_StoreEnd < 0 ? 0x0020 : 0);
                     reply[2] = (byte)flags;
                     reply[3] = (byte)(flags >> 8);
                     reply[4] = m_ResetCounter;
@@ -237,7 +377,7 @@ namespace stubs
                     break;
                 case 0x03:
                 case 0x04:
-                    ushort[] words = p_Set == 0x04 ? m_Parameters : (m_ImageSource == 1 ? m_Reference : Frame(true));
+                    ushort[] words = p_Set == 0x04 ? (m_FlashMode ? m_StoredParameters : m_Parameters) : (m_ImageSource == 1 ? m_Reference : Frame(true));
                     int first = p_Chunk * WordsPerChunk;
                     int count = Math.Max(0, Math.Min(WordsPerChunk, words.Length - first));
                     reply[2] = p_Chunk;
@@ -246,6 +386,27 @@ namespace stubs
                     reply[5] = (byte)(words.Length >> 8);
                     for (int i = 0; i < count; i++)
                         BitConverter.GetBytes(words[first + i]).CopyTo(reply, 6 + 2 * i);
+                    break;
+                case 0x10:
+                case 0x12:
+                    byte[] memory = p_Set == 0x10 ? m_Flash : m_Bridge;
+                    if ((p_Set == 0x10 && !m_FlashMode) || p_Chunk > FeatureReportLength - 8 || p_Address + (long)p_Chunk > memory.Length)
+                        return false;
+                    reply[2] = p_Chunk;
+                    Array.Copy(memory, p_Address, reply, 3, p_Chunk);
+                    break;
+                case 0x11:
+                    string start = Setting("FlashSection" + p_Chunk);
+                    if (!m_FlashMode || start == "")
+                        return false;
+                    reply[2] = p_Chunk;
+                    BitConverter.GetBytes(uint.Parse(start, NumberStyles.HexNumber)).CopyTo(reply, 3);
+                    break;
+                case 0x13:
+                    reply[2] = (byte)m_BridgeVersion;
+                    reply[3] = (byte)(m_BridgeVersion >> 8);
+                    BitConverter.GetBytes(m_Bridge.Length).CopyTo(reply, 4);
+                    BitConverter.GetBytes(Crc32(m_Bridge)).CopyTo(reply, 8);
                     break;
                 default:
                     return false;
@@ -278,18 +439,31 @@ namespace stubs
         private IntPtr m_Display;
 
         /// <summary>
+        /// Whether the left mouse button is down, and where the pointer is on the screen.
+        /// </summary>
+        private bool ButtonDown(out int p_X, out int p_Y)
+        {
+            IntPtr root, child;
+            int winX, winY;
+            uint mask;
+            p_X = p_Y = 0;
+            lock (this)
+            {
+                if (m_Display == IntPtr.Zero)
+                    m_Display = XOpenDisplay(IntPtr.Zero);
+                return m_Display != IntPtr.Zero && XQueryPointer(m_Display, XDefaultRootWindow(m_Display), out root, out child, out p_X, out p_Y, out winX, out winY, out mask) != 0
+                    && (mask & 0x100) != 0;
+            }
+        }
+
+        /// <summary>
         /// Fills p_Report with a touch report when there is one to send: while the left button is
         /// down, and once more when it comes up.
         /// </summary>
         public bool ReadTouchReport(byte[] p_Report)
         {
-            IntPtr root, child;
-            int x = 0, y = 0, winX, winY;
-            uint mask;
-            if (m_Display == IntPtr.Zero)
-                m_Display = XOpenDisplay(IntPtr.Zero);
-            bool down = m_TouchOn && m_Display != IntPtr.Zero && XQueryPointer(m_Display, XDefaultRootWindow(m_Display), out root, out child, out x, out y, out winX, out winY, out mask) != 0
-                && (mask & 0x100) != 0;
+            int x, y;
+            bool down = m_TouchOn & ButtonDown(out x, out y);
             if (!down && !m_Down)
                 return false;
             if (down)

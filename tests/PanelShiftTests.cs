@@ -268,15 +268,16 @@ public class PanelShiftTests
         using (PTool_Main main = new PTool_Main())
         {
             BarCodeInfo item = BarCode(0, "10;0;1;0;0");
+            DeviceInfo identity = new DeviceInfo(107, 1, "Get HW/SN/FW");
             main.m_TestProgram.addAfterTestItem(-1, item);
+            main.m_TestProgram.addAfterTestItem(-1, identity);
             TypeBarCode("0123456789");
             try
             {
                 RunTests.ClickRun(main);
                 Assert.Equal("PASS", item.sState);
                 Assert.Contains("BarCode,0123456789" + Environment.NewLine, File.ReadAllText(main.m_TestProgram.getDatalogName()));
-                main.m_CooltouchDevice.readFeatureReport();
-                Assert.Equal("0123456789", main.m_CooltouchDevice.TouchSerialNumberForVendorDefined);
+                Assert.Contains("TouchSN=0123456789" + Environment.NewLine, identity.m_LogContent);
             }
             finally
             {

@@ -958,7 +958,8 @@ namespace testprogram.testitem
             }
             for (i = 0; i < 4; i++)
                 A[i] = BitConverter.ToSingle(BitConverter.GetBytes(MOD_GetUInt32((int)XMLS.CALIBRATION_A + 2 * i)), 0);
-            if (inverseMatrix(A, Inv, 2) == false)
+            // Erased words (0xFFFF) read as NaN: no more coefficients than a singular A.
+            if ((inverseMatrix(A, Inv, 2) == false) || Array.Exists(Inv, v => double.IsNaN(v) || double.IsInfinity(v)))
             {
                 m_ErrorMsg = "No coefficients stored";
                 return 999;
