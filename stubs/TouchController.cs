@@ -16,14 +16,20 @@
 //          1 if the image is signed;
 //     0x02 status: flags (2 bytes LE, bits in the order of CooltouchDevice's Status_ fields), reset
 //          counter, image source (2 bytes LE);
-//     0x03 image (CS x CD, row by row of CD) and 0x04 parameter block (128 words), in chunks
-//          [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words a chunk.
+//     0x03 image (CS x CD, row by row of CD; chunk 0 takes a new frame) and 0x04 parameter block
+//          (128 words), in chunks [0xC2, set, chunk, n, total lo, total hi, n words LE], 29 words
+//          a chunk.
 //   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s.
 //   0xA2 start calibration (val 0xFF) and 0xA9 restart: a calibration runs for 1.5 s; the first
 //        takes the reference frame.
 //   0xA3 image source (val 0 raw, 1 reference); 0xA4 write parameter word (val its byte address,
 //        bytes 4-5 the value); 0xA5 debug interface (val 1 open, 0 close); 0xA6 flash and parameter
 //        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
+// - Settings read when asked (Setting): Noise, the frames' noise in ± counts; OpenCS, OpenCD,
+//   ShortCS, ShortCD, a channel each (decimal, empty: none). An open CS column reads a tenth of its
+//   level; an open CD row, fed from one end only, falls to half at the last CS; a short joins
+//   channels n and n+1, which both read 1.5 times their mean. The reference holds the faults of
+//   its time, not the noise.
 // - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
 //   contact count]; status bit 0 is the tip switch, the contact id sits above the firmware's
 //   reportBitID; X and Y span 0..32767 over the screen.
@@ -72,6 +78,7 @@ namespace stubs
         private bool m_AutoCalibration;
         private readonly ushort[] m_Parameters = new ushort[ParameterWords];
         private ushort[] m_Reference;
+        private ushort[] m_Image;
         private readonly Random m_Noise = new Random();
         private byte[] m_Reply = new byte[0];
         private bool m_Down;
@@ -136,15 +143,48 @@ namespace stubs
         }
 
         /// <summary>
-        /// A frame of the panel: a fixed pattern around 1000, with noise of a few counts unless it
-        /// is the reference.
+        /// A frame of the panel: a fixed pattern around 1000, with noise of Noise counts unless it
+        /// is the reference, and the faults of the settings.
         /// </summary>
         private ushort[] Frame(bool p_Noise)
         {
+            int noise = p_Noise ? Math.Max(0, Number("Noise")) : 0;
             ushort[] frame = new ushort[m_CS * m_CD];
             for (int i = 0; i < frame.Length; i++)
-                frame[i] = (ushort)(1000 + (i % m_CS) * 3 + (i / m_CS) * 2 + (p_Noise ? m_Noise.Next(-3, 4) : 0));
-            return frame;
+                frame[i] = (ushort)(1000 + (i % m_CS) * 3 + (i / m_CS) * 2 + m_Noise.Next(-noise, noise + 1));
+            return Faults(frame);
+        }
+
+        /// <summary>
+        /// The number that the setting p_Name holds; -1 when it holds none.
+        /// </summary>
+        private int Number(string p_Name)
+        {
+            int number;
+            return int.TryParse(Setting(p_Name), out number) ? number : -1;
+        }
+
+        /// <summary>
+        /// The open channels first, then the shorts, as the framing comment says.
+        /// </summary>
+        private ushort[] Faults(ushort[] p_Frame)
+        {
+            int openCS = Number("OpenCS"), openCD = Number("OpenCD"), shortCS = Number("ShortCS"), shortCD = Number("ShortCD");
+            for (int i = 0; i < p_Frame.Length; i++)
+            {
+                if (i % m_CS == openCS)
+                    p_Frame[i] /= 10;
+                if (i / m_CS == openCD)
+                    p_Frame[i] = (ushort)(p_Frame[i] * (1 - 0.5 * (i % m_CS) / (m_CS - 1)));
+            }
+            for (int i = 0; i < p_Frame.Length; i++)
+            {
+                if (i % m_CS == shortCS && shortCS + 1 < m_CS)
+                    p_Frame[i] = p_Frame[i + 1] = (ushort)(0.75 * (p_Frame[i] + p_Frame[i + 1]));
+                if (i / m_CS == shortCD && i + m_CS < p_Frame.Length)
+                    p_Frame[i] = p_Frame[i + m_CS] = (ushort)(0.75 * (p_Frame[i] + p_Frame[i + m_CS]));
+            }
+            return p_Frame;
         }
 
         /// <summary>
@@ -223,7 +263,9 @@ namespace stubs
                     break;
                 case 0x03:
                 case 0x04:
-                    ushort[] words = p_Set == 0x04 ? m_Parameters : (m_ImageSource == 1 ? m_Reference : Frame(true));
+                    if (p_Set == 0x03 && (p_Chunk == 0 || m_Image == null))
+                        m_Image = m_ImageSource == 1 ? m_Reference : Frame(true);
+                    ushort[] words = p_Set == 0x04 ? m_Parameters : m_Image;
                     int first = p_Chunk * WordsPerChunk;
                     int count = Math.Max(0, Math.Min(WordsPerChunk, words.Length - first));
                     reply[2] = p_Chunk;

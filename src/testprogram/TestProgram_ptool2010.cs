@@ -2395,7 +2395,7 @@ namespace testprogram
                                     temp_Raw = m_OpenShort.get_Raw_Golden(fs, cs, cd);
                                     strWrite = temp_Raw.ToString("d");
 
-                                    if(cd < csCount - 1)
+                                    if(cs < csCount - 1)
                                     {
                                         strWrite = strWrite + ",";
                                     }

@@ -267,9 +267,98 @@ namespace testprogram.testitem
         }
 
 
+        /// <summary>
+        /// Reads 8 frames and judges each column of the channel window (m_StrValue "channel mode;
+        /// save raw data"): 0 ADC Level its minimum at least Low Limit, 1 its maximum at most High
+        /// Limit; 10 and 11 Noise Level the same on each frame less the reference, the minimum at
+        /// least -Low Limit. 1 and 11 leave out the columns IC Node 0 and 1.
+        /// </summary>
+        public override void Execute()
+        {
+            Module1.ConsoleShow("NoiseTest::Execute()");
+            String[] myString = m_StrValue.Split(new char[] { ';' });
+            int[][] frames = null;
+            int[] reference = null;
+            double[] mean, std;
+            int[] min, max;
+
+            ResetProgress(1, 14);
+            m_ErrorCode = 0;
+            m_ErrorMsg = "";
+            SetProgress(1, 100);
+            switch (CheckModel() > 0 ? 1 : 0)
+            {
+                case 0:
+                    if (!int.TryParse(myString[0], out m_ChannelMode))
+                        m_ChannelMode = 0;
+                    if (myString.Length <= 1 || !int.TryParse(myString[1], out m_SaveTestRawdata))
+                        m_SaveTestRawdata = 0;
+
+                    if (m_SubType >= 10)
+                    {
+                        MOD_SetImageSrc((Int32)SHOW_TOUCH_DATA_TYPE.REFERENCE_DATA, true);
+                        frames = MOD_GetFrames(1);
+                        MOD_SetImageSrc((Int32)SHOW_TOUCH_DATA_TYPE.PROCESSING_DATA, true);
+                        reference = frames == null ? null : frames[0];
+                    }
+                    if (m_SubType < 10 || reference != null)
+                        frames = MOD_GetFrames(8);
+                    if (frames == null)
+                    {
+                        m_ErrorMsg = "Read Frame Error";
+                        break;
+                    }
+                    foreach (int[] frame in frames)
+                        for (int i = 0; reference != null && i < frame.Length; i++)
+                            frame[i] -= reference[i];
+                    if (m_SaveTestRawdata != 0)
+                        m_LogContent += MOD_FramesText(frames);
+
+                    System.Drawing.Rectangle window = MOD_ChannelWindow(m_ChannelMode);
+                    bool isMin = m_SubType == 0 || m_SubType == 10;
+                    MOD_ChannelStats(frames, window, true, out mean, out std, out min, out max);
+                    m_Console += MOD_ValuesLine(isMin ? "CS_MIN" : "CS_MAX", new ArraySegment<int>(isMin ? min : max, window.Left, window.Width));
+                    m_TestState = t_TState.Pass;
+                    for (int cs = window.Left; cs < window.Right && m_TestState == t_TState.Pass; cs++)
+                    {
+                        if (isMin ? min[cs] < (m_SubType == 0 ? m_LowLimit : -m_LowLimit) : (max[cs] > m_HighLimit && cs != m_ICNode0 && cs != m_ICNode1))
+                        {
+                            m_TestState = t_TState.Fail;
+                            m_ErrorCode = (uint)ERROR_CODES.ERR_NOISE_OVER_RANGE;
+                            m_ErrorMsg = "Noise is over range at CS " + cs;
+                        }
+                    }
+                    break;
+
+                case 1:
+                    m_ErrorCode = 1001;
+                    m_ErrorMsg = "Open Device Error";
+                    break;
+            }
+            FullProgress();
+        }
+
+        /// <summary>
+        /// Golden values of the ADC level: each column's minimum and maximum over 8 frames
+        /// (set_CS_Golden 0 and 1), also in m_Console. False when a frame can't be read.
+        /// </summary>
         public bool NoiseGolden()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("NoiseTest::NoiseGolden()");
+            double[] mean, std;
+            int[] min, max;
+            CreateGolden();
+            int[][] frames = MOD_GetFrames(8);
+            if (frames == null)
+                return false;
+            MOD_ChannelStats(frames, MOD_ChannelWindow(0), true, out mean, out std, out min, out max);
+            for (int cs = 0; cs < min.Length; cs++)
+            {
+                set_CS_Golden(0, cs, (UInt16)min[cs]);
+                set_CS_Golden(1, cs, (UInt16)max[cs]);
+            }
+            m_Console += MOD_ValuesLine("CS_MIN", min) + MOD_ValuesLine("CS_MAX", max);
+            return true;
         }
     }
 }

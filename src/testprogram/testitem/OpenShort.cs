@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
+using System.Linq;
 
 namespace testprogram.testitem
 {
@@ -477,9 +478,296 @@ namespace testprogram.testitem
             }
         }
 
+        /// <summary>
+        /// Reads the frames (m_StrValue "frames; channel mode; show matrix; save raw data[; method
+        /// option]", 1 to 32 frames, 8 when unreadable) and judges the channel window: 0 / 1 each
+        /// CS column's and CD row's mean / standard deviation within [Low Limit, High Limit], 10 /
+        /// 11 within golden - Low Limit .. golden + High Limit, 20 / 21 each cell's over the frames
+        /// likewise; 30 Line2Line, 31 Dot2Dot, 32 and 33 Double Drive (see Judge). m_ErrorMsg names
+        /// the first failing channel.
+        /// </summary>
+        public override void Execute()
+        {
+            Module1.ConsoleShow("OpenShort::Execute()");
+            String[] myString = m_StrValue.Split(new char[] { ';' });
+            int nbOfFrames;
+
+            ResetProgress(1, 14);
+            m_ErrorCode = 0;
+            m_ErrorMsg = "";
+            SetProgress(1, 100);
+            switch (CheckModel() > 0 ? 1 : 0)
+            {
+                case 0:
+                    if (!int.TryParse(myString[0], out nbOfFrames))
+                        nbOfFrames = 8;
+                    else
+                        nbOfFrames = (int)Math.Min((uint)nbOfFrames, 32u);
+                    if (nbOfFrames < 1)
+                        nbOfFrames = 1;
+                    if (myString.Length <= 1 || !int.TryParse(myString[1], out m_ChannelMode))
+                        m_ChannelMode = 0;
+                    if (myString.Length <= 2 || !int.TryParse(myString[2], out m_ShowMatrix))
+                        m_ShowMatrix = 0;
+                    if (myString.Length <= 3 || !int.TryParse(myString[3], out m_SaveTestRawdata))
+                        m_SaveTestRawdata = 0;
+                    if (myString.Length <= 4 || !int.TryParse(myString[4], out m_MethodOption) || m_MethodOption < 1)
+                        m_MethodOption = 1;
+
+                    Rectangle window = MOD_ChannelWindow(m_ChannelMode);
+                    if (m_SubType >= 10 && m_SubType < 30 && !LoadGolden(window))
+                        break;
+                    if (!ReadStats(nbOfFrames, window))
+                    {
+                        m_ErrorMsg = "Read Frame Error";
+                        break;
+                    }
+                    m_TestState = Judge(window) ? t_TState.Pass : t_TState.Fail;
+                    if (m_ShowMatrix != 0)
+                        DrawMatrix(window);
+                    break;
+
+                case 1:
+                    m_ErrorCode = 1001;
+                    m_ErrorMsg = "Open Device Error";
+                    break;
+            }
+            FullProgress();
+        }
+
+        double[] m_CSAvg, m_CSStd, m_CDAvg, m_CDStd;
+        double[][] m_CellAvg, m_CellStd;
+        bool[] m_Failed;
+        string m_FirstFail;
+        int m_FailCount;
+
+        /// <summary>
+        /// Reads p_Frames frames (to m_LogContent with Save Raw Data) and takes the mean and
+        /// standard deviation of each CS column, each CD row and each cell (m_CellAvg[cd][cs]) of
+        /// p_Window over them. False when a frame can't be read.
+        /// </summary>
+        bool ReadStats(int p_Frames, Rectangle p_Window)
+        {
+            int[] min, max;
+            int[][] frames = MOD_GetFrames(p_Frames);
+            if (frames == null)
+                return false;
+            if (m_SaveTestRawdata != 0)
+                m_LogContent += MOD_FramesText(frames);
+            MOD_ChannelStats(frames, p_Window, true, out m_CSAvg, out m_CSStd, out min, out max);
+            MOD_ChannelStats(frames, p_Window, false, out m_CDAvg, out m_CDStd, out min, out max);
+            m_CellAvg = new double[m_CDAvg.Length][];
+            m_CellStd = new double[m_CDAvg.Length][];
+            for (int cd = p_Window.Top; cd < p_Window.Bottom; cd++)
+                MOD_ChannelStats(frames, new Rectangle(p_Window.Left, cd, p_Window.Width, 1), true, out m_CellAvg[cd], out m_CellStd[cd], out min, out max);
+            return true;
+        }
+
+        /// <summary>
+        /// Judges the statistics of p_Window by the subtype, the values to m_Console. 30 Line2Line:
+        /// neighbouring column means differ by at most CS Limit, row means by CD Limit (see
+        /// PairLimit). 31 Dot2Dot: the same limits between each cell and the one before it in its
+        /// row and in its column; fails when more cells than Dot Number Limit exceed them. 32
+        /// Double Drive: per row, the mean of its first n cells (n = Method Option) against its
+        /// last n within Limit, the outer rows within CD Edge Limit; 33 fails when more rows than
+        /// Drive Number Limit exceed Limit.
+        /// </summary>
+        bool Judge(Rectangle p_Window)
+        {
+            int width = m_CooltouchDevice.FrameWidth;
+            int type = m_SubType < 30 ? (int)m_SubType % 10 : 0;
+            int cs, cd;
+            m_Failed = new bool[width * m_CooltouchDevice.FrameHeight];
+            m_FirstFail = "";
+            m_FailCount = 0;
+            if (m_SubType < 20 || m_SubType == 30)
+            {
+                double[] csValues = type == 1 ? m_CSStd : m_CSAvg;
+                double[] cdValues = type == 1 ? m_CDStd : m_CDAvg;
+                m_Console += MOD_ValuesLine(type == 1 ? "CS_STD" : "CS_AVG", new ArraySegment<double>(csValues, p_Window.Left, p_Window.Width))
+                    + MOD_ValuesLine(type == 1 ? "CD_STD" : "CD_AVG", new ArraySegment<double>(cdValues, p_Window.Top, p_Window.Height));
+                for (cs = p_Window.Left; cs < p_Window.Right; cs++)
+                {
+                    if (m_SubType != 30)
+                        Check(InRange(csValues[cs], get_CS_Golden(type, cs)), "CS " + cs, new Rectangle(cs, p_Window.Top, 1, p_Window.Height));
+                    else if (cs > p_Window.Left)
+                        Check(Math.Abs(csValues[cs] - csValues[cs - 1]) <= PairLimit(true, cs, p_Window.Left, p_Window.Right - 1), "CS " + (cs - 1) + "-" + cs, new Rectangle(cs - 1, p_Window.Top, 2, p_Window.Height));
+                }
+                for (cd = p_Window.Top; cd < p_Window.Bottom; cd++)
+                {
+                    if (m_SubType != 30)
+                        Check(InRange(cdValues[cd], get_CD_Golden(type, cd)), "CD " + cd, new Rectangle(p_Window.Left, cd, p_Window.Width, 1));
+                    else if (cd > p_Window.Top)
+                        Check(Math.Abs(cdValues[cd] - cdValues[cd - 1]) <= PairLimit(false, cd, p_Window.Top, p_Window.Bottom - 1), "CD " + (cd - 1) + "-" + cd, new Rectangle(p_Window.Left, cd - 1, p_Window.Width, 2));
+                }
+            }
+            else if (m_SubType < 30 || m_SubType == 31)
+            {
+                double[][] cells = type == 1 ? m_CellStd : m_CellAvg;
+                for (cd = p_Window.Top; cd < p_Window.Bottom; cd++)
+                {
+                    m_Console += MOD_ValuesLine("CD_" + cd, new ArraySegment<double>(cells[cd], p_Window.Left, p_Window.Width));
+                    for (cs = p_Window.Left; cs < p_Window.Right; cs++)
+                    {
+                        Rectangle cell = new Rectangle(cs, cd, 1, 1);
+                        if (m_SubType < 30)
+                            Check(InRange(cells[cd][cs], get_Raw_Golden(type, cs, cd)), "CS " + cs + " CD " + cd, cell);
+                        else if (cs > p_Window.Left && Math.Abs(cells[cd][cs] - cells[cd][cs - 1]) > PairLimit(true, cs, p_Window.Left, p_Window.Right - 1))
+                            Check(false, "CS " + (cs - 1) + "-" + cs + " CD " + cd, cell);
+                        else if (cd > p_Window.Top)
+                            Check(Math.Abs(cells[cd][cs] - cells[cd - 1][cs]) <= PairLimit(false, cd, p_Window.Top, p_Window.Bottom - 1), "CS " + cs + " CD " + (cd - 1) + "-" + cd, cell);
+                    }
+                }
+            }
+            else
+            {
+                double[] diffs = new double[m_CDAvg.Length];
+                for (cd = p_Window.Top; cd < p_Window.Bottom; cd++)
+                {
+                    diffs[cd] = Math.Abs(new ArraySegment<double>(m_CellAvg[cd], p_Window.Left, m_MethodOption).Average()
+                        - new ArraySegment<double>(m_CellAvg[cd], p_Window.Right - m_MethodOption, m_MethodOption).Average());
+                    bool edge = m_SubType == 32 && (cd == p_Window.Top || cd == p_Window.Bottom - 1);
+                    Check(diffs[cd] <= (edge ? m_CDEdgeLimit : m_Limit), "CD " + cd, new Rectangle(p_Window.Left, cd, p_Window.Width, 1));
+                }
+                m_Console += MOD_ValuesLine("CD_DIFF", new ArraySegment<double>(diffs, p_Window.Top, p_Window.Height));
+            }
+
+            if (m_FailCount <= (m_SubType == 31 ? m_DotNumLimit : m_SubType == 33 ? m_DriveNumLimit : 0))
+                return true;
+            m_ErrorMsg = "Open Short fail at " + m_FirstFail + " (" + m_FailCount + " over the limits)";
+            return false;
+        }
+
+        /// <summary>
+        /// Subtypes 0 and 1 take [Low Limit, High Limit]; the others golden - Low Limit .. golden
+        /// + High Limit.
+        /// </summary>
+        bool InRange(double p_Value, double p_Golden)
+        {
+            if (m_SubType < 10)
+                return p_Value >= m_LowLimit && p_Value <= m_HighLimit;
+            return p_Value >= p_Golden - m_LowLimit && p_Value <= p_Golden + m_HighLimit;
+        }
+
+        /// <summary>
+        /// The limit between channel p_Channel and the one before it, in a window from p_First to
+        /// p_Last: IC Edge Limit for a CS pair ending at IC Edge Channel 0, 1 or 2 (0: none), the
+        /// CS or CD Edge Limit for the outer pairs, else the CS or CD Limit.
+        /// </summary>
+        int PairLimit(bool p_CS, int p_Channel, int p_First, int p_Last)
+        {
+            if (p_CS && (p_Channel == m_ICEdgeChannel0 || p_Channel == m_ICEdgeChannel1 || p_Channel == m_ICEdgeChannel2))
+                return m_ICEdgeLimit;
+            if (p_Channel == p_First + 1 || p_Channel == p_Last)
+                return p_CS ? m_CSEdgeLimit : m_CDEdgeLimit;
+            return p_CS ? m_CSLimit : m_CDLimit;
+        }
+
+        /// <summary>
+        /// Counts a failure unless p_Ok, its cells marked for the matrix; the first one's name is
+        /// kept for m_ErrorMsg.
+        /// </summary>
+        void Check(bool p_Ok, string p_Name, Rectangle p_Cells)
+        {
+            if (p_Ok)
+                return;
+            if (m_FailCount++ == 0)
+                m_FirstFail = p_Name;
+            for (int cd = p_Cells.Top; cd < p_Cells.Bottom; cd++)
+                for (int cs = p_Cells.Left; cs < p_Cells.Right; cs++)
+                    m_Failed[cd * m_CooltouchDevice.FrameWidth + cs] = true;
+        }
+
+        /// <summary>
+        /// Shows the cells of p_Window on the matrix window for two seconds (Escape closes it
+        /// sooner), those of failing channels red.
+        /// </summary>
+        void DrawMatrix(Rectangle p_Window)
+        {
+            int width = m_CooltouchDevice.FrameWidth;
+            show_matrix();
+            int cellWidth = touchWindowWidth / width;
+            int cellHeight = touchWindowHeight / m_CooltouchDevice.FrameHeight;
+            for (int cd = p_Window.Top; cd < p_Window.Bottom; cd++)
+                for (int cs = p_Window.Left; cs < p_Window.Right; cs++)
+                    trackedTouchesGfx.FillRectangle(m_Failed[cd * width + cs] ? Brushes.Red : Brushes.Lime, cs * cellWidth + 1, cd * cellHeight + 1, cellWidth - 2, cellHeight - 2);
+            for (int i = 0; i < 20 && !m_CooltouchDevice.m_FullScreen.IsDisposed; i++)
+                Module1.Sleep(100);
+            close_matrix();
+        }
+
+        /// <summary>
+        /// Reads the golden values of the subtype into CreateGolden's arrays from GoldenFilePath,
+        /// by default the file that TestProgram.SaveGoldenFile writes: [OPEN_SHORT] for 10 and 11,
+        /// the rows of p_Window in [RAW_AVG] and [RAW_STD] for 20 and 21. A missing file or key
+        /// fails, naming the file.
+        /// </summary>
+        bool LoadGolden(Rectangle p_Window)
+        {
+            string path = m_GoldenFilePath ?? Module1.AppendCurrentPath("ptool_golden_limit.ini");
+            System.Collections.Generic.Dictionary<string, ushort[]> keys = new System.Collections.Generic.Dictionary<string, ushort[]>();
+            string section = "";
+            CreateGolden();
+            try
+            {
+                foreach (string line in System.IO.File.ReadAllLines(path))
+                {
+                    if (line.StartsWith("["))
+                        section = line;
+                    else if (line.Contains("="))
+                        keys[section + line.Substring(0, line.IndexOf('='))] = Array.ConvertAll(line.Substring(line.IndexOf('=') + 1).Split(','), ushort.Parse);
+                }
+                for (int type = 0; type < 2; type++)
+                {
+                    string name = type == 0 ? "AVG" : "STD";
+                    for (int i = 0; m_SubType < 20 && i < keys["[OPEN_SHORT]CS_" + name].Length; i++)
+                        set_CS_Golden(type, i, keys["[OPEN_SHORT]CS_" + name][i]);
+                    for (int i = 0; m_SubType < 20 && i < keys["[OPEN_SHORT]CD_" + name].Length; i++)
+                        set_CD_Golden(type, i, keys["[OPEN_SHORT]CD_" + name][i]);
+                    for (int cd = p_Window.Top; m_SubType >= 20 && cd < p_Window.Bottom; cd++)
+                        for (int cs = 0; cs < keys["[RAW_" + name + "]CD_" + cd].Length; cs++)
+                            set_Raw_Golden(type, cs, cd, keys["[RAW_" + name + "]CD_" + cd][cs]);
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                m_ErrorMsg = "Golden file missing or incomplete: " + path;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Golden values of the open/short test over 8 frames of the whole panel: the mean and
+        /// standard deviation of each CS column, each CD row and each cell, also in m_Console.
+        /// False when a frame can't be read.
+        /// </summary>
         public bool OpenShortGolden()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("OpenShort::OpenShortGolden()");
+            Rectangle window = MOD_ChannelWindow(0);
+            CreateGolden();
+            if (!ReadStats(8, window))
+                return false;
+            for (int cs = 0; cs < window.Width; cs++)
+            {
+                set_CS_Golden(0, cs, (ushort)Math.Round(m_CSAvg[cs]));
+                set_CS_Golden(1, cs, (ushort)Math.Round(m_CSStd[cs]));
+                for (int cd = 0; cd < window.Height; cd++)
+                {
+                    set_Raw_Golden(0, cs, cd, (ushort)Math.Round(m_CellAvg[cd][cs]));
+                    set_Raw_Golden(1, cs, cd, (ushort)Math.Round(m_CellStd[cd][cs]));
+                }
+            }
+            for (int cd = 0; cd < window.Height; cd++)
+            {
+                set_CD_Golden(0, cd, (ushort)Math.Round(m_CDAvg[cd]));
+                set_CD_Golden(1, cd, (ushort)Math.Round(m_CDStd[cd]));
+            }
+            m_Console += MOD_ValuesLine("CS_AVG", m_CSAvg) + MOD_ValuesLine("CD_AVG", m_CDAvg) + MOD_ValuesLine("CS_STD", m_CSStd) + MOD_ValuesLine("CD_STD", m_CDStd);
+            for (int cd = 0; cd < window.Height; cd++)
+                m_Console += MOD_ValuesLine("RAW_AVG CD_" + cd, m_CellAvg[cd]) + MOD_ValuesLine("RAW_STD CD_" + cd, m_CellStd[cd]);
+            return true;
         }
     }
 }

@@ -436,6 +436,102 @@ namespace testprogram.testitem
             for (int i = 0; p_Wait && i < 20 && !(m_CooltouchDevice.ControllerUpdateStatus() && m_CooltouchDevice.Status_ImgSource == p_ImageSrc); i++)
                 Module1.Sleep(50);
         }
+
+        /// <summary>
+        /// Reads p_Count live frames of the selected image, each FrameWidth x FrameHeight row by
+        /// row of CD, with the debug interface open; it is closed after if it was closed before.
+        /// Null when a frame can't be read.
+        /// </summary>
+        public int[][] MOD_GetFrames(int p_Count)
+        {
+            bool wasOpen = m_CooltouchDevice.DebugInterfaceOpen;
+            int[][] frames = new int[p_Count][];
+            if (!wasOpen)
+                m_CooltouchDevice.ControllerStartDebugInterface();
+            for (int i = 0; i < p_Count && frames != null; i++)
+            {
+                frames[i] = new int[m_CooltouchDevice.FrameWidth * m_CooltouchDevice.FrameHeight];
+                if (!m_CooltouchDevice.ControllerGetImg(frames[i], true))
+                    frames = null;
+            }
+            if (!wasOpen)
+                m_CooltouchDevice.ControllerStopDebugInterface();
+            return frames;
+        }
+
+        /// <summary>
+        /// The cells an item judges: with channel mode 1 the channel window, FirstCS..LastCS by
+        /// FirstCD..LastCD, else the whole frame.
+        /// </summary>
+        public System.Drawing.Rectangle MOD_ChannelWindow(int p_ChannelMode)
+        {
+            CooltouchDevice device = m_CooltouchDevice;
+            if (p_ChannelMode == 1)
+                return System.Drawing.Rectangle.FromLTRB(device.FirstCS, device.FirstCD, device.LastCS + 1, device.LastCD + 1);
+            return new System.Drawing.Rectangle(0, 0, device.FrameWidth, device.FrameHeight);
+        }
+
+        /// <summary>
+        /// Statistics of each column (p_Columns) or row of p_Window over the cells it has there in
+        /// all p_Frames: mean, standard deviation, minimum and maximum, indexed by channel. A
+        /// window one row high gives each cell's statistics over the frames.
+        /// </summary>
+        public void MOD_ChannelStats(int[][] p_Frames, System.Drawing.Rectangle p_Window, [MarshalAs(UnmanagedType.U1)] bool p_Columns,
+            out double[] p_Mean, out double[] p_Std, out int[] p_Min, out int[] p_Max)
+        {
+            int width = m_CooltouchDevice.FrameWidth;
+            int channels = p_Columns ? width : m_CooltouchDevice.FrameHeight;
+            p_Mean = new double[channels];
+            p_Std = new double[channels];
+            p_Min = new int[channels];
+            p_Max = new int[channels];
+            for (int channel = p_Columns ? p_Window.Left : p_Window.Top; channel < (p_Columns ? p_Window.Right : p_Window.Bottom); channel++)
+            {
+                System.Drawing.Rectangle cells = p_Columns ? new System.Drawing.Rectangle(channel, p_Window.Top, 1, p_Window.Height)
+                    : new System.Drawing.Rectangle(p_Window.Left, channel, p_Window.Width, 1);
+                double sum = 0, squares = 0;
+                int count = 0;
+                p_Min[channel] = int.MaxValue;
+                p_Max[channel] = int.MinValue;
+                foreach (int[] frame in p_Frames)
+                    for (int cd = cells.Top; cd < cells.Bottom; cd++)
+                        for (int cs = cells.Left; cs < cells.Right; cs++)
+                        {
+                            int value = frame[cd * width + cs];
+                            sum += value;
+                            squares += (double)value * value;
+                            count++;
+                            p_Min[channel] = Math.Min(p_Min[channel], value);
+                            p_Max[channel] = Math.Max(p_Max[channel], value);
+                        }
+                p_Mean[channel] = sum / count;
+                p_Std[channel] = Math.Sqrt(Math.Max(0, squares / count - p_Mean[channel] * p_Mean[channel]));
+            }
+        }
+
+        /// <summary>
+        /// p_Key=, then p_Values comma-separated, on a line.
+        /// </summary>
+        public static string MOD_ValuesLine<T>(string p_Key, System.Collections.Generic.IEnumerable<T> p_Values)
+        {
+            return p_Key + "=" + string.Join(",", System.Linq.Enumerable.Select(p_Values, value => string.Format("{0:0.#}", value))) + Environment.NewLine;
+        }
+
+        /// <summary>
+        /// The frames as text: a "Frame n" line, then a line of values per CD.
+        /// </summary>
+        public string MOD_FramesText(int[][] p_Frames)
+        {
+            string text = "";
+            int width = m_CooltouchDevice.FrameWidth;
+            for (int i = 0; i < p_Frames.Length; i++)
+            {
+                text += "Frame " + (i + 1) + Environment.NewLine;
+                for (int cd = 0; cd < p_Frames[i].Length / width; cd++)
+                    text += string.Join(",", new ArraySegment<int>(p_Frames[i], cd * width, width)) + Environment.NewLine;
+            }
+            return text;
+        }
         #endregion
 
         #region Get/Set
