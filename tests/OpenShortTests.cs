@@ -123,8 +123,13 @@ public class OpenShortTests
         File.Delete(Golden);
         OpenShort adv = Item(11, 10, 10, "8;0;0;0");
         OpenShort cell = Item(20, 10, 10, "8;0;0;0");
-        GoodAndFaulty(false, "Noise", "3", adv, cell);
-        Assert.Equal("FAIL", adv.sState);
+        using (PTool_Main main = new PTool_Main())
+        {
+            main.m_TestProgram.addAfterTestItem(-1, adv);
+            main.m_TestProgram.addAfterTestItem(-1, cell);
+            RunTests.ClickRun(main);
+        }
+        Assert.Equal(new[] { "FAIL", "FAIL" }, new[] { adv.sState, cell.sState });
         Assert.Contains(Golden, adv.m_ErrorMsg);
         Assert.Contains(Golden, cell.m_ErrorMsg);
     }

@@ -47,6 +47,12 @@ namespace testprogram.testitem
 
         int m_MethodOption;
 
+        // Statistics of the last frames read, the cells of failing channels and the first of them.
+        double[] m_CSAvg, m_CSStd, m_CDAvg, m_CDStd;
+        double[][] m_CellAvg, m_CellStd;
+        bool[] m_Failed;
+        string m_FirstFail;
+        int m_FailCount;
 
         /// <summary>
         /// Constructor
@@ -535,12 +541,6 @@ namespace testprogram.testitem
             FullProgress();
         }
 
-        double[] m_CSAvg, m_CSStd, m_CDAvg, m_CDStd;
-        double[][] m_CellAvg, m_CellStd;
-        bool[] m_Failed;
-        string m_FirstFail;
-        int m_FailCount;
-
         /// <summary>
         /// Reads p_Frames frames (to m_LogContent with Save Raw Data) and takes the mean and
         /// standard deviation of each CS column, each CD row and each cell (m_CellAvg[cd][cs]) of
@@ -688,11 +688,14 @@ namespace testprogram.testitem
             show_matrix();
             int cellWidth = touchWindowWidth / width;
             int cellHeight = touchWindowHeight / m_CooltouchDevice.FrameHeight;
-            for (int cd = p_Window.Top; cd < p_Window.Bottom; cd++)
-                for (int cs = p_Window.Left; cs < p_Window.Right; cs++)
-                    trackedTouchesGfx.FillRectangle(m_Failed[cd * width + cs] ? Brushes.Red : Brushes.Lime, cs * cellWidth + 1, cd * cellHeight + 1, cellWidth - 2, cellHeight - 2);
+            // Drawn again and again: what is drawn before the window shows is lost.
             for (int i = 0; i < 20 && !m_CooltouchDevice.m_FullScreen.IsDisposed; i++)
+            {
+                for (int cd = p_Window.Top; cd < p_Window.Bottom; cd++)
+                    for (int cs = p_Window.Left; cs < p_Window.Right; cs++)
+                        trackedTouchesGfx.FillRectangle(m_Failed[cd * width + cs] ? Brushes.Red : Brushes.Lime, cs * cellWidth + 1, cd * cellHeight + 1, cellWidth - 2, cellHeight - 2);
                 Module1.Sleep(100);
+            }
             close_matrix();
         }
 
