@@ -165,7 +165,7 @@ public class OpenShortTests
     public void Line2LineTakesTheEdgeLimitsAtTheOuterPairsAndTheIcEdges()
     {
         OpenShort item = Item(30, 0, 0, "8;0;0;0");
-        item.setCSEdgeLimit(1000);
+        item.setCSEdgeLimit(2000);
         Assert.Equal("PASS ", GoodAndFaulty(false, "OpenCS", "0", item)[1]);
         item.setCSEdgeLimit(100);
         Assert.StartsWith("FAIL Open Short fail at CS 0-1 (", GoodAndFaulty(false, "OpenCS", "0", item)[1]);

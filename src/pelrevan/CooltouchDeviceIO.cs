@@ -31,11 +31,15 @@ namespace pelrevan
         private const byte DATASET_PARAMS = 0x04;
         private const byte DATASET_SECURITY_KEY = 0x05;
         public const byte CMD_SOFT_RESET = 0xA0;
+        public const byte CMD_CALIBRATION = 0xA2;
         public const byte CMD_IMAGE_SOURCE = 0xA3;
         public const byte CMD_WRITE_PARAM = 0xA4;
         public const byte CMD_FLASH_MODE = 0xA6;
         public const byte CMD_TOUCH = 0xA7;
         public const byte CMD_RESTART = 0xA9;
+        public const byte CMD_POPMASK = 0xAA;
+        public const byte CMD_UART_LINK_TEST = 0xB0;
+        public const byte CMD_BRIDGE_LINK_TEST = 0xB1;
 
         /// <summary>
         /// Sends cmd with the 16-bit val. Returns false when the device refuses it.
@@ -46,7 +50,7 @@ namespace pelrevan
             return SendFeature(hHidComm, cmd, (byte)val, (byte)(val >> 8));
         }
 
-        private static bool SendFeature(usbHidCommunication hHidComm, params byte[] p_Bytes)
+        internal static bool SendFeature(usbHidCommunication hHidComm, params byte[] p_Bytes)
         {
             byte[] feature = new byte[hHidComm.getFeatureByteLength()];
             if (feature.Length <= p_Bytes.Length)
@@ -56,7 +60,7 @@ namespace pelrevan
             return hHidComm.hid_set_feature(feature);
         }
 
-        private static byte[] GetFeature(usbHidCommunication hHidComm, ref bool p_Status)
+        internal static byte[] GetFeature(usbHidCommunication hHidComm, ref bool p_Status)
         {
             byte[] feature = new byte[hHidComm.getFeatureByteLength()];
             p_Status = feature.Length > 1;
@@ -253,7 +257,7 @@ namespace pelrevan
 
         /// <summary>
         /// Reads the parameter block over the random access link into m_RandomAccessParameters,
-        /// one 16-bit word a parameter at its byte address, all up to date.
+        /// one 16-bit word a parameter at its byte address, all up to date, and into m_Parameters.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public bool ControllerGetParams()
@@ -270,6 +274,7 @@ namespace pelrevan
                 m_RandomAccessParameters[i] = new RandomAccessParameter("P" + i, "", "", "", (uint)(2 * i), 1, 2, words[i].ToString());
                 m_RandomAccessParameters[i].UpToDate = true;
             }
+            m_Parameters.setWords(words);
             return true;
         }
 

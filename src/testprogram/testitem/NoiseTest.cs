@@ -305,6 +305,7 @@ namespace testprogram.testitem
                         frames = MOD_GetFrames(8);
                     if (frames == null)
                     {
+                        m_ErrorCode = (uint)ERROR_CODES.ERR_READ_IMAGE;
                         m_ErrorMsg = "Read Frame Error";
                         break;
                     }

@@ -525,6 +525,7 @@ namespace testprogram.testitem
                         break;
                     if (!ReadStats(nbOfFrames, window))
                     {
+                        m_ErrorCode = (uint)ERROR_CODES.ERR_READ_IMAGE;
                         m_ErrorMsg = "Read Frame Error";
                         break;
                     }
