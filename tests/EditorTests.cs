@@ -11,7 +11,8 @@ public class EditorTests
 {
     /// <summary>
     /// Acts once on the first open form p_Match takes, as soon as it shows (a modal dialog
-    /// included, whose loop runs the timer).
+    /// included, whose loop runs the timer), on the form's own thread as a user's action is: a
+    /// dialog of the run thread is touched from there only.
     /// </summary>
     internal static void WhenOpen(Func<Form, bool> p_Match, Action<Form> p_Act)
     {
@@ -23,7 +24,10 @@ public class EditorTests
             if (form == null)
                 return;
             timer.Dispose();
-            p_Act(form);
+            if (form.InvokeRequired)
+                form.Invoke(p_Act, form);
+            else
+                p_Act(form);
         };
         timer.Start();
     }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using pelrevan;
 using testprogram;
+using testprogram.testitem;
 
 namespace BriteFen
 {
@@ -229,17 +230,23 @@ namespace BriteFen
         /// </summary>
         public void CatchMonitorReset(object Sender, EventArgs e)
         {
+            if (TestItem.OnControlThread(this, () => CatchMonitorReset(Sender, e)))
+                return;
             if (m_CooltouchDevice.RebootDevice == 2)
                 m_CooltouchDevice.RebootDevice = OpenDevice() ? 22 : 23;
         }
 
         public void CatchStartRun(object Sender, EventArgs e)
         {
+            if (TestItem.OnControlThread(this, () => CatchStartRun(Sender, e)))
+                return;
             Text = "P-Tool - running";
         }
 
         public void CatchStopRun(object Sender, EventArgs e)
         {
+            if (TestItem.OnControlThread(this, () => CatchStopRun(Sender, e)))
+                return;
             Text = "P-Tool";
         }
     }

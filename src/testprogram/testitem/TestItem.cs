@@ -260,6 +260,20 @@ namespace testprogram.testitem
         }
 
         #region Progress and messages
+        /// <summary>
+        /// From the run thread, has the thread of p_Control, which handles the window's messages
+        /// while a run goes on, do p_Act, and returns true: under Mono a control touched from
+        /// another thread starts and stops its timers there, which breaks that thread's message
+        /// loop. False on the control's own thread.
+        /// </summary>
+        internal static bool OnControlThread(Control p_Control, Action p_Act)
+        {
+            if (!p_Control.InvokeRequired)
+                return false;
+            p_Control.Invoke(p_Act);
+            return true;
+        }
+
         public void DefProgress(ProgressBar p_progressBar, RichTextBox p_richTextBox)
         {
             m_progressBar = p_progressBar;
@@ -271,7 +285,7 @@ namespace testprogram.testitem
         /// </summary>
         public void ResetProgress(int p_Step, int p_Count)
         {
-            if (m_progressBar == null)
+            if (m_progressBar == null || OnControlThread(m_progressBar, () => ResetProgress(p_Step, p_Count)))
                 return;
             m_progressBar.Minimum = 0;
             m_progressBar.Maximum = p_Count;
@@ -284,21 +298,21 @@ namespace testprogram.testitem
         /// </summary>
         public void SetProgress(int p_Step, int p_Percent)
         {
-            if (m_progressBar == null)
+            if (m_progressBar == null || OnControlThread(m_progressBar, () => SetProgress(p_Step, p_Percent)))
                 return;
             m_progressBar.Value = Math.Min(m_progressBar.Value + p_Step, m_progressBar.Maximum * p_Percent / 100);
         }
 
         public void FullProgress()
         {
-            if (m_progressBar == null)
+            if (m_progressBar == null || OnControlThread(m_progressBar, FullProgress))
                 return;
             m_progressBar.Value = m_progressBar.Maximum;
         }
 
         public void SetRichText(string p_Text, [MarshalAs(UnmanagedType.U1)] bool p_NewLine)
         {
-            if (m_richTextBox == null)
+            if (m_richTextBox == null || OnControlThread(m_richTextBox, () => SetRichText(p_Text, p_NewLine)))
                 return;
             m_richTextBox.AppendText(p_NewLine ? p_Text + Environment.NewLine : p_Text);
             m_richTextBox.ScrollToCaret();
