@@ -686,7 +686,9 @@ namespace testprogram.testitem
         void DrawMatrix(Rectangle p_Window)
         {
             int width = m_CooltouchDevice.FrameWidth;
-            show_matrix();
+            // The window shows and closes on the main window's thread (see OnControlThread).
+            if (m_progressBar == null || !OnControlThread(m_progressBar, show_matrix))
+                show_matrix();
             int cellWidth = touchWindowWidth / width;
             int cellHeight = touchWindowHeight / m_CooltouchDevice.FrameHeight;
             // Drawn again and again: what is drawn before the window shows is lost.
@@ -697,7 +699,8 @@ namespace testprogram.testitem
                         trackedTouchesGfx.FillRectangle(m_Failed[cd * width + cs] ? Brushes.Red : Brushes.Lime, cs * cellWidth + 1, cd * cellHeight + 1, cellWidth - 2, cellHeight - 2);
                 Module1.Sleep(100);
             }
-            close_matrix();
+            if (m_progressBar == null || !OnControlThread(m_progressBar, close_matrix))
+                close_matrix();
         }
 
         /// <summary>
