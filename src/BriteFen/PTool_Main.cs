@@ -93,9 +93,13 @@ namespace BriteFen
             return open;
         }
 
+        /// <summary>
+        /// The device's links are released once: a window closed at the application's exit is
+        /// disposed again by its owner.
+        /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
+            if (disposing && !IsDisposed)
                 m_CooltouchDevice.Dispose();
             base.Dispose(disposing);
         }
