@@ -50,14 +50,6 @@ public class PanelShiftTests
         return item;
     }
 
-    /// <summary>
-    /// Acts on the dialog p_Match takes, on its own thread, as soon as it shows.
-    /// </summary>
-    static void OnDialog(Func<Form, bool> p_Match, Action<Form> p_Act)
-    {
-        EditorTests.WhenOpen(p_Match, form => form.BeginInvoke((Action)(() => p_Act(form))));
-    }
-
     static void Click(Form p_Form, string p_Text)
     {
         p_Form.Controls.OfType<Button>().First(b => b.Text == p_Text).PerformClick();
@@ -103,7 +95,7 @@ public class PanelShiftTests
             main.m_TestProgram.addAfterTestItem(-1, Item(1, 0, "ps_corners.txt;0"));
             main.m_TestProgram.addAfterTestItem(-1, inverse);
             string[] shown = null;
-            OnDialog(f => f is PSEdgeForm, f =>
+            EditorTests.WhenOpen(f => f is PSEdgeForm, f =>
             {
                 shown = f.Controls.OfType<TextBox>().Select(b => b.Text).ToArray();
                 Click(f, "OK");
@@ -124,7 +116,7 @@ public class PanelShiftTests
         {
             PanelShift item = Item(1, 0, "no_such_file.txt;1");
             main.m_TestProgram.addAfterTestItem(-1, item);
-            OnDialog(f => f is PSEdgeForm, f => Click(f, "OK"));
+            EditorTests.WhenOpen(f => f is PSEdgeForm, f => Click(f, "OK"));
             RunTests.ClickRun(main);
             Assert.Equal("PASS", item.sState);
             Assert.InRange(item.m_A00, 100 / 96.0 - 0.001, 100 / 96.0 + 0.001);
@@ -144,7 +136,7 @@ public class PanelShiftTests
             bool openAfterLetter = false;
             Color marked = Color.Empty;
             Form first = null;
-            OnDialog(f => f is PSEdgeForm, f =>
+            EditorTests.WhenOpen(f => f is PSEdgeForm, f =>
             {
                 first = f;
                 TextBox box = f.Controls.OfType<TextBox>().ElementAt(3);
@@ -155,7 +147,7 @@ public class PanelShiftTests
                 box.Text = "2";
                 Click(f, "OK");
             });
-            OnDialog(f => f is PSEdgeForm && first != null && f != first, f => Click(f, "Cancel"));
+            EditorTests.WhenOpen(f => f is PSEdgeForm && first != null && f != first, f => Click(f, "Cancel"));
             RunTests.ClickRun(main);
             Assert.True(openAfterLetter);
             Assert.Equal(Color.Red, marked);
@@ -176,7 +168,7 @@ public class PanelShiftTests
             PanelShift item = Item(1, 0, "ps_line.txt;0");
             item.setLowLimit(32768);
             main.m_TestProgram.addAfterTestItem(-1, item);
-            OnDialog(f => f is PSEdgeForm, f => Click(f, "OK"));
+            EditorTests.WhenOpen(f => f is PSEdgeForm, f => Click(f, "OK"));
             RunTests.ClickRun(main);
             Assert.Equal("FAIL", item.sState);
             Assert.Equal("Coefficients can't be computed", item.m_ErrorMsg);
@@ -248,7 +240,7 @@ public class PanelShiftTests
 
     static void TypeBarCode(string p_Code, Action<Form> p_Before = null, Func<Form, bool> p_Match = null)
     {
-        OnDialog(f => f is PasswordForm && (p_Match == null || p_Match(f)), f =>
+        EditorTests.WhenOpen(f => f is PasswordForm && (p_Match == null || p_Match(f)), f =>
         {
             if (p_Before != null)
                 p_Before(f);

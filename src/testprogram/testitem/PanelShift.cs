@@ -789,9 +789,10 @@ namespace testprogram.testitem
         /// </summary>
         internal static DialogResult ShowDialog(Form p_Dialog, Control p_Window)
         {
-            if ((p_Window != null) && p_Window.InvokeRequired)
-                return (DialogResult)p_Window.Invoke(new Func<DialogResult>(p_Dialog.ShowDialog));
-            return p_Dialog.ShowDialog();
+            DialogResult result = DialogResult.None;
+            if ((p_Window == null) || !OnControlThread(p_Window, () => result = p_Dialog.ShowDialog()))
+                result = p_Dialog.ShowDialog();
+            return result;
         }
 
         public IntPtr WindowHandle
