@@ -3,7 +3,8 @@
 // stubs/controller.ini, read at start; settings that other members read through Setting take a
 // change of the file at once. Windows' HID stack, which the program reaches it through, is stood in for
 // by stubs/Win32Hid.cs. While the left mouse button is down, the pointer's screen position is
-// reported as one touch.
+// reported as a touch: one contact, or n contacts while digit key n is held (0 for ten). While the
+// middle button is down, it is reported as a pen with its tip down.
 //
 // Framing, chosen here and followed by src/UsbHid/UsbHidDevice.cs and src/pelrevan/CooltouchDeviceIO.cs:
 // - Two HID interfaces: MI_00 (touch: a touch screen collection with one finger collection per
@@ -26,7 +27,11 @@
 //        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
 // - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
 //   contact count]; status bit 0 is the tip switch, the contact id sits above the firmware's
-//   reportBitID; X and Y span 0..32767 over the screen.
+//   reportBitID; X and Y span 0..32767 over the screen. With n contacts, records 0..n-1 hold ids
+//   1..n, the first at the pointer and each next one 20 px right of the one before; the report
+//   once more after the button comes up has them with the tip up and a count of 0.
+// - Pen report on MI_00: [0x02, buttons (bit 0 tip), X, Y, Z (2 bytes LE each)], Z 0 (a mouse
+//   has no pressure); sent while the middle button is down, and once more with the tip up.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -75,6 +80,8 @@ namespace stubs
         private readonly Random m_Noise = new Random();
         private byte[] m_Reply = new byte[0];
         private bool m_Down;
+        private int m_Contacts;
+        private bool m_PenDown;
         private ushort m_X;
         private ushort m_Y;
 
@@ -261,38 +268,77 @@ namespace stubs
         [DllImport("libX11.so.6")]
         private static extern int XQueryPointer(IntPtr p_Display, IntPtr p_Window, out IntPtr p_Root, out IntPtr p_Child, out int p_RootX, out int p_RootY, out int p_X, out int p_Y, out uint p_Mask);
 
+        [DllImport("libX11.so.6")]
+        private static extern int XQueryKeymap(IntPtr p_Display, byte[] p_Keys);
+
+        [DllImport("libX11.so.6")]
+        private static extern byte XKeysymToKeycode(IntPtr p_Display, IntPtr p_Keysym);
+
         private IntPtr m_Display;
 
         /// <summary>
-        /// Fills p_Report with a touch report when there is one to send: while the left button is
-        /// down, and once more when it comes up.
+        /// Fills p_Report with an input report when there is one to send: a pen report while the
+        /// middle button is down and once more when it comes up, else a touch report while the
+        /// left button is down and once more when it comes up.
         /// </summary>
         public bool ReadTouchReport(byte[] p_Report)
         {
             IntPtr root, child;
             int x = 0, y = 0, winX, winY;
-            uint mask;
+            uint mask = 0;
             if (m_Display == IntPtr.Zero)
                 m_Display = XOpenDisplay(IntPtr.Zero);
-            bool down = m_TouchOn && m_Display != IntPtr.Zero && XQueryPointer(m_Display, XDefaultRootWindow(m_Display), out root, out child, out x, out y, out winX, out winY, out mask) != 0
-                && (mask & 0x100) != 0;
-            if (!down && !m_Down)
+            if (!m_TouchOn || m_Display == IntPtr.Zero || XQueryPointer(m_Display, XDefaultRootWindow(m_Display), out root, out child, out x, out y, out winX, out winY, out mask) == 0)
+                mask = 0;
+            bool down = (mask & 0x100) != 0;
+            bool pen = (mask & 0x200) != 0;
+            if (!down && !m_Down && !pen && !m_PenDown)
                 return false;
-            if (down)
+            System.Drawing.Rectangle screen = Screen.PrimaryScreen.Bounds;
+            if (down || pen)
             {
-                System.Drawing.Rectangle screen = Screen.PrimaryScreen.Bounds;
                 m_X = (ushort)Math.Min(32767, x * 32767 / screen.Width);
                 m_Y = (ushort)Math.Min(32767, y * 32767 / screen.Height);
             }
-            m_Down = down;
             Array.Clear(p_Report, 0, p_Report.Length);
+            if (pen || m_PenDown)
+            {
+                m_PenDown = pen;
+                p_Report[0] = 0x02;
+                p_Report[1] = (byte)(pen ? 1 : 0);
+                BitConverter.GetBytes(m_X).CopyTo(p_Report, 2);
+                BitConverter.GetBytes(m_Y).CopyTo(p_Report, 4);
+                return true;
+            }
+            if (down)
+                m_Contacts = Contacts();
+            m_Down = down;
             p_Report[0] = 0x01;
-            p_Report[1] = (byte)((down ? 1 : 0) | 1 << m_IdShift);
-            BitConverter.GetBytes(m_X).CopyTo(p_Report, 2);
-            BitConverter.GetBytes(m_Y).CopyTo(p_Report, 4);
+            for (int i = 0; i < m_Contacts; i++)
+            {
+                p_Report[1 + 5 * i] = (byte)((down ? 1 : 0) | (i + 1) << m_IdShift);
+                BitConverter.GetBytes((ushort)Math.Min(32767, m_X + i * 20 * 32767 / screen.Width)).CopyTo(p_Report, 2 + 5 * i);
+                BitConverter.GetBytes(m_Y).CopyTo(p_Report, 4 + 5 * i);
+            }
             BitConverter.GetBytes((ushort)Environment.TickCount).CopyTo(p_Report, 1 + 5 * TouchesPerReport);
-            p_Report[3 + 5 * TouchesPerReport] = (byte)(down ? 1 : 0);
+            p_Report[3 + 5 * TouchesPerReport] = (byte)(down ? m_Contacts : 0);
             return true;
+        }
+
+        /// <summary>
+        /// The number of contacts of a touch: n while digit key n is held (0 for ten), else one.
+        /// </summary>
+        private int Contacts()
+        {
+            byte[] keys = new byte[32];
+            XQueryKeymap(m_Display, keys);
+            for (int n = 2; n <= TouchesPerReport; n++)
+            {
+                int code = XKeysymToKeycode(m_Display, (IntPtr)('0' + n % 10));
+                if ((keys[code / 8] >> (code % 8) & 1) != 0)
+                    return n;
+            }
+            return 1;
         }
     }
 }

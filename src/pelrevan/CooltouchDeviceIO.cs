@@ -199,8 +199,8 @@ namespace pelrevan
         }
 
         /// <summary>
-        /// Takes the last touch report, if one came in since the last read, into p_Touches: each
-        /// record goes to the slot of its contact id.
+        /// Takes the last touch report, if one came in since the last read, into p_Touches: record
+        /// r goes to slot r, with its contact id in ID (0 for an empty record).
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool ControllerGetTouches(TouchesContainer p_Touches)
@@ -215,19 +215,13 @@ namespace pelrevan
                     return false;
                 p_Touches.TimeStamp = (ushort)(inBuf[end] | inBuf[end + 1] << 8);
                 p_Touches.nTotal = inBuf[end + 2];
-                while (index < end)
+                for (byte slot = 0; index < end && slot < p_Touches.nMax; slot++)
                 {
                     byte status = inBuf[index];
-                    byte id = (byte)((status >> (int)TouchDescriptor.reportBitID) & (int)TouchDescriptor.maskTouchID);
                     index = (ushort)(index + 1);
-                    if (id == 0 || id >= p_Touches.nMax)
-                    {
-                        index = (ushort)(index + 4);
-                        continue;
-                    }
-                    StoreTouchReportInfo_WithoutWidthHeightInfo(ref p_Touches, inBuf, id, &index);
-                    p_Touches.touches[id].ID = id;
-                    p_Touches.touches[id].tipsw = (status & 1) != 0;
+                    StoreTouchReportInfo_WithoutWidthHeightInfo(ref p_Touches, inBuf, slot, &index);
+                    p_Touches.touches[slot].ID = (byte)((status >> (int)TouchDescriptor.reportBitID) & (int)TouchDescriptor.maskTouchID);
+                    p_Touches.touches[slot].tipsw = (status & 1) != 0;
                 }
             }
             m_TouchesContainer.Assign(p_Touches);
