@@ -473,9 +473,14 @@ namespace BriteFen
 
 		}
 
+		/// <summary>
+		/// Wipes what was drawn; in grid mode the grid is drawn again.
+		/// </summary>
 		public void clearScreen()
 		{
-			throw new NotImplementedException();
+			trackedTouchesGfx.Clear(Color.Empty);
+			if (m_GridMode)
+				DrawGrid();
 		}
 	}	
 }

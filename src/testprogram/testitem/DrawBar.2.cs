@@ -333,9 +333,7 @@ namespace testprogram.testitem
                                     // moves.
                                     if (this.ximage != this.m_PrevXForDirectionCheck[i] || this.yimage != this.m_PrevYForDirectionCheck[i])
                                     {
-                                        // Each node is 12 bytes: x, y and a next pointer, which
-                                        // assumes 4-byte pointers and therefore a 32-bit process.
-                                        coordinate* newline = (coordinate*)Module1.malloc(12);
+                                        coordinate* newline = (coordinate*)Module1.malloc((uint)sizeof(coordinate));
                                         // When memory runs out, every list is freed and the whole
                                         // test is cancelled, not retried.
                                         if (newline == null)

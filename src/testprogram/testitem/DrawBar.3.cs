@@ -290,7 +290,7 @@ namespace testprogram.testitem
                                     // memory. The size passed here has to match the coordinate
                                     // layout, and every node is released only through
                                     // Module1.free.
-                                    buf = (coordinate*)Module1.malloc(12);
+                                    buf = (coordinate*)Module1.malloc((uint)sizeof(coordinate));
                                     if (buf == null)
                                     {
                                         m_Console = m_Console + "Can not allocate a space for new point." + Environment.NewLine;

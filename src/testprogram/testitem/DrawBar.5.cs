@@ -234,10 +234,7 @@ namespace testprogram.testitem
                                     // held still does not grow the list or the point count.
                                     if (ximage != ux || yimage != uy)
                                     {
-                                        // 12 bytes holds three ints: x, y and the third field,
-                                        // which is set to zero below and read as the next pointer.
-                                        // This only matches the layout while pointers are 4 bytes.
-                                        coordinate* new_point = (coordinate*)Module1.malloc(12u);
+                                        coordinate* new_point = (coordinate*)Module1.malloc((uint)sizeof(coordinate));
 
                                         if (new_point == null)
                                         {
@@ -272,7 +269,7 @@ namespace testprogram.testitem
                                         }
                                         *(int*)new_point = ximage;
                                         *((int*)new_point + 1) = yimage;
-                                        *((int*)new_point + 2) = 0;
+                                        new_point->next = null;
 
 
                                         // Append walks to the tail each time, so adding a point

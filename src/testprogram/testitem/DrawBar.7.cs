@@ -562,7 +562,7 @@ namespace testprogram.testitem
                                     temp_linewidth = zimage;
                                     // Each point is appended at the tail of crossline. Appending
                                     // walks the whole list, so cost grows with stroke length.
-                                    temp = (coordinate*)(Module1.malloc(12));
+                                    temp = (coordinate*)(Module1.malloc((uint)sizeof(coordinate)));
                                     temp->x = ximage;
                                     temp->y = yimage;
                                     temp->next = null;

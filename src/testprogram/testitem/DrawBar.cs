@@ -243,6 +243,247 @@ namespace testprogram.testitem
         }
 
         /// <summary>
+        /// Runs the subtype's drawing test on the full screen until the screen closes. The Draw
+        /// Test counts the fingers down at once and the stylus test whether a pen came with its
+        /// tip down, both judged against the limits; the other subtypes pass when their check sets
+        /// m_flagNext and fail when it sets m_flagDrawCancel. Closing the screen cancels, except
+        /// for a Draw Test without a test time, which ends that way.
+        /// </summary>
+        public override unsafe void Execute()
+        {
+            Module1.ConsoleShow("DrawBar::Execute()");
+            this.ResetProgress(1, 5);
+            m_ErrorCode = (uint)ERROR_CODES.ERR_NONE;
+            m_ErrorMsg = "";
+            this.SetProgress(1, 100);
+            if (CheckModel() > 0)
+            {
+                m_ErrorCode = (uint)ERROR_CODES.ERR_CODE_DEVICE_OPEN_FAILED;
+                m_ErrorMsg = "Open Device Error";
+                FullProgress();
+                return;
+            }
+
+            // The fields of m_StrValue in the editor's row order; a missing one is 0.
+            string[] text = m_StrValue.Split(';');
+            int[] field = new int[11];
+            for (int i = 0; i < text.Length && i < field.Length; i++)
+                int.TryParse(text[i], out field[i]);
+            ushort penType = 0;
+            if (m_SubType == 0)
+            {
+                m_TestTime = field[0];
+                PaintThickness = field[1];
+                m_DrawType = field[2];
+                m_FreeTest = field[3] != 0;
+            }
+            else if (m_SubType == 1)
+            {
+                m_PathWidth = field[0];
+                m_FrameWidth = field[1];
+                m_TestType = field[2];
+                m_DoNotUseAlertWindow = field[3];
+                m_enableTarget = field[4];
+                m_physicalWidth = (short*)Module1.malloc(2 * sizeof(short));
+                m_physicalHeight = m_physicalWidth + 1;
+                *m_physicalWidth = (short)field[5];
+                *m_physicalHeight = (short)field[6];
+                m_NbOfFingerTest = field[7];
+                m_UseTestTime = field[8];
+                m_TestTime = field[9];
+                m_FailureTolerance = field[10];
+                m_DrawType = 1;
+            }
+            else if (m_SubType == 2)
+            {
+                m_PathWidth = field[0];
+                m_FrameWidth = field[1];
+                m_NbOfFingerTest = field[2];
+                m_UseTestTime = field[3];
+                m_TestTime = field[4];
+                m_UseFailureTolerance = field[5];
+                m_FailureTolerance = field[6];
+                m_CountdownAndShowFail = field[7];
+                m_TestType = field[8];
+                m_RedBarDelayTime = field[9];
+                m_DrawType = 1;
+            }
+            else if (m_SubType == 3)
+            {
+                m_PathWidth = field[0];
+                m_TestTime = field[1];
+                m_UseFailureTolerance = field[2];
+                m_FailureTolerance = field[3];
+                m_CountdownAndShowFail = field[4];
+                m_DrawType = 1;
+            }
+            else if (m_SubType == 4)
+            {
+                m_TestTime = field[0];
+                m_NbOfFingerTest = field[1];
+                m_CountdownAndShowFail = field[2];
+                m_CountinuousCount = field[3];
+            }
+            else if (m_SubType == 5)
+            {
+                m_TestTime = field[0];
+                PaintThickness = field[1];
+                m_DrawType = field[3];
+                for (int bit = 0; bit < 5; bit++)
+                    penType |= (ushort)(field[6 + bit] != 0 ? 1 << bit : 0);
+            }
+
+            // One stroke list a finger, the pens, and the buffer that subtype 1 draws in.
+            line_head = (coordinate_head*)Module1.malloc((uint)(m_NbOfFingerTest * sizeof(coordinate*)));
+            for (int i = 0; i < m_NbOfFingerTest; i++)
+                line_head[i] = null;
+            m_PrevXForDirectionCheck = new int[m_NbOfFingerTest];
+            m_PrevYForDirectionCheck = new int[m_NbOfFingerTest];
+            m_Pens = new PensContainer();
+            m_prevPens = new PensContainer();
+            // No pen is there before the first pen report.
+            for (int i = 0; i < m_Pens.nMax; i++)
+                m_Pens.pens[i].drawn = m_prevPens.pens[i].drawn = true;
+            m_MaxResolutionWidth = (uint)ScreenWidth;
+            m_MaxResolutionHeight = (uint)ScreenHeight;
+            DrawingBuffer = new Bitmap(ScreenWidth, ScreenHeight);
+            trackedTouchesGfxCopy = Graphics.FromImage(DrawingBuffer);
+
+            m_DrawTestStage = 0;
+            m_DrawTestLineCnt = 0;
+            m_SimpleDrawStageFailCnt = 0;
+            m_TestNum = -1;
+            m_FingerCount = 0;
+            m_pointcount = 0;
+            m_MaxTouches = 0;
+            m_TenFingerCountinuousCount = 0;
+            m_PreTimeStamp = 0;
+            m_flagRetry = m_flagNext = m_flagDrawCancel = false;
+            m_CrossPass = m_CrossFail = false;
+            m_flagOutOfPath = m_OutOfPathFlag = m_AnyFingerRemoveFlag = false;
+            m_CheckLineInArea = true;
+            m_IniTime = Module1.cab(0);
+            m_prevTouches = new TouchesContainer();
+
+            raise_EventStartRun(this, EventArgs.Empty);
+            System.Timers.Timer tick = null;
+            bool penDown = false;
+            bool closed = false;
+            try
+            {
+                open_touches(m_FreeTest);
+                if (m_SubType == 1)
+                {
+                    tick = new System.Timers.Timer(100);
+                    tick.Elapsed += SysTick;
+                    tick.Start();
+                }
+                while (!m_CooltouchDevice.m_FullScreen.IsDisposed && !m_CooltouchDevice.m_FullScreen.m_PressEsc)
+                {
+                    Module1.Sleep(20);
+                    if (m_SubType == 0)
+                    {
+                        update_touches_tab(m_BarTouches);
+                        if (m_TestTime > 0 && Module1.cab(0) - m_IniTime >= m_TestTime)
+                            break;
+                        continue;
+                    }
+                    if (m_SubType == 5)
+                    {
+                        stylus_test_check(penType);
+                        update_touches_tab(m_BarTouches);
+                        penDown = penDown || (m_TouchObject == 2 && m_Pens.nTotal != 0);
+                        if (m_flagRetry)
+                            break;
+                        continue;
+                    }
+                    lock (DrawingBuffer)
+                    {
+                        if (m_SubType == 1)
+                            update_touches_frame_or_cross_check(m_BarTouches);
+                        else if (m_SubType == 2 && m_TestType == 2)
+                            update_touches_cross_check_only(m_BarTouches);
+                        else if (m_SubType == 2)
+                            update_touches_frame_with_cross_check(m_BarTouches);
+                        else if (m_SubType == 3)
+                            four_points_check(m_BarTouches);
+                        else if (m_SubType == 4)
+                            ten_touches_check(m_BarTouches);
+                        if (m_flagNext || m_flagDrawCancel)
+                            break;
+                        if (m_flagRetry)
+                        {
+                            // A new try of the stage: its picture again, and a stray stroke counts anew.
+                            m_flagRetry = false;
+                            m_flagOutOfPath = false;
+                            if (m_SubType == 1)
+                                show_graph_of_frame_or_cross_test(m_TestType, m_DrawTestStage, true);
+                            else if (m_SubType == 2)
+                                update_drawing_frame_with_cross_check(m_TestType, m_DrawTestStage, true);
+                            else if (m_SubType == 3)
+                                update_drawing_four_points_check(m_TestType, m_DrawTestStage, true);
+                            else if (m_SubType == 4)
+                                update_drawing_ten_fingers_check();
+                        }
+                    }
+                }
+            }
+            catch (Exception) when (m_CooltouchDevice.m_FullScreen.IsDisposed || m_CooltouchDevice.m_FullScreen.m_PressEsc)
+            {
+                // A draw on the screen being closed.
+            }
+            finally
+            {
+                closed = m_CooltouchDevice.m_FullScreen.IsDisposed || m_CooltouchDevice.m_FullScreen.m_PressEsc;
+                lock (DrawingBuffer)
+                {
+                    if (tick != null)
+                        tick.Dispose();
+                    close_touches();
+                }
+                for (int i = 0; i < m_NbOfFingerTest; i++)
+                {
+                    while (line_head[i] != null)
+                    {
+                        coordinate* temp_p = line_head[i];
+                        line_head[i] = temp_p->next;
+                        Module1.free(temp_p);
+                    }
+                }
+                while (crossline != null)
+                {
+                    coordinate* temp_p = crossline;
+                    crossline = temp_p->next;
+                    Module1.free(temp_p);
+                }
+                Module1.free(line_head);
+                line_head = null;
+                Module1.free(m_physicalWidth);
+                m_physicalWidth = m_physicalHeight = null;
+                FullProgress();
+                raise_EventStopRun(this, EventArgs.Empty);
+            }
+
+            if (closed && !(m_SubType == 0 && m_TestTime == 0))
+            {
+                m_Console += "User cancel action, drawing test is fail." + Environment.NewLine;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_USER_CANCEL_ACTION;
+                m_ErrorMsg = "User Cancel Action";
+                m_TestState = t_TState.Fail;
+            }
+            else if (m_SubType == 0 || m_SubType == 5)
+            {
+                m_Result = m_SubType == 0 ? m_FingerCount : (penDown ? 1 : 0);
+                m_Console += "Result " + m_Result + ", limits " + m_LowLimit + " to " + m_HighLimit + Environment.NewLine;
+                m_TestState = (m_Result >= m_LowLimit && m_Result <= m_HighLimit) ? t_TState.Pass : t_TState.Fail;
+            }
+            else
+            {
+                m_TestState = m_flagNext ? t_TState.Pass : t_TState.Fail;
+            }
+        }
+
+        /// <summary>
         /// y of the line y = k * x + b at x.
         /// </summary>
         public double get_y_value_in_equation(double k, double b, int x)
@@ -396,7 +637,22 @@ namespace testprogram.testitem
         /// </summary>
         public void SysTick(object state, ElapsedEventArgs e)
         {   
-            trackedTouchesGfx.DrawImage(DrawingBuffer, 0, 0);
+            // A tick is skipped while Execute draws in the buffer or the last tick still copies it.
+            if (!System.Threading.Monitor.TryEnter(DrawingBuffer))
+                return;
+            try
+            {
+                if (!m_CooltouchDevice.m_FullScreen.IsDisposed)
+                {
+                    trackedTouchesGfx.DrawImage(DrawingBuffer, 0, 0);
+                    // Mono shows what was drawn only once the graphics is flushed.
+                    trackedTouchesGfx.Flush();
+                }
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(DrawingBuffer);
+            }
         }
 
         public Graphics trackedTouchesGfxCopy;
