@@ -200,10 +200,10 @@ public class DrawBarTests
         Color drawn = Color.Empty, cleared = Color.Empty;
         Run(0, "5;3;1;1", () =>
         {
-            DeviceTests.XDoTool("sleep 0.5" + Stroke(300, 200, 600, 200));
-            drawn = ScreenAt(450, 199);
-            DeviceTests.XDoTool("mousemove 800 600 click 3 sleep 0.5 mousemove 840 635 click 1 sleep 0.5");
-            cleared = ScreenAt(450, 199);
+            DeviceTests.XDoTool("sleep 0.5" + Stroke(900, 800, 1200, 800));
+            drawn = ScreenAt(1050, 799);
+            DeviceTests.XDoTool("mousemove 600 600 click 3 sleep 0.5 mousemove 640 635 click 1 sleep 0.5");
+            cleared = ScreenAt(1050, 799);
         });
         Assert.Equal(Color.White.ToArgb(), drawn.ToArgb());
         Assert.Equal(Color.Black.ToArgb(), cleared.ToArgb());
