@@ -1,11 +1,11 @@
 // Stand-in for the touch controller that the program tests, which can't be had here. It keeps its
 // own state and answers from it; its settings (identity, password, panel size, flash and bridge
-// sizes, flash section addresses) are in stubs/controller.ini, read at start; settings that other
-// members read through Setting take a change of the file at once. Windows' HID stack, which the
-// program reaches it through, is stood in for by stubs/Win32Hid.cs. While the left mouse button is
-// down, the pointer's screen position is reported as a touch: one contact, or n contacts while
-// digit key n is held (0 for ten). While the middle button is down, it is reported as a pen with
-// its tip down.
+// sizes, flash section addresses, UART and bridge links) are in stubs/controller.ini, read at
+// start; settings that other members read through Setting take a change of the file at once.
+// Windows' HID stack, which the program reaches it through, is stood in for by stubs/Win32Hid.cs.
+// While the left mouse button is down, the pointer's screen position is reported as a touch: one
+// contact, or n contacts while digit key n is held (0 for ten). While the middle button is down,
+// it is reported as a pen with its tip down.
 //
 // Framing, chosen here and followed by src/UsbHid/UsbHidDevice.cs, src/pelrevan/CooltouchDeviceIO.cs
 // and src/flash/Flash.cs:
@@ -27,7 +27,8 @@
 //          [0xC2, 0x11, type, address (4 bytes LE)]; refused outside flash mode or for a type with none.
 //     0x13 bridge: [0xC2, 0x13, version major, version minor, image length (4 bytes LE), CRC-32 of the
 //          image (4 bytes LE, as zlib's crc32)].
-//   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s.
+//   0xA0 soft reset: the device drops off the bus and comes back after 1.5 s, running the stored
+//        parameter block, under the VID and PID in its words.
 //   0xA2 start calibration and 0xA9 restart: a calibration runs for 1.5 s; the first takes the
 //        reference frame. 0xA2's val is the mode: 0xFF full, 2 calibrate only, 1 calibrate (a
 //        restart follows), 0 calibrate and keep the reference in flash (status bit 0x0020 for
@@ -37,6 +38,8 @@
 //        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
 //   0xAA mask request (val the group: 0 set, 1 remove), refused outside flash mode; the reply is
 //        [0xC2, 0xAA, group, 1 if masked]. The mask is kept over a soft reset.
+//   0xB0 UART link test and 0xB1 bridge link test: the reply is [0xC2, cmd, 1 when the link works,
+//        else 0], from the settings UartLink and BridgeLink.
 //   Flash (FlashSize bytes, erased to 0xFF) and the bridge; bytes 4-7 hold an address or a length
 //   (LE), the bytes to write start at byte 8. Flash commands are refused outside flash mode, and
 //   all but 0xC2 while flash is protected:
@@ -48,6 +51,9 @@
 //        most BridgeSize): the bridge's image becomes that many 0xFF bytes.
 //   0xD1 bridge image write (val the count, at most 56, bytes 4-7 the offset); refused past its end.
 //   A soft reset keeps flash, its protection and the bridge.
+// - The parameter block is kept twice: stored (flash) and running, both from controller.ini at
+//   start (VID and PID in their words). In flash mode the set 0x04 and the command 0xA4 address the
+//   stored block, else the running one.
 // - Parameter words X0..CALIBRATION_B (XMLS in TestItem.cs) start as a panel over the full range,
 //   CALIBRATION_A the identity; every word keeps what is written.
 // - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
@@ -64,6 +70,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using testprogram.testitem;
 
 namespace stubs
 {
@@ -82,8 +89,8 @@ namespace stubs
 
         private readonly string m_SettingsFile;
 
-        public readonly ushort VID;
-        public readonly ushort PID;
+        public ushort VID { get; private set; }
+        public ushort PID { get; private set; }
         public readonly uint FirmwareId;
         private readonly uint m_HardwareId;
         private readonly uint m_SerialNo;
@@ -127,8 +134,8 @@ namespace stubs
             FirmwareId = uint.Parse(settings["FirmwareId"], NumberStyles.HexNumber);
             m_HardwareId = uint.Parse(settings["HardwareId"], NumberStyles.HexNumber);
             m_SerialNo = uint.Parse(settings["SerialNo"], NumberStyles.HexNumber);
-            VID = ushort.Parse(settings["VID"], NumberStyles.HexNumber);
-            PID = ushort.Parse(settings["PID"], NumberStyles.HexNumber);
+            m_StoredParameters[(int)XMLS.USB_VID] = ushort.Parse(settings["VID"], NumberStyles.HexNumber);
+            m_StoredParameters[(int)XMLS.USB_PID] = ushort.Parse(settings["PID"], NumberStyles.HexNumber);
             m_Password = System.Text.Encoding.ASCII.GetBytes(settings["Password"].PadRight(8).Substring(0, 8));
             m_CS = int.Parse(settings["CS"], NumberStyles.HexNumber);
             m_CD = int.Parse(settings["CD"], NumberStyles.HexNumber);
@@ -139,8 +146,19 @@ namespace stubs
             m_IdShift = (int)new pelrevan.TouchUSBDescriptor(version[0] + "." + version[1] + "." + version[2] + version[3]).reportBitID;
             m_Reference = Frame(false);
             // X0 0, Xn 32767, Y0 0, Yn 32767; A00 and A11 1.0f (0x3F800000, high words 13 and 19).
-            m_Parameters[9] = m_Parameters[11] = 32767;
-            m_Parameters[13] = m_Parameters[19] = 0x3F80;
+            m_StoredParameters[9] = m_StoredParameters[11] = 32767;
+            m_StoredParameters[13] = m_StoredParameters[19] = 0x3F80;
+            RunStoredParameters();
+        }
+
+        /// <summary>
+        /// The device runs the stored parameter block, under the VID and PID in its words.
+        /// </summary>
+        private void RunStoredParameters()
+        {
+            Array.Copy(m_StoredParameters, m_Parameters, ParameterWords);
+            VID = m_Parameters[(int)XMLS.USB_VID];
+            PID = m_Parameters[(int)XMLS.USB_PID];
         }
 
         private Dictionary<string, string> Settings()
@@ -214,6 +232,7 @@ namespace stubs
                         m_SoftReset = true;
                         m_ResetCounter++;
                         m_FlashMode = m_DebugOpen = false;
+                        RunStoredParameters();
                         return true;
                     case 0xA2:
                     case 0xA9:
@@ -235,7 +254,7 @@ namespace stubs
                     case 0xA4:
                         if (value / 2 >= ParameterWords)
                             return false;
-                        m_Parameters[value / 2] = (ushort)(p_Report[4] | p_Report[5] << 8);
+                        (m_FlashMode ? m_StoredParameters : m_Parameters)[value / 2] = (ushort)(p_Report[4] | p_Report[5] << 8);
                         return true;
                     case 0xA5:
                         m_DebugOpen = value != 0;
@@ -245,6 +264,10 @@ namespace stubs
                         return true;
                     case 0xA7:
                         m_TouchOn = value != 0;
+                        return true;
+                    case 0xB0:
+                    case 0xB1:
+                        m_Reply = new byte[] { 0xC2, p_Report[1], (byte)(Setting(p_Report[1] == 0xB0 ? "UartLink" : "BridgeLink") == "1" ? 1 : 0) };
                         return true;
                     case 0xAA:
                         if (!m_FlashMode || value > 1)
@@ -349,7 +372,7 @@ namespace stubs
                     break;
                 case 0x03:
                 case 0x04:
-                    ushort[] words = p_Set == 0x04 ? m_Parameters : (m_ImageSource == 1 ? m_Reference : Frame(true));
+                    ushort[] words = p_Set == 0x04 ? (m_FlashMode ? m_StoredParameters : m_Parameters) : (m_ImageSource == 1 ? m_Reference : Frame(true));
                     int first = p_Chunk * WordsPerChunk;
                     int count = Math.Max(0, Math.Min(WordsPerChunk, words.Length - first));
                     reply[2] = p_Chunk;

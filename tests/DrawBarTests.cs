@@ -18,16 +18,21 @@ public class DrawBarTests
     /// </summary>
     static string Stroke(int p_Button, int[] p_Points)
     {
-        StringBuilder steps = new StringBuilder($" mousemove {p_Points[0]} {p_Points[1]} mousedown {p_Button} sleep 0.3");
+        StringBuilder steps = new StringBuilder($" mousemove {p_Points[0]} {p_Points[1]} mousedown {p_Button} sleep 0.5");
         for (int p = 2; p < p_Points.Length; p += 2)
         {
             int x0 = p_Points[p - 2], y0 = p_Points[p - 1], x1 = p_Points[p], y1 = p_Points[p + 1];
             int n = (int)Math.Ceiling(Math.Sqrt((x1 - x0) * (x1 - x0) + (y1 - y0) * (y1 - y0)) / 25);
             for (int i = 1; i <= n; i++)
-                steps.Append($" mousemove {x0 + (x1 - x0) * i / n} {y0 + (y1 - y0) * i / n} sleep {(p == 2 && i == 1 ? 0.3 : 0.03)}");
+                steps.Append($" mousemove {x0 + (x1 - x0) * i / n} {y0 + (y1 - y0) * i / n} sleep {(p == 2 && i == 1 ? 0.5 : 0.04)}");
         }
-        return steps.Append($" sleep 0.3 mouseup {p_Button} sleep 0.5").ToString();
+        return steps.Append($" sleep 0.5 mouseup {p_Button} sleep 0.5").ToString();
     }
+
+    /// <summary>
+    /// xdotool steps closing the full screen with its menu's Close.
+    /// </summary>
+    const string Close = " mousemove 640 400 click 3 sleep 0.5 mousemove 680 412 click 1";
 
     static string Stroke(params int[] p_Points)
     {
@@ -47,7 +52,9 @@ public class DrawBarTests
             main.m_TestProgram.addAfterTestItem(-1, item);
             Thread user = null;
             main.m_TestProgram.EventStartRun += (sender, e) => (user = new Thread(() => p_User())).Start();
-            RunTests.ClickRun(main);
+            // A run still going after a minute has its screen closed, so that a test fails and goes on.
+            using (new Timer(state => main.m_CooltouchDevice.m_FullScreen.Close(), null, 60000, Timeout.Infinite))
+                RunTests.ClickRun(main);
             user?.Join();
         }
         return item;
@@ -55,7 +62,7 @@ public class DrawBarTests
 
     static DrawBar Run(uint p_SubType, string p_Value, string p_Script)
     {
-        return Run(p_SubType, p_Value, () => DeviceTests.XDoTool("sleep 0.5" + p_Script));
+        return Run(p_SubType, p_Value, () => DeviceTests.XDoTool("sleep 1.5" + p_Script));
     }
 
     static Color ScreenAt(int x, int y)
@@ -71,7 +78,7 @@ public class DrawBarTests
     [Fact]
     public void DrawTestWithFiveFingersPasses()
     {
-        DrawBar item = Run(0, "3;3;1;0", " keydown 5" + Stroke(400, 500, 600, 500) + " keyup 5");
+        DrawBar item = Run(0, "0;3;1;0", " keydown 5" + Stroke(400, 500, 600, 500) + " keyup 5" + Close);
         Assert.Equal("PASS", item.sState);
         Assert.Equal(5, item.m_Result);
     }
@@ -79,7 +86,7 @@ public class DrawBarTests
     [Fact]
     public void DrawTestOneFingerFails()
     {
-        DrawBar item = Run(0, "3;3;1;0", Stroke(400, 500, 600, 500));
+        DrawBar item = Run(0, "0;3;1;0", Stroke(400, 500, 600, 500) + Close);
         Assert.Equal("FAIL", item.sState);
         Assert.Equal(1, item.m_Result);
     }
@@ -141,14 +148,14 @@ public class DrawBarTests
     [Fact]
     public void TenFingersPass()
     {
-        DrawBar item = Run(4, "10;10;1;10", " keydown 0 mousemove 100 500 mousedown 1 sleep 1.5 mouseup 1 keyup 0");
+        DrawBar item = Run(4, "10;10;1;10", " keydown 0 mousemove 100 500 mousedown 1 sleep 3 mouseup 1 keyup 0");
         Assert.Equal("PASS", item.sState);
     }
 
     [Fact]
     public void StylusPasses()
     {
-        DrawBar item = Run(5, "3;3;0;1;0;0;1", Stroke(2, new[] { 600, 500, 650, 500 }));
+        DrawBar item = Run(5, "5;3;0;1;0;0;1", Stroke(2, new[] { 600, 500, 650, 500 }));
         Assert.Equal("PASS", item.sState);
         Assert.Equal(1, item.m_Result);
     }
@@ -156,7 +163,7 @@ public class DrawBarTests
     [Fact]
     public void StylusWithoutPenFails()
     {
-        DrawBar item = Run(5, "3;3;0;1;0;0;1", Stroke(600, 500, 650, 500));
+        DrawBar item = Run(5, "5;3;0;1;0;0;1", Stroke(600, 500, 650, 500));
         Assert.Equal("FAIL", item.sState);
         Assert.Equal(0, item.m_Result);
     }
@@ -164,7 +171,7 @@ public class DrawBarTests
     [Fact]
     public void ClosedScreenIsUserCancel()
     {
-        DrawBar item = Run(3, "10;30;1;1;1", " mousemove 640 400 click 3 sleep 0.5 mousemove 680 412 click 1");
+        DrawBar item = Run(3, "10;30;1;1;1", Close);
         Assert.Equal("FAIL", item.sState);
         Assert.Equal(1100u, item.m_ErrorCode);
         Assert.Equal("User Cancel Action", item.m_ErrorMsg);
@@ -198,12 +205,13 @@ public class DrawBarTests
     public void ClearImageDuringRun()
     {
         Color drawn = Color.Empty, cleared = Color.Empty;
-        Run(0, "5;3;1;1", () =>
+        Run(0, "0;3;1;1", () =>
         {
-            DeviceTests.XDoTool("sleep 0.5" + Stroke(900, 800, 1200, 800));
+            DeviceTests.XDoTool("sleep 1.5" + Stroke(900, 800, 1200, 800));
             drawn = ScreenAt(1050, 799);
             DeviceTests.XDoTool("mousemove 600 600 click 3 sleep 0.5 mousemove 640 635 click 1 sleep 0.5");
             cleared = ScreenAt(1050, 799);
+            DeviceTests.XDoTool(Close);
         });
         Assert.Equal(Color.White.ToArgb(), drawn.ToArgb());
         Assert.Equal(Color.Black.ToArgb(), cleared.ToArgb());

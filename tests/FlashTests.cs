@@ -213,16 +213,30 @@ public class FlashTests
     [Fact]
     public void ConfigurationIsErasedWhenTheOptionAsks()
     {
+        Type controller = typeof(PTool_Main).Assembly.GetType("stubs.TouchController");
+        object device = controller.GetField("Device").GetValue(null);
+        ushort[] stored = (ushort[])controller.GetField("m_StoredParameters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(device);
+        int[] saved = stored.SelectMany((word, i) => new[] { 2 * i, (int)word }).ToArray();
         using (PTool_Main main = new PTool_Main())
         {
-            ProgFlash program = Flash(0, "firmware.bin", 1);
-            Run(main, program);
-            Assert.Contains("Erasing Config ...", main.richTextBox_main.Text);
-            Assert.Equal(SecurityKeyError, program.m_ErrorMsg);
-            Type controller = typeof(PTool_Main).Assembly.GetType("stubs.TouchController");
-            object device = controller.GetField("Device").GetValue(null);
-            ushort[] stored = (ushort[])controller.GetField("m_StoredParameters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(device);
-            Assert.All(stored, word => Assert.Equal(0xFFFF, word));
+            try
+            {
+                ProgFlash program = Flash(0, "firmware.bin", 1);
+                Run(main, program);
+                Assert.Contains("Erasing Config ...", main.richTextBox_main.Text);
+                Assert.Equal(SecurityKeyError, program.m_ErrorMsg);
+                Assert.All(stored, word => Assert.Equal(0xFFFF, word));
+            }
+            finally
+            {
+                // The device came back under the erased block's ids; Program Flash (XMLS) puts the block back.
+                SetupConfig restore = new SetupConfig(0, 0, "Program Flash (XMLS)");
+                restore.setStrValue(ConfigTests.Xmls(Path.GetTempFileName(), saved));
+                main.m_TestProgram.clearTestList();
+                main.m_TestProgram.addAfterTestItem(-1, restore);
+                RunTests.ClickRun(main);
+                Assert.Equal("PASS", restore.sState);
+            }
         }
     }
 }
