@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using pelrevan;
 using testprogram;
+using testprogram.testitem;
 
 namespace BriteFen
 {
@@ -92,9 +93,13 @@ namespace BriteFen
             return open;
         }
 
+        /// <summary>
+        /// The device's links are released once: a window closed at the application's exit is
+        /// disposed again by its owner.
+        /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
+            if (disposing && !IsDisposed)
                 m_CooltouchDevice.Dispose();
             base.Dispose(disposing);
         }
@@ -229,17 +234,23 @@ namespace BriteFen
         /// </summary>
         public void CatchMonitorReset(object Sender, EventArgs e)
         {
+            if (TestItem.OnControlThread(this, () => CatchMonitorReset(Sender, e)))
+                return;
             if (m_CooltouchDevice.RebootDevice == 2)
                 m_CooltouchDevice.RebootDevice = OpenDevice() ? 22 : 23;
         }
 
         public void CatchStartRun(object Sender, EventArgs e)
         {
+            if (TestItem.OnControlThread(this, () => CatchStartRun(Sender, e)))
+                return;
             Text = "P-Tool - running";
         }
 
         public void CatchStopRun(object Sender, EventArgs e)
         {
+            if (TestItem.OnControlThread(this, () => CatchStopRun(Sender, e)))
+                return;
             Text = "P-Tool";
         }
     }
