@@ -371,6 +371,10 @@ namespace testprogram.testitem
             bool closed = false;
             try
             {
+                // A screen that an item before closed is made anew on the main window's thread (see
+                // OnControlThread), which then handles its menu and keys.
+                if (m_CooltouchDevice.m_FullScreen.IsDisposed && m_progressBar != null)
+                    OnControlThread(m_progressBar, () => m_CooltouchDevice.m_FullScreen = new FullScreen(ScreenWidth, ScreenHeight, PaintLines, PaintThickness));
                 open_touches(m_FreeTest);
                 if (m_SubType == 1)
                 {
