@@ -35,6 +35,9 @@
 //   0xA3 image source (val 0 raw, 1 reference); 0xA4 write parameter word (val its byte address,
 //        bytes 4-5 the value); 0xA5 debug interface (val 1 open, 0 close); 0xA6 flash and parameter
 //        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
+//   0x12 disable pins (val 0 all on, 1 / 2 odd / even CS lines off, 3 / 4 odd / even CD lines
+//        off; refused past 4): a disabled line reads 0, an enabled line shorted to a disabled
+//        one half its level. A soft reset keeps them.
 //   0xAA mask request (val the group: 0 set, 1 remove), refused outside flash mode; the reply is
 //        [0xC2, 0xAA, group, 1 if masked]. The mask is kept over a soft reset.
 //   0xB0 UART link test and 0xB1 bridge link test: the reply is [0xC2, cmd, 1 when the link works,
@@ -58,8 +61,10 @@
 // - Settings read when asked (Setting): Noise, the frames' noise in ± counts; OpenCS, OpenCD,
 //   ShortCS, ShortCD, a channel each (decimal, empty: none). An open CS column reads a tenth of its
 //   level; an open CD row, fed from one end only, falls to half at the last CS; a short joins
-//   channels n and n+1, which both read 1.5 times their mean. The reference holds the faults of
-//   its time, not the noise.
+//   channels n and n+1, which both read 1.5 times their mean. ShortCSCD=cs,cd: CS line cs shorted
+//   to CD line cd, whose crossing reads full scale (0xFFFF). Totem: the cells a totem presses,
+//   CD:CS separated by spaces, 1000 above the reference in live frames. The reference holds the
+//   faults of its time, not the noise nor the totem.
 // - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
 //   contact count]; status bit 0 is the tip switch, the contact id sits above the firmware's
 //   reportBitID; X and Y span 0..32767 over the screen.
@@ -111,6 +116,7 @@ namespace stubs
         private bool m_AutoCalibration;
         private int m_StoreEnd = Environment.TickCount;
         private bool m_Masked;
+        private int m_DisabledPins;
         private readonly ushort[] m_Parameters = new ushort[ParameterWords];
         private readonly ushort[] m_StoredParameters = new ushort[ParameterWords];
         private readonly byte[] m_Flash;
@@ -210,6 +216,8 @@ namespace stubs
             ushort[] frame = new ushort[m_CS * m_CD];
             for (int i = 0; i < frame.Length; i++)
                 frame[i] = (ushort)(1000 + Math.Abs(i % m_CS - m_CS / 2) * 3 + Math.Abs(i / m_CS - m_CD / 2) * 2 + m_Noise.Next(-noise, noise + 1));
+            foreach (string cell in p_Noise ? Setting("Totem").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0])
+                frame[int.Parse(cell.Split(':')[0]) * m_CS + int.Parse(cell.Split(':')[1])] += 1000;
             return Faults(frame);
         }
 
@@ -223,11 +231,13 @@ namespace stubs
         }
 
         /// <summary>
-        /// The open channels first, then the shorts, as the framing comment says.
+        /// The open channels first, then the shorts, then the disabled lines, as the framing
+        /// comment says.
         /// </summary>
         private ushort[] Faults(ushort[] p_Frame)
         {
             int openCS = Number("OpenCS"), openCD = Number("OpenCD"), shortCS = Number("ShortCS"), shortCD = Number("ShortCD");
+            int[] crossing = Array.ConvertAll(Setting("ShortCSCD").Split(','), s => { int n; return int.TryParse(s, out n) ? n : -1; });
             for (int i = 0; i < p_Frame.Length; i++)
             {
                 if (i % m_CS == openCS)
@@ -238,11 +248,42 @@ namespace stubs
             for (int i = 0; i < p_Frame.Length; i++)
             {
                 if (i % m_CS == shortCS && shortCS + 1 < m_CS)
-                    p_Frame[i] = p_Frame[i + 1] = (ushort)(0.75 * (p_Frame[i] + p_Frame[i + 1]));
+                    Join(p_Frame, i, i + 1, Disabled(true, shortCS) || Disabled(true, shortCS + 1));
                 if (i / m_CS == shortCD && i + m_CS < p_Frame.Length)
-                    p_Frame[i] = p_Frame[i + m_CS] = (ushort)(0.75 * (p_Frame[i] + p_Frame[i + m_CS]));
+                    Join(p_Frame, i, i + m_CS, Disabled(false, shortCD) || Disabled(false, shortCD + 1));
+                if (crossing.Length == 2 && i % m_CS == crossing[0] && i / m_CS == crossing[1])
+                    p_Frame[i] = ushort.MaxValue;
+            }
+            for (int i = 0; i < p_Frame.Length; i++)
+            {
+                if (Disabled(true, i % m_CS) || Disabled(false, i / m_CS))
+                    p_Frame[i] = 0;
             }
             return p_Frame;
+        }
+
+        /// <summary>
+        /// Whether command 0x12 has the CS (p_CS) or CD line p_Line off: odd codes take the odd
+        /// lines, even codes the even ones.
+        /// </summary>
+        private bool Disabled(bool p_CS, int p_Line)
+        {
+            return m_DisabledPins != 0 && (m_DisabledPins <= 2) == p_CS && p_Line % 2 == m_DisabledPins % 2;
+        }
+
+        /// <summary>
+        /// Cells p_A and p_B of shorted lines both read 1.5 times their mean; with one line off,
+        /// each reads half its level (the one off reads 0 after).
+        /// </summary>
+        private static void Join(ushort[] p_Frame, int p_A, int p_B, bool p_OneOff)
+        {
+            if (p_OneOff)
+            {
+                p_Frame[p_A] /= 2;
+                p_Frame[p_B] /= 2;
+            }
+            else
+                p_Frame[p_A] = p_Frame[p_B] = (ushort)(0.75 * (p_Frame[p_A] + p_Frame[p_B]));
         }
 
         /// <summary>
@@ -258,6 +299,11 @@ namespace stubs
                 {
                     case 0x01:
                         return value == 0x009F && ReadDataSet(p_Report[4], p_Report[5], BitConverter.ToUInt32(p_Report, 6));
+                    case 0x12:
+                        if (value > 4)
+                            return false;
+                        m_DisabledPins = value;
+                        return true;
                     case 0xA0:
                         m_Generation++;
                         m_BackAt = Environment.TickCount + ResetTime;

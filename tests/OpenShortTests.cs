@@ -14,7 +14,7 @@ public class OpenShortTests
     /// stand-in's p_Setting at p_Value; with p_Golden the golden file is made first. The golden
     /// file is removed after. Gives the first item's verdicts with their messages.
     /// </summary>
-    private static string[] GoodAndFaulty(bool p_Golden, string p_Setting, string p_Value, params TestItem[] p_Items)
+    internal static string[] GoodAndFaulty(bool p_Golden, string p_Setting, string p_Value, params TestItem[] p_Items)
     {
         using (PTool_Main main = new PTool_Main())
         {

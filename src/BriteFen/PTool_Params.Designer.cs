@@ -363,19 +363,20 @@ namespace BriteFen {
             }
             else if (index == 2101)
             {
+                // The fields as ShortCheck.CD_check_4points reads them.
                 setItemDetail("High Limit", ((int)highLimit).ToString(), "0", "65535");
-                setItemDetail("Parameter 1", getField(fields, 0, "0"), "0", "65535");
-                setItemDetail("Parameter 2", getField(fields, 1, "0"), "0", "65535");
-                setItemDetail("Option 3", getFlag(fields, 2), "False", "True");
-                setItemDetail("Option 4", getFlag(fields, 3), "False", "True");
-                setItemDetail("Parameter 5", getField(fields, 4, "0"), "0", "65535");
-                setItemDetail("Parameter 6", getField(fields, 5, "79"), "0", "65535");
-                setItemDetail("Parameter 7", getField(fields, 6, "0"), "0", "65535");
-                setItemDetail("Parameter 8", getField(fields, 7, "0"), "0", "65535");
-                setItemDetail("Parameter 9", getField(fields, 8, "0"), "0", "65535");
-                setItemDetail("Parameter 10", getField(fields, 9, "0"), "0", "65535");
+                setItemDetail("No. of Frames", getField(fields, 0, "0"), "0", "65535");
+                setItemDetail("Channel Mode", getField(fields, 1, "0"), "0", "65535");
+                setItemDetail("Show Matrix", getFlag(fields, 2), "False", "True");
+                setItemDetail("Save Data to Log", getFlag(fields, 3), "False", "True");
+                setItemDetail("CD Head", getField(fields, 4, "0"), "0", "65535");
+                setItemDetail("CD Tail", getField(fields, 5, "79"), "0", "65535");
+                setItemDetail("CS Head", getField(fields, 6, "0"), "0", "65535");
+                setItemDetail("CS Tail", getField(fields, 7, "0"), "0", "65535");
+                setItemDetail("Edge Diff", getField(fields, 8, "0"), "0", "65535");
+                setItemDetail("Edge Ratio", getField(fields, 9, "0"), "0", "65535");
                 setItemDetail("Parameter 11", getField(fields, 10, "0"), "0", "65535");
-                setItemDetail("Option 12", getFlag(fields, 11), "False", "True");
+                setItemDetail("Save Raw Data", getFlag(fields, 11), "False", "True");
             }
             else if ((index == 2102) || (index == 2103) || (index == 2105))
             {
@@ -390,8 +391,8 @@ namespace BriteFen {
             else if (index == 2106)
             {
                 setItemDetail("Low Limit", ((int)lowLimit).ToString(), "0", "65535");
-                setItemDetail("Parameter 1", getField(fields, 0, "0"), "0", "65535");
-                setItemDetail("Option 2", getFlag(fields, 1), "False", "True");
+                setItemDetail("No. of Frames", getField(fields, 0, "0"), "0", "65535");
+                setItemDetail("Save Data to Log", getFlag(fields, 1), "False", "True");
             }
             else if (index == 2107)
             {
@@ -418,21 +419,21 @@ namespace BriteFen {
             }
             else if (index == 2109)
             {
-                setItemDetail("Parameter 1", getField(fields, 0, "0"), "0", "65535");
-                setItemDetail("Option 2", getFlag(fields, 1), "False", "True");
-                setItemDetail("Parameter 3", getField(fields, 2, "0"), "0", "65535");
-                setItemDetail("Option 4", getFlag(fields, 3), "False", "True");
-                setItemDetail("Parameter 5", getField(fields, 4, "0"), "0", "65535");
+                setItemDetail("No. of Frames", getField(fields, 0, "0"), "0", "65535");
+                setItemDetail("Save Data to Log", getFlag(fields, 1), "False", "True");
+                setItemDetail("Cell Limit", getField(fields, 2, "0"), "0", "65535");
+                setItemDetail("Save Raw Data", getFlag(fields, 3), "False", "True");
+                setItemDetail("Count Limit", getField(fields, 4, "0"), "0", "65535");
             }
             else if (index == 2110)
             {
                 setItemDetail("Low Limit", lowLimit.ToString(), "0.00", "100.00");
                 setItemDetail("High Limit", ((int)highLimit).ToString(), "0", "65535");
                 setItemDetail("Parameter 1", getField(fields, 0, "0"), "0", "65535");
-                setItemDetail("Parameter 2", getField(fields, 1, "0"), "0", "65535");
-                setItemDetail("Option 3", getFlag(fields, 2), "False", "True");
-                setItemDetail("Option 4", getFlag(fields, 3), "False", "True");
-                setItemDetail("Option 5", getFlag(fields, 4), "False", "True");
+                setItemDetail("No. of Frames", getField(fields, 1, "0"), "0", "65535");
+                setItemDetail("Save Data to Log", getFlag(fields, 2), "False", "True");
+                setItemDetail("Save Raw Data", getFlag(fields, 3), "False", "True");
+                setItemDetail("Do Calibration", getFlag(fields, 4), "False", "True");
                 setItemDetail("Option 6", getFlag(fields, 5), "False", "True");
                 setItemDetail("Option 7", getFlag(fields, 6), "False", "True");
                 setItemDetail("Option 8", getFlag(fields, 7), "False", "True");

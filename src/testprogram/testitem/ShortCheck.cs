@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Drawing;
 using System.IO.Ports;
+using System.Linq;
 
 using System.Xml.Serialization;
 using System.Runtime.InteropServices;
@@ -151,6 +152,25 @@ namespace testprogram.testitem
 
         int m_TP_Width;
         int m_TP_Height;
+
+        // The failures of the last check: the cells of failing channels, the count, the first.
+        bool[] m_Failed;
+        int m_FailCount;
+        string m_FirstFail;
+
+        /// <summary>
+        /// The fields that keep parameter words during a test, in the order of the index tables
+        /// of ShortCheckStd_Parameters_FwVersion_Before_2000 and _After_2000.
+        /// </summary>
+        static readonly string[] s_WordFields = {
+            "m_THRESHOLD", "m_FREHOPPING_ENABLE", "m_FH_ENABLE", "m_CAL_INIT", "m_CAL_FRAMES", "m_SELFTEST_ENABLE",
+            "m_AUTOCAL_GEN_CONF", "m_GEN_CONF", "m_TEST0", "m_FREQ_DIV", "m_DAQ_CONF2", "m_DAQ_CONF3", "m_DAQ_CONF4",
+            "m_DAQ_CONF6", "m_DAQ_CONF8", "m_DAQ_CONF9", "m_DAQ_CONF10", "m_DAQ_CONF11", "m_DAQ_CONF12", "m_DAQ_CONF13",
+            "m_DAQ_CONF14", "m_DAQ_CONF15", "m_BURSTNB", "m_BURSTPOL", "m_USB_DBG_CFG", "m_CD_CHNSEL0", "m_CD_CHNSEL1",
+            "m_CD_CHNSEL2", "m_CD_CHNSEL3", "m_CD_CHNSEL4", "m_CD_CHNSEL5", "m_CDLL_ON_DLY", "m_CDLL_OFF_DLY",
+            "m_CDCK_ON_DLY", "m_CDCK_OFF_DLY", "m_CDOE_ON_DLY", "m_CDOE_OFF_DLY", "m_EXTENDED0", "m_EXTENDED1",
+            "m_EXTENDED2", "m_EXTENDED3", "m_ST_LN_CS", "m_SP_LN_CS", "m_ST_LN_CD", "m_SP_LN_CD", "m_CS_CHNSEL0",
+            "m_CS_CHNSEL1", "m_CS_CHNSEL2", "m_CS_CHNSEL3", "m_CS_CHNSEL4", "m_CS_CHNSEL5", "m_CS_CHNSEL_F", "m_CS_CHNSEL_L" };
 
         /// <summary>
         /// Every constructor calls SetupDesc, and on any exception disposes this item before
@@ -913,74 +933,656 @@ namespace testprogram.testitem
             }
         }
 
+        /// <summary>
+        /// CS_check with Double Layer off: the frames read between Setup5Params(true, …), which
+        /// keeps the parameter words, and Setup5Params(false, …), which writes them back; the
+        /// columns judged with Low Limit 1 and High Limit 1.
+        /// </summary>
         public void CS_check_wh_HW()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::CS_check_wh_HW()");
+            int[][] frames = ReadFramesWithHW();
+            if (frames != null)
+                CheckColumns(frames, m_lowLimit_1, m_highLimit_1);
         }
 
+        /// <summary>
+        /// CS_check with Double Layer on: the columns judged with Low Limit 2 and High Limit 2.
+        /// </summary>
         public void CS_check_wo_HW()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::CS_check_wo_HW()");
+            int[][] frames = ReadFrames(m_NbOfFrames);
+            if (frames != null)
+                CheckColumns(frames, m_lowLimit_2, m_highLimit_2);
         }
 
+        /// <summary>
+        /// Fields: frames; save to log; save raw data; do calibration; channel size; diff. With
+        /// CS_check_wh_HW's set-up, the column means of the panel in groups of Channel Size
+        /// columns: a column fails when its mean is outside Low Limit .. High Limit % of its
+        /// group's mean and more than Diff from it. Then the calibration, with Do Calibration.
+        /// </summary>
         public void CS_check_wh_HW_AverageWindow()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::CS_check_wh_HW_AverageWindow()");
+            double[] mean, std;
+            int[] min, max;
+            string[] fields = Begin(0);
+            if (fields == null)
+                return;
+            m_UseAverageWindow = 1;
+            m_SaveData2Log = Field(fields, 1, 0);
+            m_SaveTestRawdata = Field(fields, 2, 0);
+            m_DoCSCalibration = Field(fields, 3, 0);
+            m_AverageWindowChannelSize = Field(fields, 4, 16);
+            m_AverageWindowEffectiveDiffLimit = Field(fields, 5, 1000);
+
+            int[][] frames = ReadFramesWithHW();
+            if (frames != null)
+            {
+                MOD_ChannelStats(frames, MOD_ChannelWindow(0), true, out mean, out std, out min, out max);
+                Values("CS_AVG", mean);
+                ResetChecks();
+                for (int first = 0; first < mean.Length; first += m_AverageWindowChannelSize)
+                {
+                    int size = Math.Min(m_AverageWindowChannelSize, mean.Length - first);
+                    double group = new ArraySegment<double>(mean, first, size).Average();
+                    for (int cs = first; cs < first + size; cs++)
+                        Check((mean[cs] >= group * m_LowLimit / 100 && mean[cs] <= group * m_HighLimit / 100)
+                            || Math.Abs(mean[cs] - group) <= m_AverageWindowEffectiveDiffLimit, "CS " + cs, Rectangle.Empty);
+                }
+                Verdict(0);
+            }
+            Calibrate();
+            FullProgress();
         }
 
+        /// <summary>
+        /// Fields: frames; channel mode; show matrix; save to log; CD head; CD tail; CS head; CS
+        /// tail; edge diff; edge ratio; (unread); save raw data. CD_avg holds the mean of each row
+        /// CD Head..CD Tail over CS Head..CS Tail of the channel window; a row whose
+        /// CD_checkValid(edge diff, High Limit, edge ratio) is not "Succ" fails, logged with it.
+        /// </summary>
         public void CD_check_4points()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::CD_check_4points()");
+            double[] mean, std;
+            int[] min, max;
+            string[] fields = Begin(0);
+            if (fields == null)
+                return;
+            m_ChannelMode = Field(fields, 1, 0);
+            m_ShowMatrix = Field(fields, 2, 0);
+            m_SaveData2Log = Field(fields, 3, 0);
+            m_CD_head = Field(fields, 4, 0);
+            m_CD_tail = Field(fields, 5, 0);
+            m_CS_head = Field(fields, 6, 0);
+            m_CS_tail = Field(fields, 7, 0);
+            m_edge_diff = Field(fields, 8, 25);
+            m_edge_ratio = Field(fields, 9, 10);
+            m_SaveTestRawdata = Field(fields, 11, 0);
+
+            Rectangle window = Rectangle.Intersect(MOD_ChannelWindow(m_ChannelMode), Rectangle.FromLTRB(m_CS_head, m_CD_head,
+                LastChannel(m_CS_tail, m_CooltouchDevice.FrameWidth) + 1, LastChannel(m_CD_tail, m_CooltouchDevice.FrameHeight) + 1));
+            int[][] frames = ReadFrames(m_NbOfFrames);
+            if (frames != null)
+            {
+                MOD_ChannelStats(frames, window, false, out mean, out std, out min, out max);
+                CD_avg = new ArraySegment<double>(mean, window.Top, window.Height).ToArray();
+                m_nbOfCD = CD_avg.Length;
+                Values("CD_AVG", CD_avg);
+                ResetChecks();
+                for (int i = 0; i + 1 < m_nbOfCD; i++)
+                {
+                    string result = CD_checkValid(i, m_edge_diff, (int)m_HighLimit, m_edge_ratio);
+                    if (result != "Succ")
+                        m_LogContent += "CD " + (window.Top + i) + result + Environment.NewLine;
+                    Check(result == "Succ", "CD " + (window.Top + i), new Rectangle(window.Left, window.Top + i, window.Width, 1));
+                }
+                Verdict(0);
+                if (m_ShowMatrix != 0)
+                    DrawMatrix(window);
+            }
+            FullProgress();
         }
 
+        /// <summary>
+        /// Fields: frames; save to log; save raw data; mask threshold. The totem check of the
+        /// file Check_Totem_Slash.xml.
+        /// </summary>
         public void Check_Totem_Slash()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::Check_Totem_Slash()");
+            string[] fields = Begin(0);
+            if (fields == null)
+                return;
+            m_SaveData2Log = Field(fields, 1, 0);
+            m_SaveTestRawdata = Field(fields, 2, 0);
+            m_MaskThreshold = Field(fields, 3, 0);
+            CheckTotem("Check_Totem_Slash", true);
+            FullProgress();
         }
 
+        /// <summary>
+        /// Fields: frames; save to log. A cell whose mean over the frames is at or above Low Limit
+        /// is a short between its CS and CD lines.
+        /// </summary>
         public void CS_CD_check_CrossShort()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::CS_CD_check_CrossShort()");
+            int width = m_CooltouchDevice.FrameWidth;
+            string[] fields = Begin(0);
+            if (fields == null)
+                return;
+            m_SaveData2Log = Field(fields, 1, 0);
+
+            double[] cells = CellMeans(ReadFrames(m_NbOfFrames));
+            if (cells != null)
+            {
+                ResetChecks();
+                for (int i = 0; i < cells.Length; i++)
+                    Check(cells[i] < m_LowLimit, "CS " + (i % width) + " CD " + (i / width), Rectangle.Empty);
+                RowValues(cells, cells.Length);
+                Verdict(0);
+            }
+            FullProgress();
         }
 
+        /// <summary>
+        /// Fields: frames; save to log; cell limit; save raw data; count limit. The frames with the
+        /// odd CD lines off and with the even ones off, merged (each gives its enabled rows),
+        /// against the frames with all lines on: fails when more cells than Count Limit differ by
+        /// more than Cell Limit. All lines are on again at the end.
+        /// </summary>
         public void CD_check_DisablePinMerge()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::CD_check_DisablePinMerge()");
+            int width = m_CooltouchDevice.FrameWidth;
+            string[] fields = Begin(0);
+            if (fields == null)
+                return;
+            m_SaveData2Log = Field(fields, 1, 0);
+            int cellLimit = Field(fields, 2, 0);
+            m_SaveTestRawdata = Field(fields, 3, 0);
+            int countLimit = Field(fields, 4, 0);
+
+            OpenDebugInterface();
+            double[] allOn = PinMeans(0, false);
+            double[] evenOn = allOn == null ? null : PinMeans(3, false);
+            double[] oddOn = evenOn == null ? null : PinMeans(4, false);
+            m_CooltouchDevice.SetDisablePin(m_CooltouchDevice.m_HidTouch, 0);
+            RestoreDebugInterface();
+            if (oddOn != null)
+            {
+                ResetChecks();
+                for (int i = 0; i < allOn.Length; i++)
+                {
+                    double merged = i / width % 2 == 0 ? evenOn[i] : oddOn[i];
+                    Check(Math.Abs(merged - allOn[i]) <= cellLimit, "CS " + (i % width) + " CD " + (i / width), Rectangle.Empty);
+                    allOn[i] -= merged;
+                }
+                RowValues(allOn, allOn.Length);
+                Verdict(countLimit);
+            }
+            FullProgress();
         }
 
+        /// <summary>
+        /// Fields: (unread); frames; save to log; save raw data; do calibration; (rest unread).
+        /// Each column's mean with all lines on over its mean with its neighbours off (the odd CS
+        /// lines off for an even column, the even ones for an odd one) must not exceed Low Limit
+        /// (a short), and its mean must reach High Limit (an open). All lines are on again at the
+        /// end; then the calibration, with Do Calibration.
+        /// </summary>
         public void CS_check_Ratio()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::CS_check_Ratio()");
+            string[] fields = Begin(1);
+            if (fields == null)
+                return;
+            m_SaveData2Log = Field(fields, 2, 0);
+            m_SaveTestRawdata = Field(fields, 3, 0);
+            m_DoCSCalibration = Field(fields, 4, 1);
+
+            OpenDebugInterface();
+            double[] allOn = PinMeans(0, true);
+            double[] evenOn = allOn == null ? null : PinMeans(1, true);
+            double[] oddOn = evenOn == null ? null : PinMeans(2, true);
+            m_CooltouchDevice.SetDisablePin(m_CooltouchDevice.m_HidTouch, 0);
+            RestoreDebugInterface();
+            if (oddOn != null)
+            {
+                double[] ratio = new double[allOn.Length];
+                ResetChecks();
+                for (int cs = 0; cs < allOn.Length; cs++)
+                {
+                    ratio[cs] = allOn[cs] / (cs % 2 == 0 ? evenOn[cs] : oddOn[cs]);
+                    Check(ratio[cs] <= m_LowLimit && allOn[cs] >= m_HighLimit, "CS " + cs, Rectangle.Empty);
+                }
+                Values("CS_AVG", allOn);
+                Values("CS_RATIO", ratio);
+                Verdict(0);
+            }
+            Calibrate();
+            FullProgress();
         }
 
         public void Check_Totem_TM2D1_FullChannel()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::Check_Totem_TM2D1_FullChannel()");
+            CheckTotem("Check_Totem_TM2D1_FullChannel", true);
         }
 
         public void Check_Totem_TM2D1_SmallerScale()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::Check_Totem_TM2D1_SmallerScale()");
+            CheckTotem("Check_Totem_TM2D1_SmallerScale", false);
         }
 
         public void Check_Totem_TM2D0_FullChannel()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::Check_Totem_TM2D0_FullChannel()");
+            CheckTotem("Check_Totem_TM2D0_FullChannel", true);
         }
 
+        /// <summary>
+        /// As TestProgram.DoPreTest: starts a full calibration (0xA2, 0xFF) and asks each second,
+        /// for 30 s at most, whether it goes on; a timeout fails the item.
+        /// </summary>
         public void StartCalibration()
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::StartCalibration()");
+            int timeout = 0;
+            m_CooltouchDevice.ControllerSendCommand(m_CooltouchDevice.m_HidTouch, pelrevan.CooltouchDevice.CMD_CALIBRATION, 0xFF);
+            Module1.Sleep(1000);
+            while (m_CooltouchDevice.CalibrationOnGoing() != 0 && timeout < 30)
+            {
+                timeout++;
+                Module1.Sleep(1000);
+            }
+            if (timeout >= 30)
+            {
+                m_TestState = t_TState.Fail;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_CALIBRATION_TIMEOUT;
+                m_ErrorMsg = "Calibration is timeout";
+            }
         }
 
+        /// <summary>
+        /// Firmware before 2000: with DebugValue, keeps the parameter words in the fields of
+        /// s_WordFields; without, writes the fields back to them. True when done. FlashSize is
+        /// not read.
+        /// </summary>
         public bool ShortCheckStd_Parameters_FwVersion_Before_2000(bool DebugValue, int FlashSize)
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::ShortCheckStd_Parameters_FwVersion_Before_2000()");
+            // The word of each field of s_WordFields, from XMLS.SHORTCHECK_BEFORE_2000 on.
+            int[] index = { 24, 25, 26, 27, 28, 29, (int)XMLS.AUTOCAL_GEN_CONF, (int)XMLS.GEN_CONF, 30, 31, 32, 33, 34, 35,
+                36, 37, 38, 39, 40, 41, 42, 43, 44, 45, 46, 47, 48, 49, 50, 51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62,
+                63, 64, 65, 66, 67, 68, 69, 70, 71, 72, 73, 74 };
+            return ParameterWords(DebugValue, index);
         }
 
+        /// <summary>
+        /// Firmware from 2000 on: as ShortCheckStd_Parameters_FwVersion_Before_2000, with the
+        /// words in their places for it.
+        /// </summary>
         public bool ShortCheckStd_Parameters_FwVersion_After_2000(bool DebugValue, int FlashSize)
         {
-            throw new NotImplementedException();
+            Module1.ConsoleShow("ShortCheck::ShortCheckStd_Parameters_FwVersion_After_2000()");
+            // The word of each field of s_WordFields, from XMLS.SHORTCHECK_AFTER_2000 on.
+            int[] index = { 75, 76, 77, 78, 79, 80, (int)XMLS.AUTOCAL_GEN_CONF, (int)XMLS.GEN_CONF, 81, 82, 83, 84, 85, 86,
+                87, 88, 89, 90, 91, 92, 93, 94, 95, 96, 97, 98, 99, 100, 101, 102, 103, 104, 105, 106, 107, 108, 109, 110,
+                111, 112, 113, 114, 115, 116, 117, 118, 119, 120, 121, 122, 123, 124, 125 };
+            return ParameterWords(DebugValue, index);
+        }
+
+        /// <summary>
+        /// With p_Keep, reads the running parameter block and keeps word p_Index[i] in the field
+        /// s_WordFields[i]; else writes each field back to its word. True when done; else
+        /// MOD_AccessParameters has set the error.
+        /// </summary>
+        bool ParameterWords(bool p_Keep, int[] p_Index)
+        {
+            System.Reflection.FieldInfo[] fields = Array.ConvertAll(s_WordFields,
+                name => typeof(ShortCheck).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance));
+            if (!p_Keep)
+            {
+                return MOD_AccessParameters(false, () =>
+                {
+                    for (int i = 0; i < fields.Length; i++)
+                        MOD_SetUInt16(p_Index[i], (ushort)(int)fields[i].GetValue(this));
+                }) == 100;
+            }
+            if (MOD_AccessParameters(false, null) != 100)
+                return false;
+            for (int i = 0; i < fields.Length; i++)
+                fields[i].SetValue(this, (int)MOD_GetUInt16(p_Index[i]));
+            return true;
+        }
+
+        /// <summary>
+        /// What each routine that Execute calls does first, as CS_check: the progress, the error
+        /// cleared, 1001 without a device (null then), else the fields of m_StrValue, the frames
+        /// (1 to 32, 8 when unreadable) taken from field p_Frames.
+        /// </summary>
+        string[] Begin(int p_Frames)
+        {
+            ResetProgress(1, 14);
+            m_ErrorCode = 0;
+            m_ErrorMsg = "";
+            SetProgress(1, 100);
+            if (CheckModel() > 0)
+            {
+                m_ErrorCode = 1001;
+                m_ErrorMsg = "Open Device Error";
+                FullProgress();
+                return null;
+            }
+            string[] fields = StrValue.Split(new char[] { ';' });
+            if (fields.Length <= p_Frames || !int.TryParse(fields[p_Frames], out m_NbOfFrames))
+                m_NbOfFrames = 8;
+            else
+                m_NbOfFrames = (int)Math.Min((uint)m_NbOfFrames, 32u);
+            if (m_NbOfFrames < 1)
+                m_NbOfFrames = 1;
+            return fields;
+        }
+
+        /// <summary>
+        /// Field p_Index of p_Fields as a number; p_Default when it is missing or unreadable.
+        /// </summary>
+        static int Field(string[] p_Fields, int p_Index, int p_Default)
+        {
+            int value;
+            return p_Index < p_Fields.Length && int.TryParse(p_Fields[p_Index], out value) ? value : p_Default;
+        }
+
+        /// <summary>
+        /// A CS or CD tail of 0 or past the p_Count channels of the panel means its last channel.
+        /// </summary>
+        static int LastChannel(int p_Tail, int p_Count)
+        {
+            return p_Tail == 0 || p_Tail >= p_Count ? p_Count - 1 : p_Tail;
+        }
+
+        /// <summary>
+        /// Opens the debug interface for a routine's reads if it is closed;
+        /// RestoreDebugInterface closes it after them unless it was open (m_DebugInterfaceWasOpen).
+        /// </summary>
+        void OpenDebugInterface()
+        {
+            m_DebugInterfaceWasOpen = m_CooltouchDevice.DebugInterfaceOpen;
+            if (!m_DebugInterfaceWasOpen)
+                m_CooltouchDevice.ControllerStartDebugInterface();
+        }
+
+        void RestoreDebugInterface()
+        {
+            if (!m_DebugInterfaceWasOpen)
+                m_CooltouchDevice.ControllerStopDebugInterface();
+        }
+
+        /// <summary>
+        /// Reads p_Count frames (to m_LogContent with Save Raw Data); null, with the error set,
+        /// when a frame can't be read.
+        /// </summary>
+        int[][] ReadFrames(int p_Count)
+        {
+            int[][] frames = MOD_GetFrames(p_Count);
+            if (frames == null)
+            {
+                m_ErrorCode = (uint)ERROR_CODES.ERR_READ_IMAGE;
+                m_ErrorMsg = "Read Frame Error";
+            }
+            else if (m_SaveTestRawdata != 0)
+                m_LogContent += MOD_FramesText(frames);
+            return frames;
+        }
+
+        /// <summary>
+        /// CS_check_wh_HW's set-up: the frames read between Setup5Params(true, …) and
+        /// Setup5Params(false, …); null, with the error set, when the words can't be kept or
+        /// written back, or a frame can't be read.
+        /// </summary>
+        int[][] ReadFramesWithHW()
+        {
+            int[][] frames = null;
+            if (Setup5Params(true, 0))
+            {
+                frames = ReadFrames(m_NbOfFrames);
+                if (!Setup5Params(false, 0))
+                    frames = null;
+            }
+            return frames;
+        }
+
+        /// <summary>
+        /// Each cell's mean over p_Frames; null when they are.
+        /// </summary>
+        static double[] CellMeans(int[][] p_Frames)
+        {
+            if (p_Frames == null)
+                return null;
+            double[] cells = new double[p_Frames[0].Length];
+            foreach (int[] frame in p_Frames)
+                for (int i = 0; i < cells.Length; i++)
+                    cells[i] += (double)frame[i] / p_Frames.Length;
+            return cells;
+        }
+
+        /// <summary>
+        /// With the disable pins set to p_Code (see the framing comment of the stand-in), the
+        /// mean of each column (p_Columns) or cell over the frames; null, with the error set,
+        /// when the pins can't be set or a frame read.
+        /// </summary>
+        double[] PinMeans(ushort p_Code, bool p_Columns)
+        {
+            double[] mean, std;
+            int[] min, max;
+            if (m_CooltouchDevice.SetDisablePin(m_CooltouchDevice.m_HidTouch, p_Code) != 0)
+            {
+                m_ErrorMsg = "Set Disable Pin Error";
+                return null;
+            }
+            int[][] frames = ReadFrames(m_NbOfFrames);
+            if (frames == null || !p_Columns)
+                return CellMeans(frames);
+            MOD_ChannelStats(frames, MOD_ChannelWindow(0), true, out mean, out std, out min, out max);
+            return mean;
+        }
+
+        /// <summary>
+        /// Per column CS Head..CS Tail of the channel window, over the middle Sample Channel % of
+        /// its rows: the standard deviation within [p_Low, p_High] (m_CS_check1 counts the columns
+        /// outside) and the mean from Low Limit % below to High Limit % above the median column
+        /// mean (m_CS_check2 counts the columns outside); the matrix shown with Show Matrix.
+        /// </summary>
+        void CheckColumns(int[][] p_Frames, int p_Low, int p_High)
+        {
+            double[] mean, std;
+            int[] min, max;
+            Rectangle window = Rectangle.Intersect(MOD_ChannelWindow(m_ChannelMode),
+                Rectangle.FromLTRB(m_CS_head, 0, LastChannel(m_CS_tail, m_CooltouchDevice.FrameWidth) + 1, m_CooltouchDevice.FrameHeight));
+            int rows = Math.Max(1, window.Height * m_SampleChannel / 100);
+            window = new Rectangle(window.Left, window.Top + (window.Height - rows) / 2, window.Width, rows);
+            MOD_ChannelStats(p_Frames, window, true, out mean, out std, out min, out max);
+            double[] sorted = new ArraySegment<double>(mean, window.Left, window.Width).OrderBy(value => value).ToArray();
+            double median = (sorted[(sorted.Length - 1) / 2] + sorted[sorted.Length / 2]) / 2;
+            Values("CS_AVG", new ArraySegment<double>(mean, window.Left, window.Width));
+            Values("CS_STD", new ArraySegment<double>(std, window.Left, window.Width));
+            m_CS_check1 = m_CS_check2 = 0;
+            ResetChecks();
+            for (int cs = window.Left; cs < window.Right; cs++)
+            {
+                bool stdOk = std[cs] >= p_Low && std[cs] <= p_High;
+                bool meanOk = mean[cs] >= median * (1 - m_LowLimit / 100) && mean[cs] <= median * (1 + m_HighLimit / 100);
+                m_CS_check1 += stdOk ? 0 : 1;
+                m_CS_check2 += meanOk ? 0 : 1;
+                Check(stdOk && meanOk, "CS " + cs, new Rectangle(cs, window.Top, 1, window.Height));
+            }
+            Verdict(0);
+            if (m_ShowMatrix != 0)
+                DrawMatrix(window);
+        }
+
+        /// <summary>
+        /// Reads the totem file p_Name.xml of the program's folder (ReadTotemScriptFile); with
+        /// p_Full its size must be the panel's, else its cells are compared with the panel's from
+        /// the first channel on. A cell is on when its mean over the frames less the reference
+        /// exceeds Mask Threshold; a cell that is not as the totem has it is 1 in resultImg, and
+        /// Check_Totem_CD_Short marks the CD lines of a short. A mismatch fails, naming the first
+        /// one and the marked lines; a missing or unreadable file fails, naming it.
+        /// </summary>
+        void CheckTotem(string p_Name, bool p_Full)
+        {
+            string path = Module1.AppendCurrentPath(p_Name + ".xml");
+            string errorMsg = "File Not Found";
+            UInt16[] totemImg = null;
+            int width = m_CooltouchDevice.FrameWidth;
+            int panel = width * m_CooltouchDevice.FrameHeight;
+            bool read = File.Exists(path);
+            if (read)
+            {
+                using (FileStream file = File.OpenRead(path))
+                    read = ReadTotemScriptFile(file, ref errorMsg, ref totemImg);
+            }
+            if (read && (p_Full ? totemImg.Length != panel : totemImg.Length > panel))
+            {
+                read = false;
+                errorMsg = "not the size of the panel";
+            }
+            if (!read)
+            {
+                m_ErrorMsg = "Totem file " + path + ": " + errorMsg;
+                return;
+            }
+
+            OpenDebugInterface();
+            double[] cells = CellMeans(ReadFrames(m_NbOfFrames));
+            MOD_SetImageSrc((int)SHOW_TOUCH_DATA_TYPE.REFERENCE_DATA, true);
+            int[][] reference = MOD_GetFrames(1);
+            MOD_SetImageSrc((int)SHOW_TOUCH_DATA_TYPE.PROCESSING_DATA, true);
+            RestoreDebugInterface();
+            if (cells == null || reference == null)
+            {
+                m_ErrorCode = (uint)ERROR_CODES.ERR_READ_IMAGE;
+                m_ErrorMsg = "Read Frame Error";
+                return;
+            }
+
+            int nbOfCD = (totemImg.Length + width - 1) / width;
+            UInt16[] resultImg = new UInt16[nbOfCD * width];
+            UInt16[] CD_failed_line = new UInt16[nbOfCD];
+            for (int i = 0; i < totemImg.Length; i++)
+            {
+                cells[i] -= reference[0][i];
+                if ((cells[i] > m_MaskThreshold) != (totemImg[i] == 1))
+                    resultImg[i] = 1;
+            }
+            ResetChecks();
+            for (int i = 0; i < totemImg.Length; i++)
+            {
+                if (resultImg[i] == 1)
+                    Check_Totem_CD_Short(i / width, i % width, nbOfCD, width, CD_failed_line, resultImg);
+                Check(resultImg[i] == 0, "CS " + (i % width) + " CD " + (i / width), Rectangle.Empty);
+            }
+            RowValues(cells, totemImg.Length);
+            if (!Verdict(0) && CD_failed_line.Contains((UInt16)1))
+                m_ErrorMsg += "; CD short at " + string.Join(", ", Enumerable.Range(0, nbOfCD).Where(cd => CD_failed_line[cd] == 1).Select(cd => "CD " + cd));
+        }
+
+        /// <summary>
+        /// With Do Calibration, the calibration, as CS_check has it.
+        /// </summary>
+        void Calibrate()
+        {
+            if (m_DoCSCalibration == 0)
+                return;
+            SetRichText("Start calibration ...", true);
+            StartCalibration();
+        }
+
+        /// <summary>
+        /// A line of channel values to m_Console, and with Save Data to Log to m_LogContent.
+        /// </summary>
+        void Values(string p_Key, System.Collections.Generic.IEnumerable<double> p_Values)
+        {
+            string line = MOD_ValuesLine(p_Key, p_Values);
+            m_Console += line;
+            if (m_SaveData2Log != 0)
+                m_LogContent += line;
+        }
+
+        /// <summary>
+        /// The first p_Count cell values as Values lines, one a CD row.
+        /// </summary>
+        void RowValues(double[] p_Cells, int p_Count)
+        {
+            int width = m_CooltouchDevice.FrameWidth;
+            for (int cd = 0; cd * width < p_Count; cd++)
+                Values("CD_" + cd, new ArraySegment<double>(p_Cells, cd * width, Math.Min(width, p_Count - cd * width)));
+        }
+
+        /// <summary>
+        /// Starts counting failures: none yet, no cell marked.
+        /// </summary>
+        void ResetChecks()
+        {
+            m_Failed = new bool[m_CooltouchDevice.FrameWidth * m_CooltouchDevice.FrameHeight];
+            m_FailCount = 0;
+            m_FirstFail = "";
+        }
+
+        /// <summary>
+        /// As OpenShort: counts a failure unless p_Ok, its cells marked for the matrix; the first
+        /// one's name is kept for m_ErrorMsg.
+        /// </summary>
+        void Check(bool p_Ok, string p_Name, Rectangle p_Cells)
+        {
+            if (p_Ok)
+                return;
+            if (m_FailCount++ == 0)
+                m_FirstFail = p_Name;
+            for (int cd = p_Cells.Top; cd < p_Cells.Bottom; cd++)
+                for (int cs = p_Cells.Left; cs < p_Cells.Right; cs++)
+                    m_Failed[cd * m_CooltouchDevice.FrameWidth + cs] = true;
+        }
+
+        /// <summary>
+        /// Passes with at most p_Allowed failures counted, else names the first in m_ErrorMsg.
+        /// </summary>
+        bool Verdict(int p_Allowed)
+        {
+            m_TestState = m_FailCount <= p_Allowed ? t_TState.Pass : t_TState.Fail;
+            if (m_TestState == t_TState.Fail)
+                m_ErrorMsg = "Short Check fail at " + m_FirstFail + " (" + m_FailCount + " over the limits)";
+            return m_TestState == t_TState.Pass;
+        }
+
+        /// <summary>
+        /// As OpenShort: shows the cells of p_Window on the matrix window for two seconds, those
+        /// of failing channels red.
+        /// </summary>
+        void DrawMatrix(Rectangle p_Window)
+        {
+            int width = m_CooltouchDevice.FrameWidth;
+            // The window shows and closes on the main window's thread (see OnControlThread).
+            if (m_progressBar == null || !OnControlThread(m_progressBar, show_matrix))
+                show_matrix();
+            int cellWidth = touchWindowWidth / width;
+            int cellHeight = touchWindowHeight / m_CooltouchDevice.FrameHeight;
+            // Drawn again and again: what is drawn before the window shows is lost.
+            for (int i = 0; i < 20 && !m_CooltouchDevice.m_FullScreen.IsDisposed; i++)
+            {
+                for (int cd = p_Window.Top; cd < p_Window.Bottom; cd++)
+                    for (int cs = p_Window.Left; cs < p_Window.Right; cs++)
+                        trackedTouchesGfx.FillRectangle(m_Failed[cd * width + cs] ? Brushes.Red : Brushes.Lime, cs * cellWidth + 1, cd * cellHeight + 1, cellWidth - 2, cellHeight - 2);
+                Module1.Sleep(100);
+            }
+            if (m_progressBar == null || !OnControlThread(m_progressBar, close_matrix))
+                close_matrix();
         }
    }
 }

@@ -50,11 +50,15 @@ namespace testprogram.testitem
     /// than one word, or an array, takes the words after its first one, low word first:
     /// E_ROM_XMLS_NUM two words, CALIBRATION_A four floats of two words (A00, A01, A10, A11),
     /// CALIBRATION_B two signed words (B0, B1). GEN_CONF is the configuration word.
+    /// SHORTCHECK_BEFORE_2000 and SHORTCHECK_AFTER_2000 start the 51 words each that ShortCheck
+    /// keeps during its test, besides AUTOCAL_GEN_CONF and GEN_CONF, for firmware before 2000 and
+    /// from 2000 on; its index tables place them.
     /// </summary>
     public enum XMLS
     {
         USB_VID = 0, USB_PID = 1, AUTOCAL_GEN_CONF = 4, GEN_CONF = 5, E_ROM_XMLS_NUM = 6,
-        X0 = 8, Xn = 9, Y0 = 10, Yn = 11, CALIBRATION_A = 12, CALIBRATION_B = 20, DX = 22, DY = 23
+        X0 = 8, Xn = 9, Y0 = 10, Yn = 11, CALIBRATION_A = 12, CALIBRATION_B = 20, DX = 22, DY = 23,
+        SHORTCHECK_BEFORE_2000 = 24, SHORTCHECK_AFTER_2000 = 75
     }
 
     public enum FLASH_REQ_POPMASK_GROUP
