@@ -13,7 +13,7 @@ public class ShortCheckTests
     /// </summary>
     private static string Totem(string p_Name)
     {
-        XDocument file = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, p_Name + ".xml"));
+        XDocument file = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, p_Name + ".totem"));
         return string.Join(" ", file.Descendants("Cell").Select(cell => cell.Element("CD_Index").Value + ":" + cell.Element("CS_Index").Value));
     }
 
@@ -77,7 +77,7 @@ public class ShortCheckTests
     [Fact]
     public void TotemCheckWithoutItsFileFailsNamingIt()
     {
-        string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Check_Totem_Slash.xml");
+        string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Check_Totem_Slash.totem");
         ShortCheck item = Item(5, 0, 0, "4;0;0;800");
         File.Move(file, file + ".away");
         try

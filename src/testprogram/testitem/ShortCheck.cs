@@ -1049,7 +1049,7 @@ namespace testprogram.testitem
 
         /// <summary>
         /// Fields: frames; save to log; save raw data; mask threshold. The totem check of the
-        /// file Check_Totem_Slash.xml.
+        /// file Check_Totem_Slash.totem.
         /// </summary>
         public void Check_Totem_Slash()
         {
@@ -1428,16 +1428,16 @@ namespace testprogram.testitem
         }
 
         /// <summary>
-        /// Reads the totem file p_Name.xml of the program's folder (ReadTotemScriptFile); with
-        /// p_Full its size must be the panel's, else its cells are compared with the panel's from
-        /// the first channel on. A cell is on when its mean over the frames less the reference
+        /// Reads the totem file p_Name.totem (XML) of the program's folder (ReadTotemScriptFile);
+        /// with p_Full its size must be the panel's, else its cells are compared with the panel's
+        /// from the first channel on. A cell is on when its mean over the frames less the reference
         /// exceeds Mask Threshold; a cell that is not as the totem has it is 1 in resultImg, and
         /// Check_Totem_CD_Short marks the CD lines of a short. A mismatch fails, naming the first
         /// one and the marked lines; a missing or unreadable file fails, naming it.
         /// </summary>
         void CheckTotem(string p_Name, bool p_Full)
         {
-            string path = Module1.AppendCurrentPath(p_Name + ".xml");
+            string path = Module1.AppendCurrentPath(p_Name + ".totem");
             string errorMsg = "File Not Found";
             UInt16[] totemImg = null;
             int width = m_CooltouchDevice.FrameWidth;
