@@ -3,7 +3,9 @@
 // sizes, flash section addresses, UART and bridge links) are in stubs/controller.ini, read at
 // start; settings that other members read through Setting take a change of the file at once.
 // Windows' HID stack, which the program reaches it through, is stood in for by stubs/Win32Hid.cs.
-// While the left mouse button is down, the pointer's screen position is reported as one touch.
+// While the left mouse button is down, the pointer's screen position is reported as a touch: one
+// contact, or n contacts while digit key n is held (0 for ten). While the middle button is down,
+// it is reported as a pen with its tip down.
 //
 // Framing, chosen here and followed by src/UsbHid/UsbHidDevice.cs, src/pelrevan/CooltouchDeviceIO.cs
 // and src/flash/Flash.cs:
@@ -35,6 +37,9 @@
 //   0xA3 image source (val 0 raw, 1 reference); 0xA4 write parameter word (val its byte address,
 //        bytes 4-5 the value); 0xA5 debug interface (val 1 open, 0 close); 0xA6 flash and parameter
 //        mode (val 1 enter, 0 leave); 0xA7 touch reports (val 1 on, 0 off).
+//   0x12 disable pins (val 0 all on, 1 / 2 odd / even CS lines off, 3 / 4 odd / even CD lines
+//        off; refused past 4): a disabled line reads 0, an enabled line shorted to a disabled
+//        one half its level. A soft reset keeps them.
 //   0xAA mask request (val the group: 0 set, 1 remove), refused outside flash mode; the reply is
 //        [0xC2, 0xAA, group, 1 if masked]. The mask is kept over a soft reset.
 //   0xB0 UART link test and 0xB1 bridge link test: the reply is [0xC2, cmd, 1 when the link works,
@@ -62,11 +67,17 @@
 // - Settings read when asked (Setting): Noise, the frames' noise in ± counts; OpenCS, OpenCD,
 //   ShortCS, ShortCD, a channel each (decimal, empty: none). An open CS column reads a tenth of its
 //   level; an open CD row, fed from one end only, falls to half at the last CS; a short joins
-//   channels n and n+1, which both read 1.5 times their mean. The reference holds the faults of
-//   its time, not the noise.
+//   channels n and n+1, which both read 1.5 times their mean. ShortCSCD=cs,cd: CS line cs shorted
+//   to CD line cd, whose crossing reads full scale (0xFFFF). Totem: the cells a totem presses,
+//   CD:CS separated by spaces, 1000 above the reference in live frames. The reference holds the
+//   faults of its time, not the noise nor the totem.
 // - Touch report on MI_00: [0x01, 10 records (status, X lo, X hi, Y lo, Y hi), time lo, time hi,
 //   contact count]; status bit 0 is the tip switch, the contact id sits above the firmware's
-//   reportBitID; X and Y span 0..32767 over the screen.
+//   reportBitID; X and Y span 0..32767 over the screen. With n contacts, records 0..n-1 hold ids
+//   1..n, the first at the pointer and each next one 20 px right of the one before; the report
+//   once more after the button comes up has them with the tip up and a count of 0.
+// - Pen report on MI_00: [0x02, buttons (bit 0 tip), X, Y, Z (2 bytes LE each)], Z 0 (a mouse
+//   has no pressure); sent while the middle button is down, and once more with the tip up.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -116,6 +127,7 @@ namespace stubs
         private bool m_AutoCalibration;
         private int m_StoreEnd = Environment.TickCount;
         private bool m_Masked;
+        private int m_DisabledPins;
         private readonly ushort[] m_Parameters = new ushort[ParameterWords];
         private readonly ushort[] m_StoredParameters = new ushort[ParameterWords];
         private readonly byte[] m_Flash;
@@ -129,6 +141,8 @@ namespace stubs
         private readonly Random m_Noise = new Random();
         private byte[] m_Reply = new byte[0];
         private bool m_Down;
+        private int m_Contacts;
+        private bool m_PenDown;
         private ushort m_X;
         private ushort m_Y;
 
@@ -216,6 +230,8 @@ namespace stubs
             ushort[] frame = new ushort[m_CS * m_CD];
             for (int i = 0; i < frame.Length; i++)
                 frame[i] = (ushort)(1000 + Math.Abs(i % m_CS - m_CS / 2) * 3 + Math.Abs(i / m_CS - m_CD / 2) * 2 + m_Noise.Next(-noise, noise + 1));
+            foreach (string cell in p_Noise ? Setting("Totem").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0])
+                frame[int.Parse(cell.Split(':')[0]) * m_CS + int.Parse(cell.Split(':')[1])] += 1000;
             return Faults(frame);
         }
 
@@ -229,11 +245,13 @@ namespace stubs
         }
 
         /// <summary>
-        /// The open channels first, then the shorts, as the framing comment says.
+        /// The open channels first, then the shorts, then the disabled lines, as the framing
+        /// comment says.
         /// </summary>
         private ushort[] Faults(ushort[] p_Frame)
         {
             int openCS = Number("OpenCS"), openCD = Number("OpenCD"), shortCS = Number("ShortCS"), shortCD = Number("ShortCD");
+            int[] crossing = Array.ConvertAll(Setting("ShortCSCD").Split(','), s => { int n; return int.TryParse(s, out n) ? n : -1; });
             for (int i = 0; i < p_Frame.Length; i++)
             {
                 if (i % m_CS == openCS)
@@ -244,11 +262,42 @@ namespace stubs
             for (int i = 0; i < p_Frame.Length; i++)
             {
                 if (i % m_CS == shortCS && shortCS + 1 < m_CS)
-                    p_Frame[i] = p_Frame[i + 1] = (ushort)(0.75 * (p_Frame[i] + p_Frame[i + 1]));
+                    Join(p_Frame, i, i + 1, Disabled(true, shortCS) || Disabled(true, shortCS + 1));
                 if (i / m_CS == shortCD && i + m_CS < p_Frame.Length)
-                    p_Frame[i] = p_Frame[i + m_CS] = (ushort)(0.75 * (p_Frame[i] + p_Frame[i + m_CS]));
+                    Join(p_Frame, i, i + m_CS, Disabled(false, shortCD) || Disabled(false, shortCD + 1));
+                if (crossing.Length == 2 && i % m_CS == crossing[0] && i / m_CS == crossing[1])
+                    p_Frame[i] = ushort.MaxValue;
+            }
+            for (int i = 0; i < p_Frame.Length; i++)
+            {
+                if (Disabled(true, i % m_CS) || Disabled(false, i / m_CS))
+                    p_Frame[i] = 0;
             }
             return p_Frame;
+        }
+
+        /// <summary>
+        /// Whether command 0x12 has the CS (p_CS) or CD line p_Line off: odd codes take the odd
+        /// lines, even codes the even ones.
+        /// </summary>
+        private bool Disabled(bool p_CS, int p_Line)
+        {
+            return m_DisabledPins != 0 && (m_DisabledPins <= 2) == p_CS && p_Line % 2 == m_DisabledPins % 2;
+        }
+
+        /// <summary>
+        /// Cells p_A and p_B of shorted lines both read 1.5 times their mean; with one line off,
+        /// each reads half its level (the one off reads 0 after).
+        /// </summary>
+        private static void Join(ushort[] p_Frame, int p_A, int p_B, bool p_OneOff)
+        {
+            if (p_OneOff)
+            {
+                p_Frame[p_A] /= 2;
+                p_Frame[p_B] /= 2;
+            }
+            else
+                p_Frame[p_A] = p_Frame[p_B] = (ushort)(0.75 * (p_Frame[p_A] + p_Frame[p_B]));
         }
 
         /// <summary>
@@ -264,6 +313,11 @@ namespace stubs
                 {
                     case 0x01:
                         return value == 0x009F && ReadDataSet(p_Report[4], p_Report[5], BitConverter.ToUInt32(p_Report, 6));
+                    case 0x12:
+                        if (value > 4)
+                            return false;
+                        m_DisabledPins = value;
+                        return true;
                     case 0xA0:
                         m_Generation++;
                         m_BackAt = Environment.TickCount + ResetTime;
@@ -478,12 +532,27 @@ namespace stubs
         [DllImport("libX11.so.6")]
         private static extern int XQueryPointer(IntPtr p_Display, IntPtr p_Window, out IntPtr p_Root, out IntPtr p_Child, out int p_RootX, out int p_RootY, out int p_X, out int p_Y, out uint p_Mask);
 
+        [DllImport("libX11.so.6")]
+        private static extern int XQueryKeymap(IntPtr p_Display, byte[] p_Keys);
+
+        [DllImport("libX11.so.6")]
+        private static extern byte XKeysymToKeycode(IntPtr p_Display, IntPtr p_Keysym);
+
         private IntPtr m_Display;
 
         /// <summary>
         /// Whether the left mouse button is down, and where the pointer is on the screen.
         /// </summary>
         private bool ButtonDown(out int p_X, out int p_Y)
+        {
+            return (Buttons(out p_X, out p_Y) & 0x100) != 0;
+        }
+
+        /// <summary>
+        /// The mouse buttons held, as X's mask (0x100 left, 0x200 middle), and where the pointer is
+        /// on the screen.
+        /// </summary>
+        private uint Buttons(out int p_X, out int p_Y)
         {
             IntPtr root, child;
             int winX, winY;
@@ -493,36 +562,71 @@ namespace stubs
             {
                 if (m_Display == IntPtr.Zero)
                     m_Display = XOpenDisplay(IntPtr.Zero);
-                return m_Display != IntPtr.Zero && XQueryPointer(m_Display, XDefaultRootWindow(m_Display), out root, out child, out p_X, out p_Y, out winX, out winY, out mask) != 0
-                    && (mask & 0x100) != 0;
+                return m_Display != IntPtr.Zero && XQueryPointer(m_Display, XDefaultRootWindow(m_Display), out root, out child, out p_X, out p_Y, out winX, out winY, out mask) != 0 ? mask : 0;
             }
         }
 
         /// <summary>
-        /// Fills p_Report with a touch report when there is one to send: while the left button is
-        /// down, and once more when it comes up.
+        /// Fills p_Report with an input report when there is one to send: a pen report while the
+        /// middle button is down and once more when it comes up, else a touch report while the
+        /// left button is down and once more when it comes up.
         /// </summary>
         public bool ReadTouchReport(byte[] p_Report)
         {
-            int x, y;
-            bool down = m_TouchOn & ButtonDown(out x, out y);
-            if (!down && !m_Down)
+            int x = 0, y = 0;
+            uint mask = m_TouchOn ? Buttons(out x, out y) : 0;
+            bool down = (mask & 0x100) != 0;
+            bool pen = (mask & 0x200) != 0;
+            if (!down && !m_Down && !pen && !m_PenDown)
                 return false;
-            if (down)
+            System.Drawing.Rectangle screen = Screen.PrimaryScreen.Bounds;
+            if (down || pen)
             {
-                System.Drawing.Rectangle screen = Screen.PrimaryScreen.Bounds;
                 m_X = (ushort)Math.Min(32767, x * 32767 / screen.Width);
                 m_Y = (ushort)Math.Min(32767, y * 32767 / screen.Height);
             }
-            m_Down = down;
             Array.Clear(p_Report, 0, p_Report.Length);
+            if (pen || m_PenDown)
+            {
+                m_PenDown = pen;
+                p_Report[0] = 0x02;
+                p_Report[1] = (byte)(pen ? 1 : 0);
+                BitConverter.GetBytes(m_X).CopyTo(p_Report, 2);
+                BitConverter.GetBytes(m_Y).CopyTo(p_Report, 4);
+                return true;
+            }
+            if (down)
+                m_Contacts = Contacts();
+            m_Down = down;
             p_Report[0] = 0x01;
-            p_Report[1] = (byte)((down ? 1 : 0) | 1 << m_IdShift);
-            BitConverter.GetBytes(m_X).CopyTo(p_Report, 2);
-            BitConverter.GetBytes(m_Y).CopyTo(p_Report, 4);
+            for (int i = 0; i < m_Contacts; i++)
+            {
+                p_Report[1 + 5 * i] = (byte)((down ? 1 : 0) | (i + 1) << m_IdShift);
+                BitConverter.GetBytes((ushort)Math.Min(32767, m_X + i * 20 * 32767 / screen.Width)).CopyTo(p_Report, 2 + 5 * i);
+                BitConverter.GetBytes(m_Y).CopyTo(p_Report, 4 + 5 * i);
+            }
             BitConverter.GetBytes((ushort)Environment.TickCount).CopyTo(p_Report, 1 + 5 * TouchesPerReport);
-            p_Report[3 + 5 * TouchesPerReport] = (byte)(down ? 1 : 0);
+            p_Report[3 + 5 * TouchesPerReport] = (byte)(down ? m_Contacts : 0);
             return true;
+        }
+
+        /// <summary>
+        /// The number of contacts of a touch: n while digit key n is held (0 for ten), else one.
+        /// </summary>
+        private int Contacts()
+        {
+            byte[] keys = new byte[32];
+            lock (this)
+            {
+                XQueryKeymap(m_Display, keys);
+                for (int n = 2; n <= TouchesPerReport; n++)
+                {
+                    int code = XKeysymToKeycode(m_Display, (IntPtr)('0' + n % 10));
+                    if ((keys[code / 8] >> (code % 8) & 1) != 0)
+                        return n;
+                }
+            }
+            return 1;
         }
     }
 }
