@@ -35,6 +35,9 @@ public class PanelShiftTests
                 DeviceTests.XDoTool("mousemove " + (target.X * screen.Width / 32767 + p_Dx) + " " + (target.Y * screen.Height / 32767 + p_Dy) + " mousedown 1");
                 Wait(() => p_Item.m_TouchesReceived >= p_Item.m_NbOfTouchPerSpot || p_Item.m_SpotIndex != i);
                 DeviceTests.XDoTool("mouseup 1");
+                // Touches that never come end the item rather than the run.
+                if (p_Item.m_TouchesReceived < p_Item.m_NbOfTouchPerSpot && p_Item.m_SpotIndex == i)
+                    DeviceTests.XDoTool("key Escape");
             }
         });
         thread.Start();
@@ -68,12 +71,12 @@ public class PanelShiftTests
     {
         using (PTool_Main main = new PTool_Main())
         {
-            PanelShift item = Item(0, 0, "0;0;1");
+            PanelShift item = Item(0, 0, "0;10;1");
             main.m_TestProgram.addAfterTestItem(-1, item);
             Thread presses = Press(item, 3, 20, 10);
             RunTests.ClickRun(main);
             presses.Join();
-            Assert.Equal("PASS", item.sState);
+            Assert.True(item.sState == "PASS", item.m_ErrorMsg + " at " + item.m_SpotIndex + ", " + item.m_TouchesReceived + " touches");
             // The crosses are drawn at whole pixels, up to one pixel short of their targets.
             Rectangle screen = Screen.PrimaryScreen.Bounds;
             Assert.InRange(item.m_B0, -21 * 32767 / screen.Width, -19 * 32767 / screen.Width);
