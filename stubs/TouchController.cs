@@ -60,8 +60,8 @@
 // - The parameter block is kept twice: stored (flash) and running, both from controller.ini at
 //   start (VID and PID in their words). In flash mode the set 0x04 and the command 0xA4 address the
 //   stored block, else the running one.
-// - Parameter words X0..CALIBRATION_B (XMLS in TestItem.cs) start as a panel over the full range,
-//   CALIBRATION_A the identity; every word keeps what is written. PanelShift writes and reads
+// - Parameter words X0..Yn (XMLS in TestItem.cs) start as a panel over the full range, and
+//   CALIBRATION_A / CALIBRATION_B at 0 (no coefficients stored); every word keeps what is written. PanelShift writes and reads
 //   back CALIBRATION_A (A00, A01, A10, A11, floats of two words, low word first) and
 //   CALIBRATION_B (B0, B1, signed words).
 // - Settings read when asked (Setting): Noise, the frames' noise in ± counts; OpenCS, OpenCD,
@@ -164,9 +164,8 @@ namespace stubs
             string version = FirmwareId.ToString("X8");
             m_IdShift = (int)new pelrevan.TouchUSBDescriptor(version[0] + "." + version[1] + "." + version[2] + version[3]).reportBitID;
             m_Reference = Frame(false);
-            // X0 0, Xn 32767, Y0 0, Yn 32767; A00 and A11 1.0f (0x3F800000, high words 13 and 19).
+            // X0 0, Xn 32767, Y0 0, Yn 32767.
             m_StoredParameters[9] = m_StoredParameters[11] = 32767;
-            m_StoredParameters[13] = m_StoredParameters[19] = 0x3F80;
             RunStoredParameters();
         }
 

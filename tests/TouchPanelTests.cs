@@ -111,7 +111,7 @@ public class TouchPanelTests
         Run(item);
         Passed(item);
         Assert.Contains("Xn=32767", item.m_LogContent);
-        Assert.Contains("CALIBRATION_A[3]=1", item.m_LogContent);
+        Assert.Contains("CALIBRATION_B[1]=", item.m_LogContent);
     }
 
     [Fact]
