@@ -61,9 +61,9 @@
 //   start (VID and PID in their words). In flash mode the set 0x04 and the command 0xA4 address the
 //   stored block, else the running one.
 // - Parameter words X0..Yn (XMLS in TestItem.cs) start as a panel over the full range, and
-//   CALIBRATION_A / CALIBRATION_B at 0 (no coefficients stored); every word keeps what is written. PanelShift writes and reads
-//   back CALIBRATION_A (A00, A01, A10, A11, floats of two words, low word first) and
-//   CALIBRATION_B (B0, B1, signed words).
+//   CALIBRATION_A / CALIBRATION_B at 0 (no coefficients stored); every word keeps what is
+//   written. PanelShift writes and reads back CALIBRATION_A (A00, A01, A10, A11, floats of two
+//   words, low word first) and CALIBRATION_B (B0, B1, signed words).
 // - Settings read when asked (Setting): Noise, the frames' noise in ± counts; OpenCS, OpenCD,
 //   ShortCS, ShortCD, a channel each (decimal, empty: none). An open CS column reads a tenth of its
 //   level; an open CD row, fed from one end only, falls to half at the last CS; a short joins
