@@ -47,12 +47,9 @@ namespace testprogram.testitem
 
         int m_MethodOption;
 
-        // Statistics of the last frames read, the cells of failing channels and the first of them.
+        // Statistics of the last frames read.
         double[] m_CSAvg, m_CSStd, m_CDAvg, m_CDStd;
         double[][] m_CellAvg, m_CellStd;
-        bool[] m_Failed;
-        string m_FirstFail;
-        int m_FailCount;
 
         /// <summary>
         /// Constructor
@@ -531,7 +528,7 @@ namespace testprogram.testitem
                     }
                     m_TestState = Judge(window) ? t_TState.Pass : t_TState.Fail;
                     if (m_ShowMatrix != 0)
-                        DrawMatrix(window);
+                        DrawMatrix(window, show_matrix, close_matrix);
                     break;
 
                 case 1:
@@ -578,9 +575,7 @@ namespace testprogram.testitem
             int width = m_CooltouchDevice.FrameWidth;
             int type = m_SubType < 30 ? (int)m_SubType % 10 : 0;
             int cs, cd;
-            m_Failed = new bool[width * m_CooltouchDevice.FrameHeight];
-            m_FirstFail = "";
-            m_FailCount = 0;
+            ResetChecks();
             if (m_SubType < 20 || m_SubType == 30)
             {
                 double[] csValues = type == 1 ? m_CSStd : m_CSAvg;
@@ -662,45 +657,6 @@ namespace testprogram.testitem
             if (p_Channel == p_First + 1 || p_Channel == p_Last)
                 return p_CS ? m_CSEdgeLimit : m_CDEdgeLimit;
             return p_CS ? m_CSLimit : m_CDLimit;
-        }
-
-        /// <summary>
-        /// Counts a failure unless p_Ok, its cells marked for the matrix; the first one's name is
-        /// kept for m_ErrorMsg.
-        /// </summary>
-        void Check(bool p_Ok, string p_Name, Rectangle p_Cells)
-        {
-            if (p_Ok)
-                return;
-            if (m_FailCount++ == 0)
-                m_FirstFail = p_Name;
-            for (int cd = p_Cells.Top; cd < p_Cells.Bottom; cd++)
-                for (int cs = p_Cells.Left; cs < p_Cells.Right; cs++)
-                    m_Failed[cd * m_CooltouchDevice.FrameWidth + cs] = true;
-        }
-
-        /// <summary>
-        /// Shows the cells of p_Window on the matrix window for two seconds (Escape closes it
-        /// sooner), those of failing channels red.
-        /// </summary>
-        void DrawMatrix(Rectangle p_Window)
-        {
-            int width = m_CooltouchDevice.FrameWidth;
-            // The window shows and closes on the main window's thread (see OnControlThread).
-            if (m_progressBar == null || !OnControlThread(m_progressBar, show_matrix))
-                show_matrix();
-            int cellWidth = touchWindowWidth / width;
-            int cellHeight = touchWindowHeight / m_CooltouchDevice.FrameHeight;
-            // Drawn again and again: what is drawn before the window shows is lost.
-            for (int i = 0; i < 20 && !m_CooltouchDevice.m_FullScreen.IsDisposed; i++)
-            {
-                for (int cd = p_Window.Top; cd < p_Window.Bottom; cd++)
-                    for (int cs = p_Window.Left; cs < p_Window.Right; cs++)
-                        trackedTouchesGfx.FillRectangle(m_Failed[cd * width + cs] ? Brushes.Red : Brushes.Lime, cs * cellWidth + 1, cd * cellHeight + 1, cellWidth - 2, cellHeight - 2);
-                Module1.Sleep(100);
-            }
-            if (m_progressBar == null || !OnControlThread(m_progressBar, close_matrix))
-                close_matrix();
         }
 
         /// <summary>

@@ -153,10 +153,6 @@ namespace testprogram.testitem
         int m_TP_Width;
         int m_TP_Height;
 
-        // The failures of the last check: the cells of failing channels, the count, the first.
-        bool[] m_Failed;
-        int m_FailCount;
-        string m_FirstFail;
 
         /// <summary>
         /// The fields that keep parameter words during a test, in the order of the index tables
@@ -1042,7 +1038,7 @@ namespace testprogram.testitem
                 }
                 Verdict(0);
                 if (m_ShowMatrix != 0)
-                    DrawMatrix(window);
+                    DrawMatrix(window, show_matrix, close_matrix);
             }
             FullProgress();
         }
@@ -1424,7 +1420,7 @@ namespace testprogram.testitem
             }
             Verdict(0);
             if (m_ShowMatrix != 0)
-                DrawMatrix(window);
+                DrawMatrix(window, show_matrix, close_matrix);
         }
 
         /// <summary>
@@ -1526,31 +1522,6 @@ namespace testprogram.testitem
         }
 
         /// <summary>
-        /// Starts counting failures: none yet, no cell marked.
-        /// </summary>
-        void ResetChecks()
-        {
-            m_Failed = new bool[m_CooltouchDevice.FrameWidth * m_CooltouchDevice.FrameHeight];
-            m_FailCount = 0;
-            m_FirstFail = "";
-        }
-
-        /// <summary>
-        /// As OpenShort: counts a failure unless p_Ok, its cells marked for the matrix; the first
-        /// one's name is kept for m_ErrorMsg.
-        /// </summary>
-        void Check(bool p_Ok, string p_Name, Rectangle p_Cells)
-        {
-            if (p_Ok)
-                return;
-            if (m_FailCount++ == 0)
-                m_FirstFail = p_Name;
-            for (int cd = p_Cells.Top; cd < p_Cells.Bottom; cd++)
-                for (int cs = p_Cells.Left; cs < p_Cells.Right; cs++)
-                    m_Failed[cd * m_CooltouchDevice.FrameWidth + cs] = true;
-        }
-
-        /// <summary>
         /// Passes with at most p_Allowed failures counted, else names the first in m_ErrorMsg.
         /// </summary>
         bool Verdict(int p_Allowed)
@@ -1559,30 +1530,6 @@ namespace testprogram.testitem
             if (m_TestState == t_TState.Fail)
                 m_ErrorMsg = "Short Check fail at " + m_FirstFail + " (" + m_FailCount + " over the limits)";
             return m_TestState == t_TState.Pass;
-        }
-
-        /// <summary>
-        /// As OpenShort: shows the cells of p_Window on the matrix window for two seconds, those
-        /// of failing channels red.
-        /// </summary>
-        void DrawMatrix(Rectangle p_Window)
-        {
-            int width = m_CooltouchDevice.FrameWidth;
-            // The window shows and closes on the main window's thread (see OnControlThread).
-            if (m_progressBar == null || !OnControlThread(m_progressBar, show_matrix))
-                show_matrix();
-            int cellWidth = touchWindowWidth / width;
-            int cellHeight = touchWindowHeight / m_CooltouchDevice.FrameHeight;
-            // Drawn again and again: what is drawn before the window shows is lost.
-            for (int i = 0; i < 20 && !m_CooltouchDevice.m_FullScreen.IsDisposed; i++)
-            {
-                for (int cd = p_Window.Top; cd < p_Window.Bottom; cd++)
-                    for (int cs = p_Window.Left; cs < p_Window.Right; cs++)
-                        trackedTouchesGfx.FillRectangle(m_Failed[cd * width + cs] ? Brushes.Red : Brushes.Lime, cs * cellWidth + 1, cd * cellHeight + 1, cellWidth - 2, cellHeight - 2);
-                Module1.Sleep(100);
-            }
-            if (m_progressBar == null || !OnControlThread(m_progressBar, close_matrix))
-                close_matrix();
         }
    }
 }

@@ -151,6 +151,14 @@ namespace testprogram.testitem
         /// </summary>
         public StreamWriter m_SaveFileStream;
 
+        /// <summary>
+        /// The failures of the last check (ResetChecks, Check): the cells of failing channels,
+        /// their count and the name of the first.
+        /// </summary>
+        protected bool[] m_Failed;
+        protected int m_FailCount;
+        protected string m_FirstFail;
+
         protected ProgressBar m_progressBar;
         protected RichTextBox m_richTextBox;
 
@@ -600,6 +608,56 @@ namespace testprogram.testitem
         public static string MOD_ValuesLine<T>(string p_Key, System.Collections.Generic.IEnumerable<T> p_Values)
         {
             return p_Key + "=" + string.Join(",", System.Linq.Enumerable.Select(p_Values, value => string.Format("{0:0.#}", value))) + Environment.NewLine;
+        }
+
+        /// <summary>
+        /// Starts counting failures: none yet, no cell marked.
+        /// </summary>
+        protected void ResetChecks()
+        {
+            m_Failed = new bool[m_CooltouchDevice.FrameWidth * m_CooltouchDevice.FrameHeight];
+            m_FailCount = 0;
+            m_FirstFail = "";
+        }
+
+        /// <summary>
+        /// Counts a failure unless p_Ok, its cells marked for the matrix; the first one's name is
+        /// kept for m_ErrorMsg.
+        /// </summary>
+        protected void Check([MarshalAs(UnmanagedType.U1)] bool p_Ok, string p_Name, System.Drawing.Rectangle p_Cells)
+        {
+            if (p_Ok)
+                return;
+            if (m_FailCount++ == 0)
+                m_FirstFail = p_Name;
+            for (int cd = p_Cells.Top; cd < p_Cells.Bottom; cd++)
+                for (int cs = p_Cells.Left; cs < p_Cells.Right; cs++)
+                    m_Failed[cd * m_CooltouchDevice.FrameWidth + cs] = true;
+        }
+
+        /// <summary>
+        /// Shows the cells of p_Window on the full-screen matrix window that p_Show brings up, for
+        /// two seconds (Escape closes it sooner), those of failing channels red; p_Close closes it.
+        /// </summary>
+        protected void DrawMatrix(System.Drawing.Rectangle p_Window, Action p_Show, Action p_Close)
+        {
+            int width = m_CooltouchDevice.FrameWidth;
+            // The window shows and closes on the main window's thread (see OnControlThread).
+            if (m_progressBar == null || !OnControlThread(m_progressBar, p_Show))
+                p_Show();
+            BriteFen.FullScreen matrix = m_CooltouchDevice.m_FullScreen;
+            int cellWidth = matrix.Width / width;
+            int cellHeight = matrix.Height / m_CooltouchDevice.FrameHeight;
+            // Drawn again and again: what is drawn before the window shows is lost.
+            for (int i = 0; i < 20 && !matrix.IsDisposed; i++)
+            {
+                for (int cd = p_Window.Top; cd < p_Window.Bottom; cd++)
+                    for (int cs = p_Window.Left; cs < p_Window.Right; cs++)
+                        matrix.trackedTouchesGfx.FillRectangle(m_Failed[cd * width + cs] ? System.Drawing.Brushes.Red : System.Drawing.Brushes.Lime, cs * cellWidth + 1, cd * cellHeight + 1, cellWidth - 2, cellHeight - 2);
+                Module1.Sleep(100);
+            }
+            if (m_progressBar == null || !OnControlThread(m_progressBar, p_Close))
+                p_Close();
         }
 
         /// <summary>
