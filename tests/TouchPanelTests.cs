@@ -90,13 +90,9 @@ public class TouchPanelTests
     public void ShowTouchDataShowsTheHeldPointerUntilClosed()
     {
         TouchPanel item = Item(1, 1, 1, "1");
-        EditorTests.WhenOpen(f => f is ShowTouchData, f =>
-        {
-            Stopwatch wait = Stopwatch.StartNew();
-            while (((ShowTouchData)f).m_finger_X_End[0] == 0 && wait.ElapsedMilliseconds < 10000)
-                Thread.Sleep(50);
-            f.Close();
-        });
+        // Closed once the window has the touch, without holding up its thread, which polls.
+        Stopwatch wait = Stopwatch.StartNew();
+        EditorTests.WhenOpen(f => f is ShowTouchData && (((ShowTouchData)f).m_finger_X_End[0] != 0 || wait.ElapsedMilliseconds > 20000), f => f.Close());
         Held(() => Run(item));
         Passed(item);
         Assert.InRange(item.ShowTouchData_wnd.m_finger_X_End[0], 32767 / 4 - 200, 32767 / 4 + 200);
