@@ -909,7 +909,7 @@ namespace testprogram.testitem
             DxDyEntry_wnd.Max_Height = 100;
             DxDyEntry_wnd.Min_Width = -100;
             DxDyEntry_wnd.Min_Height = -100;
-            DxDyEntry_wnd.ShowDialog();
+            PanelShift.ShowDialog(DxDyEntry_wnd, m_richTextBox);
 
             DX = DxDyEntry_wnd.Input_Width;
             DY = DxDyEntry_wnd.Input_Height;
