@@ -815,6 +815,12 @@ namespace testprogram.testitem
         /// <returns>100 when the coefficients are written, else 999</returns>
         public Int32 MeasureSpot()
         {
+            // The screen of crosses and its dialogs live on the thread of the window the item
+            // reports to (see OnControlThread): under Mono a screen painted from the run thread
+            // races that window's painting for the caret.
+            Int32 result = 0;
+            if ((m_richTextBox != null) && OnControlThread(m_richTextBox, () => result = MeasureSpot()))
+                return result;
             Module1.ConsoleShow("PanelShift::MeasureSpot()");
             string[] mySetting = m_StrValue.Split(';');
             UInt16 RasterSpots = 0;

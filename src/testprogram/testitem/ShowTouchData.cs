@@ -6,12 +6,13 @@ using pelrevan;
 namespace testprogram.testitem
 {
     /// <summary>
-    /// Window that shows the touch data of the device and its statistics. PreSetEnv starts polling
-    /// the frame and the touches; m_reg_max, min, mean and std cover the last frame, in Gaussian
-    /// mode each cell's change since the first frame. It shows the frame (m_Display; jet or grey
-    /// colours as m_JetColor says, the values with m_ShowType, the colour range with m_ShowRange),
-    /// the figures with their limits and the touches. It closes after m_TimeoutExit ms, or by the
-    /// user when that is 0; PreClrEnv stops the polling and keeps the figures.
+    /// Window that shows the touch data of the device and its statistics. While it shows it polls
+    /// the frame and the touches (PreSetEnv readies that); m_reg_max, min, mean and std cover the
+    /// last frame, in Gaussian mode each cell's change since the first frame. It shows the frame
+    /// (m_Display; jet or grey colours as m_JetColor says, the values with m_ShowType, the colour
+    /// range with m_ShowRange), the figures with their limits and the touches. It closes after
+    /// m_TimeoutExit ms, or by the user when that is 0; PreClrEnv stops the polling and keeps the
+    /// figures.
     /// </summary>
     public class ShowTouchData : Form
     {
@@ -54,7 +55,7 @@ namespace testprogram.testitem
         }
 
         /// <summary>
-        /// Clears the figures and starts polling the device ten times a second.
+        /// Clears the figures; the window polls the device ten times a second while it shows.
         /// </summary>
         public void PreSetEnv()
         {
@@ -66,11 +67,20 @@ namespace testprogram.testitem
             m_TimeStamp16_End = 0;
             m_TimeStamp32_End = 0;
             m_TimeStampSec_End = 0;
-            m_StartTime = Environment.TickCount;
             m_Timer = new Timer();
             m_Timer.Interval = 100;
             m_Timer.Tick += new EventHandler(Poll);
-            m_Timer.Start();
+        }
+
+        /// <summary>
+        /// The polling runs on the thread that shows the window, while it shows.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            m_StartTime = Environment.TickCount;
+            if (m_Timer != null)
+                m_Timer.Enabled = Visible;
+            base.OnVisibleChanged(e);
         }
 
         /// <summary>

@@ -615,7 +615,7 @@ namespace testprogram.testitem
             // else, and SetupDesc defaults it to "0".
             ShowTouchData_wnd.m_ShowRange = Convert.ToInt32(m_StrValue);
             ShowTouchData_wnd.PreSetEnv();
-            ShowTouchData_wnd.ShowDialog();
+            PanelShift.ShowDialog(ShowTouchData_wnd, m_richTextBox);
 
             // A fixed mask of 15 is used because in this item m_LowLimit carries the jet-color
             // setting, not an op mask. Every op whose flag lies within the low four bits is always
@@ -730,7 +730,7 @@ namespace testprogram.testitem
             ShowTouchData_wnd.Height = 160;
 
             ShowTouchData_wnd.PreSetEnv();
-            ShowTouchData_wnd.ShowDialog();
+            PanelShift.ShowDialog(ShowTouchData_wnd, m_richTextBox);
             ShowTouchData_wnd.PreClrEnv();
 
             if (((Int32)m_LowLimit & (Int32)SHOW_GAUSSIAN_DAT_OP.EN_OP_MAX) == (Int32)(SHOW_GAUSSIAN_DAT_OP.EN_OP_MAX))
@@ -829,7 +829,7 @@ namespace testprogram.testitem
 
 
             ShowTouchData_wnd.PreSetEnv();
-            ShowTouchData_wnd.ShowDialog();
+            PanelShift.ShowDialog(ShowTouchData_wnd, m_richTextBox);
             ShowTouchData_wnd.PreClrEnv();
 
             if (((Int32)m_LowLimit & (Int32)SHOW_GAUSSIAN_DAT_OP.EN_OP_MAX) == (Int32)(SHOW_GAUSSIAN_DAT_OP.EN_OP_MAX))
