@@ -381,7 +381,7 @@ namespace testprogram.testitem
                     // The corner dialog is shown only for the first spot. Later spots read the
                     // corner values it keeps after it has been disposed.
                     m_PSEdgeForm = new PSEdgeForm(m_PointTxtFile);
-                    if (ShowDialog(m_PSEdgeForm, m_richTextBox) == DialogResult.Cancel)
+                    if (ShowDialog(m_PSEdgeForm) == DialogResult.Cancel)
                         m_TestCanceled = true;
                     if (m_PSEdgeForm != null) m_PSEdgeForm.Dispose();
                     Application.DoEvents();
@@ -780,19 +780,6 @@ namespace testprogram.testitem
 
             return(true);
 
-        }
-        
-        /// <summary>
-        /// Shows p_Dialog on the thread of p_Window, the window the item reports to, when there
-        /// is one: under Mono a text box of the run thread races that window's painting for the
-        /// caret.
-        /// </summary>
-        internal static DialogResult ShowDialog(Form p_Dialog, Control p_Window)
-        {
-            DialogResult result = DialogResult.None;
-            if ((p_Window == null) || !OnControlThread(p_Window, () => result = p_Dialog.ShowDialog()))
-                result = p_Dialog.ShowDialog();
-            return result;
         }
 
         public IntPtr WindowHandle
@@ -1219,7 +1206,7 @@ namespace testprogram.testitem
                         }
                     }
                 }
-                if (PanelShift.ShowDialog(Entry, m_richTextBox) != DialogResult.OK)
+                if (ShowDialog(Entry) != DialogResult.OK)
                 {
                     m_ErrorCode = (uint)ERROR_CODES.ERR_USER_CANCEL_ACTION;
                     m_ErrorMsg = "User cancel action";

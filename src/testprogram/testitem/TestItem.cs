@@ -286,6 +286,18 @@ namespace testprogram.testitem
             return true;
         }
 
+        /// <summary>
+        /// Shows p_Dialog on the thread of the window the item reports to, when there is one:
+        /// under Mono a window of the run thread races that window's painting for the caret.
+        /// </summary>
+        protected DialogResult ShowDialog(Form p_Dialog)
+        {
+            DialogResult result = DialogResult.None;
+            if ((m_richTextBox == null) || !OnControlThread(m_richTextBox, () => result = p_Dialog.ShowDialog()))
+                result = p_Dialog.ShowDialog();
+            return result;
+        }
+
         public void DefProgress(ProgressBar p_progressBar, RichTextBox p_richTextBox)
         {
             m_progressBar = p_progressBar;

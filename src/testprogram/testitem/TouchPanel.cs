@@ -615,7 +615,7 @@ namespace testprogram.testitem
             // else, and SetupDesc defaults it to "0".
             ShowTouchData_wnd.m_ShowRange = Convert.ToInt32(m_StrValue);
             ShowTouchData_wnd.PreSetEnv();
-            PanelShift.ShowDialog(ShowTouchData_wnd, m_richTextBox);
+            ShowDialog(ShowTouchData_wnd);
 
             // A fixed mask of 15 is used because in this item m_LowLimit carries the jet-color
             // setting, not an op mask. Every op whose flag lies within the low four bits is always
@@ -730,7 +730,7 @@ namespace testprogram.testitem
             ShowTouchData_wnd.Height = 160;
 
             ShowTouchData_wnd.PreSetEnv();
-            PanelShift.ShowDialog(ShowTouchData_wnd, m_richTextBox);
+            ShowDialog(ShowTouchData_wnd);
             ShowTouchData_wnd.PreClrEnv();
 
             if (((Int32)m_LowLimit & (Int32)SHOW_GAUSSIAN_DAT_OP.EN_OP_MAX) == (Int32)(SHOW_GAUSSIAN_DAT_OP.EN_OP_MAX))
@@ -829,7 +829,7 @@ namespace testprogram.testitem
 
 
             ShowTouchData_wnd.PreSetEnv();
-            PanelShift.ShowDialog(ShowTouchData_wnd, m_richTextBox);
+            ShowDialog(ShowTouchData_wnd);
             ShowTouchData_wnd.PreClrEnv();
 
             if (((Int32)m_LowLimit & (Int32)SHOW_GAUSSIAN_DAT_OP.EN_OP_MAX) == (Int32)(SHOW_GAUSSIAN_DAT_OP.EN_OP_MAX))
@@ -909,7 +909,7 @@ namespace testprogram.testitem
             DxDyEntry_wnd.Max_Height = 100;
             DxDyEntry_wnd.Min_Width = -100;
             DxDyEntry_wnd.Min_Height = -100;
-            PanelShift.ShowDialog(DxDyEntry_wnd, m_richTextBox);
+            ShowDialog(DxDyEntry_wnd);
 
             DX = DxDyEntry_wnd.Input_Width;
             DY = DxDyEntry_wnd.Input_Height;
