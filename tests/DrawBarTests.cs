@@ -108,6 +108,38 @@ public class DrawBarTests
     }
 
     [Fact]
+    public void NoToTryAgainFailsAndTheRunGoesOn()
+    {
+        DrawBar item = new DrawBar(1, 0, "Draw");
+        item.setStrValue("20;10;0;1;0;480;270;1;0;60;3");
+        DeviceInfo next = new DeviceInfo(300, 0, "Check Disable HID");
+        using (PTool_Main main = new PTool_Main())
+        {
+            main.m_TestProgram.addAfterTestItem(-1, item);
+            main.m_TestProgram.addAfterTestItem(-1, next);
+            // The top bar drawn the wrong way asks the question.
+            Thread user = new Thread(() => DeviceTests.XDoTool("sleep 1.5" + Stroke(1225, 75, 50, 75)));
+            main.m_TestProgram.EventStartRun += (sender, e) => user.Start();
+            // Under Mono a question of the run thread can take the main window down with it.
+            bool onMainThread = false;
+            EditorTests.WhenOpen(f => f.Text == "Test Fail", f =>
+            {
+                onMainThread = !main.InvokeRequired;
+                Point no = f.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == "No").PointToScreen(new Point(10, 10));
+                new Thread(() => DeviceTests.XDoTool($"sleep 0.5 mousemove {no.X} {no.Y} click 1")).Start();
+            });
+            using (new Timer(state => main.m_CooltouchDevice.m_FullScreen.Close(), null, 60000, Timeout.Infinite))
+                RunTests.ClickRun(main);
+            user.Join();
+            Assert.True(onMainThread);
+            Assert.True(main.IsHandleCreated && !main.IsDisposed);
+        }
+        Assert.Equal("FAIL", item.sState);
+        Assert.True(item.m_flagDrawCancel);
+        Assert.Equal("PASS", next.sState);
+    }
+
+    [Fact]
     public void CrookedCrossFails()
     {
         DrawBar item = Run(1, "20;10;1;0;1;480;270;1;0;60;1", Stroke(5, 5, 20, 20, 1270, 1010) + Stroke(1275, 5, 1260, 20, 400, 300, 10, 1010));

@@ -248,7 +248,7 @@ namespace testprogram.testitem
                                     // two seconds and a retry follows automatically.
                                     if (this.m_DoNotUseAlertWindow == 1)
                                     {
-                                        if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                                        if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                                         {
                                             this.m_flagRetry = true;
                                             return;
@@ -478,7 +478,7 @@ namespace testprogram.testitem
 
                             if (this.m_DoNotUseAlertWindow == 1)
                             {
-                                if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                                if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                                 {
                                     this.m_flagRetry = true;
                                     return;
@@ -530,7 +530,7 @@ namespace testprogram.testitem
                             this.m_SimpleDrawStageFailCnt = this.m_SimpleDrawStageFailCnt + 1;
                             if (this.m_DoNotUseAlertWindow == 1)
                             {
-                                if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                                if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                                 {
                                     this.m_flagRetry = true;
                                     return;
@@ -596,7 +596,7 @@ namespace testprogram.testitem
                                 this.m_CheckLineInArea = true;
                                 if (this.m_DoNotUseAlertWindow == 1)
                                 {
-                                    if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                                    if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                                     {
                                         this.m_flagRetry = true;
                                         return;
@@ -664,7 +664,7 @@ namespace testprogram.testitem
                                 this.m_CheckLineInArea = true;
                                 if (this.m_DoNotUseAlertWindow == 1)
                                 {
-                                    if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                                    if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                                     {
                                         this.m_flagRetry = true;
                                         return;
@@ -731,7 +731,7 @@ namespace testprogram.testitem
                                 this.m_CheckLineInArea = true;
                                 if (this.m_DoNotUseAlertWindow == 1)
                                 {
-                                    if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                                    if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                                     {
                                         this.m_flagRetry = true;
                                         return;
@@ -797,7 +797,7 @@ namespace testprogram.testitem
                                 this.m_CheckLineInArea = true;
                                 if (this.m_DoNotUseAlertWindow == 1)
                                 {
-                                    if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                                    if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                                     {
                                         this.m_flagRetry = true;
                                         return;
@@ -862,7 +862,7 @@ namespace testprogram.testitem
                         this.m_CheckLineInArea = true;
                         if (this.m_DoNotUseAlertWindow == 1)
                         {
-                            if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                            if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                             {
                                 this.m_flagRetry = true;
                                 return;
@@ -950,7 +950,7 @@ namespace testprogram.testitem
 
                         if (this.m_DoNotUseAlertWindow == 1)
                         {
-                            if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                            if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                             {
                                 this.m_flagRetry = true;
                                 return;
@@ -984,7 +984,7 @@ namespace testprogram.testitem
 
                         if (this.m_DoNotUseAlertWindow == 1)
                         {
-                            if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                            if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                             {
                                 this.m_flagRetry = true;
                                 return;
@@ -1098,7 +1098,7 @@ namespace testprogram.testitem
 
                                 if (this.m_DoNotUseAlertWindow == 1)
                                 {
-                                    if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                                    if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                                     {
                                         this.m_flagRetry = true;
                                         return;
@@ -1213,7 +1213,7 @@ namespace testprogram.testitem
                                 }
                                 if (this.m_DoNotUseAlertWindow == 1)
                                 {
-                                    if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                                    if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                                     {
                                         this.m_flagRetry = true;
                                         return;
@@ -1282,7 +1282,7 @@ namespace testprogram.testitem
                             this.m_CheckLineInArea = true;
                             if (this.m_DoNotUseAlertWindow == 1)
                             {
-                                if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                                if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                                 {
                                     this.m_flagRetry = true;
                                     return;
@@ -1340,7 +1340,7 @@ namespace testprogram.testitem
                         this.m_CheckLineInArea = true;
                         if (this.m_DoNotUseAlertWindow == 1)
                         {
-                            if (MessageBox.Show("Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
+                            if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
                             {
                                 this.m_flagRetry = true;
                                 return;

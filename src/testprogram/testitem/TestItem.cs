@@ -292,9 +292,18 @@ namespace testprogram.testitem
         /// </summary>
         protected DialogResult ShowDialog(Form p_Dialog)
         {
+            return ShowDialog(p_Dialog.ShowDialog);
+        }
+
+        /// <summary>
+        /// Has p_Show show its dialog where ShowDialog(Form) shows one: a MessageBox question, say,
+        /// owned by the screen it asks about, so that a window manager keeps it above that screen.
+        /// </summary>
+        protected DialogResult ShowDialog(Func<DialogResult> p_Show)
+        {
             DialogResult result = DialogResult.None;
-            if ((m_richTextBox == null) || !OnControlThread(m_richTextBox, () => result = p_Dialog.ShowDialog()))
-                result = p_Dialog.ShowDialog();
+            if ((m_richTextBox == null) || !OnControlThread(m_richTextBox, () => result = p_Show()))
+                result = p_Show();
             return result;
         }
 
