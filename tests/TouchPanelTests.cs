@@ -87,6 +87,26 @@ public class TouchPanelTests
     }
 
     [Fact]
+    public void EscapeCancelsCalibrationAndALaterOneCalibrates()
+    {
+        TouchPanel cancelled = Item(0, 1, 0, ""), later = Item(0, 1, 0, "");
+        // Escape once the screen shows, with the keyboard's focus on it.
+        Thread escape = new Thread(() =>
+        {
+            Stopwatch wait = Stopwatch.StartNew();
+            while (!(cancelled.m_CooltouchDevice?.m_FullScreen?.Visible ?? false) && wait.ElapsedMilliseconds < 20000)
+                Thread.Sleep(10);
+            DeviceTests.XDoTool("sleep 1 windowfocus " + cancelled.m_CooltouchDevice.m_FullScreen.Handle + " key Escape");
+        });
+        escape.Start();
+        Run(cancelled, later);
+        escape.Join();
+        Assert.Equal(1100u, cancelled.m_ErrorCode);
+        Failed(cancelled, "User Cancel Action");
+        Passed(later);
+    }
+
+    [Fact]
     public void ShowTouchDataShowsTheHeldPointerUntilClosed()
     {
         TouchPanel item = Item(1, 1, 1, "1");

@@ -546,6 +546,10 @@ namespace testprogram.testitem
 
         public void open_window()
         {
+            // The screen shows and closes on the main window's thread (see OnControlThread), which
+            // then handles its Escape.
+            if (m_progressBar != null && OnControlThread(m_progressBar, open_window))
+                return;
             Font font = null;
             Module1.ConsoleShow("TouchPanel::open_window()");
             myColorYellow = Brushes.Yellow;
@@ -584,6 +588,8 @@ namespace testprogram.testitem
 
         public void close_window()
         {
+            if (m_progressBar != null && OnControlThread(m_progressBar, close_window))
+                return;
             Module1.ConsoleShow("TouchPanel::close_window()");
             // Close is skipped on an already disposed form, which a user close produces.
             if (!(m_CooltouchDevice.m_FullScreen.IsDisposed))
