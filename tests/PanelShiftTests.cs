@@ -12,7 +12,7 @@ using Xunit;
 
 public class PanelShiftTests
 {
-    static void Wait(Func<bool> p_Done)
+    internal static void Wait(Func<bool> p_Done)
     {
         Stopwatch wait = Stopwatch.StartNew();
         while (!p_Done() && wait.ElapsedMilliseconds < 60000)

@@ -93,9 +93,7 @@ public class TouchPanelTests
         // Escape once the screen shows, with the keyboard's focus on it.
         Thread escape = new Thread(() =>
         {
-            Stopwatch wait = Stopwatch.StartNew();
-            while (!(cancelled.m_CooltouchDevice?.m_FullScreen?.Visible ?? false) && wait.ElapsedMilliseconds < 20000)
-                Thread.Sleep(10);
+            PanelShiftTests.Wait(() => cancelled.m_CooltouchDevice?.m_FullScreen?.Visible ?? false);
             DeviceTests.XDoTool("sleep 1 windowfocus " + cancelled.m_CooltouchDevice.m_FullScreen.Handle + " key Escape");
         });
         escape.Start();
