@@ -90,10 +90,11 @@ public class TouchPanelTests
     public void EscapeCancelsCalibrationAndALaterOneCalibrates()
     {
         TouchPanel cancelled = Item(0, 1, 0, ""), later = Item(0, 1, 0, "");
-        // Escape once the screen shows, with the keyboard's focus on it.
+        // Escape once the screen shows, with the keyboard's focus on it. Its handle is read once
+        // made: read before, it would be made on this thread, which takes no keys.
         Thread escape = new Thread(() =>
         {
-            PanelShiftTests.Wait(() => cancelled.m_CooltouchDevice?.m_FullScreen?.Visible ?? false);
+            PanelShiftTests.Wait(() => (cancelled.m_CooltouchDevice?.m_FullScreen?.Visible ?? false) && cancelled.m_CooltouchDevice.m_FullScreen.IsHandleCreated);
             DeviceTests.XDoTool("sleep 1 windowfocus " + cancelled.m_CooltouchDevice.m_FullScreen.Handle + " key Escape");
         });
         escape.Start();
