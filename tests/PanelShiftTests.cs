@@ -334,4 +334,17 @@ public class PanelShiftTests
             Assert.Equal(1001u, item.m_ErrorCode);
         }
     }
+
+    [Fact]
+    public void ScreenDrawsACrossAtItsCornerAndWithoutCancelClosesOnEscape()
+    {
+        foreach (FullScreen screen in new[] { new FullScreen(640, 480, false), new FullScreen(640, 480, false, true, 3) })
+        {
+            screen.Show();
+            screen.drawCross(new Point(0, 0));
+            // The menu's Close is Escape's path.
+            screen.TrackedTouches.ContextMenuStrip.Items[0].PerformClick();
+            Assert.True(screen.IsDisposed);
+        }
+    }
 }

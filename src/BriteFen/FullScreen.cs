@@ -54,7 +54,8 @@ namespace BriteFen
 			trackedTouchesGfx.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.Half;
 			trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 			// Top -50 moves the Cancel button off-screen. It is still the form's CancelButton, so
-			// Escape keeps working.
+			// Escape keeps working and closes the form.
+			m_CloseOnEsc = true;
 			button_escape.Top = -50;
 			if (p_CancelVisible == true){
 				button_escape.Top = 0;
@@ -162,6 +163,9 @@ namespace BriteFen
 			// above.
 			Int16 button_escape_left = Convert.ToInt16(this.Width/2 - button_escape.Width/2);
 			button_escape.Left = button_escape_left;
+			// A hidden Cancel button goes off-screen, and Escape closes the form, as above.
+			m_CloseOnEsc = true;
+			button_escape.Top = -50;
 			if (p_CancelVisible == true){
 				button_escape.Top = 0;
 				m_CloseOnEsc = false;
@@ -190,6 +194,9 @@ namespace BriteFen
 				{
 					if (components != null)
 						components.Dispose();
+					// However the form was closed, its drawing surface goes with it.
+					if (trackedTouchesGfx != null)
+						trackedTouchesGfx.Dispose();
 				}
 				finally
 				{
@@ -363,16 +370,15 @@ namespace BriteFen
 			System.Drawing.Point p2_xaxis = new System.Drawing.Point();
 			// Touch coordinates arrive in 0..32767 and are scaled to panel pixels, e.g. X 16383 on
 			// a 896-wide panel gives 447. Each arm reaches 30 px (Cross_Length/2 + 10) from the
-			// centre. Convert.ToUInt16 throws OverflowException when a point lies within 30 px of
-			// the left or top edge, because the subtraction goes negative.
-			p1_xaxis.X = Convert.ToUInt16( p_Cross.X * TrackedTouches.Width/32767 - ((Cross_Length / 2) + 10));
-			p1_xaxis.Y = Convert.ToUInt16( p_Cross.Y * TrackedTouches.Height/32767);
-			p2_xaxis.X = Convert.ToUInt16( p_Cross.X * TrackedTouches.Width/32767 + ((Cross_Length / 2) + 10));
-			p2_xaxis.Y = Convert.ToUInt16( p_Cross.Y * TrackedTouches.Height/32767);
-			p1_yaxis.X = Convert.ToUInt16( p_Cross.X * TrackedTouches.Width/32767);
-			p1_yaxis.Y = Convert.ToUInt16( p_Cross.Y * TrackedTouches.Height/32767 - ((Cross_Length / 2) + 10));
-			p2_yaxis.X = Convert.ToUInt16( p_Cross.X * TrackedTouches.Width/32767);
-			p2_yaxis.Y = Convert.ToUInt16( p_Cross.Y * TrackedTouches.Height/32767 + ((Cross_Length / 2) + 10));
+			// centre; near the left or top edge an arm starts off the panel, at a negative pixel.
+			p1_xaxis.X = Convert.ToInt32( p_Cross.X * TrackedTouches.Width/32767 - ((Cross_Length / 2) + 10));
+			p1_xaxis.Y = Convert.ToInt32( p_Cross.Y * TrackedTouches.Height/32767);
+			p2_xaxis.X = Convert.ToInt32( p_Cross.X * TrackedTouches.Width/32767 + ((Cross_Length / 2) + 10));
+			p2_xaxis.Y = Convert.ToInt32( p_Cross.Y * TrackedTouches.Height/32767);
+			p1_yaxis.X = Convert.ToInt32( p_Cross.X * TrackedTouches.Width/32767);
+			p1_yaxis.Y = Convert.ToInt32( p_Cross.Y * TrackedTouches.Height/32767 - ((Cross_Length / 2) + 10));
+			p2_yaxis.X = Convert.ToInt32( p_Cross.X * TrackedTouches.Width/32767);
+			p2_yaxis.Y = Convert.ToInt32( p_Cross.Y * TrackedTouches.Height/32767 + ((Cross_Length / 2) + 10));
 			trackedTouchesGfx.DrawLine(linePen,p1_yaxis,p2_yaxis);
 			trackedTouchesGfx.DrawLine(linePen,p1_xaxis,p2_xaxis);
 			// The circle's box starts 10 px in from the arm ends, so its 40 px diameter is centred
@@ -385,6 +391,9 @@ namespace BriteFen
 			// The label shows the scaled pixel position, not the raw touch value, and is drawn
 			// just past the right end of the horizontal arm and below the vertical arm.
 			trackedTouchesGfx.DrawString("(" + p1_yaxis.X.ToString() + ", " + p1_xaxis.Y.ToString() + ")", drawFont, aBrush, Convert.ToSingle(p2_xaxis.X), Convert.ToSingle(p2_yaxis.Y));
+			linePen.Dispose();
+			drawFont.Dispose();
+			aBrush.Dispose();
 
 		}
 
@@ -448,6 +457,7 @@ namespace BriteFen
 			// in the constructor keeps the cells as hard-edged blocks instead of blending them;
 			// with the default 48 by 96 each cell is the form size divided by that count.
 			trackedTouchesGfx.DrawImage(bmp, destRect, srcRect, System.Drawing.GraphicsUnit.Pixel);
+			bmp.Dispose();
 
 		}
 
