@@ -224,4 +224,16 @@ public class EditorTests
             Assert.Equal(1, main.m_TestProgram.getItemCount());
         }
     }
+
+    [Fact]
+    public void ItemListWithoutAProgramInsertsAndCloses()
+    {
+        using (PTool_ItemList itemList = new PTool_ItemList())
+        {
+            itemList.Show();
+            Find<ListBox>(itemList, "listBox1").SelectedIndex = 15;
+            Find<Button>(itemList, "button_add").PerformClick();
+            Assert.True(itemList.IsDisposed);
+        }
+    }
 }

@@ -161,6 +161,8 @@ namespace BriteFen
                 cList.Add(new ShortCheck(5));
                 cList.Add(new ShortCheck(6));
                 cList.Add(new ShortCheck(7));
+                cList.Add(new ShortCheck(9));
+                cList.Add(new ShortCheck(10));
                 cList.Add(new OpenShort(0));
                 cList.Add(new OpenShort(1));
                 cList.Add(new OpenShort(10));
@@ -213,12 +215,13 @@ namespace BriteFen
                 cList.Add(new ProgBridgeFlash(3));
 
 
-                // Unlike the other constructor, this one sets no TestProgram and does not reset
-                // the selection.
+                // Unlike the other constructor, this one is given no TestProgram, so a step is
+                // inserted into an empty program of its own; it does not reset the selection.
                 listBox1.DataSource = cList;
                 listBox1.DisplayMember = "Type";
                 listBox1.ValueMember = "Description";
                 richTextBox_details.Text = "";
+                m_TestProgram = new TestProgram();
             }
             catch
             {
