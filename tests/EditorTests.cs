@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BriteFen;
 using testprogram;
@@ -222,6 +223,47 @@ public class EditorTests
             Assert.Equal(newFile, main.m_ProgramFile);
             Assert.Equal("Check Vendor Code", main.m_TestProgram.getTestItem(0).getTestName());
             Assert.Equal(1, main.m_TestProgram.getItemCount());
+        }
+    }
+
+    /// <summary>
+    /// Raises the grid's double-click on a cell.
+    /// </summary>
+    static void DoubleClick(DataGridView p_Grid, int p_Column, int p_Row)
+    {
+        typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p_Grid, new object[] { new DataGridViewCellEventArgs(p_Column, p_Row) });
+    }
+
+    [Fact]
+    public void FileBesideTheProgramFolderKeepsItsFullPath()
+    {
+        TestProgram saved = new TestProgram();
+        saved.addAfterTestItem(-1, new SetupConfig(0, 0, "Program Flash (XMLS)"));
+        string sibling = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "x";
+        string xmls = Path.Combine(sibling, "a.xmls");
+        Directory.CreateDirectory(sibling);
+        File.WriteAllText(xmls, "<XMLS />");
+        try
+        {
+            using (PTool_Main main = new PTool_Main())
+            using (PTool_Params editor = new PTool_Params(main.m_CooltouchDevice, main.richTextBox_main, main.progressBar_main))
+            {
+                editor.Preset(Save(saved));
+                editor.Show();
+                Find<ListView>(editor, "listView1").Items[0].Selected = true;
+                DataGridView grid = Find<TabControl>(editor, "tabControl1").SelectedTab.Controls.OfType<DataGridView>().Single();
+                WhenOpen(f => f.Text == "Load Configuration file", f =>
+                {
+                    f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = xmls;
+                    Click(f, "Open");
+                });
+                DoubleClick(grid, 1, grid.RowCount - 1);
+                Assert.Equal(xmls, grid.Rows[grid.RowCount - 1].Cells["Value"].Value);
+            }
+        }
+        finally
+        {
+            Directory.Delete(sibling, true);
         }
     }
 

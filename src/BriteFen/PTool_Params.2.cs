@@ -23,13 +23,14 @@ namespace BriteFen
 			// The flag stops a second double-click from opening another picker while this one is
 			// open, since Application.DoEvents below can process queued clicks. It is cleared at
 			// the end of the handler.
-			if (!g_UpdatingTestParameter)
+			// A header (row -1) is no row of the grid and has no marker.
+			if (!g_UpdatingTestParameter && e.RowIndex >= 0)
 			{
 				g_UpdatingTestParameter = true;
 				// The Min column holds the file-type marker for file rows ("xml", "bin", "wif" or
-				// "txt"). Any other value falls through every branch and leaves the cell
+				// "txt"). Any other value, or none, falls through every branch and leaves the cell
 				// unchanged.
-				curParam = arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Min"].Value.ToString();
+				curParam = Convert.ToString(arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Min"].Value);
 				if (curParam == "xml")
 				{
 					this.button_Update.Enabled = true;
@@ -54,9 +55,10 @@ namespace BriteFen
 						{
 							// This cuts the file path to the length of the application path and
 							// compares the two without regard to case, so a different drive-letter
-							// case still counts as inside the application folder.
+							// case still counts as inside the application folder; a separator must
+							// follow, so a sibling folder such as C:\App2 does not.
 							fileDir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
-							if (string.Compare(fileDir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0)
+							if (string.Compare(fileDir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0 && dlg_File.FileName[Module1.GetCurrentPath().Length] == System.IO.Path.DirectorySeparatorChar)
 							{
 								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 								fileDir = dlg_File.FileName.ToString().Substring(0, idx);
@@ -104,7 +106,7 @@ namespace BriteFen
 							// This follows the same relative-path rule as the configuration
 							// branch.
 							fileDir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
-							if (string.Compare(fileDir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0)
+							if (string.Compare(fileDir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0 && dlg_File.FileName[Module1.GetCurrentPath().Length] == System.IO.Path.DirectorySeparatorChar)
 							{
 								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 								fileDir = dlg_File.FileName.ToString().Substring(0, idx);
@@ -145,7 +147,7 @@ namespace BriteFen
 							// This follows the same relative-path rule, using dir as the prefix
 							// buffer.
 							dir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
-							if (string.Compare(dir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0)
+							if (string.Compare(dir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0 && dlg_File.FileName[Module1.GetCurrentPath().Length] == System.IO.Path.DirectorySeparatorChar)
 							{
 								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 								dir = dlg_File.FileName.ToString().Substring(0, idx);
@@ -185,7 +187,7 @@ namespace BriteFen
 						{
 							// This follows the same relative-path rule as the WIF branch.
 							dir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
-							if (string.Compare(dir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0)
+							if (string.Compare(dir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0 && dlg_File.FileName[Module1.GetCurrentPath().Length] == System.IO.Path.DirectorySeparatorChar)
 							{
 								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 								dir = dlg_File.FileName.ToString().Substring(0, idx);
