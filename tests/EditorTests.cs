@@ -268,6 +268,39 @@ public class EditorTests
     }
 
     [Fact]
+    public void KeepingEditsOnceStillAsksAtTheNextStepChange()
+    {
+        TestProgram saved = new TestProgram();
+        saved.addAfterTestItem(-1, new ShortCheck(0, 0, "Short Check - Std"));
+        saved.addAfterTestItem(-1, new DeviceInfo(400, 1, "Check Vendor Code"));
+        int questions = 0;
+        Action<string> answer = button => WhenOpen(f => f.Text == "SelsaTia GUI - Message", f => { questions++; Click(f, button); });
+
+        using (PTool_Main main = new PTool_Main())
+        using (PTool_Params editor = new PTool_Params(main.m_CooltouchDevice, main.richTextBox_main, main.progressBar_main))
+        {
+            editor.Preset(Save(saved));
+            editor.Show();
+            ListView list = Find<ListView>(editor, "listView1");
+            list.Items[0].Selected = true;
+            DataGridView grid = Find<TabControl>(editor, "tabControl1").SelectedTab.Controls.OfType<DataGridView>().Single();
+            grid.CurrentCell = grid.Rows[4].Cells["Value"];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "12";
+            grid.EndEdit();
+
+            answer("Yes");
+            list.Items[1].Selected = true;
+            Assert.True(list.Items[0].Selected);
+            answer("No");
+            list.Items[1].Selected = true;
+            Assert.Equal(2, questions);
+            Assert.True(list.Items[1].Selected);
+            Assert.False(Find<Button>(editor, "button_Update").Enabled);
+        }
+    }
+
+    [Fact]
     public void ItemListWithoutAProgramInsertsAndCloses()
     {
         using (PTool_ItemList itemList = new PTool_ItemList())

@@ -801,9 +801,10 @@ namespace BriteFen
                      if (result == DialogResult.Yes)
                      {
                          // Reselecting the old row re-raises this handler. The flag makes that
-                         // nested call skip the question.
-                         listView1.Items[i_OldListIndex].Selected = true;
+                         // nested call skip the question, and is dropped once it has returned.
                          b_ListMessage = true;
+                         listView1.Items[i_OldListIndex].Selected = true;
+                         b_ListMessage = false;
                          return;
                      }
                      else
