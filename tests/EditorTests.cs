@@ -301,6 +301,21 @@ public class EditorTests
     }
 
     [Fact]
+    public void ProgramThatFailsToLoadLeavesNoDecryptedCopy()
+    {
+        string file = Path.GetTempFileName();
+        File.WriteAllText(file, "<TestProgram name=\"x\"><TestItem><TestName>a</TestName></TestItem></TestProgram>");
+        using (PTool_Main main = new PTool_Main())
+        using (PTool_Params editor = new PTool_Params(main.m_CooltouchDevice, main.richTextBox_main, main.progressBar_main))
+        {
+            Record.Exception(() => editor.Preset(file));
+            Assert.False(File.Exists(file + ".dec"));
+            Record.Exception(() => main.LoadProgram(file));
+            Assert.False(File.Exists(file + ".dec"));
+        }
+    }
+
+    [Fact]
     public void ItemListWithoutAProgramInsertsAndCloses()
     {
         using (PTool_ItemList itemList = new PTool_ItemList())

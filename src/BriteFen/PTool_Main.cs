@@ -139,9 +139,15 @@ namespace BriteFen
             if (Module1.Decrypt_file(p_FileName))
             {
                 string fileName = Module1.Dec_fileName(p_FileName);
-                using (FileStream fl = new FileStream(fileName, FileMode.Open))
-                    m_TestProgram.loadProgram(fl);
-                File.Delete(fileName);
+                try
+                {
+                    using (FileStream fl = new FileStream(fileName, FileMode.Open))
+                        m_TestProgram.loadProgram(fl);
+                }
+                finally
+                {
+                    File.Delete(fileName);
+                }
             }
             m_TestProgram.DefProgress(progressBar_main, richTextBox_main);
             richTextBox_main.AppendText("Program: " + m_TestProgram.getProgramName() + ", " + m_TestProgram.getItemCount() + " items" + Environment.NewLine);

@@ -388,12 +388,19 @@ namespace BriteFen
                 fileName = Module1.Dec_fileName(m_FileName);
                 fl = new FileStream(fileName, FileMode.Open);
 
-                m_TestProgram.loadProgram(fl);
-                fl.Close();
-                // The stream is closed and there is a short pause before the delete, so the
-                // decrypted file is no longer in use when it is removed.
-                Module1.Sleep(100);
-                File.Delete(fileName);
+                try
+                {
+                    m_TestProgram.loadProgram(fl);
+                }
+                finally
+                {
+                    fl.Close();
+                    // The stream is closed and there is a short pause before the delete, so the
+                    // decrypted file is no longer in use when it is removed, also when the load
+                    // throws.
+                    Module1.Sleep(100);
+                    File.Delete(fileName);
+                }
             }
             // The name comes from the loaded program, or from the empty program when decryption
             // failed.
