@@ -37,7 +37,8 @@ namespace BriteFen {
             highLimit = m_FocusItem.getHighLimit();
 
             // The grid of the previous item goes with its page, so setItemDetail makes a new one.
-            tabControl1.Controls.Clear();
+            while (tabControl1.Controls.Count > 0)
+                tabControl1.Controls[0].Dispose();
             Array.Clear(arrayDGV, 0, arrayDGV.Length);
             page = new System.Windows.Forms.TabPage(xmlName);
             tabControl1.Controls.Add(page);
@@ -2145,7 +2146,7 @@ namespace BriteFen {
                 {
                     fetchInt = 0;
                 }
-                fetchStr2 = fetchStr1;
+                fetchStr2 = fetchInt.ToString();
                 appendText = appendText + ";" + fetchStr2;
 
                 fetchStr1 = arrayDGV[tabControl1.SelectedIndex].Rows[14].Cells["Value"].Value.ToString();
@@ -2198,7 +2199,7 @@ namespace BriteFen {
                 {
                     fetchInt = 0;
                 }
-                fetchStr2 = fetchStr1;
+                fetchStr2 = fetchInt.ToString();
                 appendText = appendText + ";" + fetchStr2;
                 m_FocusItem.setStrValue(appendText);
             }

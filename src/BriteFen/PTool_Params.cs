@@ -359,7 +359,9 @@ namespace BriteFen
             button_delItem.Enabled = false;
             button_moveDown.Enabled = false;
             button_moveUp.Enabled = false;
-            tabControl1.Controls.Clear();
+            // The pages go with their grids, and their window handles with them.
+            while (tabControl1.Controls.Count > 0)
+                tabControl1.Controls[0].Dispose();
             button_Update.Enabled = false;
         }
 
@@ -558,7 +560,7 @@ namespace BriteFen
                 PTool_ItemList_wnd.setPosition(m_TestProgram.getItemCount());
             }
 
-            PTool_ItemList_wnd.Left = this.Width;
+            PTool_ItemList_wnd.Left = this.Left + this.Width;
             PTool_ItemList_wnd.Top = this.Top + PTool_ItemList_wnd.Height / 2;
             PTool_ItemList_wnd.Show();
         }
