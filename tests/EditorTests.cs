@@ -180,6 +180,18 @@ public class EditorTests
     }
 
     [Fact]
+    public void ItemsAddedAfterARemovalGoWhereTheirPositionSays()
+    {
+        TestProgram program = new TestProgram();
+        foreach (string name in new[] { "Check Disable HID", "Check Vendor Code", "Check Product ID" })
+            program.addAfterTestItem(-1, new DeviceInfo(300, 0, name));
+        program.removeTestItem(1);
+        program.addAfterTestItem(1, new DeviceInfo(300, 0, "Last"));
+        program.addBeforeTestItem(2, new DeviceInfo(300, 0, "Before last"));
+        Assert.Equal(new[] { "Check Disable HID", "Check Product ID", "Before last", "Last" }, program.getTestList().Select(i => i.getTestName()));
+    }
+
+    [Fact]
     public void FileThatCannotBeReadGivesEmptyProgram()
     {
         string notProgram = Path.GetTempFileName();

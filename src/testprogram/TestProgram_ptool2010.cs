@@ -1161,9 +1161,8 @@ namespace testprogram
         }
 
         /// <summary>
-        /// Removes the first item whose Position equals p_Position. Later items keep their old
-        /// Position numbers, since updatePositions is not called here. Breaking right after Remove
-        /// avoids continuing to enumerate a modified list.
+        /// Removes the first item whose Position equals p_Position, then renumbers the positions.
+        /// Breaking right after Remove avoids continuing to enumerate a modified list.
         /// </summary>
         public void removeTestItem(int p_Position)
         {
@@ -1177,15 +1176,17 @@ namespace testprogram
                     break;
                 }
             }
+            this.updatePositions();
         }
 
         /// <summary>
-        /// Removes the given node. The node must belong to this list, otherwise LinkedList.Remove
-        /// throws.
+        /// Removes the given node and renumbers the positions. The node must belong to this list,
+        /// otherwise LinkedList.Remove throws.
         /// </summary>
         public void removeTestItem(LinkedListNode<TestItem> p_Position)
         {
             m_TestList.Remove(p_Position);
+            this.updatePositions();
         }
 
         /// <summary>
