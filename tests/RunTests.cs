@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BriteFen;
 using testprogram;
+using testprogram.datalog;
 using testprogram.testitem;
 using Xunit;
 
@@ -37,6 +38,18 @@ public class RunTests
             Assert.Contains("0,Check Disable HID,PASS,0,", log);
             Assert.Contains("1,Check Vendor Code,FAIL,0,Vendor Code Incorrect", log);
         }
+    }
+
+    [Fact]
+    public void DatalogDisposedInAUsingBlockKeepsItsLines()
+    {
+        string file = Path.GetTempFileName();
+        using (Datalog datalog = new Datalog(file))
+        {
+            datalog.Open();
+            datalog.Writer.WriteLine("0,Check Disable HID,PASS,0,");
+        }
+        Assert.Equal("0,Check Disable HID,PASS,0," + Environment.NewLine, File.ReadAllText(file));
     }
 
     [Fact]

@@ -93,11 +93,12 @@ namespace testprogram.datalog
         }
 
         /// <summary>
-        /// The stream writer is not closed here, so nothing is flushed or released when this object
-        /// is disposed.
+        /// Closes the datalog file, which flushes the lines written to it.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         { 
+            if (disposing)
+                this.Close();
         }
 
         public void Dispose()
