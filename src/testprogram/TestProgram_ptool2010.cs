@@ -1777,11 +1777,10 @@ namespace testprogram
             Module1.ConsoleShow("TestProgram::saveProgram()");
             document = new XmlDocument();
 
-            // The program name is pasted into the XML text unescaped, so a name containing a quote
-            // or '<' makes LoadXml throw.
+            // The program name is escaped, so a name holding a quote, '<' or '&' reads back as it is.
             document.LoadXml(
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
-                "<TestProgram name=\"" + getProgramName() + "\">" +
+                "<TestProgram name=\"" + System.Security.SecurityElement.Escape(getProgramName()) + "\">" +
                 "</TestProgram>"
                 );
 
