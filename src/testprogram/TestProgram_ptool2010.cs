@@ -2248,13 +2248,14 @@ namespace testprogram
             m_NoiseTest = new NoiseTest(0,0,"",this.m_CooltouchDevice);
             m_OpenShort = new OpenShort(0,1,"",this.m_CooltouchDevice);
 
-            // A positive CheckModel result means no golden file is made, and false is returned
-            // without disposing the temporary objects.
+            // A positive CheckModel result means no golden file is made, and false is returned.
             if(m_NoiseTest.CheckModel() > 0)
                 hasNoiseCheck = true;
 
             if(hasNoiseCheck)
             {
+                (m_NoiseTest as IDisposable).Dispose();
+                (m_OpenShort as IDisposable).Dispose();
                 rc = false;
             }
             else
@@ -2263,6 +2264,7 @@ namespace testprogram
                 if (false == rc)
                 {
                     (m_NoiseTest as IDisposable).Dispose();
+                    (m_OpenShort as IDisposable).Dispose();
 
                     rc=false;
                     return rc;
