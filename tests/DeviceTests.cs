@@ -99,6 +99,15 @@ public class DeviceTests
     }
 
     [Fact]
+    public void DeviceDisposedTwiceOpensAgain()
+    {
+        using (PTool_Main main = new PTool_Main())
+            main.m_CooltouchDevice.Dispose();
+        using (PTool_Main main = new PTool_Main())
+            Assert.True(main.m_CooltouchDevice.m_HidTouch.isDeviceAttached());
+    }
+
+    [Fact]
     public void DeviceIsBackAfterSoftReset()
     {
         using (PTool_Main main = new PTool_Main())

@@ -474,6 +474,7 @@ namespace UsbHid
 			{
 				Module1.HidD_FreePreparsedData(array);
 				Module1.delete(array);
+				_preparsedData = null;
 			}
 			releaseHidCapabilities();
 		}
