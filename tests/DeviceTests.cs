@@ -99,6 +99,18 @@ public class DeviceTests
     }
 
     [Fact]
+    public void ReadThreadStartsWhetherStreamingOrNot()
+    {
+        using (PTool_Main main = new PTool_Main())
+        {
+            main.m_CooltouchDevice.m_HidCustom.startRxThread();
+            Assert.True(main.m_CooltouchDevice.m_HidCustom.threadRunning);
+            main.m_CooltouchDevice.m_HidTouch.startRxThread();
+            Assert.True(main.m_CooltouchDevice.m_HidTouch.threadRunning);
+        }
+    }
+
+    [Fact]
     public void DeviceDisposedTwiceOpensAgain()
     {
         using (PTool_Main main = new PTool_Main())

@@ -489,13 +489,14 @@ namespace UsbHid
 		}
 
 		/// <summary>
-		/// the_usbWorkerThread is assigned only in enableStreaming, which already starts it.
+		/// the_usbWorkerThread is assigned only in enableStreaming, which starts a fresh one unless
+		/// one already runs.
 		/// </summary>
 		public void startRxThread()
 		{
 			if (deviceAttached)
 			{
-				the_usbWorkerThread.Start();
+				enableStreaming();
 			}
 		}
 
