@@ -1286,15 +1286,7 @@ namespace pelrevan
                 return false;
             }
 
-            bool tmpBuf = false;
-            ColROW = ControllerGetBuffer(ref tmpBuf);
-            if (tmpBuf == false || ColROW.Length == 0)
-            {
-                return false;
-            }
-            
-            // Here the wait comes after the buffer has been read, not between the request and the
-            // read as in ControllerGetClusters.
+            // The firmware needs the same wait as in ControllerGetClusters before its buffer is ready.
             if (SVNRevision < 0x308)
             {
                 System.Threading.Thread.Sleep(6);
@@ -1302,6 +1294,13 @@ namespace pelrevan
             else
             {
                 System.Threading.Thread.Sleep(1);
+            }
+
+            bool tmpBuf = false;
+            ColROW = ControllerGetBuffer(ref tmpBuf);
+            if (tmpBuf == false || ColROW.Length == 0)
+            {
+                return false;
             }
             index = 0;
             // Report ID - do not process /reported on custom interface
