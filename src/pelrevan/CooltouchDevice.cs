@@ -574,12 +574,13 @@ namespace pelrevan
 
         /// <summary>
         /// This releases the HID interfaces, the parameters and the flash, and drops the array
-        /// references. m_HidParams and m_PalmWaters are not touched here.
+        /// references. m_PalmWaters is not touched here.
         /// </summary>
         private void Dispose_Renamed()
         {
             if (m_HidTouch != null) m_HidTouch.Dispose();
             if (m_HidCustom != null) m_HidCustom.Dispose();
+            if (m_HidParams != null) m_HidParams.Dispose();
             if (m_Parameters != null) m_Parameters.Dispose();
             if (m_Flash != null) m_Flash.Dispose();
             if (m_inBuffer != null)
