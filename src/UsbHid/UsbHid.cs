@@ -606,9 +606,8 @@ namespace UsbHid
 		}
 
 		/// <summary>
-		/// Quicker than detachUsbDevice: it does not wait for cancelled I/O and does not free the
-		/// interface detail data. It keeps the feature length and sets the broken flag, which
-		/// blocks enableStreaming.
+		/// Quicker than detachUsbDevice: it does not wait for cancelled I/O. It keeps the feature
+		/// length and sets the broken flag, which blocks enableStreaming.
 		/// </summary>
 		private unsafe void detachBrokenUsbDevice()
 		{
@@ -625,6 +624,11 @@ namespace UsbHid
 			WriteHandle = (void*)(-1);
 			Module1.CloseHandle(ReadHandle);
 			ReadHandle = (void*)(-1);
+			if (DetailedInterfaceDataStructure != null)
+			{
+				Module1.free(DetailedInterfaceDataStructure);
+				DetailedInterfaceDataStructure = null;
+			}
 		}
 
 		/// <summary>
