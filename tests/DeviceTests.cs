@@ -157,6 +157,35 @@ public class DeviceTests
     }
 
     [Fact]
+    public void DisableHidCheckPutsBackTheWordReadFromTheDevice()
+    {
+        using (PTool_Main main = new PTool_Main())
+        {
+            CooltouchDevice device = main.m_CooltouchDevice;
+            device.ControllerGetParams();
+            string saved = device.m_RandomAccessParameters[(int)XMLS.GEN_CONF].Value;
+            try
+            {
+                device.m_RandomAccessParameters[(int)XMLS.GEN_CONF].Value = "37";
+                device.ControllerSendParams();
+                // The copy held by the program is older than the device's word.
+                device.m_RandomAccessParameters[(int)XMLS.GEN_CONF].Value = "5";
+                DeviceInfo item = new DeviceInfo(300, 0, "Check Disable HID");
+                main.m_TestProgram.addAfterTestItem(-1, item);
+                RunTests.ClickRun(main);
+                Assert.Equal("PASS", item.sState);
+                device.ControllerGetParams();
+                Assert.Equal("37", device.m_RandomAccessParameters[(int)XMLS.GEN_CONF].Value);
+            }
+            finally
+            {
+                device.m_RandomAccessParameters[(int)XMLS.GEN_CONF].Value = saved;
+                device.ControllerSendParams();
+            }
+        }
+    }
+
+    [Fact]
     public void BridgeIsFoundByItsExactIds()
     {
         using (PTool_Main main = new PTool_Main())

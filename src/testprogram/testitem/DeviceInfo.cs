@@ -219,19 +219,20 @@ namespace testprogram.testitem
         }
         /// <summary>
         /// This method clears bit 0x0020 of configuration word 5, reads it back to confirm the
-        /// change took, then writes the saved original value back. Each step runs only while
-        /// m_Result is still 100, so the first failure skips the rest, including the restore.
+        /// change took, then writes the value read from the device back. Each step runs only while
+        /// m_Result is still 100, so the first failure skips the rest, except the restore, which
+        /// runs whenever the masked value was written.
         /// </summary>
         public Int32 Check_Disable_HID()
         {
             ushort u16Config;
             ushort u16Config_New;
             Exception exce = null;
+            bool bMasked = false;
 
             Module1.ConsoleShow("DeviceInfo::Check_Disable_HID");
             m_Result = 999;
-            // The value is saved before the protocol check and before the fresh read, which makes
-            // u16Config_Save the cached value, not the value read from the device below.
+            // u16Config_Save takes the value read from the device below, not this cached one.
             u16Config = MOD_GetUInt16(5);
             ushort u16Config_Save = u16Config;
 
@@ -244,6 +245,7 @@ namespace testprogram.testitem
                     if (m_CooltouchDevice.ControllerGetParams() == true)
                     {
                         u16Config = MOD_GetUInt16(5);
+                        u16Config_Save = u16Config;
                         m_Result = 100;
                     }
                     else
@@ -269,6 +271,8 @@ namespace testprogram.testitem
                             m_ErrorMsg = "Writing Configuration Error";
                             m_Result = 999;
                         }
+                        else
+                            bMasked = true;
                         
                     }
                     Module1.Sleep(50);
@@ -302,8 +306,9 @@ namespace testprogram.testitem
                     Module1.Sleep(50);
 
                     // The restore writes u16Config_Save, meaning the device is left with the
-                    // configuration it had before the test, not the masked value.
-                    if (m_Result == 100)
+                    // configuration it had before the test, not the masked value, also when the
+                    // read-back failed.
+                    if (bMasked)
                     {
                         SetRichText("Writing Configuration ...", true);
                         MOD_SetUInt16(5, u16Config_Save);
