@@ -161,15 +161,17 @@ public class PanelShiftTests
         }
     }
 
-    [Fact]
-    public void CornersOnOneLineGiveNoCoefficients()
+    [Theory]
+    [InlineData("0 0 -32767 0 0 0 -32767 0", 32768)]
+    [InlineData("0 0 0 29.9982 0 -59.9982 0 -30", 100)]
+    public void CornersOnOneLineGiveNoCoefficients(string p_Corners, int p_Width)
     {
-        // Every corner is moved onto x = 0: no coefficients fit them.
-        File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ps_line.txt"), "0 0 -32767 0 0 0 -32767 0");
+        // Every corner is moved onto x = 0, or onto two points: no coefficients fit them.
+        File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ps_line.txt"), p_Corners);
         using (PTool_Main main = new PTool_Main())
         {
             PanelShift item = Item(1, 0, "ps_line.txt;0");
-            item.setLowLimit(32768);
+            item.setLowLimit(p_Width);
             main.m_TestProgram.addAfterTestItem(-1, item);
             EditorTests.WhenOpen(f => f is PSEdgeForm, f => Click(f, "OK"));
             RunTests.ClickRun(main);

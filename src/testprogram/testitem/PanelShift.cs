@@ -753,9 +753,9 @@ namespace testprogram.testitem
                     temp=m[i*dim+i];
                 }
 
-                // Only an exact zero pivot fails. Tiny pivots that survive the repair are still
-                // used as divisors.
-                if (temp==0)
+                // A pivot still near zero after the repair fails: the matrix is singular, e.g.
+                // for touches on one line.
+                if (Math.Abs(temp)<1e-9)
                     return(false);
                 for (j=0;j<dim;j++)
                 {
