@@ -160,6 +160,22 @@ public class TouchPanelTests
     }
 
     [Fact]
+    public void DxDyManualKeepsAWholeOffsetOfTheDefaultDivisorInRange()
+    {
+        TouchPanel item = Item(4, 1, 1, "");
+        EditorTests.WhenOpen(f => f is DxDyEntry, f =>
+        {
+            Type(f, "textBox_DX", "1");
+            Type(f, "textBox_DY", "-2");
+            Click(f, "OK");
+        });
+        Run(item);
+        Passed(item);
+        Assert.Contains("DX=32767", item.m_LogContent);
+        Assert.Contains("DY=-32768", item.m_LogContent);
+    }
+
+    [Fact]
     public void DxDyManualFailsOnCancelAndOnAModelWithoutIt()
     {
         TouchPanel cancelled = Item(4, 100, 100, "");

@@ -932,13 +932,14 @@ namespace testprogram.testitem
             }
 
             Int32 iDX, iDY;
-            // The offset is scaled so that DX equal to m_LowLimit maps to 32768. For example, with
-            // m_LowLimit = 1 and DX = 0.5 this gives 16384, and DX = -0.25 gives -8192. m_LowLimit
-            // must not be zero here, because it is a divisor.
-            iDX = (Int16)(Int32)((DX / m_LowLimit) * 32768);
+            // The offset is scaled so that DX equal to m_LowLimit maps to 32768, kept within
+            // -32768..32767. For example, with m_LowLimit = 1 and DX = 0.5 this gives 16384,
+            // DX = -0.25 gives -8192 and DX = 2 gives 32767. m_LowLimit must not be zero here,
+            // because it is a divisor.
+            iDX = (Int32)Math.Max(-32768, Math.Min(32767, (DX / m_LowLimit) * 32768));
             // This is scaled the same way as DX, but against m_HighLimit. For example, with
             // m_HighLimit = 1 and DY = 0.5 this gives 16384.
-            iDY = (Int16)(Int32)((DY / m_HighLimit) * 32768);
+            iDY = (Int32)Math.Max(-32768, Math.Min(32767, (DY / m_HighLimit) * 32768));
             // A negative offset is moved into 0..65535. The (Int16) cast in the Ctrl_DxDy call
             // turns it back into the same 16-bit pattern. For example, -8192 becomes 57344 and is
             // sent as -8192.
