@@ -332,9 +332,10 @@ namespace testprogram.testitem
             if (m_CooltouchDevice.m_FullScreen.IsDisposed)
                 m_CooltouchDevice.m_FullScreen = new BriteFen.FullScreen(ScreenWidth, ScreenHeight, true, 3);
 
-            // The panel graphics made in PrepareEnv is disposed here. From now on
-            // trackedTouchesGfx points at the full-screen window's own graphics object.
-            if (trackedTouchesGfx != null)
+            // The panel graphics made in PrepareEnv is disposed here, but not the window's own
+            // when it shows again. From now on trackedTouchesGfx points at the full-screen
+            // window's own graphics object.
+            if (trackedTouchesGfx != null && trackedTouchesGfx != m_CooltouchDevice.m_FullScreen.trackedTouchesGfx)
                 trackedTouchesGfx.Dispose();
             trackedTouchesGfx = m_CooltouchDevice.m_FullScreen.trackedTouchesGfx;
 

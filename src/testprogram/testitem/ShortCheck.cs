@@ -517,9 +517,10 @@ namespace testprogram.testitem
             // Closing the matrix disposes the form, so it is recreated before each new show.
             if (m_CooltouchDevice.m_FullScreen.IsDisposed) m_CooltouchDevice.m_FullScreen = new FullScreen(ScreenWidth, ScreenHeight, true, 3);
             
-            // The Graphics from PrepareEnv is released first, and drawing then targets the
-            // full-screen form's own Graphics.
-            trackedTouchesGfx?.Dispose();
+            // The Graphics from PrepareEnv is released first (not the form's own when it shows
+            // again), and drawing then targets the full-screen form's own Graphics.
+            if (trackedTouchesGfx != m_CooltouchDevice.m_FullScreen.trackedTouchesGfx)
+                trackedTouchesGfx?.Dispose();
             trackedTouchesGfx = m_CooltouchDevice.m_FullScreen.trackedTouchesGfx;
             m_CooltouchDevice.m_FullScreen.Show();
             m_CooltouchDevice.m_FullScreen.BringToFront();

@@ -561,8 +561,8 @@ namespace testprogram.testitem
                 m_CooltouchDevice.m_FullScreen = new FullScreen(checked((int)ScreenWidth), checked((int)ScreenHeight), true, 3);
             }
             // The old Graphics object is disposed before it is replaced by the full-screen form's
-            // own one.
-            if (trackedTouchesGfx!=null)
+            // own one, unless it is that one already.
+            if (trackedTouchesGfx!=null && trackedTouchesGfx!=m_CooltouchDevice.m_FullScreen.trackedTouchesGfx)
                 trackedTouchesGfx.Dispose();
 
             // From here on, drawing goes to the full-screen form, and its size becomes the drawing
