@@ -281,11 +281,11 @@ namespace testprogram.testitem
             }
             else//---Reset Device
             {
-                // The flag is cleared before it is read, so isRunTest is always false here and the
-                // debug interface is always stopped again after the flash is disabled.
-                m_CooltouchDevice.DebugInterfaceOpen = false;
-
+                // The flag is read before it is cleared, so the debug interface is stopped again
+                // after the flash is disabled only if it was closed before.
                 bool isRunTest = m_CooltouchDevice.DebugInterfaceOpen;
+
+                m_CooltouchDevice.DebugInterfaceOpen = false;
 
                 m_CooltouchDevice.ControllerStartDebugInterface();
 

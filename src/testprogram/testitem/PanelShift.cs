@@ -283,10 +283,10 @@ namespace testprogram.testitem
             {
                 // Succeed
                 // Start debug interface
-                m_CooltouchDevice.DebugInterfaceOpen = false;   // Force debug interface start mode
-                // The flag is cleared on the line above, so this always reads false and the debug
-                // interface is always stopped at the end.
+                // The flag is read before it is cleared, so the debug interface is stopped at the
+                // end only if it was closed before.
                 Boolean PrevDebugInterfaceOpen = m_CooltouchDevice.DebugInterfaceOpen;
+                m_CooltouchDevice.DebugInterfaceOpen = false;   // Force debug interface start mode
                 m_CooltouchDevice.ControllerStartDebugInterface();                 // Start debug interface mode
 
                 raise_EventStartRun(this, EventArgs.Empty);

@@ -266,10 +266,10 @@ namespace testprogram.testitem {
             switch (CheckModel() > 0 ? 1 : 0)
             {
                 case 0:
-                    // Forcing the flag false before copying it means flag is always false. As a
-                    // result, the debug interface is always stopped after the run.
-                    m_CooltouchDevice.DebugInterfaceOpen = false;
+                    // The flag is copied before it is forced false, so a debug interface that was
+                    // open before the run stays open after it.
                     Boolean flag = m_CooltouchDevice.DebugInterfaceOpen;
+                    m_CooltouchDevice.DebugInterfaceOpen = false;
                     m_CooltouchDevice.ControllerStartDebugInterface();
                     raise_EventStartRun(this, EventArgs.Empty);
                     Module1.Sleep(200);

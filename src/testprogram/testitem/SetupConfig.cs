@@ -146,10 +146,10 @@ namespace testprogram.testitem
                     }
             }
 
-            // DebugInterfaceOpen is cleared and then read back into flag, and flag decides at the
+            // DebugInterfaceOpen is read into flag before it is cleared, and flag decides at the
             // end whether the debug interface is stopped again.
-            m_CooltouchDevice.DebugInterfaceOpen = false;
             bool flag = m_CooltouchDevice.DebugInterfaceOpen;
+            m_CooltouchDevice.DebugInterfaceOpen = false;
 
             m_CooltouchDevice.ControllerStartDebugInterface();
 

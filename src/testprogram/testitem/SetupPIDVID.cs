@@ -189,10 +189,10 @@ namespace testprogram.testitem
                 return;	// 結束執行緒
             }
 
-            // The flag is cleared before it is read, so isRunTest is always false and the debug
-            // interface opened here is always stopped again at the end.
-            m_CooltouchDevice.DebugInterfaceOpen = false;
+            // The flag is read before it is cleared, so the debug interface opened here is
+            // stopped again at the end only if it was closed before.
             bool isRunTest = m_CooltouchDevice.DebugInterfaceOpen;
+            m_CooltouchDevice.DebugInterfaceOpen = false;
             m_CooltouchDevice.ControllerStartDebugInterface();
 
             raise_EventStartRun(this, EventArgs.Empty);		// 呼叫主視窗的函式

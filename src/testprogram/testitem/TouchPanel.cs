@@ -277,10 +277,10 @@ namespace testprogram.testitem
                 return;
             }
 
-            // prev_result is read right after DebugInterfaceOpen is forced to false. As a result,
-            // ControllerStopDebugInterface below always runs once the item finishes.
-            m_CooltouchDevice.DebugInterfaceOpen = false;
+            // prev_result is read before DebugInterfaceOpen is forced to false, so
+            // ControllerStopDebugInterface below runs only if the interface was closed before.
             bool prev_result = m_CooltouchDevice.DebugInterfaceOpen;
+            m_CooltouchDevice.DebugInterfaceOpen = false;
             m_CooltouchDevice.ControllerStartDebugInterface();
 
             raise_EventStartRun(this, EventArgs.Empty);
@@ -449,10 +449,10 @@ namespace testprogram.testitem
                 m_Result = 100;
             }
 
-            // prev_result is read right after being set to false. As a result, the stop call after
-            // the wait always runs.
-            m_CooltouchDevice.DebugInterfaceOpen = false;
+            // prev_result is read before the flag is set to false, so the stop call after the wait
+            // runs only if the interface was closed before.
             bool prev_result = m_CooltouchDevice.DebugInterfaceOpen;
+            m_CooltouchDevice.DebugInterfaceOpen = false;
             m_CooltouchDevice.ControllerStartDebugInterface();
             MOD_RestartDevice();
 
@@ -526,10 +526,10 @@ namespace testprogram.testitem
                         trackedTouchesGfx.DrawString("Calibrating ...", font, myColorYellow, posX, posY);
                         trackedTouchesGfx.DrawString("Save Image ...", font, myColorRed, posX, (Single)(posY + 200));
 
-                        // Debug mode is started again around Ctrl_AutoCal(0), because it was
-                        // stopped just above.
-                        m_CooltouchDevice.DebugInterfaceOpen = false;
+                        // Debug mode is started again around Ctrl_AutoCal(0), because it may have
+                        // been stopped just above.
                         prev_result = m_CooltouchDevice.DebugInterfaceOpen;
+                        m_CooltouchDevice.DebugInterfaceOpen = false;
                         m_CooltouchDevice.ControllerStartDebugInterface();
                         m_Result = Ctrl_AutoCal(0);
 
