@@ -186,9 +186,9 @@ namespace testprogram.testitem
 
             SetProgress(1, 100);		// 進度條走一格
 
-            // CheckModel results above zero collapse to 1, so devCode is only 0 or 1 and the "Not
-            // support this model" case is never reached.
-            int devCode = (CheckModel() > 0) ? 1 : 0;
+            // CheckModel's result picks the case: 1 "Open Device Error", 2 "Not support this
+            // model".
+            int devCode = CheckModel();
 
             switch ((int)devCode)
             {

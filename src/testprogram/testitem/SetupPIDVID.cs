@@ -166,8 +166,8 @@ namespace testprogram.testitem
 
             SetProgress(1, 100);		// 進度條走一格
 
-            // Results above zero collapse to 1, so only "Open Device Error" can be reported here.
-            int devCode = (CheckModel() > 0) ? 1 : 0;
+            // CheckModel's result picks the case: 1 "Open Device Error", 2 "Not support this model".
+            int devCode = CheckModel();
 
             switch ((int)devCode)
             {
