@@ -134,6 +134,9 @@ namespace testprogram.testitem {
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth / 3 + thirdWidth, bottomArrowY, touchWindowWidth / 3 + thirdWidth * 9 / 10, touchWindowHeight - (frameHeight + pathHeight * 2));
                 RectangleF ef4 = new RectangleF((float) (touchWindowWidth / 2 - pathWidth / 2), (float) (touchWindowHeight - (pathHeight * 2.5 + frameHeight)), (float) pathWidth, (float) pathHeight);
                 this.trackedTouchesGfxCopy.DrawString("4", font, textBrush, ef4, format);
+                font.Dispose();
+                format.Dispose();
+                textBrush.Dispose();
 
                 // The corner boxes are one path square each. They are filled black again after the
                 // green shading so the box where the next stage starts stands out against the
@@ -238,6 +241,9 @@ namespace testprogram.testitem {
                 this.trackedTouchesGfxCopy.DrawString("1", font2, brush3, ef8, format3);
                 RectangleF ef9 = new RectangleF(0f, (float) (touchWindowHeight - frameHeight), (float) frameWidth, (float) frameHeight);
                 this.trackedTouchesGfxCopy.DrawString("2", font2, brush3, ef9, format3);
+                font2.Dispose();
+                format3.Dispose();
+                brush3.Dispose();
 
                 // The arrow length is one sixth of the width inside the margins. headBack is where
                 // the head strokes meet the shaft, one thirtieth of the window width short of the
@@ -377,7 +383,12 @@ namespace testprogram.testitem {
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth, touchWindowHeight - frameHeight, frameWidth, (touchWindowHeight - frameHeight) - pathHeight);
                 RectangleF ef15 = new RectangleF((float) frameWidth, (float) ((touchWindowHeight - frameHeight) - pathHeight), (float) pathWidth, (float) pathHeight);
                 this.trackedTouchesGfxCopy.DrawString("4", font3, brush4, ef15, format4);
+                font3.Dispose();
+                format4.Dispose();
+                brush4.Dispose();
             }
+            pen.Dispose();
+            dashPen.Dispose();
         }
     }
 }
