@@ -279,6 +279,10 @@ namespace testprogram.testitem
             // The m_BarTouches field gets a fresh empty Panel, not the BarTouches argument; all
             // drawing here goes to the argument.
             m_BarTouches = new Panel();
+            if (trackedTouchesImg != null)
+                trackedTouchesImg.Dispose();
+            if (trackedTouchesGfx != null)
+                trackedTouchesGfx.Dispose();
             trackedTouchesImg = new Bitmap(BarTouches.Width, BarTouches.Height);
             trackedTouchesGfx = BarTouches.CreateGraphics();
             trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
@@ -307,8 +311,10 @@ namespace testprogram.testitem
             myColors[5] = Brushes.Lime;
             myColors[8] = Brushes.Yellow;
 
-            // The full-screen window is rebuilt on each PrepareEnv call and replaces any earlier
-            // one held by the device.
+            // The full-screen window is rebuilt on each PrepareEnv call and replaces, and
+            // disposes, any earlier one held by the device.
+            if (m_CooltouchDevice.m_FullScreen != null)
+                m_CooltouchDevice.m_FullScreen.Dispose();
             m_CooltouchDevice.m_FullScreen = new BriteFen.FullScreen(ScreenWidth, ScreenHeight, true, 3);
             trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             m_CooltouchDevice.m_FullScreen.Owner = myForm;
@@ -470,6 +476,10 @@ namespace testprogram.testitem
             {
                 try
                 {
+                    if (trackedTouchesImg != null)
+                        trackedTouchesImg.Dispose();
+                    if (trackedTouchesGfx != null)
+                        trackedTouchesGfx.Dispose();
                 }
                 finally
                 {

@@ -259,6 +259,8 @@ namespace testprogram.testitem
 
         private void chl()
         {
+            trackedTouchesImg?.Dispose();
+            trackedTouchesGfx?.Dispose();
             return;
         }
 
@@ -467,7 +469,9 @@ namespace testprogram.testitem
             // Need to assign this to something to get the graphics creation to work.
             m_BarTouches = new Panel();
             
-            //  Setup the graphics for the current touch panel
+            //  Setup the graphics for the current touch panel, releasing those of an earlier call
+            trackedTouchesImg?.Dispose();
+            trackedTouchesGfx?.Dispose();
             trackedTouchesImg = new Bitmap(BarTouches.Width, BarTouches.Height);
             // The Graphics comes from the live control rather than from trackedTouchesImg, so
             // drawing appears on screen directly and is lost when the control repaints.
@@ -498,8 +502,10 @@ namespace testprogram.testitem
             myColors[5] = Brushes.Lime ;
             myColors[8] = Brushes.Yellow ;
             
-            // A full-screen window is created here and kept hidden until show_matrix. It is owned
-            // by myForm, so it stays above that form.
+            // A full-screen window is created here, in place of the earlier one, which is
+            // disposed, and kept hidden until show_matrix. It is owned by myForm, so it stays
+            // above that form.
+            m_CooltouchDevice.m_FullScreen?.Dispose();
             m_CooltouchDevice.m_FullScreen = new FullScreen(ScreenWidth, ScreenHeight, true, 3);
             trackedTouchesGfx.SmoothingMode   = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             m_CooltouchDevice.m_FullScreen.Owner = myForm;

@@ -369,13 +369,17 @@ namespace testprogram.testitem
             touchWindowWidth = BarTouches.Width;
             touchWindowHeight = BarTouches.Height;
             // This Graphics object is later replaced by the full-screen one in open_window, which
-            // disposes it there.
+            // disposes it there. The one of an earlier prepare is disposed here.
+            if (trackedTouchesGfx != null)
+                trackedTouchesGfx.Dispose();
             trackedTouchesGfx = BarTouches.CreateGraphics();
 
             trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 
-            // A fresh FullScreen is created for every prepare and kept hidden until open_window
-            // shows it.
+            // A fresh FullScreen is created for every prepare, in place of the earlier one, which
+            // is disposed, and kept hidden until open_window shows it.
+            if (m_CooltouchDevice.m_FullScreen != null)
+                m_CooltouchDevice.m_FullScreen.Dispose();
             m_CooltouchDevice.m_FullScreen = new FullScreen(checked((int)ScreenWidth), checked((int)ScreenHeight), true, 3);
             m_CooltouchDevice.m_FullScreen.Owner = myForm;
 
@@ -541,6 +545,7 @@ namespace testprogram.testitem
                 close_window();
             }
 
+            font.Dispose();
             return (Int32)m_Result;
         }
 
@@ -582,6 +587,7 @@ namespace testprogram.testitem
             font = new Font("Arial", 50f);
             trackedTouchesGfx.DrawString("Calibrating ...", font, myColorYellow, posX, posY);
             trackedTouchesGfx.DrawString("Don't Touch", font, myColorRed, posX, (Single)(posY + 200));
+            font.Dispose();
             // This starts the blink state in Calibration with the message visible.
             showmessage = true; //use in calibration only
         }
