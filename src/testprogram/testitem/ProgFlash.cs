@@ -198,11 +198,11 @@ namespace testprogram.testitem
                     return;
 			}
 
-			// The flag is cleared here and read straight back, so _InterFaceOpen is always false.
-			// The debug interface started below is therefore stopped again after the run.
-			m_CooltouchDevice.DebugInterfaceOpen = false;
-
+			// The flag is read before it is cleared, so the debug interface started below is
+			// stopped again after the run only if it was closed before.
 			bool _InterFaceOpen = m_CooltouchDevice.DebugInterfaceOpen;
+
+			m_CooltouchDevice.DebugInterfaceOpen = false;
 
 			m_CooltouchDevice.ControllerStartDebugInterface();
 			
