@@ -148,6 +148,16 @@ public class DrawBarTests
     }
 
     [Fact]
+    public void TouchAfterCrookedCrossThenCrossPasses()
+    {
+        // A finger set down again where the failed stroke ended, and lifted, draws no stroke.
+        DrawBar item = Run(1, "20;10;1;0;1;480;270;1;0;60;2", Stroke(5, 5, 20, 20, 1270, 1010) + Stroke(1275, 5, 1260, 20, 400, 300, 10, 1010)
+            + " sleep 2.5 mousedown 1 sleep 0.3 mouseup 1 sleep 0.5" + Stroke(1275, 5, 1260, 20, 10, 1010));
+        Assert.Equal("PASS", item.sState);
+        Assert.Equal(1, item.m_SimpleDrawStageFailCnt);
+    }
+
+    [Fact]
     public void SimpleFrameAndDiagonalsPass()
     {
         DrawBar item = Run(2, "20;0;1;1;40;1;1;1;0;300", Stroke(37, 37, 1242, 37) + Stroke(1242, 37, 1242, 986) + Stroke(37, 37, 37, 986)

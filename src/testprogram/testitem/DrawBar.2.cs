@@ -947,6 +947,7 @@ namespace testprogram.testitem
                             Module1.free(passtmptr);
                             
                         }
+                        this.m_pointcount = 0;
 
                         if (this.m_DoNotUseAlertWindow == 1)
                         {
@@ -981,6 +982,7 @@ namespace testprogram.testitem
                             Module1.free(passtmptr);
                             
                         }
+                        this.m_pointcount = 0;
 
                         if (this.m_DoNotUseAlertWindow == 1)
                         {
@@ -1095,6 +1097,7 @@ namespace testprogram.testitem
                                     Module1.free(passtmptr);
                                     
                                 }
+                                this.m_pointcount = 0;
 
                                 if (this.m_DoNotUseAlertWindow == 1)
                                 {
@@ -1211,6 +1214,7 @@ namespace testprogram.testitem
                                     Module1.free(passtmptr);
                                     
                                 }
+                                this.m_pointcount = 0;
                                 if (this.m_DoNotUseAlertWindow == 1)
                                 {
                                     if (ShowDialog(() => MessageBox.Show(m_CooltouchDevice.m_FullScreen, "Do you want to try again ?", "Test Fail", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)) == DialogResult.Yes)
