@@ -108,6 +108,15 @@ public class DrawBarTests
     }
 
     [Fact]
+    public void OffPathCountsOnceThenFramePasses()
+    {
+        DrawBar item = Run(1, "20;10;0;0;0;480;270;1;0;60;2", Stroke(50, 75, 300, 300) + " sleep 2.5" + Stroke(50, 75, 1225, 75)
+            + Stroke(1227, 75, 1227, 950) + Stroke(52, 75, 52, 950) + Stroke(52, 950, 1227, 950));
+        Assert.Equal("PASS", item.sState);
+        Assert.Equal(1, item.m_SimpleDrawStageFailCnt);
+    }
+
+    [Fact]
     public void NoToTryAgainFailsAndTheRunGoesOn()
     {
         DrawBar item = new DrawBar(1, 0, "Draw");

@@ -231,6 +231,7 @@ namespace testprogram.testitem
                                 {
                                     this.m_SimpleDrawStageFailCnt = this.m_SimpleDrawStageFailCnt + 1;
                                     this.m_MaxTouches = 0;
+                                    this.m_pointcount = 0;
                                     for (int i = 0; i < this.m_NbOfFingerTest; i++)
                                     {
                                         while ((void*)line_head[i] != null)
