@@ -117,6 +117,16 @@ public class DrawBarTests
     }
 
     [Fact]
+    public void StrokeOverTheTimeOutStartsAnewAndPasses()
+    {
+        // The stroke starts mid-top, rests at the top-left corner past the 15 s, then goes round.
+        DrawBar item = Run(1, "20;10;2;0;0;480;270;1;1;15;2", " mousemove 640 75 mousedown 1 sleep 0.5 mousemove 350 75 sleep 0.3 mousemove 60 75 sleep 14"
+            + Stroke(60, 75, 50, 75, 1227, 75, 1227, 950, 52, 950, 52, 75).Replace(" mousemove 60 75 mousedown 1", ""));
+        Assert.Equal("PASS", item.sState);
+        Assert.Equal(1, item.m_SimpleDrawStageFailCnt);
+    }
+
+    [Fact]
     public void NoToTryAgainFailsAndTheRunGoesOn()
     {
         DrawBar item = new DrawBar(1, 0, "Draw");

@@ -121,11 +121,10 @@ namespace testprogram.testitem
                             m_MaxTouches = 0;
                             m_IniTime = Module1.cab(0);
                             m_SimpleDrawStageFailCnt = m_SimpleDrawStageFailCnt + 1;
-                            if (m_TestType == 0)
+                            if (m_TestType == 0 || m_TestType == 2)
                             {
-                                // Only the list of the test type in use is freed here. Type 2
-                                // stores its strokes in line_head as well, but those lists are not
-                                // freed on this path.
+                                // Only the lists of the test type in use are freed here: types 0
+                                // and 2 store their strokes in line_head, the cross in crossline.
                                 for (int i = 0; i < m_NbOfFingerTest; i++)
                                 {
                                     while ((void*)line_head[i] != null)
