@@ -414,15 +414,16 @@ namespace testprogram.testitem
             {
                 double xq_min = 32768, xq_max =-32768, yq_min = 32768, yq_max =-32768;
                 double diagonal = 0.015;
+                // The first finger's list may be empty when only another finger moved.
                 tmp = line_head[0];
-                double xq_first = tmp->coordinate_x;
-                double yq_first = tmp->coordinate_y;
-                while (tmp->point_next != null)
+                double xq_first = tmp == null ? 0 : tmp->coordinate_x;
+                double yq_first = tmp == null ? 0 : tmp->coordinate_y;
+                while (tmp != null && tmp->point_next != null)
                 {
                     tmp = tmp->point_next;
                 }
-                double xq_last = tmp->coordinate_x;
-                double yq_last = tmp->coordinate_y;
+                double xq_last = tmp == null ? 0 : tmp->coordinate_x;
+                double yq_last = tmp == null ? 0 : tmp->coordinate_y;
                 // Every stage branch has the same shape. It checks start and end per finger and
                 // fails on an off-path point, an early lift or a bad start or end. On failure it
                 // frees the lists and counts a try; otherwise it frees the lists, clears the fail
