@@ -425,7 +425,8 @@ namespace testprogram.testitem
                                     // places the line on pixel centres while anti-aliasing is off.
                                     this.PaintThickness = 1;
                                     this.trackedTouchesGfxCopy.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
-                                    this.trackedTouchesGfxCopy.DrawLine(new Pen(this.myColors[(this.m_Touches.touches[idx].ID - 1) % 10], System.Convert.ToSingle(this.PaintThickness)), System.Convert.ToSingle(m_PrevXForDirectionCheck[i]) + 0.5f, System.Convert.ToSingle(m_PrevYForDirectionCheck[i]) + 0.5f, System.Convert.ToSingle(this.ximage) + 0.5f, System.Convert.ToSingle(this.yimage) + 0.5f);
+                                    using (Pen pen = new Pen(this.myColors[(this.m_Touches.touches[idx].ID - 1) % 10], System.Convert.ToSingle(this.PaintThickness)))
+                                        this.trackedTouchesGfxCopy.DrawLine(pen, System.Convert.ToSingle(m_PrevXForDirectionCheck[i]) + 0.5f, System.Convert.ToSingle(m_PrevYForDirectionCheck[i]) + 0.5f, System.Convert.ToSingle(this.ximage) + 0.5f, System.Convert.ToSingle(this.yimage) + 0.5f);
 
                                 }
                             }

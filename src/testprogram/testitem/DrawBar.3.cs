@@ -376,7 +376,8 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
                                 // The 0.5 offset puts the 1-pixel line through pixel centres when
                                 // smoothing is off.
-                                trackedTouchesGfx.DrawLine(new Pen(myColors[(m_Touches.touches[idx].ID - 1) % 10], Convert.ToSingle(PaintThickness)), Convert.ToSingle(prev_xx) + 0.5F, Convert.ToSingle(prev_yy) + 0.5F, Convert.ToSingle(ximage) + 0.5F, Convert.ToSingle(yimage) + 0.5F);
+                                using (Pen pen = new Pen(myColors[(m_Touches.touches[idx].ID - 1) % 10], Convert.ToSingle(PaintThickness)))
+                                    trackedTouchesGfx.DrawLine(pen, Convert.ToSingle(prev_xx) + 0.5F, Convert.ToSingle(prev_yy) + 0.5F, Convert.ToSingle(ximage) + 0.5F, Convert.ToSingle(yimage) + 0.5F);
                             }
                         }
                     }

@@ -141,6 +141,11 @@ namespace testprogram.testitem
                 trackedTouchesGfx.DrawLine(whitePen, margin_width - 5, margin_height - 5, 5, margin_height - 5);
                 trackedTouchesGfx.DrawLine(whitePen, 5, margin_height - 5, 5, 5);
             }
+            redPen.Dispose();
+            whitePen.Dispose();
+            drawFont.Dispose();
+            drawFormat.Dispose();
+            fontBrush.Dispose();
 
         }
 

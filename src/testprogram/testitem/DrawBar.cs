@@ -776,6 +776,9 @@ namespace testprogram.testitem
             points = null;
             fntBig = new Font("Arial", 48);
             fntMiddle = new Font("Arial", 20);
+            // Nothing is written with them.
+            fntBig.Dispose();
+            fntMiddle.Dispose();
             
             // The basic palette is used: index 5 is white for fingers, index 0 is red for
             // one-pixel pen dots.
@@ -909,12 +912,14 @@ namespace testprogram.testitem
                                         trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
                                         // The 0.5 offsets put a one-pixel line on pixel centres,
                                         // with anti-aliasing off, so it stays one pixel wide.
-                                        trackedTouchesGfx.DrawLine(new Pen(myColors[5], Convert.ToSingle(PaintThickness)), (float)(Convert.ToSingle(d0) + 0.5f), (float)(Convert.ToSingle(d1) + 0.5f), (float)(Convert.ToSingle(ximage) + 0.5f), (float)(Convert.ToSingle(yimage) + 0.5f));
+                                        using (Pen pen = new Pen(myColors[5], Convert.ToSingle(PaintThickness)))
+                                            trackedTouchesGfx.DrawLine(pen, (float)(Convert.ToSingle(d0) + 0.5f), (float)(Convert.ToSingle(d1) + 0.5f), (float)(Convert.ToSingle(ximage) + 0.5f), (float)(Convert.ToSingle(yimage) + 0.5f));
                                     }
                                     else if (PaintThickness == 2)
                                     {
                                         trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
-                                        trackedTouchesGfx.DrawLine(new Pen(myColors[5], Convert.ToSingle(PaintThickness)), d0, d1, (float)ximage, (float)yimage);
+                                        using (Pen pen = new Pen(myColors[5], Convert.ToSingle(PaintThickness)))
+                                            trackedTouchesGfx.DrawLine(pen, d0, d1, (float)ximage, (float)yimage);
                                     }
                                     else
                                     {
@@ -923,7 +928,8 @@ namespace testprogram.testitem
                                         // zimage drawn at each point.
                                         trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                                         trackedTouchesGfx.FillPolygon(myColors[5], projPts);
-                                        trackedTouchesGfx.DrawPolygon(new Pen(myColors[5], 1), projPts);
+                                        using (Pen pen = new Pen(myColors[5], 1))
+                                            trackedTouchesGfx.DrawPolygon(pen, projPts);
                                     }
                                 }
                             }
@@ -1011,18 +1017,21 @@ namespace testprogram.testitem
                                     if (PaintThickness == 1)
                                     {
                                         trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
-                                        trackedTouchesGfx.DrawLine(new Pen(myColors[0], Convert.ToSingle(PaintThickness)), (float)(Convert.ToSingle(d0) + 0.5f), (float)(Convert.ToSingle(d1) + 0.5f), (float)(Convert.ToSingle(ximage) + 0.5f), (float)(Convert.ToSingle(yimage) + 0.5f));
+                                        using (Pen pen = new Pen(myColors[0], Convert.ToSingle(PaintThickness)))
+                                            trackedTouchesGfx.DrawLine(pen, (float)(Convert.ToSingle(d0) + 0.5f), (float)(Convert.ToSingle(d1) + 0.5f), (float)(Convert.ToSingle(ximage) + 0.5f), (float)(Convert.ToSingle(yimage) + 0.5f));
                                     }
                                     else if (PaintThickness == 2)
                                     {
                                         trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
-                                        trackedTouchesGfx.DrawLine(new Pen(myColors[0], Convert.ToSingle(PaintThickness)), d0, d1, (float)ximage, (float)yimage);
+                                        using (Pen pen = new Pen(myColors[0], Convert.ToSingle(PaintThickness)))
+                                            trackedTouchesGfx.DrawLine(pen, d0, d1, (float)ximage, (float)yimage);
                                     }
                                     else
                                     {
                                         trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                                         trackedTouchesGfx.FillPolygon(myColors[0], projPts);
-                                        trackedTouchesGfx.DrawPolygon(new Pen(myColors[0], 1), projPts);
+                                        using (Pen pen = new Pen(myColors[0], 1))
+                                            trackedTouchesGfx.DrawPolygon(pen, projPts);
                                     }
                                 }
                             }
