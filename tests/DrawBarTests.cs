@@ -192,6 +192,15 @@ public class DrawBarTests
     }
 
     [Fact]
+    public void CrossOnlyOffPathOverTheTimeOutStartsAnewAndPasses()
+    {
+        // The stroke strays along the top, rests at the top-left corner past the 12 s, then goes on.
+        DrawBar item = Run(2, "20;20;1;1;12;1;1;0;2;300", " mousemove 37 37 mousedown 1 sleep 0.5 mousemove 170 37 sleep 0.3 mousemove 300 37 sleep 0.3 mousemove 37 37 sleep 11"
+            + Stroke(37, 37, 1242, 986).Replace(" mousemove 37 37 mousedown 1", "") + Stroke(1242, 37, 37, 986));
+        Assert.Equal("PASS", item.sState);
+    }
+
+    [Fact]
     public void FourPointsPass()
     {
         DrawBar item = Run(3, "10;30;1;1;1", Stroke(14, 18, 24, 18) + Stroke(1256, 18, 1266, 18) + Stroke(1256, 1006, 1266, 1006) + Stroke(14, 1006, 24, 1006));

@@ -79,6 +79,8 @@ namespace testprogram.testitem
                         m_CheckLineInArea = true;
                         m_pointcount = 0;
                         m_MaxTouches = 0;
+                        m_OutOfPathFlag = false;
+                        m_AnyFingerRemoveFlag = false;
                         m_SimpleDrawStageFailCnt = 0;
                         update_drawing_frame_with_cross_check(m_TestType, m_DrawTestStage, true);
                         m_IniTime = Module1.cab(0);
