@@ -201,6 +201,21 @@ public class DrawBarTests
     }
 
     [Fact]
+    public void TouchAfterFailedStrokeJoinsNoLineToIt()
+    {
+        Color top = Color.Empty;
+        DrawBar item = Run(2, "20;20;1;1;30;1;3;0;2;300", () =>
+        {
+            // A stroke from the wrong corner ends at the top right; the next starts at the top left.
+            DeviceTests.XDoTool("sleep 1.5" + Stroke(640, 100, 1242, 37) + " sleep 2.5 mousemove 37 37 mousedown 1 sleep 0.5");
+            top = ScreenAt(640, 36);
+            DeviceTests.XDoTool(Stroke(37, 37, 1242, 986).Replace(" mousemove 37 37 mousedown 1", "") + Stroke(1242, 37, 37, 986));
+        });
+        Assert.Equal(Color.Blue.ToArgb(), top.ToArgb());
+        Assert.Equal("PASS", item.sState);
+    }
+
+    [Fact]
     public void FourPointsPass()
     {
         DrawBar item = Run(3, "10;30;1;1;1", Stroke(14, 18, 24, 18) + Stroke(1256, 18, 1266, 18) + Stroke(1256, 1006, 1266, 1006) + Stroke(14, 1006, 24, 1006));

@@ -546,8 +546,8 @@ namespace testprogram.testitem
                 }
 
                 // The current touches become the previous set only when the poll reaches this
-                // point. Polls that return earlier keep the older set, so the first segment after
-                // a retry can join an old position.
+                // point. Polls that return earlier keep the older set; after a retry, Execute sets
+                // it from the touches read last.
                 m_prevTouches.Assign(m_Touches);
 
                 if (realcount > m_FingerCount)

@@ -417,9 +417,12 @@ namespace testprogram.testitem
                             break;
                         if (m_flagRetry)
                         {
-                            // A new try of the stage: its picture again, and a stray stroke counts anew.
+                            // A new try of the stage: its picture again, a stray stroke counts anew, and
+                            // the touches read last are the previous ones, so that the next touch
+                            // joins no line to the stroke judged before.
                             m_flagRetry = false;
                             m_flagOutOfPath = false;
+                            m_prevTouches.Assign(m_Touches);
                             if (m_SubType == 1)
                                 show_graph_of_frame_or_cross_test(m_TestType, m_DrawTestStage, true);
                             else if (m_SubType == 2)
