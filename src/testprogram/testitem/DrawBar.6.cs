@@ -347,9 +347,9 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight * 2));
-                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameWidth + PathHeight * 2.5)), PathWidth, PathHeight);
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 // Arrows 5 and 6 use the rotated points computed above. Their
@@ -426,9 +426,9 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight * 2));
-                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameWidth + PathHeight * 2.5)), PathWidth, PathHeight);
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
@@ -527,9 +527,9 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight * 2));
-                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameWidth + PathHeight * 2.5)), PathWidth, PathHeight);
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
@@ -623,9 +623,9 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight * 2));
-                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameWidth + PathHeight * 2.5)), PathWidth, PathHeight);
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
@@ -722,9 +722,9 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight * 2));
-                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameWidth + PathHeight * 2.5)), PathWidth, PathHeight);
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
@@ -824,9 +824,9 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight * 2));
-                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameWidth + PathHeight * 2.5)), PathWidth, PathHeight);
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
@@ -960,9 +960,9 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight * 2));
-                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameWidth + PathHeight * 2.5)), PathWidth, PathHeight);
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 Module1.Sleep(300);
@@ -1036,9 +1036,9 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight * 2));
-                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameWidth + PathHeight * 2.5)), PathWidth, PathHeight);
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 Module1.Sleep(300);
@@ -1114,9 +1114,9 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight * 2));
-                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameWidth + PathHeight * 2.5)), PathWidth, PathHeight);
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 Module1.Sleep(300);
@@ -1193,9 +1193,9 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
                                 trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameWidth + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameWidth + PathHeight * 2));
-                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameWidth + PathHeight * 2.5)), PathWidth, PathHeight);
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 Module1.Sleep(300);
