@@ -303,7 +303,8 @@ namespace testprogram.testitem
                                     // centres.
                                     PaintThickness = 1;
                                     trackedTouchesGfx.SmoothingMode = SmoothingMode.None;
-                                    trackedTouchesGfx.DrawLine(new System.Drawing.Pen(myColors[(m_Touches.touches[idx].ID - 1) % 10], Convert.ToSingle(PaintThickness)), (float)(Convert.ToSingle(ux) + 0.5), (float)(Convert.ToSingle(uy) + 0.5), (float)(Convert.ToSingle(ximage) + 0.5), (float)(Convert.ToSingle(yimage) + 0.5));//drawing testline
+                                    using (Pen pen = new System.Drawing.Pen(myColors[(m_Touches.touches[idx].ID - 1) % 10], Convert.ToSingle(PaintThickness)))
+                                        trackedTouchesGfx.DrawLine(pen, (float)(Convert.ToSingle(ux) + 0.5), (float)(Convert.ToSingle(uy) + 0.5), (float)(Convert.ToSingle(ximage) + 0.5), (float)(Convert.ToSingle(yimage) + 0.5));//drawing testline
 
 
                                 }

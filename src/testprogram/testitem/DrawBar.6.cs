@@ -1411,6 +1411,11 @@ namespace testprogram.testitem
                         break;
                 }
             }
+            redPen?.Dispose();
+            TransPen?.Dispose();
+            font?.Dispose();
+            stringFormat?.Dispose();
+            brush?.Dispose();
         }
     }
 }

@@ -618,7 +618,8 @@ namespace testprogram.testitem
                                     trackedTouchesGfx.SmoothingMode = SmoothingMode.None;
                                     // The half-pixel offset puts the line on pixel centres when
                                     // smoothing is off.
-                                    trackedTouchesGfx.DrawLine(new Pen(myColors[((int)m_Touches.touches[idx].ID - 1) % 10], (Convert.ToSingle(PaintThickness))), Convert.ToSingle(m_beforeX) + 0.5f, Convert.ToSingle(m_beforeY) + 0.5f, Convert.ToSingle(ximage) + 0.5f, Convert.ToSingle(yimage) + 0.5f);
+                                    using (Pen pen = new Pen(myColors[((int)m_Touches.touches[idx].ID - 1) % 10], (Convert.ToSingle(PaintThickness))))
+                                        trackedTouchesGfx.DrawLine(pen, Convert.ToSingle(m_beforeX) + 0.5f, Convert.ToSingle(m_beforeY) + 0.5f, Convert.ToSingle(ximage) + 0.5f, Convert.ToSingle(yimage) + 0.5f);
                                 }
                                 m_CooltouchDevice.m_FullScreen.Invalidate();
                             }

@@ -369,6 +369,13 @@ namespace testprogram.testitem {
                     break;
 
             }
+            linepen.Dispose();
+            drawFont.Dispose();
+            format.Dispose();
+            TEXT.Dispose();
+            BG1.Dispose();
+            BG2.Dispose();
+            BG3.Dispose();
          }
 
         [return: MarshalAs(UnmanagedType.U1)]
