@@ -59,6 +59,17 @@ public class EditorTests
         return file;
     }
 
+    /// <summary>
+    /// Shows p_Program in p_Editor with its first item selected, and returns that item's grid.
+    /// </summary>
+    static DataGridView ShowFirstItem(PTool_Params p_Editor, TestProgram p_Program)
+    {
+        p_Editor.Preset(Save(p_Program));
+        p_Editor.Show();
+        Find<ListView>(p_Editor, "listView1").Items[0].Selected = true;
+        return Find<TabControl>(p_Editor, "tabControl1").SelectedTab.Controls.OfType<DataGridView>().Single();
+    }
+
     [Fact]
     public void SaveThenLoadGivesSameItemsAndValues()
     {
@@ -96,10 +107,7 @@ public class EditorTests
         using (PTool_Main main = new PTool_Main())
         using (PTool_Params editor = new PTool_Params(main.m_CooltouchDevice, main.richTextBox_main, main.progressBar_main))
         {
-            editor.Preset(Save(saved));
-            editor.Show();
-            Find<ListView>(editor, "listView1").Items[0].Selected = true;
-            DataGridView grid = Find<TabControl>(editor, "tabControl1").SelectedTab.Controls.OfType<DataGridView>().Single();
+            DataGridView grid = ShowFirstItem(editor, saved);
             Assert.Equal("No. of Frames", grid.Rows[4].Cells["Name"].Value);
             grid.CurrentCell = grid.Rows[4].Cells["Value"];
             grid.BeginEdit(true);
@@ -260,10 +268,7 @@ public class EditorTests
             using (PTool_Main main = new PTool_Main())
             using (PTool_Params editor = new PTool_Params(main.m_CooltouchDevice, main.richTextBox_main, main.progressBar_main))
             {
-                editor.Preset(Save(saved));
-                editor.Show();
-                Find<ListView>(editor, "listView1").Items[0].Selected = true;
-                DataGridView grid = Find<TabControl>(editor, "tabControl1").SelectedTab.Controls.OfType<DataGridView>().Single();
+                DataGridView grid = ShowFirstItem(editor, saved);
                 WhenOpen(f => f.Text == "Load Configuration file", f =>
                 {
                     f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = xmls;
@@ -291,11 +296,8 @@ public class EditorTests
         using (PTool_Main main = new PTool_Main())
         using (PTool_Params editor = new PTool_Params(main.m_CooltouchDevice, main.richTextBox_main, main.progressBar_main))
         {
-            editor.Preset(Save(saved));
-            editor.Show();
+            DataGridView grid = ShowFirstItem(editor, saved);
             ListView list = Find<ListView>(editor, "listView1");
-            list.Items[0].Selected = true;
-            DataGridView grid = Find<TabControl>(editor, "tabControl1").SelectedTab.Controls.OfType<DataGridView>().Single();
             grid.CurrentCell = grid.Rows[4].Cells["Value"];
             grid.BeginEdit(true);
             grid.EditingControl.Text = "12";
