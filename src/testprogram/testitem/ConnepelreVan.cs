@@ -190,7 +190,7 @@ namespace testprogram.testitem
             // model".
             int devCode = CheckModel();
 
-            switch ((int)devCode)
+            switch (devCode)
             {
                 case 1:
                     m_ErrorCode = 1001;
