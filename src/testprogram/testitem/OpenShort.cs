@@ -543,7 +543,7 @@ namespace testprogram.testitem
                     break;
 
                 case 1:
-                    m_ErrorCode = 1001;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_CODE_DEVICE_OPEN_FAILED;
                     m_ErrorMsg = "Open Device Error";
                     break;
             }

@@ -275,7 +275,7 @@ namespace testprogram.testitem
             if (this.CheckModel() > 0)
             {
                 // Open Device Error
-                m_ErrorCode = 1001;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_CODE_DEVICE_OPEN_FAILED;
                 m_ErrorMsg = "Open Device Error";
                 this.FullProgress();
             }
@@ -1225,7 +1225,7 @@ namespace testprogram.testitem
             {
                 if (CheckModel() > 0)
                 {
-                    m_ErrorCode = 1001;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_CODE_DEVICE_OPEN_FAILED;
                     m_ErrorMsg = "Open Device Error";
                 }
                 else if (((m_ProgramBarCodeAsTouchSN != 0) && !m_CooltouchDevice.ControllerSendSerialNumber(CooltouchDevice.SN_TOUCH, BarCode))

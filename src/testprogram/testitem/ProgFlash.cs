@@ -180,7 +180,7 @@ namespace testprogram.testitem
 					break;
 				
 				case 1:
-					m_ErrorCode = 1001;
+					m_ErrorCode = (uint)ERROR_CODES.ERR_CODE_DEVICE_OPEN_FAILED;
 
                     m_ErrorMsg = "Open Device Error";
 					
@@ -189,7 +189,7 @@ namespace testprogram.testitem
                     return;
 
                 default:
-                    m_ErrorCode = 1008;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_DEVICE_NOT_SUPPORT;
 
                     m_ErrorMsg = "Not support this model";
 
