@@ -233,7 +233,7 @@ namespace testprogram.testitem
             Module1.ConsoleShow("DeviceInfo::Check_Disable_HID");
             m_Result = 999;
             // u16Config_Save takes the value read from the device below, not this cached one.
-            u16Config = MOD_GetUInt16(5);
+            u16Config = MOD_GetUInt16((int)XMLS.GEN_CONF);
             ushort u16Config_Save = u16Config;
 
 
@@ -244,7 +244,7 @@ namespace testprogram.testitem
                     SetRichText("Reading Configuration ...", true);
                     if (m_CooltouchDevice.ControllerGetParams() == true)
                     {
-                        u16Config = MOD_GetUInt16(5);
+                        u16Config = MOD_GetUInt16((int)XMLS.GEN_CONF);
                         u16Config_Save = u16Config;
                         m_Result = 100;
                     }
@@ -263,7 +263,7 @@ namespace testprogram.testitem
                         // Masking with 0xFFDF clears only bit 5. For example, 0x0025 becomes
                         // 0x0005.
                         u16Config &= 0xFFDF;
-                        MOD_SetUInt16(5, u16Config);
+                        MOD_SetUInt16((int)XMLS.GEN_CONF, u16Config);
                         
                         if (!m_CooltouchDevice.ControllerSendParams())
                         {
@@ -291,7 +291,7 @@ namespace testprogram.testitem
                         else
                         {
 
-                            u16Config_New = MOD_GetUInt16(5);
+                            u16Config_New = MOD_GetUInt16((int)XMLS.GEN_CONF);
 
                             // The read-back must equal the masked value exactly, so a change to
                             // any other bit in word 5 also fails the check.
@@ -311,7 +311,7 @@ namespace testprogram.testitem
                     if (bMasked)
                     {
                         SetRichText("Writing Configuration ...", true);
-                        MOD_SetUInt16(5, u16Config_Save);
+                        MOD_SetUInt16((int)XMLS.GEN_CONF, u16Config_Save);
                         
                         if (!m_CooltouchDevice.ControllerSendParams())
                         {
