@@ -227,7 +227,6 @@ namespace testprogram.testitem
         {
             ushort u16Config;
             ushort u16Config_New;
-            Exception exce = null;
             bool bMasked = false;
 
             Module1.ConsoleShow("DeviceInfo::Check_Disable_HID");
@@ -324,9 +323,8 @@ namespace testprogram.testitem
                 }
                 catch (Exception ex)
                 {
-                    exce = ex;
                     m_ErrorCode = 1611;
-                    m_ErrorMsg = exce.Message;
+                    m_ErrorMsg = ex.Message;
                     m_Result = 999;
                 }
             }
@@ -345,8 +343,6 @@ namespace testprogram.testitem
         /// </summary>
         public Int32 Check_VendorCode()
         {
-            Int32 iRet;
-
             Module1.ConsoleShow("DeviceInfo::Check_Vendor_Code");
 
             if (m_CooltouchDevice.IsVendorCodeValid() == 1)
@@ -359,8 +355,7 @@ namespace testprogram.testitem
                 m_Result = 999;
             }
 
-            iRet = (Int32)m_Result;
-            return (iRet);
+            return (Int32)m_Result;
         }
         /// <summary>
         /// This method formats firmwareId as eight uppercase hex digits and builds a label from
@@ -376,8 +371,6 @@ namespace testprogram.testitem
             if(m_CooltouchDevice.firmwareId == 0)
                 return FWID;
             get = m_CooltouchDevice.firmwareId.ToString("X8");
-            ushort b4;
-            b4 = (ushort)get[4].CompareTo('0');
             // Hex digit 4 picks the prefix: 1 gives T, 2 gives S, and anything else gives X.
             if (get[4].CompareTo('1') == 0)
                 FWID = "T";
