@@ -364,26 +364,26 @@ namespace testprogram.testitem
         public String getFWID()
         {
             String FWID = null;
-            String get = null;
+            String hexId = null;
             Module1.ConsoleShow("DeviceInfo::getFWID()");
                        
             FWID = "";
             if(m_CooltouchDevice.firmwareId == 0)
                 return FWID;
-            get = m_CooltouchDevice.firmwareId.ToString("X8");
+            hexId = m_CooltouchDevice.firmwareId.ToString("X8");
             // Hex digit 4 picks the prefix: 1 gives T, 2 gives S, and anything else gives X.
-            if (get[4].CompareTo('1') == 0)
+            if (hexId[4].CompareTo('1') == 0)
                 FWID = "T";
-            else if (get[4].CompareTo('2') == 0)
+            else if (hexId[4].CompareTo('2') == 0)
                 FWID = "S";
             else FWID = "X";
             
             // For firmwareId 0x12341ABC the hex string is "12341ABC", so the result is "T1.2.34
             // (r2748)". The revision is the low 12 bits shown in decimal, so 0xABC gives 2748.
-            FWID = FWID + get[0];
-            FWID = FWID + "." + get[1];
-            FWID = FWID + "." + get[2];
-            FWID = FWID + get[3];
+            FWID = FWID + hexId[0];
+            FWID = FWID + "." + hexId[1];
+            FWID = FWID + "." + hexId[2];
+            FWID = FWID + hexId[3];
             uint FW_ver;
             FW_ver = (m_CooltouchDevice.firmwareId) & (0xFFF);//keep the revision number only
             FWID = FWID + " (r" + FW_ver + ")";
@@ -399,22 +399,22 @@ namespace testprogram.testitem
         /// </summary>
         public Int32 Check_FWID(UInt32 p_SubType)
         {
-            String text = m_StrValue;
-            int value1 = 0;
-            int value2 = 0;
+            String fwidPrefix = m_StrValue;
+            int minRevision = 0;
+            int maxRevision = 0;
             Module1.ConsoleShow("DeviceInfo::Check_FWID()");
             if (m_StrValue.Length >= 16)
             {
-                text = m_StrValue.Substring(0, m_StrValue.Length - 16);
-                value1 = (int)Module1.HexStr0x2Int(m_StrValue.Substring(m_StrValue.Length - 16, 8));
-                value2 = (int)Module1.HexStr0x2Int(m_StrValue.Substring(m_StrValue.Length - 8));
+                fwidPrefix = m_StrValue.Substring(0, m_StrValue.Length - 16);
+                minRevision = (int)Module1.HexStr0x2Int(m_StrValue.Substring(m_StrValue.Length - 16, 8));
+                maxRevision = (int)Module1.HexStr0x2Int(m_StrValue.Substring(m_StrValue.Length - 8));
             }
             String FWID = getFWID();
             uint FW_ver = m_CooltouchDevice.firmwareId & 0xFFF;
-            String info = "FW_ID=" + FWID + " (" + text + " r" + value1 + "-" + value2 + ")" + Environment.NewLine;
+            String info = "FW_ID=" + FWID + " (" + fwidPrefix + " r" + minRevision + "-" + maxRevision + ")" + Environment.NewLine;
             m_LogContent += info;
             m_Console += info;
-            if (FWID.StartsWith(text, StringComparison.Ordinal) && FW_ver >= value1 && FW_ver <= value2)
+            if (FWID.StartsWith(fwidPrefix, StringComparison.Ordinal) && FW_ver >= minRevision && FW_ver <= maxRevision)
                 return 100;
             m_ErrorCode = 1601;
             m_ErrorMsg = "FWID Incorrect";
