@@ -469,10 +469,10 @@ namespace testprogram.testitem
         /// Dispose OpenShort
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool a)
+        protected override void Dispose(bool disposing)
         {
             // Managed clean-up: the finally block makes sure base.Dispose(true) runs.
-            if (a)
+            if (disposing)
             {
                 try
                 {
