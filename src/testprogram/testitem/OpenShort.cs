@@ -274,8 +274,8 @@ namespace testprogram.testitem
             ScreenWidth = p_ScreenW;
             ScreenHeight = p_ScreenH;
 
-            touchWindowWidth = (int)BarTouches.Width;
-            touchWindowHeight = (int)BarTouches.Height;
+            touchWindowWidth = BarTouches.Width;
+            touchWindowHeight = BarTouches.Height;
             // The m_BarTouches field gets a fresh empty Panel, not the BarTouches argument; all
             // drawing here goes to the argument.
             m_BarTouches = new Panel();
