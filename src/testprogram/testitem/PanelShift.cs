@@ -334,7 +334,6 @@ namespace testprogram.testitem
             Boolean bFinish;
             string[] mySetting;
             string[] mySetting2;
-            string temp = null;
             float dX = 0, dY = 0;
 
             RasterSpots = 0;
@@ -349,8 +348,7 @@ namespace testprogram.testitem
             {
                 if (m_StrValue.Length > 0)
                 {
-                    temp = m_StrValue;
-                    mySetting = temp.Split(';');
+                    mySetting = m_StrValue.Split(';');
                     if ((mySetting.Length > 0) && (mySetting[0].Length > 0))
                         RasterSpots = (UInt16)(Convert.ToInt16(mySetting[0]));
                     if ((mySetting.Length > 1) && (mySetting[1].Length > 0))
@@ -364,8 +362,7 @@ namespace testprogram.testitem
                 RasterSpots = 4;
                 if (m_StrValue.Length > 0)
                 {
-                    temp = m_StrValue;
-                    mySetting2 = temp.Split(';');
+                    mySetting2 = m_StrValue.Split(';');
                     if ((mySetting2.Length > 0) && (mySetting2[0].Length > 0))
                         m_PointTxtFile = mySetting2[0];
                     if ((mySetting2.Length > 1) && (mySetting2[1].Length > 0))
@@ -539,7 +536,6 @@ namespace testprogram.testitem
             int i,j,k;
             string[] mySetting;
             UInt16 SubType = Convert.ToUInt16(this.SubType);
-            string temp2;
 
             RasterSpots = 0;
             m_PrepareTime = 0;
@@ -550,8 +546,7 @@ namespace testprogram.testitem
             {
                 if (m_StrValue.Length > 0)
                 {
-                    temp2 = m_StrValue;
-                    mySetting = temp2.Split(';');
+                    mySetting = m_StrValue.Split(';');
                     if ((mySetting.Length > 0) && (mySetting[0].Length > 0))
                         RasterSpots = (UInt16)(Convert.ToInt16(mySetting[0]));
                     if ((mySetting.Length > 1) && (mySetting[1].Length > 0))
@@ -563,8 +558,7 @@ namespace testprogram.testitem
                 RasterSpots = 4;
                 if (m_StrValue.Length > 0)
                 {
-                    temp2 = m_StrValue;
-                    mySetting = temp2.Split(';');
+                    mySetting = m_StrValue.Split(';');
                     if ((mySetting.Length > 0) && (mySetting[0].Length > 0))
                         m_PointTxtFile = mySetting[0];
                     if ((mySetting.Length > 1) && (mySetting[1].Length > 0))
