@@ -333,7 +333,6 @@ namespace testprogram.testitem
             Int32 EndTime;
             Boolean bFinish;
             string[] mySetting;
-            string[] mySetting2;
             float dX = 0, dY = 0;
 
             RasterSpots = 0;
@@ -362,11 +361,11 @@ namespace testprogram.testitem
                 RasterSpots = 4;
                 if (m_StrValue.Length > 0)
                 {
-                    mySetting2 = m_StrValue.Split(';');
-                    if ((mySetting2.Length > 0) && (mySetting2[0].Length > 0))
-                        m_PointTxtFile = mySetting2[0];
-                    if ((mySetting2.Length > 1) && (mySetting2[1].Length > 0))
-                        if (Convert.ToInt32(mySetting2[1]) == 1) m_Exp2mm = true;
+                    mySetting = m_StrValue.Split(';');
+                    if ((mySetting.Length > 0) && (mySetting[0].Length > 0))
+                        m_PointTxtFile = mySetting[0];
+                    if ((mySetting.Length > 1) && (mySetting[1].Length > 0))
+                        if (Convert.ToInt32(mySetting[1]) == 1) m_Exp2mm = true;
                 }
             }
 
