@@ -510,9 +510,7 @@ namespace testprogram.testitem
         {
             Module1.ConsoleShow("PanelShift::checkAveragedTouches()");
             
-            Boolean ret_value = false;
-
-            return ret_value;
+            return false;
         }
 
         /// <summary>
@@ -531,7 +529,6 @@ namespace testprogram.testitem
             double[] DevicePlanTTT = null;
             double[] DevicePlanTTTT = null;
             double[] v = null;
-            Boolean ret_value;
             int i,j,k;
             string[] mySetting;
             UInt16 SubType = Convert.ToUInt16(this.SubType);
@@ -694,10 +691,7 @@ namespace testprogram.testitem
             // When A11 is 0 the division gives ±Infinity, and atan turns that into ±90°.
             m_Angle = Convert.ToSingle(180.0 / Math.PI * Math.Atan((double)m_A10 / m_A11));
            
-            ret_value = true;
-
-
-            return ret_value;
+            return true;
         }
         //----------------------------------------
         // INPUT ::馬特夾
