@@ -593,8 +593,8 @@ namespace testprogram.testitem
             {
                 // Targets are scaled to physical units by dividing by 32767, while startSequence
                 // multiplies by 32768. The two scales differ slightly.
-                RasterPointR[i] = (double)((double)m_TargetedXY[i].X/32767.0*m_TP_Width);
-                RasterPointR[RasterPoint+i] = (double)((double)m_TargetedXY[i].Y/32767.0*m_TP_Height);
+                RasterPointR[i] = m_TargetedXY[i].X/32767.0*m_TP_Width;
+                RasterPointR[RasterPoint+i] = m_TargetedXY[i].Y/32767.0*m_TP_Height;
             }
 
             //------------------------------------------------
@@ -602,8 +602,8 @@ namespace testprogram.testitem
             //------------------------------------------------
             for(j=0;j<RasterPoint;j++)
             {
-                DeviceR[j] = (double)((double)m_AveragedXY[j,0] / 32767.0 * m_TP_Width);
-                DeviceR[RasterPoint+j] = (double)((double)m_AveragedXY[j,1] / 32767.0 * m_TP_Height);
+                DeviceR[j] = m_AveragedXY[j,0] / 32767.0 * m_TP_Width;
+                DeviceR[RasterPoint+j] = m_AveragedXY[j,1] / 32767.0 * m_TP_Height;
                 DeviceR[RasterPoint*2+j] = 1;
             }
 
@@ -719,7 +719,7 @@ namespace testprogram.testitem
                     if(j==i)
                         p_Mat2[i*dim+j]=1;
                     else
-                        p_Mat2[i*dim+j]=(double) 0;
+                        p_Mat2[i*dim+j]=0;
 
             for (i=0;i<dim;i++)
             {
