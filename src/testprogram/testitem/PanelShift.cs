@@ -704,10 +704,10 @@ namespace testprogram.testitem
             Module1.ConsoleShow("PanelShift::inverseMatrix()");
             double[] m = null;
             int i,j,k;
-            int ret;
-            double temp=0;
+            int offset;
+            double pivot=0;
             double z=0;
-            ret=0;
+            offset=0;
             // The input matrix is changed in place and reduced to the identity. The inverse is
             // built up in p_Mat2.
             m=p_Mat1;
@@ -725,29 +725,29 @@ namespace testprogram.testitem
             {
                 // A pivot that is near zero is fixed by adding later columns into it until it is
                 // large enough or none is left.
-                temp=m[i*dim+i];
-                ret=0;
-                while ((Math.Abs(temp)<1e-9) && (ret<dim-1-i))
+                pivot=m[i*dim+i];
+                offset=0;
+                while ((Math.Abs(pivot)<1e-9) && (offset<dim-1-i))
                 {
-                    ret++;
+                    offset++;
                     for (k=0;k<dim;k++)
                     {
                         // This bound stops the repair loop from reading past the end of the array.
-                        if ((i+ret+k*dim) >= m.Length) break;
-                        m[i+k*dim]=m[i+k*dim]+m[i+ret+k*dim];
-                        p_Mat2[i+k*dim]=p_Mat2[i+k*dim]+p_Mat2[i+ret+k*dim];
+                        if ((i+offset+k*dim) >= m.Length) break;
+                        m[i+k*dim]=m[i+k*dim]+m[i+offset+k*dim];
+                        p_Mat2[i+k*dim]=p_Mat2[i+k*dim]+p_Mat2[i+offset+k*dim];
                     }
-                    temp=m[i*dim+i];
+                    pivot=m[i*dim+i];
                 }
 
                 // A pivot still near zero after the repair fails: the matrix is singular, e.g.
                 // for touches on one line.
-                if (Math.Abs(temp)<1e-9)
+                if (Math.Abs(pivot)<1e-9)
                     return(false);
                 for (j=0;j<dim;j++)
                 {
-                    m[i+j*dim]=m[i+j*dim]/temp;
-                    p_Mat2[i+j*dim]=p_Mat2[i+j*dim]/temp;
+                    m[i+j*dim]=m[i+j*dim]/pivot;
+                    p_Mat2[i+j*dim]=p_Mat2[i+j*dim]/pivot;
                 }
 
                 // Gauss-Jordan step: the pivot column is removed from every other row in both
