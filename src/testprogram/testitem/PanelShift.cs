@@ -331,7 +331,7 @@ namespace testprogram.testitem
             Module1.ConsoleShow("PanelShift::startSequence()");
             UInt16 RasterSpots = 0;
             Int32 EndTime;
-            Boolean bFinish;
+            Boolean bTimeLimit;
             string[] mySetting;
             float dX = 0, dY = 0;
 
@@ -471,15 +471,15 @@ namespace testprogram.testitem
                 // The timeout applies only after the first spot. The first spot waits until enough
                 // touches arrive or the test is cancelled.
                 if ((m_PrepareTime > 0) && (p_SpotIndex != 0))
-                    bFinish = true;
+                    bTimeLimit = true;
                 else
-                    bFinish = false;
+                    bTimeLimit = false;
                 while ((m_TestCanceled == false) && (m_SequenceFinished == false))
                 {
                     // Check to see if testing is complete
                     if (m_TouchesReceived >= m_NbOfTouchPerSpot)
                         m_SequenceFinished = true;
-                    if (((bFinish == true) && (m_TouchesReceived == 0))
+                    if (((bTimeLimit == true) && (m_TouchesReceived == 0))
                          && (Module1.clock() > EndTime))
                         break;
                     // Pumping messages keeps the form and the touch events alive while the loop
