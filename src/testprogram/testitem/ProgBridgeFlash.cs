@@ -117,9 +117,7 @@ namespace testprogram.testitem {
         /// </summary>
         public static int get2M4MBinFileBoundarySize()
         {
-            int retVal = 0x40000;
-
-            return retVal;
+            return 0x40000;
         }
     }
 
@@ -327,15 +325,7 @@ namespace testprogram.testitem {
         /// </summary>
         public Int32 BridgeFlashWrite(Byte[] cmd, UInt32 fileLen)
         {
-            Int32 result;           
-            UsbHid.usbHidCommunication wudfDevice = null;
-
-            result = -1;
-            
-            wudfDevice = m_CooltouchDevice.m_HidTouch;
-            result = m_CooltouchDevice.m_Flash.WriteFlashBridge(wudfDevice, cmd[3], cmd[9], fileLen);                      
-           
-            return result;
+            return m_CooltouchDevice.m_Flash.WriteFlashBridge(m_CooltouchDevice.m_HidTouch, cmd[3], cmd[9], fileLen);
         }
         public String Console
         {
