@@ -320,12 +320,12 @@ namespace testprogram.testitem {
             }            
         }
         /// <summary>
-        /// Only bytes 3 and 9 of cmd are passed to the flash writer, so cmd must hold at least 10
-        /// bytes. The return value is whatever WriteFlashBridge reports.
+        /// Only bytes 3 and 9 of image are passed to the flash writer, so image must hold at least
+        /// 10 bytes. The return value is whatever WriteFlashBridge reports.
         /// </summary>
-        public Int32 BridgeFlashWrite(Byte[] cmd, UInt32 fileLen)
+        public Int32 BridgeFlashWrite(Byte[] image, UInt32 fileLen)
         {
-            return m_CooltouchDevice.m_Flash.WriteFlashBridge(m_CooltouchDevice.m_HidTouch, cmd[3], cmd[9], fileLen);
+            return m_CooltouchDevice.m_Flash.WriteFlashBridge(m_CooltouchDevice.m_HidTouch, image[3], image[9], fileLen);
         }
         public String Console
         {
