@@ -476,7 +476,7 @@ namespace testprogram.testitem
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool disposing)
 		{
-			if (! (disposing == false))
+			if (disposing)
 			{
 				try
 				{
