@@ -13,8 +13,6 @@ namespace testprogram.testitem
 		{
 			{
 				SetupDesc(p_TestItem.SubType);
-				return;
-				
 			}
 
 		}
@@ -24,8 +22,6 @@ namespace testprogram.testitem
 		{
 			{
 				SetupDesc(p_SubType);
-				return;
-				
 			}
 
 		}
@@ -35,8 +31,6 @@ namespace testprogram.testitem
 		{
 			{
 				SetupDesc(p_SubType);
-				return;
-				
 			}
 
 		}
@@ -46,8 +40,6 @@ namespace testprogram.testitem
 		{
 			{
 				SetupDesc(p_SubType);
-				return;
-				
 			}
 
 		}
@@ -57,8 +49,6 @@ namespace testprogram.testitem
 		{
 			{
 				SetupDesc(p_SubType);
-				return;
-				
 			}
 
 		}
@@ -398,9 +388,6 @@ namespace testprogram.testitem
 			set
 			{
 				m_Console = value;
-
-				return;
-				
 			}
 
 		}
@@ -417,9 +404,6 @@ namespace testprogram.testitem
 			set
 			{
 				m_LogContent = value;
-
-				return;
-				
 			}
 
 		}
@@ -466,9 +450,6 @@ namespace testprogram.testitem
 			set
 			{
 				m_Result = value;
-
-				return;
-				
 			}
 
 		}
