@@ -524,10 +524,10 @@ namespace testprogram.testitem
             UInt16 RasterPoint;
             double[] DeviceR = null;
             double[] RasterPointR = null;
-            double[] DevicePlanT = null;
-            double[] DevicePlanTT = null;
-            double[] DevicePlanTTT = null;
-            double[] DevicePlanTTTT = null;
+            double[] DeviceRT = null;
+            double[] NormalInverse = null;
+            double[] NormalMatrix = null;
+            double[] PseudoInverse = null;
             double[] v = null;
             int i,j,k;
             string[] mySetting;
@@ -580,10 +580,10 @@ namespace testprogram.testitem
             // Each point has a third row fixed at 1, so the fit can solve for a translation along
             // with the linear terms.
             DeviceR = new double[RasterPoint*3];
-            DevicePlanT = new double[RasterPoint*3];
-            DevicePlanTT = new double[3*3];
-            DevicePlanTTT = new double[3*3];
-            DevicePlanTTTT = new double[RasterPoint*3];
+            DeviceRT = new double[RasterPoint*3];
+            NormalInverse = new double[3*3];
+            NormalMatrix = new double[3*3];
+            PseudoInverse = new double[RasterPoint*3];
             v = new double[2*3];
 
             //------------------------------------------------
@@ -608,16 +608,16 @@ namespace testprogram.testitem
             }
 
             //------------------------------------------------
-            // f(p)'							---->DevicePlanT
+            // f(p)'							---->DeviceRT
             //------------------------------------------------
             for(k=0;k<3;k++)
             {
                 for(i=0;i<RasterPoint;i++)
-                    DevicePlanT[k+i*3] = DeviceR[k*RasterPoint+i];
+                    DeviceRT[k+i*3] = DeviceR[k*RasterPoint+i];
             }
 
             //------------------------------------------------
-            // f(p) * f(p)'						---->DevicePlanTTT
+            // f(p) * f(p)'						---->NormalMatrix
             //------------------------------------------------
             for(k=0;k<3;k++)//型態是3*3
             {
@@ -625,35 +625,35 @@ namespace testprogram.testitem
                 // g(v)·f(p)ᵀ·(f(p)f(p)ᵀ)⁻¹.
                 for(j=0;j<3;j++)
                 {
-                    DevicePlanTTT[j+k*3]=0;
+                    NormalMatrix[j+k*3]=0;
                     for(i=0;i<RasterPoint;i++)
-                        DevicePlanTTT[j+k*3] = DevicePlanTTT[j+k*3] + DeviceR[i+k*RasterPoint]*DevicePlanT[j+i*3];
+                        NormalMatrix[j+k*3] = NormalMatrix[j+k*3] + DeviceR[i+k*RasterPoint]*DeviceRT[j+i*3];
                 }
             }
 
             //------------------------------------------------
-            // Inverse Matrix					---->DevicePlanTT
+            // Inverse Matrix					---->NormalInverse
             //------------------------------------------------
-            if( inverseMatrix(DevicePlanTTT,DevicePlanTT,3) == false )
+            if( inverseMatrix(NormalMatrix,NormalInverse,3) == false )
                 return false;
             
 
             //------------------------------------------------
-            // f(p)' * (f(p) * f(p)')^-1		---->DevicePlanTTTT
+            // f(p)' * (f(p) * f(p)')^-1		---->PseudoInverse
             //------------------------------------------------
             for(k=0;k<RasterPoint;k++)
             {
                 for(j=0;j<3;j++)
                 {
-                    DevicePlanTTTT[j+k*3]=0;
+                    PseudoInverse[j+k*3]=0;
                     for(i=0;i<3;i++)
-                        DevicePlanTTTT[j+k*3] = DevicePlanTTTT[j+k*3] + DevicePlanT[i+k*3]*DevicePlanTT[j+i*3];
+                        PseudoInverse[j+k*3] = PseudoInverse[j+k*3] + DeviceRT[i+k*3]*NormalInverse[j+i*3];
                 }
             }
 
 
             //------------------------------------------------
-            // g(v) * DevicePlanTTTT			---->v
+            // g(v) * PseudoInverse			---->v
             //------------------------------------------------
             for(k=0;k<2;k++)
             {
@@ -661,7 +661,7 @@ namespace testprogram.testitem
                 {
                     v[j+k*3]=0;
                     for(i=0;i<RasterPoint;i++)
-                        v[j+k*3] = v[j+k*3] + RasterPointR[i+k*RasterPoint]*DevicePlanTTTT[j+i*3];
+                        v[j+k*3] = v[j+k*3] + RasterPointR[i+k*RasterPoint]*PseudoInverse[j+i*3];
                 }
             }
 
