@@ -236,7 +236,7 @@ namespace BriteFen
         /// Releases the designer container if one exists; called from Dispose before the base form
         /// is disposed.
         /// </summary>
-        private void cid()
+        private void DisposeComponents()
         {
             if (components != null)
             {
@@ -696,7 +696,7 @@ namespace BriteFen
             {
                 try
                 {
-                    this.cid();
+                    this.DisposeComponents();
                 }
                 finally
                 {

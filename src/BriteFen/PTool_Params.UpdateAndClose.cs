@@ -33,7 +33,7 @@ namespace BriteFen
 			{
 				try
 				{
-					cie();
+					DisposeComponents();
 				}
 				finally
 				{

@@ -82,7 +82,7 @@ namespace BriteFen
         /// <summary> 
         /// Clean up any resources being used.
         /// </summary>
-        private void cie()
+        private void DisposeComponents()
         {
             if (components != null)
             {
