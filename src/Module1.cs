@@ -50,7 +50,7 @@ internal partial class Module1
 	/// <summary>
 	/// time(NULL): seconds since 1970. The argument is the null pointer the callers pass.
 	/// </summary>
-	internal static long cab(int p_Null)
+	internal static long time(int p_Null)
 	{
 		return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 	}

@@ -82,10 +82,10 @@ namespace testprogram.testitem
                 if (m_UseTestTime == 1) // enabled test time
                 {
                     // The countdown is the configured test time minus the time elapsed since
-                    // m_IniTime, both in the units returned by Module1.cab(0).
+                    // m_IniTime, both in the units returned by Module1.time(0).
                     long tempTestTime;
                     int tempCountDownTime;
-                    tempTestTime = Module1.cab(0);
+                    tempTestTime = Module1.time(0);
                     tempCountDownTime = Convert.ToInt32(tempTestTime - m_IniTime);
                     tempCountDownTime = m_TestTime - tempCountDownTime;
 
@@ -119,7 +119,7 @@ namespace testprogram.testitem
                             m_flagRetry = true;
                             m_pointcount = 0;
                             m_MaxTouches = 0;
-                            m_IniTime = Module1.cab(0);
+                            m_IniTime = Module1.time(0);
                             m_SimpleDrawStageFailCnt = m_SimpleDrawStageFailCnt + 1;
                             if (m_TestType == 0 || m_TestType == 2)
                             {

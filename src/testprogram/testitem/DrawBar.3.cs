@@ -49,10 +49,10 @@ namespace testprogram.testitem
 
             if (m_UseTestTime == 1)
             {
-                // m_IniTime is the start mark taken from the same Module1.cab(0) source, so
+                // m_IniTime is the start mark taken from the same Module1.time(0) source, so
                 // Countdown is m_TestTime minus the time elapsed since the stage timer last
                 // restarted.
-                int cur_time = Convert.ToInt32(Module1.cab(0) - m_IniTime);
+                int cur_time = Convert.ToInt32(Module1.time(0) - m_IniTime);
                 int Countdown = m_TestTime - cur_time;
                 // The box is only repainted when the shown value changes, not on every poll.
                 if (Countdown != m_tempCountDownTime)
@@ -95,7 +95,7 @@ namespace testprogram.testitem
                         m_AnyFingerRemoveFlag = false;
                         m_SimpleDrawStageFailCnt = 0;
                         update_drawing_frame_with_cross_check(m_TestType, m_DrawTestStage, true);
-                        m_IniTime = Module1.cab(0);
+                        m_IniTime = Module1.time(0);
                         for (j = 0; j < m_NbOfFingerTest; j++)
                         {
                             {

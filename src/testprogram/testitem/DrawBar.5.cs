@@ -47,7 +47,7 @@ namespace testprogram.testitem
             //Compute count down timer.
             if (m_UseTestTime == 1)
             {
-                Int64 m_CurrentTime = Module1.cab(0);
+                Int64 m_CurrentTime = Module1.time(0);
                 int sub_time_i = Convert.ToInt32(m_CurrentTime - m_IniTime);
                 int real_time_i = m_TestTime - sub_time_i;
                 // Redraw only when the whole-second value changes, so the number is not painted
@@ -83,7 +83,7 @@ namespace testprogram.testitem
                         m_AnyFingerRemoveFlag = false;
                         m_SimpleDrawStageFailCnt = 0;
                         update_drawing_frame_with_cross_check(m_TestType, m_DrawTestStage, true);
-                        m_IniTime = Module1.cab(0);
+                        m_IniTime = Module1.time(0);
 
                         for (int ix = 0; ix < m_NbOfFingerTest; ix++)
                         {

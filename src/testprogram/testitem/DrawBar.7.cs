@@ -427,7 +427,7 @@ namespace testprogram.testitem
 
             // Seconds left equal m_TestTime minus the time elapsed since m_IniTime. For example, a
             // 30-second limit with 12 elapsed gives 18.
-            Int64 guiinit_time = Module1.cab(0);
+            Int64 guiinit_time = Module1.time(0);
             int temp_time = Convert.ToInt32(guiinit_time - this.m_IniTime);
             testTime = this.m_TestTime - temp_time;
 
@@ -457,7 +457,7 @@ namespace testprogram.testitem
                     m_SimpleDrawStageFailCnt = 0;
                     update_drawing_four_points_check(m_TestType, m_DrawTestStage, true);
 
-                    m_IniTime = Module1.cab(0);
+                    m_IniTime = Module1.time(0);
                     while (crossline != null)
                     {
                         temp = crossline;

@@ -26,7 +26,7 @@ namespace testprogram.testitem {
             TEXT = new SolidBrush(Color.White);
             BG = Brushes.Black;
 
-            long touch_time_cur = Module1.cab(0);
+            long touch_time_cur = Module1.time(0);
             // Convert.ToInt32 throws OverflowException if the elapsed value exceeds the Int32
             // range.
             var tscTemp = Convert.ToInt32(touch_time_cur - m_IniTime);
@@ -50,7 +50,7 @@ namespace testprogram.testitem {
                 // is flagged and touch processing still runs this call.
                 if (m_tempCountDownTime <= 0)
                 {
-                    m_IniTime = Module1.cab(0);
+                    m_IniTime = Module1.time(0);
                     if (m_CountdownAndShowFail == 1)
                     {
                         ptsTemp= null;
@@ -497,7 +497,7 @@ namespace testprogram.testitem {
             drawFont = new Font("Arial", 20);
             Brush BG = Brushes.Black;
 
-            long touch_time_cur = Module1.cab(0);
+            long touch_time_cur = Module1.time(0);
             var tscTemp = Convert.ToInt32(touch_time_cur - m_IniTime);
             var countdLeftTemp = m_TestTime - tscTemp;
 
@@ -563,7 +563,7 @@ namespace testprogram.testitem {
                 // clock and flags a retry.
                 if (m_tempCountDownTime <= 0)
                 {
-                    m_IniTime = Module1.cab(0);
+                    m_IniTime = Module1.time(0);
                     m_flagRetry = true;
                 }
                 ptsTemp = null;

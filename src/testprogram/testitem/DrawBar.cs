@@ -362,7 +362,7 @@ namespace testprogram.testitem
             m_CrossPass = m_CrossFail = false;
             m_flagOutOfPath = m_OutOfPathFlag = m_AnyFingerRemoveFlag = false;
             m_CheckLineInArea = true;
-            m_IniTime = Module1.cab(0);
+            m_IniTime = Module1.time(0);
             m_prevTouches = new TouchesContainer();
 
             raise_EventStartRun(this, EventArgs.Empty);
@@ -388,7 +388,7 @@ namespace testprogram.testitem
                     if (m_SubType == 0)
                     {
                         update_touches_tab(m_BarTouches);
-                        if (m_TestTime > 0 && Module1.cab(0) - m_IniTime >= m_TestTime)
+                        if (m_TestTime > 0 && Module1.time(0) - m_IniTime >= m_TestTime)
                             break;
                         continue;
                     }
