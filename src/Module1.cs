@@ -66,14 +66,14 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// new byte[p_Size]; cdv releases it.
+	/// new byte[p_Size]; delete_array releases it.
 	/// </summary>
-	internal static unsafe void* cdw(uint p_Size)
+	internal static unsafe void* new_array(uint p_Size)
 	{
 		return malloc(p_Size);
 	}
 
-	internal static unsafe void cdv(void* p_Block)
+	internal static unsafe void delete_array(void* p_Block)
 	{
 		free(p_Block);
 	}

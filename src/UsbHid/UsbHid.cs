@@ -734,22 +734,22 @@ namespace UsbHid
 			TouchScreenNodeIndex = 0;
 			if (fingerNodeIndex != null)
 			{
-				Module1.cdv(fingerNodeIndex);
+				Module1.delete_array(fingerNodeIndex);
 				fingerNodeIndex = null;
 			}
 			if (linkColNodePtr != null)
 			{
-				Module1.cdv(linkColNodePtr);
+				Module1.delete_array(linkColNodePtr);
 				linkColNodePtr = null;
 			}
 			if (valueCapsPtr != null)
 			{
-				Module1.cdv(valueCapsPtr);
+				Module1.delete_array(valueCapsPtr);
 				valueCapsPtr = null;
 			}
 			if (buttonCapsPtr != null)
 			{
-				Module1.cdv(buttonCapsPtr);
+				Module1.delete_array(buttonCapsPtr);
 				buttonCapsPtr = null;
 			}
 		}

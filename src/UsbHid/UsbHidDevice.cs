@@ -156,7 +156,7 @@ namespace UsbHid
 			deviceAttached = true;
 			attributes.Size = (uint)sizeof(_HIDD_ATTRIBUTES);
 			if (_preparsedData == null)
-				_preparsedData = (uint**)Module1.cdw((uint)sizeof(uint*));
+				_preparsedData = (uint**)Module1.new_array((uint)sizeof(uint*));
 			else
 				Module1.HidD_FreePreparsedData(_preparsedData);
 			if (ReadHandle == (void*)(-1) || WriteHandle == (void*)(-1) || Module1.HidD_GetAttributes(WriteHandle, &attributes) == 0
@@ -310,9 +310,9 @@ namespace UsbHid
 			uint nodes = caps.NumberLinkCollectionNodes;
 			ushort valueCaps = caps.NumberInputValueCaps;
 			ushort buttonCaps = caps.NumberInputButtonCaps;
-			linkColNodePtr = (_HIDP_LINK_COLLECTION_NODE*)Module1.cdw(nodes * (uint)sizeof(_HIDP_LINK_COLLECTION_NODE));
-			valueCapsPtr = (_HIDP_VALUE_CAPS*)Module1.cdw(valueCaps * (uint)sizeof(_HIDP_VALUE_CAPS));
-			buttonCapsPtr = (_HIDP_BUTTON_CAPS*)Module1.cdw(buttonCaps * (uint)sizeof(_HIDP_BUTTON_CAPS));
+			linkColNodePtr = (_HIDP_LINK_COLLECTION_NODE*)Module1.new_array(nodes * (uint)sizeof(_HIDP_LINK_COLLECTION_NODE));
+			valueCapsPtr = (_HIDP_VALUE_CAPS*)Module1.new_array(valueCaps * (uint)sizeof(_HIDP_VALUE_CAPS));
+			buttonCapsPtr = (_HIDP_BUTTON_CAPS*)Module1.new_array(buttonCaps * (uint)sizeof(_HIDP_BUTTON_CAPS));
 			if (Module1.HidP_GetLinkCollectionNodes(linkColNodePtr, &nodes, *_preparsedData) != Hid.HIDP_STATUS_SUCCESS
 				|| Module1.HidP_GetValueCaps(Hid.HidP_Input, valueCapsPtr, &valueCaps, *_preparsedData) != Hid.HIDP_STATUS_SUCCESS
 				|| Module1.HidP_GetButtonCaps(Hid.HidP_Input, buttonCapsPtr, &buttonCaps, *_preparsedData) != Hid.HIDP_STATUS_SUCCESS)
@@ -346,8 +346,8 @@ namespace UsbHid
 			if (TouchScreenNodeIndex < 0 || fingers == 0)
 				return false;
 			if (fingerNodeIndex != null)
-				Module1.cdv(fingerNodeIndex);
-			fingerNodeIndex = (int*)Module1.cdw((uint)(fingers * sizeof(int)));
+				Module1.delete_array(fingerNodeIndex);
+			fingerNodeIndex = (int*)Module1.new_array((uint)(fingers * sizeof(int)));
 			MaxTouchesPerReport = 0;
 			for (node = 0; node < NumberOfLinkColNodes; node++)
 			{

@@ -1011,10 +1011,10 @@ namespace pelrevan
                     return false;
                 }
 
-                inBuf = (byte*)Module1.cdw((uint)(m_HidTouch.getInBufLen()));
+                inBuf = (byte*)Module1.new_array((uint)(m_HidTouch.getInBufLen()));
                 if (!m_HidTouch.read_bytes(inBuf, (ushort)m_HidTouch.getInBufLen()))
                 {
-                    Module1.cdv(inBuf);
+                    Module1.delete_array(inBuf);
                     m_PensContainer.Assign(p_Pens);
                     return false;
                 }
@@ -1071,7 +1071,7 @@ namespace pelrevan
                 }
                 else
                 {
-                    Module1.cdv(inBuf);
+                    Module1.delete_array(inBuf);
                     return false;
                 }
                 p_Pens.pens[i].ID = i;
@@ -1091,9 +1091,9 @@ namespace pelrevan
             {
                 return false;
             }
-            // inBuf is unmanaged memory from Module1.cdw. Every exit after the allocation must
-            // hand it to Module1.cdv.
-            Module1.cdv(inBuf);
+            // inBuf is unmanaged memory from Module1.new_array. Every exit after the allocation must
+            // hand it to Module1.delete_array.
+            Module1.delete_array(inBuf);
             // store current pens
             m_PensContainer.Assign(p_Pens);
             if (EventNewTouch != null)
