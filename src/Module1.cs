@@ -22,7 +22,7 @@ internal partial class Module1
 	/// <summary>
 	/// Set while a batch file runs the program.
 	/// </summary>
-	public static bool p_RunBatchFile;
+	public static bool g_RunBatchFile;
 
 	internal static void ConsoleShow(string p_Text)
 	{

@@ -2086,7 +2086,7 @@ namespace testprogram
 
             Module1.ConsoleShow("TestProgram::WorkerThread()");
             m_ProgramState = tPState.PSTATE_BUSY;
-            Module1.p_RunBatchFile = m_RunBatchFile;
+            Module1.g_RunBatchFile = m_RunBatchFile;
             if (m_Datalog != null && (m_Datalog.Writer != null || m_Datalog.Open()))
             {
                 log = m_Datalog.Writer;

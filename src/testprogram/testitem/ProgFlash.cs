@@ -317,7 +317,7 @@ namespace testprogram.testitem
 					
 					raise_EventMonitorReset(this, EventArgs.Empty);
 					
-					if (false == Module1.p_RunBatchFile)
+					if (false == Module1.g_RunBatchFile)
 					{
 						if (_Count > 30)
 						{
