@@ -86,11 +86,7 @@ namespace BriteFen
         {
             if (components != null)
             {
-                IDisposable disposable = components;
-                if (disposable != null)
-                {
-                    disposable.Dispose();
-                }
+                components.Dispose();
             }
         }
 

@@ -58,11 +58,7 @@ public class PleaseWait : System.Windows.Forms.Form
 	{
 		if (components != null)
 		{
-			System.IDisposable disposable = components;
-			if (disposable != null)
-			{
-				disposable.Dispose();
-			}
+			components.Dispose();
 		}
 	}
 
