@@ -214,7 +214,6 @@ namespace BriteFen
 
 		private void dataGridView_CellEndEdit(object sender, DataGridViewCellEventArgs e)
 		{
-			bool isValid = true;
 			string curMaxStr, curMinStr;
 			string curValStr = null;
 			curMinStr = null;
@@ -263,9 +262,8 @@ namespace BriteFen
 			{
 				this.button_Update.Enabled = true;
 				double curValInt, minValInt, maxValInt;
-				// isValid is always true here, so this branch is taken when the text parses as a
-				// double. Unparseable input becomes 0 and is then clamped.
-				if (Module1.IsDouble(curValStr) == isValid)
+				// Unparseable input becomes 0 and is then clamped.
+				if (Module1.IsDouble(curValStr))
 					curValInt = Convert.ToDouble(curValStr);
 				else
 					curValInt = 0;
@@ -294,7 +292,7 @@ namespace BriteFen
 				this.button_Update.Enabled = true;
 				int curValInt, minValInt, maxValInt;
 				// Non-digit input becomes 0 before clamping, so with Min 10 it is stored as "10".
-				if (Module1.IsDigital(curValStr) == isValid)
+				if (Module1.IsDigital(curValStr))
 					curValInt = Convert.ToInt32(curValStr);
 				else
 					curValInt = 0;

@@ -367,7 +367,6 @@ namespace BriteFen
         /// </summary>
         public void Preset(String filename)
         {
-            bool status = true;
             FileStream fl = null;
             String fileName = null;
 
@@ -381,7 +380,7 @@ namespace BriteFen
             m_TestProgram = new TestProgram();
             m_TestProgram.m_CooltouchDevice = this.m_SelsatiaDevice;
             m_TestProgram.m_UpdateStatus = false;
-            if (Module1.Decrypt_file(m_FileName) == status)
+            if (Module1.Decrypt_file(m_FileName))
             {
                 fileName = Module1.Dec_fileName(m_FileName);
                 fl = new FileStream(fileName, FileMode.Open);
@@ -736,12 +735,10 @@ namespace BriteFen
 
         private void PTool_Params_Activated(object sender, EventArgs e)
         {
-            bool status = true;
-
             // Only when the program's update flag is set is the list rebuilt and the editor
             // cleared. The flag is then reset, so this runs once per change and not on every
             // activation.
-            if (m_TestProgram.m_UpdateStatus == status)
+            if (m_TestProgram.m_UpdateStatus)
             {
                 refreshWindow();
                 ClearButton();
@@ -759,8 +756,6 @@ namespace BriteFen
             int index;
             System.Collections.IEnumerator myEnum = null;
             System.Windows.Forms.ListView.SelectedIndexCollection index_col = null;
-            
-            bool status = true;
 
             index_col = listView1.SelectedIndices;
 
@@ -770,7 +765,7 @@ namespace BriteFen
             // not lost.
             if (myEnum.MoveNext() == false)
             {
-              if (button_Update.Enabled == status)
+              if (button_Update.Enabled)
               {
               }
               else
@@ -788,10 +783,10 @@ namespace BriteFen
                 m_FocusItem = m_TestProgram.getTestItem(index);
 
                 // 前次項目沒有更新過
-                if (index != i_OldListIndex && button_Update.Enabled == status)
+                if (index != i_OldListIndex && button_Update.Enabled)
                 {
                      // 選擇項目訊息
-                     if (b_ListMessage == status)
+                     if (b_ListMessage)
                      {
                          listView1.Items[i_OldListIndex].Selected = true;
                          b_ListMessage = false;
@@ -821,7 +816,7 @@ namespace BriteFen
 
                 // The detail grids are rebuilt only when no edits are pending, so unconfirmed
                 // values in the grids are never overwritten.
-                if (button_Update.Enabled == status)
+                if (button_Update.Enabled)
                 {
                 }
                 else
