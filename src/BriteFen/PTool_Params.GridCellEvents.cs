@@ -48,7 +48,7 @@ namespace BriteFen
 						// This takes the folder of the chosen file. A folder shorter than the
 						// application path cannot lie inside it, so the full path is stored.
 						idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-						loadFileOrg = dlg_File.FileName.ToString().Substring(0, idx);
+						loadFileOrg = dlg_File.FileName.Substring(0, idx);
 						if (loadFileOrg.Length < Module1.GetCurrentPath().Length)
 							arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.FileName;
 						else
@@ -57,11 +57,11 @@ namespace BriteFen
 							// compares the two without regard to case, so a different drive-letter
 							// case still counts as inside the application folder; a separator must
 							// follow, so a sibling folder such as C:\App2 does not.
-							fileDir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
+							fileDir = dlg_File.FileName.Substring(0, Module1.GetCurrentPath().Length);
 							if (string.Compare(fileDir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0 && dlg_File.FileName[Module1.GetCurrentPath().Length] == System.IO.Path.DirectorySeparatorChar)
 							{
 								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-								fileDir = dlg_File.FileName.ToString().Substring(0, idx);
+								fileDir = dlg_File.FileName.Substring(0, idx);
 								// The file sits directly in the application folder, so only its
 								// name is stored. For example, application path C:\App and file
 								// C:\App\a.xml store "a.xml".
@@ -69,11 +69,11 @@ namespace BriteFen
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.SafeFileName;
 								else
 								{
-									dir = dlg_File.FileName.ToString();
+									dir = dlg_File.FileName;
 									// The file is in a subfolder, so the application-path prefix
 									// is removed. C:\App\cfg\a.xml stores "\cfg\a.xml", with the
 									// leading separator kept.
-									dir = dlg_File.FileName.ToString().Substring(Module1.GetCurrentPath().Length, dir.Length - Module1.GetCurrentPath().Length);
+									dir = dlg_File.FileName.Substring(Module1.GetCurrentPath().Length, dir.Length - Module1.GetCurrentPath().Length);
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dir;
 								}
 							}
@@ -98,24 +98,24 @@ namespace BriteFen
 					if (result == DialogResult.OK)
 					{
 						idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-						loadFile = dlg_File.FileName.ToString().Substring(0, idx);
+						loadFile = dlg_File.FileName.Substring(0, idx);
 						if (loadFile.Length < Module1.GetCurrentPath().Length)
 							arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.FileName;
 						else
 						{
 							// This follows the same relative-path rule as the configuration
 							// branch.
-							fileDir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
+							fileDir = dlg_File.FileName.Substring(0, Module1.GetCurrentPath().Length);
 							if (string.Compare(fileDir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0 && dlg_File.FileName[Module1.GetCurrentPath().Length] == System.IO.Path.DirectorySeparatorChar)
 							{
 								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-								fileDir = dlg_File.FileName.ToString().Substring(0, idx);
+								fileDir = dlg_File.FileName.Substring(0, idx);
 								if (fileDir.Length == Module1.GetCurrentPath().Length)
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.SafeFileName;
 								else
 								{
-									dir = dlg_File.FileName.ToString();
-									dir = dlg_File.FileName.ToString().Substring(Module1.GetCurrentPath().Length, dir.Length - Module1.GetCurrentPath().Length);
+									dir = dlg_File.FileName;
+									dir = dlg_File.FileName.Substring(Module1.GetCurrentPath().Length, dir.Length - Module1.GetCurrentPath().Length);
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dir;
 								}
 							}
@@ -139,24 +139,24 @@ namespace BriteFen
 					if (result == DialogResult.OK)
 					{
 						idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-						selectFile = dlg_File.FileName.ToString().Substring(0, idx);
+						selectFile = dlg_File.FileName.Substring(0, idx);
 						if (selectFile.Length < Module1.GetCurrentPath().Length)
 							arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.FileName;
 						else
 						{
 							// This follows the same relative-path rule, using dir as the prefix
 							// buffer.
-							dir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
+							dir = dlg_File.FileName.Substring(0, Module1.GetCurrentPath().Length);
 							if (string.Compare(dir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0 && dlg_File.FileName[Module1.GetCurrentPath().Length] == System.IO.Path.DirectorySeparatorChar)
 							{
 								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-								dir = dlg_File.FileName.ToString().Substring(0, idx);
+								dir = dlg_File.FileName.Substring(0, idx);
 								if (dir.Length == Module1.GetCurrentPath().Length)
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.SafeFileName;
 								else
 								{
-									dir = dlg_File.FileName.ToString();
-									dir = dlg_File.FileName.ToString().Substring(Module1.GetCurrentPath().Length, dir.Length - Module1.GetCurrentPath().Length);
+									dir = dlg_File.FileName;
+									dir = dlg_File.FileName.Substring(Module1.GetCurrentPath().Length, dir.Length - Module1.GetCurrentPath().Length);
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dir;
 								}
 							}
@@ -180,23 +180,23 @@ namespace BriteFen
 					if (result == DialogResult.OK)
 					{
 						idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-						selectFile = dlg_File.FileName.ToString().Substring(0, idx);
+						selectFile = dlg_File.FileName.Substring(0, idx);
 						if (selectFile.Length < Module1.GetCurrentPath().Length)
 							arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.FileName;
 						else
 						{
 							// This follows the same relative-path rule as the WIF branch.
-							dir = dlg_File.FileName.ToString().Substring(0, Module1.GetCurrentPath().Length);
+							dir = dlg_File.FileName.Substring(0, Module1.GetCurrentPath().Length);
 							if (string.Compare(dir.ToLower(), Module1.GetCurrentPath().ToLower()) == 0 && dlg_File.FileName[Module1.GetCurrentPath().Length] == System.IO.Path.DirectorySeparatorChar)
 							{
 								idx = dlg_File.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-								dir = dlg_File.FileName.ToString().Substring(0, idx);
+								dir = dlg_File.FileName.Substring(0, idx);
 								if (dir.Length == Module1.GetCurrentPath().Length)
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dlg_File.SafeFileName;
 								else
 								{
-									dir = dlg_File.FileName.ToString();
-									dir = dlg_File.FileName.ToString().Substring(Module1.GetCurrentPath().Length, dir.Length - Module1.GetCurrentPath().Length);
+									dir = dlg_File.FileName;
+									dir = dlg_File.FileName.Substring(Module1.GetCurrentPath().Length, dir.Length - Module1.GetCurrentPath().Length);
 									arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = dir;
 								}
 							}
@@ -252,9 +252,9 @@ namespace BriteFen
 				// The width follows Max: four or eight upper-case digits with zero padding. For
 				// example, 0x1A is written as "001A" or "0000001A".
 				if (curMaxStr == "FFFF")
-					newValStr = ((uint)mIn).ToString("X4").ToUpper();
+					newValStr = mIn.ToString("X4").ToUpper();
 				else
-					newValStr = ((uint)mIn).ToString("X8").ToUpper();
+					newValStr = mIn.ToString("X8").ToUpper();
 				arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = newValStr;
 				arrayDGV[tabControl1.SelectedIndex].RefreshEdit();
 			}
@@ -273,10 +273,9 @@ namespace BriteFen
 					curValInt = minValInt;
 				else if (curValInt > maxValInt)
 					curValInt = maxValInt;
-				double temp_double = curValInt;
 				// The value is stored with two decimals. For example, 3.14159 is stored as "3.14"
 				// and 5 as "5.00".
-				newValStr = temp_double.ToString("F2");
+				newValStr = curValInt.ToString("F2");
 				arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = newValStr;
 				arrayDGV[tabControl1.SelectedIndex].RefreshEdit();
 			}
@@ -302,7 +301,7 @@ namespace BriteFen
 					curValInt = minValInt;
 				else if (curValInt > maxValInt)
 					curValInt = maxValInt;
-				newValStr = ((int)curValInt).ToString();
+				newValStr = curValInt.ToString();
 				arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = newValStr;
 				arrayDGV[tabControl1.SelectedIndex].RefreshEdit();
 			}
