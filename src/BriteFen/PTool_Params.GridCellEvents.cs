@@ -261,21 +261,21 @@ namespace BriteFen
 			else if ((curMinStr.LastIndexOf(".00") >= 0) || (curMaxStr.LastIndexOf(".00") >= 0))
 			{
 				this.button_Update.Enabled = true;
-				double curValInt, minValInt, maxValInt;
+				double curValDouble, minValDouble, maxValDouble;
 				// Unparseable input becomes 0 and is then clamped.
 				if (Module1.IsDouble(curValStr))
-					curValInt = Convert.ToDouble(curValStr);
+					curValDouble = Convert.ToDouble(curValStr);
 				else
-					curValInt = 0;
-				minValInt = Convert.ToDouble(curMinStr);
-				maxValInt = Convert.ToDouble(curMaxStr);
-				if (curValInt < minValInt)
-					curValInt = minValInt;
-				else if (curValInt > maxValInt)
-					curValInt = maxValInt;
+					curValDouble = 0;
+				minValDouble = Convert.ToDouble(curMinStr);
+				maxValDouble = Convert.ToDouble(curMaxStr);
+				if (curValDouble < minValDouble)
+					curValDouble = minValDouble;
+				else if (curValDouble > maxValDouble)
+					curValDouble = maxValDouble;
 				// The value is stored with two decimals. For example, 3.14159 is stored as "3.14"
 				// and 5 as "5.00".
-				newValStr = curValInt.ToString("F2");
+				newValStr = curValDouble.ToString("F2");
 				arrayDGV[tabControl1.SelectedIndex].Rows[e.RowIndex].Cells["Value"].Value = newValStr;
 				arrayDGV[tabControl1.SelectedIndex].RefreshEdit();
 			}
