@@ -848,8 +848,8 @@ namespace BriteFen
 
             DataGridViewTextBoxColumn Name = null;
             DataGridViewTextBoxColumn Value = null;
-            DataGridViewTextBoxColumn dataGridViewTextBoxColumn1 = null;
-            DataGridViewTextBoxColumn dataGridViewTextBoxColumn2 = null;
+            DataGridViewTextBoxColumn Min = null;
+            DataGridViewTextBoxColumn Max = null;
             DataGridViewColumn[] columnarray = null;
 
             // 新的LIST
@@ -883,27 +883,27 @@ namespace BriteFen
                 Value.Width = 180;
                 Value.SortMode = DataGridViewColumnSortMode.NotSortable;
 
-                dataGridViewTextBoxColumn1 = new DataGridViewTextBoxColumn();
-                dataGridViewTextBoxColumn1.Name = "Min";
-                dataGridViewTextBoxColumn1.HeaderText = "Min.";
-                dataGridViewTextBoxColumn1.ReadOnly = true;
-                dataGridViewTextBoxColumn1.Visible = true;
-                dataGridViewTextBoxColumn1.Width = 60;
-                dataGridViewTextBoxColumn1.SortMode = DataGridViewColumnSortMode.NotSortable;
+                Min = new DataGridViewTextBoxColumn();
+                Min.Name = "Min";
+                Min.HeaderText = "Min.";
+                Min.ReadOnly = true;
+                Min.Visible = true;
+                Min.Width = 60;
+                Min.SortMode = DataGridViewColumnSortMode.NotSortable;
 
-                dataGridViewTextBoxColumn2 = new DataGridViewTextBoxColumn();
-                dataGridViewTextBoxColumn2.Name = "Max";
-                dataGridViewTextBoxColumn2.HeaderText = "Max.";
-                dataGridViewTextBoxColumn2.ReadOnly = true;
-                dataGridViewTextBoxColumn2.Visible = true;
-                dataGridViewTextBoxColumn2.Width = 60;
-                dataGridViewTextBoxColumn2.SortMode = DataGridViewColumnSortMode.NotSortable;
+                Max = new DataGridViewTextBoxColumn();
+                Max.Name = "Max";
+                Max.HeaderText = "Max.";
+                Max.ReadOnly = true;
+                Max.Visible = true;
+                Max.Width = 60;
+                Max.SortMode = DataGridViewColumnSortMode.NotSortable;
 
                 columnarray = new DataGridViewColumn[4];
                 columnarray[0] = Name;
                 columnarray[1] = Value;
-                columnarray[2] = dataGridViewTextBoxColumn1;
-                columnarray[3] = dataGridViewTextBoxColumn2;
+                columnarray[2] = Min;
+                columnarray[3] = Max;
                 arrayDGV[tabControl1.SelectedIndex].Columns.AddRange(columnarray);
 
                 arrayDGV[tabControl1.SelectedIndex].Location = new System.Drawing.Point(4, 4);
