@@ -669,8 +669,7 @@ namespace BriteFen
         /// </summary>
         public void setPosition(int p_Position)
         {
-            decimal iPostion = (decimal)p_Position;
-            numericUpDown_position.Value = iPostion;
+            numericUpDown_position.Value = p_Position;
         }
 
         /// <summary>

@@ -453,7 +453,6 @@ namespace BriteFen
             if (m_TestProgram.getItemCount() == 0)
                 return;
 
-            temp_list = new LinkedList<TestItem>();
             temp_list = m_TestProgram.getTestList();
 
             foreach (TestItem i in temp_list)
