@@ -161,8 +161,7 @@ namespace BriteFen
 			trackedTouchesGfx.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.Half;
 			// Centres the Cancel button across the form width; the width has already been set
 			// above.
-			Int16 button_escape_left = Convert.ToInt16(this.Width/2 - button_escape.Width/2);
-			button_escape.Left = button_escape_left;
+			button_escape.Left = Convert.ToInt16(this.Width/2 - button_escape.Width/2);
 			// A hidden Cancel button goes off-screen, and Escape closes the form, as above.
 			m_CloseOnEsc = true;
 			button_escape.Top = -50;
@@ -359,7 +358,7 @@ namespace BriteFen
 			// Crosshairs are drawn without smoothing whatever mode the constructor set.
 			trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
 			Cross_Length = 40;   
-			aBrush = (System.Drawing.Brush)System.Drawing.Brushes.White;   // Brush
+			aBrush = System.Drawing.Brushes.White;   // Brush
 
 			// Axis
 			linePen = new System.Drawing.Pen(aBrush);
@@ -383,8 +382,7 @@ namespace BriteFen
 			trackedTouchesGfx.DrawLine(linePen,p1_xaxis,p2_xaxis);
 			// The circle's box starts 10 px in from the arm ends, so its 40 px diameter is centred
 			// on the touch point.
-			Rectangle r1 =new Rectangle(p1_xaxis.X + 10 /*x_axis_offset=10*/, p1_yaxis.Y + 10 /*y_axis_offset=10*/, Cross_Length, Cross_Length);
-			System.Drawing.Rectangle rect = r1;
+			Rectangle rect =new Rectangle(p1_xaxis.X + 10 /*x_axis_offset=10*/, p1_yaxis.Y + 10 /*y_axis_offset=10*/, Cross_Length, Cross_Length);
 			trackedTouchesGfx.DrawEllipse(linePen,rect);
 			drawFont = new System.Drawing.Font("Arial", 10);
 			aBrush = new System.Drawing.SolidBrush(System.Drawing.Color.White);
@@ -437,22 +435,18 @@ namespace BriteFen
 					// cell.
 					if ((row % 2) * (column % 2) + ((row + 1) % 2) * ((column + 1) % 2) == 1)   // Odd
 					{
-						System.Drawing.Color d1 = System.Drawing.Color.FromArgb(255,40,40,40);
-						bmp.SetPixel(column, row, d1);
+						bmp.SetPixel(column, row, System.Drawing.Color.FromArgb(255,40,40,40));
 					}
 					else    // Even
 					{
-						System.Drawing.Color d2 = System.Drawing.Color.FromArgb(255,100,100,100);
-						bmp.SetPixel(column, row, d2);
+						bmp.SetPixel(column, row, System.Drawing.Color.FromArgb(255,100,100,100));
 					}
 
 				}
 			}			
 			trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
-			System.Drawing.Rectangle d4 = new System.Drawing.Rectangle(0, 0, this.Width, this.Height);
-			System.Drawing.Rectangle destRect = d4;
-			System.Drawing.Rectangle d3 = new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height);
-			System.Drawing.Rectangle srcRect = d3;
+			System.Drawing.Rectangle destRect = new System.Drawing.Rectangle(0, 0, this.Width, this.Height);
+			System.Drawing.Rectangle srcRect = new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height);
 			// The small bitmap is stretched to the whole form. NearestNeighbor interpolation set
 			// in the constructor keeps the cells as hard-edged blocks instead of blending them;
 			// with the default 48 by 96 each cell is the form size divided by that count.
