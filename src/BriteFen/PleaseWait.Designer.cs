@@ -39,15 +39,15 @@ public class PleaseWait : System.Windows.Forms.Form
 
 	public PleaseWait()
 	{
-		Boolean flag = false;
+		Boolean initialized = false;
 		try
 		{
 			InitializeComponent();
-			flag = true;
+			initialized = true;
 		}
 		finally
 		{
-			if (!flag)
+			if (!initialized)
 			{
 				base.Dispose(true);
 			}
