@@ -64,27 +64,26 @@ public class PleaseWait : System.Windows.Forms.Form
 
 	private void InitializeComponent()
 	{
-		System.ComponentModel.ComponentResourceManager componentResourceManager = null;
-		componentResourceManager = new System.ComponentModel.ComponentResourceManager(typeof(PleaseWait));
+		System.ComponentModel.ComponentResourceManager componentResourceManager = new System.ComponentModel.ComponentResourceManager(typeof(PleaseWait));
 		label1 = new System.Windows.Forms.Label();
 		progressBar1 = new System.Windows.Forms.ProgressBar();
 		SuspendLayout();
 		label1.AutoSize = true;
-		System.Drawing.Point location = (label1.Location = new System.Drawing.Point(12, 9));
+		label1.Location = new System.Drawing.Point(12, 9);
 		label1.Name = "label1";
-		System.Drawing.Size size = (label1.Size = new System.Drawing.Size(70, 13));
+		label1.Size = new System.Drawing.Size(70, 13);
 		label1.TabIndex = 3;
 		label1.Text = "Please wait...";
-		System.Drawing.Point location2 = (progressBar1.Location = new System.Drawing.Point(15, 36));
+		progressBar1.Location = new System.Drawing.Point(15, 36);
 		progressBar1.Name = "progressBar1";
-		System.Drawing.Size size2 = (progressBar1.Size = new System.Drawing.Size(145, 23));
+		progressBar1.Size = new System.Drawing.Size(145, 23);
 		progressBar1.TabIndex = 2;
-		SizeF sizeF = (AutoScaleDimensions = new SizeF(6f, 13f));
+		AutoScaleDimensions = new SizeF(6f, 13f);
 		AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-		System.Drawing.Size size3 = (ClientSize = new System.Drawing.Size(177, 74));
+		ClientSize = new System.Drawing.Size(177, 74);
 		Controls.Add(label1);
 		Controls.Add(progressBar1);
-		System.Drawing.Icon icon = (Icon = (System.Drawing.Icon)componentResourceManager.GetObject("$this.Icon"));
+		Icon = (System.Drawing.Icon)componentResourceManager.GetObject("$this.Icon");
 		Name = "PleaseWait";
 		Text = "Please Wait";
 		ResumeLayout(false);
