@@ -24,9 +24,9 @@ namespace BriteFen
 			// open, since Application.DoEvents below can process queued clicks. It is cleared at
 			// the end of the handler.
 			// A header (row -1) is no row of the grid and has no marker.
-			if (!g_UpdatingTestParameter && e.RowIndex >= 0)
+			if (!b_UpdatingTestParameter && e.RowIndex >= 0)
 			{
-				g_UpdatingTestParameter = true;
+				b_UpdatingTestParameter = true;
 				// The Min column holds the file-type marker for file rows ("xml", "bin", "wif" or
 				// "txt"). Any other value, or none, falls through every branch and leaves the cell
 				// unchanged.
@@ -208,7 +208,7 @@ namespace BriteFen
 					if (dlg_File != null) dlg_File.Dispose();
 				}
 				// The guard is released only on this path, after all file branches.
-				g_UpdatingTestParameter = false;
+				b_UpdatingTestParameter = false;
 			}
 		}
 

@@ -13,7 +13,7 @@ namespace BriteFen
 {
     public partial class PTool_Params : Form
     {
-        private bool g_UpdatingTestParameter = false;
+        private bool b_UpdatingTestParameter = false;
         private GroupBox groupBox1;
         private Button button_moveDown;
         private ListView listView1;
@@ -58,7 +58,7 @@ namespace BriteFen
                 i_OldListIndex = 0;
                 b_BypassPassword = false;
 
-                g_UpdatingTestParameter = false;
+                b_UpdatingTestParameter = false;
 
                 listView1.View = View.Details;
                 listView1.LabelEdit = false;
