@@ -88,8 +88,8 @@ namespace testprogram.testitem
     }
 
     /// <summary>
-    /// One point of a drawn stroke, in a list linked by next. DrawBar.3 names the same three
-    /// fields coordinate_x, coordinate_y and point_next.
+    /// One point of a drawn stroke, in a list linked by next. DrawBar.FrameWithCrossCheck
+    /// names the same three fields coordinate_x, coordinate_y and point_next.
     /// </summary>
     [StructLayout(LayoutKind.Explicit)]
     public unsafe struct coordinate
