@@ -102,7 +102,7 @@ namespace testprogram.testitem
                                 while (line_head[j] != null)
                                 {
                                     tmp = line_head[j];
-                                    line_head[j] = tmp->point_next;
+                                    line_head[j] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -307,7 +307,7 @@ namespace testprogram.testitem
                                                 while (line_head[i] != null)
                                                 {
                                                     tmp = line_head[i];
-                                                    line_head[i] = tmp->point_next;
+                                                    line_head[i] = tmp->next;
                                                     Module1.free(tmp);
                                                 }
                                             }
@@ -318,16 +318,16 @@ namespace testprogram.testitem
                                             while (crossline != null)
                                             {
                                                 tmp = crossline;
-                                                crossline = tmp->point_next;
+                                                crossline = tmp->next;
                                                 Module1.free(tmp);
                                             }
                                         }
                                         m_flagDrawCancel = true;
                                         return;
                                     }
-                                    buf->coordinate_x = ximage;
-                                    buf->coordinate_y = yimage;
-                                    buf->point_next = null;
+                                    buf->x = ximage;
+                                    buf->y = yimage;
+                                    buf->next = null;
                                     // The new node is appended at the tail, found by walking the
                                     // list. That is linear in the stroke length on every sample,
                                     // but it keeps the points in drawing order for
@@ -337,11 +337,11 @@ namespace testprogram.testitem
                                         line_head[i] = buf;
                                     else
                                     {
-                                        while (tmp->point_next != null)
+                                        while (tmp->next != null)
                                         {
-                                            tmp = tmp->point_next;
+                                            tmp = tmp->next;
                                         }
-                                        tmp->point_next = buf;
+                                        tmp->next = buf;
                                     }
                                     m_pointcount++;
                                 }
@@ -419,14 +419,14 @@ namespace testprogram.testitem
                 double diagonal = 0.015;
                 // The first finger's list may be empty when only another finger moved.
                 tmp = line_head[0];
-                double xq_first = tmp == null ? 0 : tmp->coordinate_x;
-                double yq_first = tmp == null ? 0 : tmp->coordinate_y;
-                while (tmp != null && tmp->point_next != null)
+                double xq_first = tmp == null ? 0 : tmp->x;
+                double yq_first = tmp == null ? 0 : tmp->y;
+                while (tmp != null && tmp->next != null)
                 {
-                    tmp = tmp->point_next;
+                    tmp = tmp->next;
                 }
-                double xq_last = tmp == null ? 0 : tmp->coordinate_x;
-                double yq_last = tmp == null ? 0 : tmp->coordinate_y;
+                double xq_last = tmp == null ? 0 : tmp->x;
+                double yq_last = tmp == null ? 0 : tmp->y;
                 // Every stage branch has the same shape. It checks start and end per finger and
                 // fails on an off-path point, an early lift or a bad start or end. On failure it
                 // frees the lists and counts a try; otherwise it frees the lists, clears the fail
@@ -450,7 +450,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -487,7 +487,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -525,7 +525,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -557,7 +557,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -593,7 +593,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -626,7 +626,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -660,7 +660,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -696,7 +696,7 @@ namespace testprogram.testitem
                                     while (line_head[i] != null)
                                     {
                                         tmp = line_head[i];
-                                        line_head[i] = tmp->point_next;
+                                        line_head[i] = tmp->next;
                                         Module1.free(tmp);
                                     }
                                 }
@@ -717,7 +717,7 @@ namespace testprogram.testitem
                                     while (line_head[i] != null)
                                     {
                                         tmp = line_head[i];
-                                        line_head[i] = tmp->point_next;
+                                        line_head[i] = tmp->next;
                                         Module1.free(tmp);
                                     }
                                 }
@@ -751,7 +751,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -783,7 +783,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -816,7 +816,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -860,7 +860,7 @@ namespace testprogram.testitem
                                 while (line_head[i] != null)
                                 {
                                     tmp = line_head[i];
-                                    line_head[i] = tmp->point_next;
+                                    line_head[i] = tmp->next;
                                     Module1.free(tmp);
                                 }
                             }
@@ -890,7 +890,7 @@ namespace testprogram.testitem
                         while (line_head[i] != null)
                         {
                             tmp = line_head[i];
-                            line_head[i] = tmp->point_next;
+                            line_head[i] = tmp->next;
                             Module1.free(tmp);
                         }
                     }

@@ -88,18 +88,14 @@ namespace testprogram.testitem
     }
 
     /// <summary>
-    /// One point of a drawn stroke, in a list linked by next. DrawBar.FrameWithCrossCheck
-    /// names the same three fields coordinate_x, coordinate_y and point_next.
+    /// One point of a drawn stroke, in a list linked by next.
     /// </summary>
     [StructLayout(LayoutKind.Explicit)]
     public unsafe struct coordinate
     {
         [FieldOffset(0)] public int x;
-        [FieldOffset(0)] public int coordinate_x;
         [FieldOffset(4)] public int y;
-        [FieldOffset(4)] public int coordinate_y;
         [FieldOffset(8)] public coordinate* next;
-        [FieldOffset(8)] public coordinate* point_next;
     }
 
     /// <summary>
