@@ -10,11 +10,6 @@ namespace testprogram.testitem
     /// </summary>
     public partial class DrawBar : TestItem
     {
-        private unsafe coordinate** LineHeads
-        {
-            get { return (coordinate**)line_head; }
-        }
-
         /// <summary>
         /// Called once per touch poll. Draws the countdown, paints each finger's trace, records
         /// per-finger point lists and moves the step through stage 0 (first diagonal), stage 1
@@ -87,10 +82,10 @@ namespace testprogram.testitem
 
                         for (int ix = 0; ix < m_NbOfFingerTest; ix++)
                         {
-                            while (LineHeads[ix] != null)
+                            while (line_head[ix] != null)
                             {
-                                coordinate* tempC = LineHeads[ix];
-                                LineHeads[ix] = tempC->next;
+                                coordinate* tempC = line_head[ix];
+                                line_head[ix] = tempC->next;
                                 Module1.free(tempC);
                             }
                         }
@@ -249,10 +244,10 @@ namespace testprogram.testitem
                                             {
                                                 for (int ij = 0; ij < m_NbOfFingerTest; ij++)
                                                 {
-                                                    while (LineHeads[ij] != null)
+                                                    while (line_head[ij] != null)
                                                     {
-                                                        coordinate* tempC = LineHeads[ij];
-                                                        LineHeads[ij] = tempC->next;
+                                                        coordinate* tempC = line_head[ij];
+                                                        line_head[ij] = tempC->next;
                                                         Module1.free(tempC);
                                                     }
                                                 }
@@ -269,18 +264,18 @@ namespace testprogram.testitem
                                             m_flagDrawCancel = true;
                                             return;
                                         }
-                                        *(int*)new_point = ximage;
-                                        *((int*)new_point + 1) = yimage;
+                                        new_point->x = ximage;
+                                        new_point->y = yimage;
                                         new_point->next = null;
 
 
                                         // Append walks to the tail each time, so adding a point
                                         // costs time in proportion to the list length.
-                                        coordinate* temp_point = LineHeads[k];
+                                        coordinate* temp_point = line_head[k];
 
-                                        if (LineHeads[k] == null)
+                                        if (line_head[k] == null)
                                         {
-                                            LineHeads[k] = new_point;
+                                            line_head[k] = new_point;
                                         }
                                         else
                                         {
@@ -369,10 +364,10 @@ namespace testprogram.testitem
                             update_drawing_frame_with_cross_check(m_TestType, m_DrawTestStage, false);
                             for (int ij = 0; ij < m_NbOfFingerTest; ij++)
                             {
-                                while (LineHeads[ij] != null)
+                                while (line_head[ij] != null)
                                 {
-                                    coordinate* tempC = LineHeads[ij];
-                                    LineHeads[ij] = tempC->next;
+                                    coordinate* tempC = line_head[ij];
+                                    line_head[ij] = tempC->next;
                                     Module1.free(tempC);
                                 }
                             }
@@ -405,10 +400,10 @@ namespace testprogram.testitem
                             // 1, drawing the second bar.
                             for (int ij = 0; ij < m_NbOfFingerTest; ij++)
                             {
-                                while (LineHeads[ij] != null)
+                                while (line_head[ij] != null)
                                 {
-                                    coordinate* tempC = LineHeads[ij];
-                                    LineHeads[ij] = tempC->next;
+                                    coordinate* tempC = line_head[ij];
+                                    line_head[ij] = tempC->next;
                                     Module1.free(tempC);
                                 }
                             }
@@ -445,10 +440,10 @@ namespace testprogram.testitem
                             update_drawing_frame_with_cross_check(m_TestType, m_DrawTestStage, false);
                             for (int ij = 0; ij < m_NbOfFingerTest; ij++)
                             {
-                                while (LineHeads[ij] != null)
+                                while (line_head[ij] != null)
                                 {
-                                    coordinate* tempC = LineHeads[ij];
-                                    LineHeads[ij] = tempC->next;
+                                    coordinate* tempC = line_head[ij];
+                                    line_head[ij] = tempC->next;
                                     Module1.free(tempC);
                                 }
                             }
@@ -480,10 +475,10 @@ namespace testprogram.testitem
 
                             for (int ij = 0; ij < m_NbOfFingerTest; ij++)
                             {
-                                while (LineHeads[ij] != null)
+                                while (line_head[ij] != null)
                                 {
-                                    coordinate* tempC = LineHeads[ij];
-                                    LineHeads[ij] = tempC->next;
+                                    coordinate* tempC = line_head[ij];
+                                    line_head[ij] = tempC->next;
                                     Module1.free(tempC);
                                 }
                             }
@@ -516,10 +511,10 @@ namespace testprogram.testitem
                     update_drawing_frame_with_cross_check(m_TestType, m_DrawTestStage, false);
                     for (int ij = 0; ij < m_NbOfFingerTest; ij++)
                     {
-                        while (LineHeads[ij] != null)
+                        while (line_head[ij] != null)
                         {
-                            coordinate* tempC = LineHeads[ij];
-                            LineHeads[ij] = tempC->next;
+                            coordinate* tempC = line_head[ij];
+                            line_head[ij] = tempC->next;
                             Module1.free(tempC);
                         }
                     }
