@@ -152,7 +152,7 @@ namespace testprogram.testitem
                 unsafe
                 {
                     coordinate* temp;
-                    temp = *(coordinate**)(line_head + LineIndex);
+                    temp = line_head[LineIndex];
 
                     // An empty stroke never passes.
                     if (temp == null)
@@ -203,7 +203,7 @@ namespace testprogram.testitem
                         bool CheckPointStage = false;
 
                         // Restarts from the head, because the tail walk above moved temp.
-                        temp = *(coordinate**)(line_head + LineIndex);
+                        temp = line_head[LineIndex];
 
                         if ((firstpointx >= yimage) && (firstpointx <= yimage + xwid) && (firstpointy >= ximage) && (firstpointy <= ximage + ywid))
                         {
@@ -277,7 +277,7 @@ namespace testprogram.testitem
                 // In SubType 2 the head node feeds lastpoint and the tail node feeds firstpoint,
                 // the reverse of SubType 1. The stage tests below are written against this
                 // assignment.
-                temp = *(coordinate**)(line_head + LineIndex);
+                temp = line_head[LineIndex];
 
                 if (temp == null)
                     return false;
