@@ -127,7 +127,7 @@ namespace testprogram.testitem
                                 // and 2 store their strokes in line_head, the cross in crossline.
                                 for (int i = 0; i < m_NbOfFingerTest; i++)
                                 {
-                                    while ((void*)line_head[i] != null)
+                                    while (line_head[i] != null)
                                     {
                                         coordinate* temp_p = line_head[i];
                                         line_head[i] = line_head[i]->next;
@@ -142,7 +142,7 @@ namespace testprogram.testitem
                             }
                             else if (m_TestType == 1) // cross test
                             {
-                                while ((void*)crossline != null)
+                                while (crossline != null)
                                 {
 
                                     
@@ -233,7 +233,7 @@ namespace testprogram.testitem
                                     this.m_pointcount = 0;
                                     for (int i = 0; i < this.m_NbOfFingerTest; i++)
                                     {
-                                        while ((void*)line_head[i] != null)
+                                        while (line_head[i] != null)
                                         {
                                             coordinate* temp_p = line_head[i];
                                             line_head[i] = line_head[i]->next;
@@ -344,7 +344,7 @@ namespace testprogram.testitem
                                             {
                                                 for (int j = 0; j < m_NbOfFingerTest; j++)
                                                 {
-                                                    while ((void*)line_head[j] != null)
+                                                    while (line_head[j] != null)
                                                     {
                                                         coordinate* temp_p = line_head[j];
                                                         line_head[j] = line_head[j]->next;
@@ -356,7 +356,7 @@ namespace testprogram.testitem
                                             }
                                             if (this.m_TestType == 1)//cross
                                             {
-                                                while ((void*)crossline != null)
+                                                while (crossline != null)
                                                 {
                                                     
                                                     coordinate* temp_p = crossline;
@@ -387,7 +387,7 @@ namespace testprogram.testitem
                                             }
                                             else
                                             {
-                                                while ((void*)p->next != null)
+                                                while (p->next != null)
                                                 {
                                                     p = p->next;
                                                 }
@@ -404,7 +404,7 @@ namespace testprogram.testitem
                                             }
                                             else
                                             {
-                                                while ((void*)p->next != null)
+                                                while (p->next != null)
                                                 {
                                                     p = p->next;
                                                 }
@@ -466,7 +466,7 @@ namespace testprogram.testitem
                             this.m_MaxTouches = 0;
                             for (int i = 0; i < this.m_NbOfFingerTest; i++)
                             {
-                                while ((void*)line_head[i] != null)
+                                while (line_head[i] != null)
                                 {
                                     coordinate* temp_p = line_head[i];
                                     line_head[i] = line_head[i]->next;
@@ -519,7 +519,7 @@ namespace testprogram.testitem
                             this.m_MaxTouches = 0;
                             for (int i = 0; i < m_NbOfFingerTest; i++)
                             {
-                                while ((void*)line_head[i] != null)
+                                while (line_head[i] != null)
                                 {
                                     coordinate* temp_p = line_head[i];
                                     line_head[i] = line_head[i]->next;
@@ -582,7 +582,7 @@ namespace testprogram.testitem
                             {
                                 for (int i = 0; i < this.m_NbOfFingerTest; i++)
                                 {
-                                    while ((void*)line_head[i] != null)
+                                    while (line_head[i] != null)
                                     {
                                         coordinate* temp_p = line_head[i];
                                         line_head[i] = line_head[i]->next;
@@ -619,7 +619,7 @@ namespace testprogram.testitem
                             }
                             for (int i = 0; i < this.m_NbOfFingerTest; i++)
                             { //after success, then reset buffer for next testing
-                                while ((void*)line_head[i] != null)
+                                while (line_head[i] != null)
                                 {
                                     coordinate* temp_p = line_head[i];
                                     line_head[i] = line_head[i]->next;
@@ -650,11 +650,11 @@ namespace testprogram.testitem
 
                                 for (int i = 0; i < this.m_NbOfFingerTest; i++)
                                 {
-                                    while ((void*)line_head[i] != null)
+                                    while (line_head[i] != null)
                                     {
                                         coordinate* temp_p = line_head[i];
                                         line_head[i] = line_head[i]->next;
-                                        Module1.free((void*)temp_p);
+                                        Module1.free(temp_p);
                                         
                                     }
 
@@ -687,11 +687,11 @@ namespace testprogram.testitem
                             }
                             for (int i = 0; i < this.m_NbOfFingerTest; i++)
                             {
-                                while ((void*)line_head[i] != null)
+                                while (line_head[i] != null)
                                 {
                                     coordinate* temp_p = line_head[i];
                                     line_head[i] = line_head[i]->next;
-                                    Module1.free((void*)temp_p);
+                                    Module1.free(temp_p);
                                     
                                 }
 
@@ -717,11 +717,11 @@ namespace testprogram.testitem
                             {
                                 for (int i = 0; i < this.m_NbOfFingerTest; i++)
                                 {
-                                    while ((void*)line_head[i] != null)
+                                    while (line_head[i] != null)
                                     {
                                         coordinate* temp_p = line_head[i];
                                         line_head[i] = line_head[i]->next;
-                                        Module1.free((void*)temp_p);
+                                        Module1.free(temp_p);
                                         
                                     }
 
@@ -754,11 +754,11 @@ namespace testprogram.testitem
                             }
                             for (int i = 0; i < m_NbOfFingerTest; i++)
                             {
-                                while ((void*)line_head[i] != null)
+                                while (line_head[i] != null)
                                 {
                                     coordinate* temp_p = line_head[i];
                                     line_head[i] = line_head[i]->next;
-                                    Module1.free((void*)temp_p);
+                                    Module1.free(temp_p);
                                     
                                 }
 
@@ -784,11 +784,11 @@ namespace testprogram.testitem
                             {
                                 for (int i = 0; i < this.m_NbOfFingerTest; i++)
                                 {
-                                    while ((void*)line_head[i] != null)
+                                    while (line_head[i] != null)
                                     {
                                         coordinate* temp_p = line_head[i];
                                         line_head[i] = line_head[i]->next;
-                                        Module1.free((void*)temp_p);
+                                        Module1.free(temp_p);
                                         
                                     }
                                 }
@@ -824,11 +824,11 @@ namespace testprogram.testitem
                             {
                                 for (int i = 0; i < this.m_NbOfFingerTest; i++)
                                 {
-                                    while ((void*)line_head[i] != null)
+                                    while (line_head[i] != null)
                                     {
                                         coordinate* temp_p = line_head[i];
                                         line_head[i] = line_head[i]->next;
-                                        Module1.free((void*)temp_p);
+                                        Module1.free(temp_p);
                                         
                                     }
 
@@ -849,11 +849,11 @@ namespace testprogram.testitem
                     {//tips not correct, reset all variable
                         for (int i = 0; i < this.m_NbOfFingerTest; i++)
                         {
-                            while ((void*)line_head[i] != null)
+                            while (line_head[i] != null)
                             {
                                 coordinate* temp_p = line_head[i];
                                 line_head[i] = line_head[i]->next;
-                                Module1.free((void*)temp_p);
+                                Module1.free(temp_p);
                                 
                             }
                         }
@@ -941,7 +941,7 @@ namespace testprogram.testitem
                     if (this.m_DrawTestStage == 0 && !(this_x <= nLineWidth && passtmptr_y <= nLineHeight && prev_x >= touchWindowWidth - nLineWidth && prev_x <= touchWindowWidth && prev_y >= touchWindowHeight - nLineHeight && prev_y <= touchWindowHeight))
                     {
                         this.m_SimpleDrawStageFailCnt += 1;
-                        while ((void*)crossline != null)
+                        while (crossline != null)
                         {
                             passtmptr = crossline;
                             crossline = crossline->next;
@@ -976,7 +976,7 @@ namespace testprogram.testitem
                     if (this.m_DrawTestStage == 1 && !(this_x <= touchWindowWidth && this_x >= touchWindowWidth - nLineWidth && passtmptr_y <= nLineHeight && prev_x <= nLineWidth && prev_y >= touchWindowHeight - nLineHeight && prev_y <= touchWindowHeight))
                     {
                         this.m_SimpleDrawStageFailCnt += 1;
-                        while ((void*)crossline != null)
+                        while (crossline != null)
                         {
                             passtmptr = crossline;
                             crossline = crossline->next;
@@ -1091,7 +1091,7 @@ namespace testprogram.testitem
                             else
                             {
                                 this.m_SimpleDrawStageFailCnt = this.m_SimpleDrawStageFailCnt + 1;
-                                while ((void*)crossline != null)
+                                while (crossline != null)
                                 {
                                     passtmptr = crossline;
                                     crossline = crossline->next;
@@ -1130,7 +1130,7 @@ namespace testprogram.testitem
 
                         // This branch also sets m_flagNext, which ends the cross test, and it
                         // leaves m_DrawTestStage as it is.
-                        while ((void*)crossline != null) //free data after done
+                        while (crossline != null) //free data after done
                         {
                             passtmptr = crossline;
                             crossline = crossline->next;
@@ -1208,7 +1208,7 @@ namespace testprogram.testitem
                             if (!(deviationRatio <= lineRemainRatio))
                             {
                                 this.m_SimpleDrawStageFailCnt = this.m_SimpleDrawStageFailCnt + 1;
-                                while ((void*)crossline != null)
+                                while (crossline != null)
                                 {
                                     passtmptr = crossline;
                                     crossline = crossline->next;
@@ -1238,7 +1238,7 @@ namespace testprogram.testitem
                                 }
                             }
                         }
-                        while ((void*)crossline != null) //free data after done
+                        while (crossline != null) //free data after done
                         {
                             passtmptr = crossline;
                             crossline = crossline->next;
@@ -1272,7 +1272,7 @@ namespace testprogram.testitem
                         {
                             for (int i = 0; i < this.m_NbOfFingerTest; i++)
                             {
-                                while ((void*)line_head[i] != null)
+                                while (line_head[i] != null)
                                 {
                                     coordinate* temp_p = line_head[i];
                                     line_head[i] = line_head[i]->next;
@@ -1311,7 +1311,7 @@ namespace testprogram.testitem
                         for (int i = 0; i < this.m_NbOfFingerTest; i++)
                         {
                            
-                            while ((void*)line_head[i] != null)
+                            while (line_head[i] != null)
                             {
                                 coordinate* temp_p = line_head[i];
                                 line_head[i] = line_head[i]->next;
@@ -1331,7 +1331,7 @@ namespace testprogram.testitem
                     {//tips not correct, reset all variable
                         for (int i = 0; i < this.m_NbOfFingerTest; i++)
                         {
-                            while ((void*)line_head[i] != null)
+                            while (line_head[i] != null)
                             {
                                 coordinate* temp_p = line_head[i];
                                 line_head[i] = line_head[i]->next;
