@@ -586,8 +586,8 @@ namespace testprogram.testitem {
             }
         } 
         /// <summary>
-        /// The attribute lets the base disposal still run, through finally, even if chm raises a
-        /// process-corrupting native fault.
+        /// The attribute lets the base disposal still run, through finally, even if
+        /// ReleaseResources raises a process-corrupting native fault.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)]  bool disposing)
@@ -596,7 +596,7 @@ namespace testprogram.testitem {
             {
                 try
                 {
-                    chm();
+                    ReleaseResources();
                 }
                 finally
                 {

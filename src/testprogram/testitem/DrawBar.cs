@@ -10,7 +10,7 @@ namespace testprogram.testitem
 {
     public partial class DrawBar:TestItem
     {
-        private void chm()
+        private void ReleaseResources()
         { 
                    
    
