@@ -13,7 +13,7 @@ namespace testprogram.testitem
         public void update_drawing_frame_with_cross_check(int TestType, int Stage, bool Pass)
         {
             int PathWidth, PathHeight, FrameWidth, FrameHeight;
-            Pen redPen = null;
+            Pen whitePen = null;
             Brush blue = null;
             Font font = null;
             StringFormat stringFormat = null;
@@ -125,9 +125,8 @@ namespace testprogram.testitem
                 int rotX4 = (int)(-(bDiagHigh - bAntiLow) / (kDiagHigh - kAntiLow));
                 int rotY4 = (int)(kDiagHigh * rotX4 + bDiagHigh);
 
-                // Despite its name, this pen is white. All outlines and arrows on this screen are
-                // drawn with it.
-                redPen = new Pen(System.Drawing.Color.White, 3.0f);
+                // All outlines and arrows on this screen are drawn with this pen.
+                whitePen = new Pen(System.Drawing.Color.White, 3.0f);
                 // Brushes.Blue is the shared system brush from System.Drawing, not a new brush
                 // created here.
                 blue = Brushes.Blue;
@@ -303,13 +302,13 @@ namespace testprogram.testitem
 
                                 // These four lines outline the top-left start box 5 pixels inside
                                 // the corner square, which is where the first path begins.
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
 
                                 // Counts other than 1 or 2 draw no guide line.
                                 if (m_NbOfFingerTest == 1)
@@ -325,45 +324,45 @@ namespace testprogram.testitem
                                 }
 
                                 /* draw the arrows */
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
                                 // PathHeight * (5) / 3 is integer arithmetic, so the label top is
                                 // truncated. The label therefore sits just below the arrow, under
                                 // the top bar.
                                 RectangleF rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, FrameHeight + PathHeight * (5) / 3, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("1", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF((float)(touchWindowWidth - (FrameWidth + PathWidth * 2.5)), touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("2", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF(FrameWidth + PathWidth * (5) / 3, touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
                                 rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
                                 // Arrows 5 and 6 use the rotated points computed above. Their
                                 // labels sit at the shaft midpoint, with arrow 5 shifted one path
                                 // width left so the text clears the line.
-                                trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X5, wing1Y5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X5, wing2Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX5, tailY5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X5, wing1Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X5, wing2Y5, tipX5, tipY5);
                                 rect = new RectangleF((tailX5 + tipX5) / 2 - PathWidth, (tailY5 + tipY5) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("5", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX6, tailY6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X6, wing1Y6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X6, wing2Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX6, tailY6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X6, wing1Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X6, wing2Y6, tipX6, tipY6);
                                 rect = new RectangleF((tailX6 + tipX6) / 2, (tailY6 + tipY6) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("6", font, brush, rect, stringFormat);
 
@@ -378,13 +377,13 @@ namespace testprogram.testitem
                                 // fill, because the fill covers the corner square.
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
                                 // The red bar stays visible for m_RedBarDelayTime. It is cast to
                                 // uint, so a negative setting would become a very large delay.
                                 Module1.Sleep((uint)m_RedBarDelayTime);
@@ -407,39 +406,39 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(blue, bottomTriangle);
                                 trackedTouchesGfx.FillPolygon(blue, leftTriangle);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
                                 RectangleF rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, FrameHeight + PathHeight * (5) / 3, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("1", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF((float)(touchWindowWidth - (FrameWidth + PathWidth * 2.5)), touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("2", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF(FrameWidth + PathWidth * (5) / 3, touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
                                 rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X5, wing1Y5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X5, wing2Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX5, tailY5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X5, wing1Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X5, wing2Y5, tipX5, tipY5);
                                 rect = new RectangleF((tailX5 + tipX5) / 2 - PathWidth, (tailY5 + tipY5) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("5", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX6, tailY6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X6, wing1Y6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X6, wing2Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX6, tailY6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X6, wing1Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X6, wing2Y6, tipX6, tipY6);
                                 rect = new RectangleF((tailX6 + tipX6) / 2, (tailY6 + tipY6) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("6", font, brush, rect, stringFormat);
 
@@ -450,13 +449,13 @@ namespace testprogram.testitem
                                 // also covers the top-right corner square.
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topRightBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
 
                                 if (m_NbOfFingerTest == 1)
                                 {
@@ -479,13 +478,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.Red, rightBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topRightBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
                                 Module1.Sleep((uint)m_RedBarDelayTime);
                             }
 
@@ -508,39 +507,39 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(blue, bottomTriangle);
                                 trackedTouchesGfx.FillPolygon(blue, leftTriangle);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
                                 RectangleF rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, FrameHeight + PathHeight * (5) / 3, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("1", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF((float)(touchWindowWidth - (FrameWidth + PathWidth * 2.5)), touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("2", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF(FrameWidth + PathWidth * (5) / 3, touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
                                 rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X5, wing1Y5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X5, wing2Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX5, tailY5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X5, wing1Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X5, wing2Y5, tipX5, tipY5);
                                 rect = new RectangleF((tailX5 + tipX5) / 2 - PathWidth, (tailY5 + tipY5) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("5", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX6, tailY6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X6, wing1Y6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X6, wing2Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX6, tailY6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X6, wing1Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X6, wing2Y6, tipX6, tipY6);
                                 rect = new RectangleF((tailX6 + tipX6) / 2, (tailY6 + tipY6) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("6", font, brush, rect, stringFormat);
 
@@ -548,13 +547,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.GreenYellow, rightBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
 
                                 if (m_NbOfFingerTest == 1)
                                 {
@@ -575,13 +574,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.Red, leftBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
                                 Module1.Sleep((uint)m_RedBarDelayTime);
                             }
 
@@ -604,39 +603,39 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(blue, bottomTriangle);
                                 trackedTouchesGfx.FillPolygon(blue, leftTriangle);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
                                 RectangleF rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, FrameHeight + PathHeight * (5) / 3, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("1", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF((float)(touchWindowWidth - (FrameWidth + PathWidth * 2.5)), touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("2", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF(FrameWidth + PathWidth * (5) / 3, touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
                                 rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X5, wing1Y5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X5, wing2Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX5, tailY5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X5, wing1Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X5, wing2Y5, tipX5, tipY5);
                                 rect = new RectangleF((tailX5 + tipX5) / 2 - PathWidth, (tailY5 + tipY5) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("5", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX6, tailY6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X6, wing1Y6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X6, wing2Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX6, tailY6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X6, wing1Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X6, wing2Y6, tipX6, tipY6);
                                 rect = new RectangleF((tailX6 + tipX6) / 2, (tailY6 + tipY6) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("6", font, brush, rect, stringFormat);
 
@@ -647,13 +646,13 @@ namespace testprogram.testitem
 
                                 // This outline encloses the bottom-left corner square, inset 5
                                 // pixels, matching bottomLeftBox.
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - FrameHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - FrameHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
 
                                 if (m_NbOfFingerTest == 1)
                                 {
@@ -674,13 +673,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.Red, bottomBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, bottomLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - FrameHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - FrameHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
                                 Module1.Sleep((uint)m_RedBarDelayTime);
                             }
 
@@ -703,39 +702,39 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(blue, bottomTriangle);
                                 trackedTouchesGfx.FillPolygon(blue, leftTriangle);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
                                 RectangleF rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, FrameHeight + PathHeight * (5) / 3, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("1", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF((float)(touchWindowWidth - (FrameWidth + PathWidth * 2.5)), touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("2", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF(FrameWidth + PathWidth * (5) / 3, touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
                                 rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X5, wing1Y5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X5, wing2Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX5, tailY5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X5, wing1Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X5, wing2Y5, tipX5, tipY5);
                                 rect = new RectangleF((tailX5 + tipX5) / 2 - PathWidth, (tailY5 + tipY5) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("5", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX6, tailY6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X6, wing1Y6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X6, wing2Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX6, tailY6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X6, wing1Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X6, wing2Y6, tipX6, tipY6);
                                 rect = new RectangleF((tailX6 + tipX6) / 2, (tailY6 + tipY6) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("6", font, brush, rect, stringFormat);
 
@@ -745,13 +744,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.GreenYellow, bottomBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
 
                                 if (m_NbOfFingerTest == 1)
                                 {
@@ -776,13 +775,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.Red, diagonalBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
                                 Module1.Sleep((uint)m_RedBarDelayTime);
                             }
 
@@ -805,39 +804,39 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(blue, bottomTriangle);
                                 trackedTouchesGfx.FillPolygon(blue, leftTriangle);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
                                 RectangleF rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, FrameHeight + PathHeight * (5) / 3, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("1", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF((float)(touchWindowWidth - (FrameWidth + PathWidth * 2.5)), touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("2", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF(FrameWidth + PathWidth * (5) / 3, touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
                                 rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX5, tailY5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X5, wing1Y5, tipX5, tipY5);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X5, wing2Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX5, tailY5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X5, wing1Y5, tipX5, tipY5);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X5, wing2Y5, tipX5, tipY5);
                                 rect = new RectangleF((tailX5 + tipX5) / 2 - PathWidth, (tailY5 + tipY5) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("5", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, tailX6, tailY6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing1X6, wing1Y6, tipX6, tipY6);
-                                trackedTouchesGfx.DrawLine(redPen, wing2X6, wing2Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, tailX6, tailY6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing1X6, wing1Y6, tipX6, tipY6);
+                                trackedTouchesGfx.DrawLine(whitePen, wing2X6, wing2Y6, tipX6, tipY6);
                                 rect = new RectangleF((tailX6 + tipX6) / 2, (tailY6 + tipY6) / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("6", font, brush, rect, stringFormat);
 
@@ -854,13 +853,13 @@ namespace testprogram.testitem
 
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topRightBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
 
                                 if (m_NbOfFingerTest == 1)
                                 {
@@ -885,13 +884,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.Red, antiDiagonalBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topRightBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
                                 Module1.Sleep((uint)m_RedBarDelayTime);
                             }
 
@@ -921,13 +920,13 @@ namespace testprogram.testitem
                                 // of the four triangles used by type 0.
                                 trackedTouchesGfx.FillPolygon(blue, FrameCoordinate);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
 
                                 if (m_NbOfFingerTest == 1)
                                 {
@@ -941,27 +940,27 @@ namespace testprogram.testitem
                                     trackedTouchesGfx.DrawLine(TransPen, FrameWidth + PathWidth / 2, FrameHeight + PathHeight * 2 / 3, touchWindowWidth - (FrameWidth + PathWidth / 2), FrameHeight + PathHeight * 2 / 3);
                                 }
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
                                 RectangleF rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, FrameHeight + PathHeight * (5) / 3, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("1", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF((float)(touchWindowWidth - (FrameWidth + PathWidth * 2.5)), touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("2", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF(FrameWidth + PathWidth * (5) / 3, touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
                                 rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
@@ -972,13 +971,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.Red, topBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
                                 Module1.Sleep((uint)m_RedBarDelayTime);
                             }
                             break;
@@ -997,13 +996,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.GreenYellow, topBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topRightBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
 
                                 if (m_NbOfFingerTest == 1)
                                 {
@@ -1017,27 +1016,27 @@ namespace testprogram.testitem
                                     trackedTouchesGfx.DrawLine(TransPen, touchWindowWidth - (FrameWidth + PathWidth * 2 / 3), FrameHeight + PathHeight / 2, touchWindowWidth - (FrameWidth + PathWidth * 2 / 3), touchWindowHeight - (FrameHeight + PathHeight / 2));
                                 }
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
                                 RectangleF rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, FrameHeight + PathHeight * (5) / 3, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("1", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF((float)(touchWindowWidth - (FrameWidth + PathWidth * 2.5)), touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("2", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF(FrameWidth + PathWidth * (5) / 3, touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
                                 rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
@@ -1050,13 +1049,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.Red, rightBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topRightBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + 5, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + PathHeight - 5, touchWindowWidth - FrameWidth - PathWidth + 5, FrameHeight + 5);
                                 Module1.Sleep((uint)m_RedBarDelayTime);
                             }
 
@@ -1075,13 +1074,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.GreenYellow, rightBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
 
                                 if (m_NbOfFingerTest == 1)
                                 {
@@ -1095,27 +1094,27 @@ namespace testprogram.testitem
                                     trackedTouchesGfx.DrawLine(TransPen, FrameWidth + PathWidth * 2 / 3, FrameHeight + PathHeight / 2, FrameWidth + PathWidth * 2 / 3, touchWindowHeight - (FrameHeight + PathHeight / 2));
                                 }
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
                                 RectangleF rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, FrameHeight + PathHeight * (5) / 3, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("1", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF((float)(touchWindowWidth - (FrameWidth + PathWidth * 2.5)), touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("2", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF(FrameWidth + PathWidth * (5) / 3, touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
                                 rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
@@ -1126,13 +1125,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.Red, leftBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, topLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + 5, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + PathHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, FrameHeight + PathHeight - 5, FrameWidth + 5, FrameHeight + 5);
                                 Module1.Sleep((uint)m_RedBarDelayTime);
                             }
 
@@ -1154,13 +1153,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.GreenYellow, leftBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, bottomLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - FrameHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - FrameHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
 
                                 if (m_NbOfFingerTest == 1)
                                 {
@@ -1174,27 +1173,27 @@ namespace testprogram.testitem
                                     trackedTouchesGfx.DrawLine(TransPen, FrameWidth + PathWidth / 2, touchWindowHeight - (FrameHeight + PathHeight * 2 / 3), touchWindowWidth - (FrameWidth + PathWidth / 2), touchWindowHeight - (FrameHeight + PathHeight * 2 / 3));
                                 }
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight);
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(FrameHeight + PathHeight * 1.5), touchWindowWidth / 3 + ll * 9 / 10, FrameHeight + PathHeight * 2);
                                 RectangleF rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, FrameHeight + PathHeight * (5) / 3, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("1", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) + PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth)), touchWindowHeight / 3 + ww, (int)(touchWindowWidth - (FrameWidth + 1.5 * PathWidth) - PathWidth * 0.5), touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF((float)(touchWindowWidth - (FrameWidth + PathWidth * 2.5)), touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("2", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
-                                trackedTouchesGfx.DrawLine(redPen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth, touchWindowHeight / 3 + ww * 9 / 10);
+                                trackedTouchesGfx.DrawLine(whitePen, (int)(FrameWidth + PathWidth * 1.5), touchWindowHeight / 3 + ww, FrameWidth + PathWidth * 2, touchWindowHeight / 3 + ww * 9 / 10);
                                 rect = new RectangleF(FrameWidth + PathWidth * (5) / 3, touchWindowHeight / 2 - PathHeight / 2, PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("3", font, brush, rect, stringFormat);
 
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
-                                trackedTouchesGfx.DrawLine(redPen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight));
+                                trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth / 3 + ll, (int)(touchWindowHeight - (FrameHeight + PathHeight * 1.5)), touchWindowWidth / 3 + ll * 9 / 10, touchWindowHeight - (FrameHeight + PathHeight * 2));
                                 rect = new RectangleF(touchWindowWidth / 2 - PathWidth / 2, (float)(touchWindowHeight - (FrameHeight + PathHeight * 2.5)), PathWidth, PathHeight);
                                 trackedTouchesGfx.DrawString("4", font, brush, rect, stringFormat);
 
@@ -1205,13 +1204,13 @@ namespace testprogram.testitem
                                 trackedTouchesGfx.FillPolygon(Brushes.Red, bottomBar);
                                 trackedTouchesGfx.FillPolygon(Brushes.Black, bottomLeftBox);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, touchWindowHeight - (FrameHeight + PathHeight) + 5, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - FrameHeight - 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + PathWidth - 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - FrameHeight - 5);
 
-                                trackedTouchesGfx.DrawLine(redPen, FrameWidth + 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
+                                trackedTouchesGfx.DrawLine(whitePen, FrameWidth + 5, touchWindowHeight - FrameHeight - 5, FrameWidth + 5, touchWindowHeight - (FrameHeight + PathHeight) + 5);
                                 Module1.Sleep((uint)m_RedBarDelayTime);
                             }
 
@@ -1279,7 +1278,7 @@ namespace testprogram.testitem
                 int rotX4 = (int)(-(bDiagHigh - bAntiLow) / (kDiagHigh - kAntiLow));
                 int rotY4 = (int)(kDiagHigh * rotX4 + bDiagHigh);
 
-                redPen = new Pen(System.Drawing.Color.White, 3.0f);
+                whitePen = new Pen(System.Drawing.Color.White, 3.0f);
                 blue = Brushes.Blue;
 
                 TransPen = new Pen(System.Drawing.Color.White, 3.0f);
@@ -1318,13 +1317,13 @@ namespace testprogram.testitem
                             trackedTouchesGfx.FillPolygon(blue, bottomTriangle);
                             trackedTouchesGfx.FillPolygon(blue, leftTriangle);
                             // This outlines the top-left corner cell, where the diagonal starts.
-                            trackedTouchesGfx.DrawLine(redPen, 5, 5, FrameWidth - 5, 5);
+                            trackedTouchesGfx.DrawLine(whitePen, 5, 5, FrameWidth - 5, 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, FrameWidth - 5, 5, FrameWidth - 5, FrameHeight - 5);
+                            trackedTouchesGfx.DrawLine(whitePen, FrameWidth - 5, 5, FrameWidth - 5, FrameHeight - 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, FrameWidth - 5, FrameHeight - 5, 5, FrameHeight - 5);
+                            trackedTouchesGfx.DrawLine(whitePen, FrameWidth - 5, FrameHeight - 5, 5, FrameHeight - 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, 5, FrameHeight - 5, 5, 5);
+                            trackedTouchesGfx.DrawLine(whitePen, 5, FrameHeight - 5, 5, 5);
 
                             if (m_NbOfFingerTest == 1)
                             {
@@ -1345,13 +1344,13 @@ namespace testprogram.testitem
                             trackedTouchesGfx.FillPolygon(Brushes.Red, diagonalBar);
                             trackedTouchesGfx.FillPolygon(Brushes.Black, topLeftBox);
 
-                            trackedTouchesGfx.DrawLine(redPen, 5, 5, FrameWidth - 5, 5);
+                            trackedTouchesGfx.DrawLine(whitePen, 5, 5, FrameWidth - 5, 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, FrameWidth - 5, 5, FrameWidth - 5, FrameHeight - 5);
+                            trackedTouchesGfx.DrawLine(whitePen, FrameWidth - 5, 5, FrameWidth - 5, FrameHeight - 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, FrameWidth - 5, FrameHeight - 5, 5, FrameHeight - 5);
+                            trackedTouchesGfx.DrawLine(whitePen, FrameWidth - 5, FrameHeight - 5, 5, FrameHeight - 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, 5, FrameHeight - 5, 5, 5);
+                            trackedTouchesGfx.DrawLine(whitePen, 5, FrameHeight - 5, 5, 5);
                             Module1.Sleep((uint)m_RedBarDelayTime);
                         }
 
@@ -1371,13 +1370,13 @@ namespace testprogram.testitem
                             // start box is marked at the top right.
                             trackedTouchesGfx.FillPolygon(Brushes.GreenYellow, diagonalBar);
 
-                            trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth + 5, 5, touchWindowWidth - 5, 5);
+                            trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth + 5, 5, touchWindowWidth - 5, 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - 5, 5, touchWindowWidth - 5, FrameHeight - 5);
+                            trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - 5, 5, touchWindowWidth - 5, FrameHeight - 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - 5, FrameHeight - 5, touchWindowWidth - FrameWidth + 5, FrameHeight - 5);
+                            trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - 5, FrameHeight - 5, touchWindowWidth - FrameWidth + 5, FrameHeight - 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth + 5, FrameHeight - 5, touchWindowWidth - FrameWidth + 5, 5);
+                            trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth + 5, FrameHeight - 5, touchWindowWidth - FrameWidth + 5, 5);
 
                             if (m_NbOfFingerTest == 1)
                             {
@@ -1398,20 +1397,20 @@ namespace testprogram.testitem
                             trackedTouchesGfx.FillPolygon(Brushes.Red, antiDiagonalBar);
                             trackedTouchesGfx.FillPolygon(Brushes.Black, topRightBox);
 
-                            trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth + 5, 5, touchWindowWidth - 5, 5);
+                            trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth + 5, 5, touchWindowWidth - 5, 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - 5, 5, touchWindowWidth - 5, FrameHeight - 5);
+                            trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - 5, 5, touchWindowWidth - 5, FrameHeight - 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - 5, FrameHeight - 5, touchWindowWidth - FrameWidth + 5, FrameHeight - 5);
+                            trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - 5, FrameHeight - 5, touchWindowWidth - FrameWidth + 5, FrameHeight - 5);
 
-                            trackedTouchesGfx.DrawLine(redPen, touchWindowWidth - FrameWidth + 5, FrameHeight - 5, touchWindowWidth - FrameWidth + 5, 5);
+                            trackedTouchesGfx.DrawLine(whitePen, touchWindowWidth - FrameWidth + 5, FrameHeight - 5, touchWindowWidth - FrameWidth + 5, 5);
                             Module1.Sleep((uint)m_RedBarDelayTime);
                         }
 
                         break;
                 }
             }
-            redPen?.Dispose();
+            whitePen?.Dispose();
             TransPen?.Dispose();
             font?.Dispose();
             stringFormat?.Dispose();
