@@ -65,7 +65,7 @@ namespace testprogram.testitem
             Point p16 = new Point(intersect_x, intersect_y); //right
 
 
-            Pen redPen = new Pen(Color.RoyalBlue, 3.0F);
+            Pen bluePen = new Pen(Color.RoyalBlue, 3.0F);
             Pen whitePen = new Pen(Color.White, 3.0F);
             Brush myBrush = Brushes.Blue;
             // Integer division is used, so a margin of 18 gives size 12. A margin under 2 gives
@@ -141,7 +141,7 @@ namespace testprogram.testitem
                 trackedTouchesGfx.DrawLine(whitePen, margin_width - 5, margin_height - 5, 5, margin_height - 5);
                 trackedTouchesGfx.DrawLine(whitePen, 5, margin_height - 5, 5, 5);
             }
-            redPen.Dispose();
+            bluePen.Dispose();
             whitePen.Dispose();
             drawFont.Dispose();
             drawFormat.Dispose();
