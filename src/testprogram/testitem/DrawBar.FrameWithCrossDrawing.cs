@@ -56,49 +56,49 @@ namespace testprogram.testitem
                 double kAntiLow = 0;
                 double bAntiLow = 0;
 
-                int temp1 = 0;
-                int temp2 = 0;
-                double temp4 = 0;
+                int dy = 0;
+                int dx = 0;
+                double slope = 0;
 
                 // lower edge of the path from top left to bottom right
-                temp1 = FrameHeight + PathHeight - (touchWindowHeight - FrameHeight);
-                temp2 = FrameWidth - innerRight;
+                dy = FrameHeight + PathHeight - (touchWindowHeight - FrameHeight);
+                dx = FrameWidth - innerRight;
                 // Both operands are cast to double first, so the slope is not cut to an integer.
-                // For 1920x1080 with Frame 37 and Path 37 (heights 37 too), temp1 = 74 - 1043 =
-                // -969 and temp2 = 37 - 1846 = -1809, giving k of about 0.5357.
-                temp4 = (double)temp1 / (double)temp2;
-                kDiagLow = temp4;
+                // For 1920x1080 with Frame 37 and Path 37 (heights 37 too), dy = 74 - 1043 =
+                // -969 and dx = 37 - 1846 = -1809, giving k of about 0.5357.
+                slope = (double)dy / (double)dx;
+                kDiagLow = slope;
                 // The intercept is chosen so the line passes through (FrameWidth, FrameHeight +
                 // PathHeight), which is the lower-left edge of the band.
-                bDiagLow = FrameHeight + PathHeight - temp4 * FrameWidth;
+                bDiagLow = FrameHeight + PathHeight - slope * FrameWidth;
 
                 // upper edge of the path from top left to bottom right
-                temp1 = FrameHeight - innerBottom;
-                temp2 = FrameWidth + PathWidth - (touchWindowWidth - FrameWidth);
-                temp4 = (double)temp1 / (double)temp2;
-                kDiagHigh = temp4;
+                dy = FrameHeight - innerBottom;
+                dx = FrameWidth + PathWidth - (touchWindowWidth - FrameWidth);
+                slope = (double)dy / (double)dx;
+                kDiagHigh = slope;
                 // The upper edge passes through (innerLeft, FrameHeight), so the two edges run
                 // parallel one path width apart.
-                bDiagHigh = FrameHeight - temp4 * innerLeft;
+                bDiagHigh = FrameHeight - slope * innerLeft;
 
                 // upper edge of the path from top right to bottom left
-                temp1 = FrameHeight - innerBottom;
-                temp2 = innerRight - FrameWidth;
-                // The anti-diagonal slopes are negative because temp1 is negative and temp2
+                dy = FrameHeight - innerBottom;
+                dx = innerRight - FrameWidth;
+                // The anti-diagonal slopes are negative because dy is negative and dx
                 // positive. The later crossing formulas rely on the slopes differing in sign, so
                 // their denominators cannot be zero.
-                temp4 = (double)temp1 / (double)temp2;
-                kAntiHigh = temp4;
-                bAntiHigh = FrameHeight - temp4 * innerRight;
+                slope = (double)dy / (double)dx;
+                kAntiHigh = slope;
+                bAntiHigh = FrameHeight - slope * innerRight;
 
                 // lower edge of the path from top right to bottom left
-                temp1 = FrameHeight + PathHeight - (touchWindowHeight - FrameHeight);
-                temp2 = touchWindowWidth - FrameWidth - innerLeft;
-                temp4 = (double)temp1 / (double)temp2;
-                kAntiLow = temp4;
+                dy = FrameHeight + PathHeight - (touchWindowHeight - FrameHeight);
+                dx = touchWindowWidth - FrameWidth - innerLeft;
+                slope = (double)dy / (double)dx;
+                kAntiLow = slope;
                 // The lower anti-diagonal edge passes through (touchWindowWidth - FrameWidth,
                 // FrameHeight + PathHeight), mirroring the lower diagonal edge.
-                bAntiLow = FrameHeight + PathHeight - temp4 * (touchWindowWidth - FrameWidth);
+                bAntiLow = FrameHeight + PathHeight - slope * (touchWindowWidth - FrameWidth);
 
                 // where the diagonal paths meet the inner rectangle
                 Point leftPoint1 = new Point(innerLeft, (int)(kDiagLow * innerLeft + bDiagLow));
@@ -1232,36 +1232,36 @@ namespace testprogram.testitem
                 double kAntiLow = 0;
                 double bAntiLow = 0;
 
-                int temp1 = 0;
-                int temp2 = 0;
+                int dy = 0;
+                int dx = 0;
 
                 // lower edge of the path from top left corner to bottom right corner
-                temp1 = FrameHeight - touchWindowHeight;
-                temp2 = 0 - (touchWindowWidth - FrameWidth);
-                kDiagLow = (double)temp1 / (double)temp2;
+                dy = FrameHeight - touchWindowHeight;
+                dx = 0 - (touchWindowWidth - FrameWidth);
+                kDiagLow = (double)dy / (double)dx;
                 bDiagLow = FrameHeight;
 
                 // upper edge of the path from top left corner to bottom right corner
-                temp1 = 0 - (touchWindowHeight - FrameHeight);
+                dy = 0 - (touchWindowHeight - FrameHeight);
                 // The upper diagonal edge joins (FrameWidth, 0) to (touchWindowWidth,
                 // touchWindowHeight - FrameHeight). The intercept puts it through (FrameWidth, 0).
-                temp2 = FrameWidth - touchWindowWidth;
-                kDiagHigh = (double)temp1 / (double)temp2;
+                dx = FrameWidth - touchWindowWidth;
+                kDiagHigh = (double)dy / (double)dx;
                 bDiagHigh = 0 - kDiagHigh * FrameWidth;
 
                 // upper edge of the path from top right corner to bottom left corner
-                temp1 = 0 - (touchWindowHeight - FrameHeight);
+                dy = 0 - (touchWindowHeight - FrameHeight);
                 // The anti-diagonal edges have negative slopes. For 1920x1080 with FrameWidth and
                 // FrameHeight of 37, k = -1043 / 1883, about -0.554.
-                temp2 = touchWindowWidth - FrameWidth;
-                kAntiHigh = (double)temp1 / (double)temp2;
+                dx = touchWindowWidth - FrameWidth;
+                kAntiHigh = (double)dy / (double)dx;
                 // The upper anti-diagonal edge passes through (touchWindowWidth - FrameWidth, 0).
                 bAntiHigh = 0 - kAntiHigh * (touchWindowWidth - FrameWidth);
 
                 // lower edge of the path from top right corner to bottom left corner
-                temp1 = FrameHeight - touchWindowHeight;
-                temp2 = touchWindowWidth - FrameWidth;
-                kAntiLow = (double)temp1 / (double)temp2;
+                dy = FrameHeight - touchWindowHeight;
+                dx = touchWindowWidth - FrameWidth;
+                kAntiLow = (double)dy / (double)dx;
                 // The lower anti-diagonal edge passes through (touchWindowWidth, FrameHeight).
                 bAntiLow = FrameHeight - kAntiLow * touchWindowWidth;
 
