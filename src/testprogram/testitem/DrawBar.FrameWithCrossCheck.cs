@@ -24,7 +24,7 @@ namespace testprogram.testitem
             double angle;
             Point[] passMark = null;
 
-            double b_ase;
+            double dy;
             int i;
             Pen touchPen = new Pen(System.Drawing.Color.White, 3f);
 
@@ -346,13 +346,13 @@ namespace testprogram.testitem
                                     m_pointcount++;
                                 }
                                
-                                b_ase = yimage - prev_yy;
+                                dy = yimage - prev_yy;
                                 dx = ximage - prev_xx;
                                 // A zero dx is replaced by 1 to avoid dividing by zero. A purely
                                 // vertical move then gives an angle close to ±π/2.
                                 if (dx == 0)
                                     dx = 1;
-                                angle = Math.Atan(b_ase / dx);
+                                angle = Math.Atan(dy / dx);
                                 // Atan only returns -π/2..π/2, so π is added for leftward moves to
                                 // get the true direction.
                                 if (dx < 0)
