@@ -52,8 +52,8 @@ namespace testprogram.testitem
                 // m_IniTime is the start mark taken from the same Module1.time(0) source, so
                 // Countdown is m_TestTime minus the time elapsed since the stage timer last
                 // restarted.
-                int cur_time = Convert.ToInt32(Module1.time(0) - m_IniTime);
-                int Countdown = m_TestTime - cur_time;
+                int elapsed_time = Convert.ToInt32(Module1.time(0) - m_IniTime);
+                int Countdown = m_TestTime - elapsed_time;
                 // The box is only repainted when the shown value changes, not on every poll.
                 if (Countdown != m_tempCountDownTime)
                 {
