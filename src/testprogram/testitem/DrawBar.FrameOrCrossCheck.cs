@@ -905,20 +905,20 @@ namespace testprogram.testitem
                     // right. A vertical or flat stroke gives NaN or zero and leaves dir at 0.
                     passtmptr = crossline;
                     double this_x = passtmptr->x;
-                    double passtmptr_y = passtmptr->y;
+                    double this_y = passtmptr->y;
                     
                     //non-accuacy algorithm, but enough in this application
                     while (passtmptr->next != null)
                     {
                         passtmptr = passtmptr->next;
                     }
-                    double prev_x = passtmptr->x;
-                    double prev_y = passtmptr->y;
-                    if ((prev_y - passtmptr_y) / (prev_x - this_x) < 0.0)//minus //check direction
+                    double end_x = passtmptr->x;
+                    double end_y = passtmptr->y;
+                    if ((end_y - this_y) / (end_x - this_x) < 0.0)//minus //check direction
                     {
                         dir = 0;
                     }
-                    else if ((prev_y - passtmptr_y) / (prev_x - this_x) > 0.0)//positive
+                    else if ((end_y - this_y) / (end_x - this_x) > 0.0)//positive
                     {
                         dir = 1;
                     }
@@ -928,17 +928,17 @@ namespace testprogram.testitem
                     {
                         this.m_CrossFail = true;
                     }
-                    if (prev_x < this_x && this.m_DrawTestStage == 0)//right to left
+                    if (end_x < this_x && this.m_DrawTestStage == 0)//right to left
                     {
                         this.m_CrossFail = true;
                     }
-                    if (prev_x > this_x && this.m_DrawTestStage == 1)//left to right
+                    if (end_x > this_x && this.m_DrawTestStage == 1)//left to right
                     {
                         this.m_CrossFail = true;
                     }
                     // Stage 0 must start within the margin of the top-left corner and end within
                     // the margin of the bottom-right corner.
-                    if (this.m_DrawTestStage == 0 && !(this_x <= nLineWidth && passtmptr_y <= nLineHeight && prev_x >= touchWindowWidth - nLineWidth && prev_x <= touchWindowWidth && prev_y >= touchWindowHeight - nLineHeight && prev_y <= touchWindowHeight))
+                    if (this.m_DrawTestStage == 0 && !(this_x <= nLineWidth && this_y <= nLineHeight && end_x >= touchWindowWidth - nLineWidth && end_x <= touchWindowWidth && end_y >= touchWindowHeight - nLineHeight && end_y <= touchWindowHeight))
                     {
                         this.m_SimpleDrawStageFailCnt += 1;
                         while (crossline != null)
@@ -973,7 +973,7 @@ namespace testprogram.testitem
                     }
                     // Stage 1 must start within the margin of the top-right corner and end within
                     // the margin of the bottom-left corner.
-                    if (this.m_DrawTestStage == 1 && !(this_x <= touchWindowWidth && this_x >= touchWindowWidth - nLineWidth && passtmptr_y <= nLineHeight && prev_x <= nLineWidth && prev_y >= touchWindowHeight - nLineHeight && prev_y <= touchWindowHeight))
+                    if (this.m_DrawTestStage == 1 && !(this_x <= touchWindowWidth && this_x >= touchWindowWidth - nLineWidth && this_y <= nLineHeight && end_x <= nLineWidth && end_y >= touchWindowHeight - nLineHeight && end_y <= touchWindowHeight))
                     {
                         this.m_SimpleDrawStageFailCnt += 1;
                         while (crossline != null)
@@ -1025,9 +1025,9 @@ namespace testprogram.testitem
                         while (passtmptr != null)
                         {
                             this_x = passtmptr->x;
-                            passtmptr_y = passtmptr->y;
+                            this_y = passtmptr->y;
                             absolute_x = boundary_sl;
-                            absolute_y = (double)passtmptr_y - absolute_x * (double)this_x;
+                            absolute_y = (double)this_y - absolute_x * (double)this_x;
                             // Each point gets the line of slope boundary_sl through it, and that
                             // line is intersected with the perpendicular line through (0, H). The
                             // extremes of x among these intersections give the spread.
@@ -1055,9 +1055,9 @@ namespace testprogram.testitem
                         while (passtmptr != null)
                         {
                             this_x = passtmptr->x;
-                            passtmptr_y = passtmptr->y;
+                            this_y = passtmptr->y;
                             absolute_x = boundary_R_sl;
-                            absolute_y = (double)passtmptr_y - absolute_x * (double)this_x;
+                            absolute_y = (double)this_y - absolute_x * (double)this_x;
                             double crouse_up_x = (double)(-(boundary_y - absolute_y) / (boundary_sl - absolute_x));
                             double crouse_up_y = absolute_x * crouse_up_x + absolute_y;
                             if (crouse_up_y > maxCross_y)
@@ -1154,9 +1154,9 @@ namespace testprogram.testitem
                         while (passtmptr != null)
                         {
                             this_x = passtmptr->x;
-                            passtmptr_y = passtmptr->y;
+                            this_y = passtmptr->y;
                             absolute_x = boundary_sl;
-                            absolute_y = (double)passtmptr_y - absolute_x * (double)this_x;
+                            absolute_y = (double)this_y - absolute_x * (double)this_x;
                             double crouse_down_x = (double)(-(boundary_R_y - absolute_y) / (boundary_R_sl - absolute_x));
                             double crouse_down_y = absolute_x * crouse_down_x + absolute_y;
                             if (crouse_down_x > maxCross_x)
@@ -1179,9 +1179,9 @@ namespace testprogram.testitem
                         while (passtmptr != null)
                         {
                             this_x = passtmptr->x;
-                            passtmptr_y = passtmptr->y;
+                            this_y = passtmptr->y;
                             absolute_x = boundary_R_sl;
-                            absolute_y = (double)passtmptr_y - absolute_x * (double)this_x;
+                            absolute_y = (double)this_y - absolute_x * (double)this_x;
                             double crouse_up_x = (double)(-(boundary_y - absolute_y) / (boundary_sl - absolute_x));
                             double crouse_up_y = absolute_x * crouse_up_x + absolute_y;
                             if (crouse_up_y > maxCross_y)
