@@ -895,7 +895,7 @@ namespace testprogram.testitem
                     double minCross_y = 32768.0;
                     double minCross_x = 32768.0;
                     double maxPoint_x = 0.0, maxPoint_y = 0.0, minPoint_x = 0.0, minPoint_y = 0.0;
-                    double lineRemainRatio, absolute_x, absolute_y;
+                    double lineRemainRatio, point_sl, point_y;
                     coordinate* passtmptr;
                     lineRemainRatio = 0.015; //the flag for cross line remain =1.5%
 
@@ -1026,13 +1026,13 @@ namespace testprogram.testitem
                         {
                             this_x = passtmptr->x;
                             this_y = passtmptr->y;
-                            absolute_x = boundary_sl;
-                            absolute_y = (double)this_y - absolute_x * (double)this_x;
+                            point_sl = boundary_sl;
+                            point_y = (double)this_y - point_sl * (double)this_x;
                             // Each point gets the line of slope boundary_sl through it, and that
                             // line is intersected with the perpendicular line through (0, H). The
                             // extremes of x among these intersections give the spread.
-                            double crouse_down_x = (double)(-(boundary_R_y - absolute_y) / (boundary_R_sl - absolute_x));
-                            double crouse_down_y = absolute_x * crouse_down_x + absolute_y;
+                            double crouse_down_x = (double)(-(boundary_R_y - point_y) / (boundary_R_sl - point_sl));
+                            double crouse_down_y = point_sl * crouse_down_x + point_y;
                             if (crouse_down_x > maxCross_x)
                             {
                                 maxPoint_x = crouse_down_x;
@@ -1056,10 +1056,10 @@ namespace testprogram.testitem
                         {
                             this_x = passtmptr->x;
                             this_y = passtmptr->y;
-                            absolute_x = boundary_R_sl;
-                            absolute_y = (double)this_y - absolute_x * (double)this_x;
-                            double crouse_up_x = (double)(-(boundary_y - absolute_y) / (boundary_sl - absolute_x));
-                            double crouse_up_y = absolute_x * crouse_up_x + absolute_y;
+                            point_sl = boundary_R_sl;
+                            point_y = (double)this_y - point_sl * (double)this_x;
+                            double crouse_up_x = (double)(-(boundary_y - point_y) / (boundary_sl - point_sl));
+                            double crouse_up_y = point_sl * crouse_up_x + point_y;
                             if (crouse_up_y > maxCross_y)
                             {
                                 maxPoint_x = crouse_up_x;
@@ -1155,10 +1155,10 @@ namespace testprogram.testitem
                         {
                             this_x = passtmptr->x;
                             this_y = passtmptr->y;
-                            absolute_x = boundary_sl;
-                            absolute_y = (double)this_y - absolute_x * (double)this_x;
-                            double crouse_down_x = (double)(-(boundary_R_y - absolute_y) / (boundary_R_sl - absolute_x));
-                            double crouse_down_y = absolute_x * crouse_down_x + absolute_y;
+                            point_sl = boundary_sl;
+                            point_y = (double)this_y - point_sl * (double)this_x;
+                            double crouse_down_x = (double)(-(boundary_R_y - point_y) / (boundary_R_sl - point_sl));
+                            double crouse_down_y = point_sl * crouse_down_x + point_y;
                             if (crouse_down_x > maxCross_x)
                             {
                                 maxPoint_x = crouse_down_x;
@@ -1180,10 +1180,10 @@ namespace testprogram.testitem
                         {
                             this_x = passtmptr->x;
                             this_y = passtmptr->y;
-                            absolute_x = boundary_R_sl;
-                            absolute_y = (double)this_y - absolute_x * (double)this_x;
-                            double crouse_up_x = (double)(-(boundary_y - absolute_y) / (boundary_sl - absolute_x));
-                            double crouse_up_y = absolute_x * crouse_up_x + absolute_y;
+                            point_sl = boundary_R_sl;
+                            point_y = (double)this_y - point_sl * (double)this_x;
+                            double crouse_up_x = (double)(-(boundary_y - point_y) / (boundary_sl - point_sl));
+                            double crouse_up_y = point_sl * crouse_up_x + point_y;
                             if (crouse_up_y > maxCross_y)
                             {
                                 maxPoint_x = crouse_up_x;
