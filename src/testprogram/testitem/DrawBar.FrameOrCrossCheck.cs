@@ -1202,9 +1202,8 @@ namespace testprogram.testitem
                         double deviationRatio = crouse_d / crouse_u;
                         if (this.m_enableTarget != 0)
                         {
-                            // Here a NaN ratio does not fail the check, because !(NaN <= x) is
-                            // true only for... it is true, so NaN fails in this branch too, while
-                            // an infinite ratio also fails.
+                            // !(NaN <= x) is true, so a NaN ratio fails in this branch too, as
+                            // an infinite ratio does.
                             if (!(deviationRatio <= lineRemainRatio))
                             {
                                 this.m_SimpleDrawStageFailCnt = this.m_SimpleDrawStageFailCnt + 1;
