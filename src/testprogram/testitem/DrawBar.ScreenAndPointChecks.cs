@@ -28,10 +28,8 @@ namespace testprogram.testitem
         /// </summary>
         public unsafe void open_touches([MarshalAs(UnmanagedType.U1)] bool FreeTest)
         {
-            bool fFreeTest = true; 
             Font ffont_Arial36 = null;
             Font ffont_Arial25 = null;
-            ffont_Arial36 = null;
             Module1.ConsoleShow("DrawBar::open_touches()");
 
             myColors = myBasicColors; //use basic colors
@@ -70,8 +68,7 @@ namespace testprogram.testitem
             trackedTouchesGfxCopy.Clear(Color.Empty);
             if (m_SubType == 0)
             {
-                // fFreeTest is always true, so this branch is taken exactly when FreeTest is true.
-                if (FreeTest == fFreeTest)
+                if (FreeTest)
                 {
                     ffont_Arial36 = new Font("Arial", 20f);
                     // The prompt is drawn at one third of the window width and height. For
@@ -81,8 +78,7 @@ namespace testprogram.testitem
                 else
                 {
                     ffont_Arial25 = new Font("Arial", 20f);
-                    double tempdouble = this.LowLimit;
-                    string LowLimitShow = tempdouble.ToString() + "  Finger(s) Drawing ....";
+                    string LowLimitShow = this.LowLimit.ToString() + "  Finger(s) Drawing ....";
                     trackedTouchesGfx.DrawString(LowLimitShow, ffont_Arial25, this.myColors[8], (float)(((float)this.touchWindowWidth) / 3.0), (float)(((float)this.touchWindowHeight) / 3.0));
 
                 }
