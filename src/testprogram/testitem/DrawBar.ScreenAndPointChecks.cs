@@ -28,8 +28,8 @@ namespace testprogram.testitem
         /// </summary>
         public unsafe void open_touches([MarshalAs(UnmanagedType.U1)] bool FreeTest)
         {
-            Font ffont_Arial36 = null;
-            Font ffont_Arial25 = null;
+            Font ffont_FreeDrawing = null;
+            Font ffont_FingersDrawing = null;
             Module1.ConsoleShow("DrawBar::open_touches()");
 
             myColors = myBasicColors; //use basic colors
@@ -70,16 +70,16 @@ namespace testprogram.testitem
             {
                 if (FreeTest)
                 {
-                    ffont_Arial36 = new Font("Arial", 20f);
+                    ffont_FreeDrawing = new Font("Arial", 20f);
                     // The prompt is drawn at one third of the window width and height. For
                     // example, a 1920x1080 window puts it at (640, 360).
-                    trackedTouchesGfx.DrawString("   Free  Drawing ....", ffont_Arial36, this.myColors[8], (float)(((float)this.touchWindowWidth) / 3.0), (float)(((float)this.touchWindowHeight) / 3.0));
+                    trackedTouchesGfx.DrawString("   Free  Drawing ....", ffont_FreeDrawing, this.myColors[8], (float)(((float)this.touchWindowWidth) / 3.0), (float)(((float)this.touchWindowHeight) / 3.0));
                 }
                 else
                 {
-                    ffont_Arial25 = new Font("Arial", 20f);
+                    ffont_FingersDrawing = new Font("Arial", 20f);
                     string LowLimitShow = this.LowLimit.ToString() + "  Finger(s) Drawing ....";
-                    trackedTouchesGfx.DrawString(LowLimitShow, ffont_Arial25, this.myColors[8], (float)(((float)this.touchWindowWidth) / 3.0), (float)(((float)this.touchWindowHeight) / 3.0));
+                    trackedTouchesGfx.DrawString(LowLimitShow, ffont_FingersDrawing, this.myColors[8], (float)(((float)this.touchWindowWidth) / 3.0), (float)(((float)this.touchWindowHeight) / 3.0));
 
                 }
             }
