@@ -108,21 +108,20 @@ namespace testprogram.testitem
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool CheckFirstPointLastPoint(int SubType, int TestType, int LineIndex, int Stage)
         {
-            int ximage = 0;
-            int yimage = 0;
+            int yframe = 0;
+            int xframe = 0;
             int xwid = 0;
             int ywid = 0;
-            // yimage is scaled by the width ratio and ximage by the height ratio, so yimage is the
-            // horizontal frame offset and ximage the vertical one. Every band test below uses them
-            // that way round.
+            // xframe and xwid are the frame and path widths in pixels along x, yframe and ywid
+            // along y.
             if (SubType == 1)
             {
                 // SubType 1 scales physical sizes by pixels per physical unit. For example,
                 // PathWidth 10 on a 1920-pixel window over a physical width of 480 gives xwid 40.
                 xwid = (int)(this.m_PathWidth * (((double)this.touchWindowWidth) / ((double)(*this.m_physicalWidth))));
                 ywid = (int)(this.m_PathWidth * (((double)this.touchWindowHeight) / ((double)(*this.m_physicalHeight))));
-                yimage = (int)(this.m_FrameWidth * (((double)this.touchWindowWidth) / ((double)(*this.m_physicalWidth))));
-                ximage = (int)(this.m_FrameWidth * (((double)this.touchWindowHeight) / ((double)(*this.m_physicalHeight))));
+                xframe = (int)(this.m_FrameWidth * (((double)this.touchWindowWidth) / ((double)(*this.m_physicalWidth))));
+                yframe = (int)(this.m_FrameWidth * (((double)this.touchWindowHeight) / ((double)(*this.m_physicalHeight))));
             }
             else if (SubType == 2)
             {
@@ -131,8 +130,8 @@ namespace testprogram.testitem
                 // truncation.
                 xwid = (int)(this.m_PathWidth * 3.779527559055 * (((double)this.touchWindowWidth) / ((double)this.m_MaxResolutionWidth)));
                 ywid = (int)(this.m_PathWidth * 3.779527559055 * (((double)this.touchWindowHeight) / ((double)this.m_MaxResolutionHeight)));
-                yimage = (int)(this.m_FrameWidth * 3.779527559055 * (((double)this.touchWindowWidth) / ((double)this.m_MaxResolutionWidth)));
-                ximage = (int)(this.m_FrameWidth * 3.779527559055 * (((double)this.touchWindowHeight) / ((double)this.m_MaxResolutionHeight)));
+                xframe = (int)(this.m_FrameWidth * 3.779527559055 * (((double)this.touchWindowWidth) / ((double)this.m_MaxResolutionWidth)));
+                yframe = (int)(this.m_FrameWidth * 3.779527559055 * (((double)this.touchWindowHeight) / ((double)this.m_MaxResolutionHeight)));
             }
 
             int lastpointx;//this line's last point x coordinates
@@ -169,22 +168,22 @@ namespace testprogram.testitem
                         switch (Stage)
                         {
                             case 0://upLeftBasic 
-                                if ((firstpointx >= yimage) && (firstpointx <= yimage + xwid) && (firstpointy >= ximage) && (firstpointy <= ximage + ywid) && (lastpointx >= touchWindowWidth - (yimage + xwid)) && (lastpointx <= touchWindowWidth - yimage) && (lastpointy >= ximage) && (lastpointy <= ximage + ywid))
+                                if ((firstpointx >= xframe) && (firstpointx <= xframe + xwid) && (firstpointy >= yframe) && (firstpointy <= yframe + ywid) && (lastpointx >= touchWindowWidth - (xframe + xwid)) && (lastpointx <= touchWindowWidth - xframe) && (lastpointy >= yframe) && (lastpointy <= yframe + ywid))
                                     return true;
                                 return false;
 
                             case 1://upRightBasic 
-                                if ((firstpointx >= touchWindowWidth - (yimage + xwid)) && (firstpointx <= touchWindowWidth - yimage) && (firstpointy >= ximage) && (firstpointy <= ximage + ywid) && (lastpointx >= touchWindowWidth - (yimage + xwid)) && (lastpointx <= touchWindowWidth - yimage) && (lastpointy >= touchWindowHeight - (ximage + ywid)) && (lastpointy <= touchWindowHeight - ximage))
+                                if ((firstpointx >= touchWindowWidth - (xframe + xwid)) && (firstpointx <= touchWindowWidth - xframe) && (firstpointy >= yframe) && (firstpointy <= yframe + ywid) && (lastpointx >= touchWindowWidth - (xframe + xwid)) && (lastpointx <= touchWindowWidth - xframe) && (lastpointy >= touchWindowHeight - (yframe + ywid)) && (lastpointy <= touchWindowHeight - yframe))
                                     return true;
                                 return false;
 
                             case 2://downLeftBasic 
-                                if ((firstpointx >= yimage) && (firstpointx <= yimage + xwid) && (firstpointy >= ximage) && (firstpointy <= ximage + ywid) && (lastpointx >= yimage) && (lastpointx <= yimage + xwid) && (lastpointy >= touchWindowHeight - (ximage + ywid)) && (lastpointy <= touchWindowHeight - ximage))
+                                if ((firstpointx >= xframe) && (firstpointx <= xframe + xwid) && (firstpointy >= yframe) && (firstpointy <= yframe + ywid) && (lastpointx >= xframe) && (lastpointx <= xframe + xwid) && (lastpointy >= touchWindowHeight - (yframe + ywid)) && (lastpointy <= touchWindowHeight - yframe))
                                     return true;
                                 return false;
 
                             case 3://downRightBasic 
-                                if ((firstpointx >= yimage) && (firstpointx <= yimage + xwid) && (firstpointy >= touchWindowHeight - (ximage + ywid)) && (firstpointy <= touchWindowHeight - ximage) && (lastpointx >= touchWindowWidth - (yimage + xwid)) && (lastpointx <= touchWindowWidth - yimage) && (lastpointy >= touchWindowHeight - (ximage + ywid)) && (lastpointy <= touchWindowHeight - ximage))
+                                if ((firstpointx >= xframe) && (firstpointx <= xframe + xwid) && (firstpointy >= touchWindowHeight - (yframe + ywid)) && (firstpointy <= touchWindowHeight - yframe) && (lastpointx >= touchWindowWidth - (xframe + xwid)) && (lastpointx <= touchWindowWidth - xframe) && (lastpointy >= touchWindowHeight - (yframe + ywid)) && (lastpointy <= touchWindowHeight - yframe))
                                     return true;
                                 return false;
                         } // end of switch (Stage)
@@ -201,7 +200,7 @@ namespace testprogram.testitem
                         // Restarts from the head, because the tail walk above moved temp.
                         temp = line_head[LineIndex];
 
-                        if ((firstpointx >= yimage) && (firstpointx <= yimage + xwid) && (firstpointy >= ximage) && (firstpointy <= ximage + ywid))
+                        if ((firstpointx >= xframe) && (firstpointx <= xframe + xwid) && (firstpointy >= yframe) && (firstpointy <= yframe + ywid))
                         {
                             CheckPointUpLeft = true;
                         }
@@ -214,7 +213,7 @@ namespace testprogram.testitem
                             {
                                 if (CheckPointUpLeft == true)
                                 {
-                                    if ((temp->x >= touchWindowWidth - (yimage + xwid)) && (temp->x <= touchWindowWidth - yimage) && (temp->y >= ximage) && (temp->y <= ximage + ywid))
+                                    if ((temp->x >= touchWindowWidth - (xframe + xwid)) && (temp->x <= touchWindowWidth - xframe) && (temp->y >= yframe) && (temp->y <= yframe + ywid))
                                     {
                                         CheckPointUpRigh = true;
                                     }
@@ -225,7 +224,7 @@ namespace testprogram.testitem
                             {
                                 if (CheckPointUpRigh == true)
                                 {
-                                    if ((temp->x >= touchWindowWidth - (yimage + xwid)) && (temp->x <= touchWindowWidth - yimage) && (temp->y >= touchWindowHeight - (ximage + ywid)) && (temp->y <= touchWindowHeight - ximage))
+                                    if ((temp->x >= touchWindowWidth - (xframe + xwid)) && (temp->x <= touchWindowWidth - xframe) && (temp->y >= touchWindowHeight - (yframe + ywid)) && (temp->y <= touchWindowHeight - yframe))
                                     {
                                         CheckPointDownRi = true;
                                     }
@@ -236,7 +235,7 @@ namespace testprogram.testitem
                             {
                                 if (CheckPointDownRi == true)
                                 {
-                                    if ((temp->x >= yimage) && (temp->x <= yimage + xwid) && (temp->y >= touchWindowHeight - (ximage + ywid)) && (temp->y <= touchWindowHeight - ximage))
+                                    if ((temp->x >= xframe) && (temp->x <= xframe + xwid) && (temp->y >= touchWindowHeight - (yframe + ywid)) && (temp->y <= touchWindowHeight - yframe))
                                     {
                                         CheckPointDownLe = true;
                                         // Stops at the first down-left hit. Points after it are
@@ -250,7 +249,7 @@ namespace testprogram.testitem
 
                         // The stroke must also end back in the up-left band. If it ends there
                         // without having passed down-left, it fails at once.
-                        if ((lastpointx >= yimage) && (lastpointx <= yimage + xwid) && (lastpointy >= ximage) && (lastpointy <= ximage + ywid))
+                        if ((lastpointx >= xframe) && (lastpointx <= xframe + xwid) && (lastpointy >= yframe) && (lastpointy <= yframe + ywid))
                         {
                             if (CheckPointDownLe == false)
                             {
@@ -292,42 +291,42 @@ namespace testprogram.testitem
                     switch (Stage)
                     {
                         case 0://upLeft
-                            if (lastpointx <= (yimage + xwid) && lastpointx >= yimage && lastpointy <= (ximage + ywid) && lastpointy >= ximage && firstpointx >= touchWindowWidth - (yimage + xwid) && firstpointx <= touchWindowWidth - yimage && firstpointy <= (ximage + ywid) && firstpointy >= ximage)
+                            if (lastpointx <= (xframe + xwid) && lastpointx >= xframe && lastpointy <= (yframe + ywid) && lastpointy >= yframe && firstpointx >= touchWindowWidth - (xframe + xwid) && firstpointx <= touchWindowWidth - xframe && firstpointy <= (yframe + ywid) && firstpointy >= yframe)
                             {
                                 return true;
                             }
                             return false;
 
                         case 1://upRight
-                            if (lastpointx >= touchWindowWidth - (yimage + xwid) && lastpointx <= touchWindowWidth - yimage && lastpointy >= ximage && lastpointy <= (ximage + ywid) && firstpointx >= touchWindowWidth - (yimage + xwid) && firstpointx <= touchWindowWidth - yimage && firstpointy >= touchWindowHeight - (ximage + ywid) && firstpointy <= touchWindowHeight - ximage)
+                            if (lastpointx >= touchWindowWidth - (xframe + xwid) && lastpointx <= touchWindowWidth - xframe && lastpointy >= yframe && lastpointy <= (yframe + ywid) && firstpointx >= touchWindowWidth - (xframe + xwid) && firstpointx <= touchWindowWidth - xframe && firstpointy >= touchWindowHeight - (yframe + ywid) && firstpointy <= touchWindowHeight - yframe)
                             {
                                 return true;
                             }
                             return false;
 
                         case 2://downLeft
-                            if (lastpointx <= (yimage + xwid) && lastpointx >= yimage && lastpointy <= (ximage + ywid) && lastpointy >= ximage && firstpointx <= (yimage + xwid) && firstpointx >= yimage && firstpointy >= touchWindowHeight - (ximage + ywid) && firstpointy <= touchWindowHeight - ximage)
+                            if (lastpointx <= (xframe + xwid) && lastpointx >= xframe && lastpointy <= (yframe + ywid) && lastpointy >= yframe && firstpointx <= (xframe + xwid) && firstpointx >= xframe && firstpointy >= touchWindowHeight - (yframe + ywid) && firstpointy <= touchWindowHeight - yframe)
                             {
                                 return true;
                             }
                             return false;
 
                         case 3://downRight
-                            if (lastpointx <= (yimage + xwid) && lastpointx >= yimage && lastpointy >= touchWindowHeight - (ximage + ywid) && lastpointy <= touchWindowHeight - ximage && firstpointx >= touchWindowWidth - (yimage + xwid) && firstpointx <= touchWindowWidth - yimage && firstpointy >= touchWindowHeight - (ximage + ywid) && firstpointy <= touchWindowHeight - ximage)
+                            if (lastpointx <= (xframe + xwid) && lastpointx >= xframe && lastpointy >= touchWindowHeight - (yframe + ywid) && lastpointy <= touchWindowHeight - yframe && firstpointx >= touchWindowWidth - (xframe + xwid) && firstpointx <= touchWindowWidth - xframe && firstpointy >= touchWindowHeight - (yframe + ywid) && firstpointy <= touchWindowHeight - yframe)
                             {
                                 return true;
                             }
                             return false;
 
                         case 4://midLeft
-                            if (lastpointx <= (yimage + xwid) && lastpointx >= yimage && lastpointy <= ximage + ywid && lastpointy >= ximage && firstpointx >= touchWindowWidth - (yimage + xwid) && firstpointx <= touchWindowWidth - yimage && firstpointy >= touchWindowHeight - (ximage + ywid) && firstpointy <= touchWindowHeight - ximage)
+                            if (lastpointx <= (xframe + xwid) && lastpointx >= xframe && lastpointy <= yframe + ywid && lastpointy >= yframe && firstpointx >= touchWindowWidth - (xframe + xwid) && firstpointx <= touchWindowWidth - xframe && firstpointy >= touchWindowHeight - (yframe + ywid) && firstpointy <= touchWindowHeight - yframe)
                             {
                                 return true;
                             }
                             return false;
 
                         case 5://midRight
-                            if (lastpointx >= touchWindowWidth - (yimage + xwid) && lastpointx <= touchWindowWidth - yimage && lastpointy <= ximage + ywid && lastpointy >= ximage && firstpointx <= yimage + xwid && firstpointx >= yimage && firstpointy >= touchWindowHeight - (ximage + ywid) && firstpointy <= touchWindowHeight - ximage)
+                            if (lastpointx >= touchWindowWidth - (xframe + xwid) && lastpointx <= touchWindowWidth - xframe && lastpointy <= yframe + ywid && lastpointy >= yframe && firstpointx <= xframe + xwid && firstpointx >= xframe && firstpointy >= touchWindowHeight - (yframe + ywid) && firstpointy <= touchWindowHeight - yframe)
                             {
                                 return true;
                             }
@@ -342,14 +341,14 @@ namespace testprogram.testitem
                     switch (Stage)
                     {
                         case 0://up
-                            if (lastpointx <= yimage && lastpointx >= 0 && lastpointy <= ximage && lastpointy >= 0 && firstpointx >= touchWindowWidth - yimage && firstpointx <= touchWindowWidth && firstpointy <= touchWindowHeight && firstpointy >= touchWindowHeight - ximage)
+                            if (lastpointx <= xframe && lastpointx >= 0 && lastpointy <= yframe && lastpointy >= 0 && firstpointx >= touchWindowWidth - xframe && firstpointx <= touchWindowWidth && firstpointy <= touchWindowHeight && firstpointy >= touchWindowHeight - yframe)
                             {
                                 return true;
                             }
                             return false;
 
                         case 1://down
-                            if (lastpointx >= touchWindowWidth - yimage && lastpointx <= touchWindowWidth && lastpointy >= 0 && lastpointy <= ximage && firstpointx >= 0 && firstpointx <= yimage && firstpointy >= touchWindowHeight - ximage && firstpointy <= touchWindowHeight)
+                            if (lastpointx >= touchWindowWidth - xframe && lastpointx <= touchWindowWidth && lastpointy >= 0 && lastpointy <= yframe && firstpointx >= 0 && firstpointx <= xframe && firstpointy >= touchWindowHeight - yframe && firstpointy <= touchWindowHeight)
                             {
                                 return true;
                             }
