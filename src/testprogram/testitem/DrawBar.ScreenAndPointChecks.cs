@@ -370,7 +370,6 @@ namespace testprogram.testitem
         /// </summary>
         public unsafe void four_points_check(Panel BarTouches)
         {
-            bool flag = true;//tipsw = true
             int xwid = 0;
             int ywid = 0;
 
@@ -506,7 +505,7 @@ namespace testprogram.testitem
                     else
                         yimage = (int)(m_Touches.touches[idx].y * (float)touchWindowHeight);
 
-                    if (m_Touches.touches[idx].tipsw == flag)
+                    if (m_Touches.touches[idx].tipsw == true)
                     {
                         if ((m_CooltouchDevice.m_FullScreen.IsDisposed) || (trackedTouchesGfx == null))
                         {
@@ -542,7 +541,7 @@ namespace testprogram.testitem
                             {
                                 // A segment is recorded only when the same ID was also down on the
                                 // previous pass, so the first contact of a stroke adds no point.
-                                if (m_prevTouches.touches[m].ID == m_Touches.touches[idx].ID && m_prevTouches.touches[m].tipsw == flag)
+                                if (m_prevTouches.touches[m].ID == m_Touches.touches[idx].ID && m_prevTouches.touches[m].tipsw == true)
                                 {
                                     if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                                         m_beforeX = touchWindowWidth - (int)(m_prevTouches.touches[m].x * (float)touchWindowWidth);
@@ -633,7 +632,7 @@ namespace testprogram.testitem
                 {
                     break;
                 }
-                if (m_Touches.touches[idx].tipsw == flag)
+                if (m_Touches.touches[idx].tipsw == true)
                     ++realcount;
             }
             if (realcount == 0 && m_pointcount > 0)
