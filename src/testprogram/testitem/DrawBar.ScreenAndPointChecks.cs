@@ -380,8 +380,8 @@ namespace testprogram.testitem
             Brush BlackBrush = null;
             Point[] countpointF = null;
             double slope;
-            int m_beforeX;
-            int m_beforeY;
+            int beforeX;
+            int beforeY;
             coordinate* temp;
             coordinate* beforepot;
             coordinate* temp_compare;
@@ -544,14 +544,14 @@ namespace testprogram.testitem
                                 if (m_prevTouches.touches[m].ID == m_Touches.touches[idx].ID && m_prevTouches.touches[m].tipsw == true)
                                 {
                                     if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
-                                        m_beforeX = touchWindowWidth - (int)(m_prevTouches.touches[m].x * (float)touchWindowWidth);
+                                        beforeX = touchWindowWidth - (int)(m_prevTouches.touches[m].x * (float)touchWindowWidth);
                                     else
-                                        m_beforeX = (int)(m_prevTouches.touches[m].x * (float)touchWindowWidth);
+                                        beforeX = (int)(m_prevTouches.touches[m].x * (float)touchWindowWidth);
 
                                     if (m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
-                                        m_beforeY = touchWindowHeight - (int)(m_prevTouches.touches[m].y * (float)touchWindowHeight);
+                                        beforeY = touchWindowHeight - (int)(m_prevTouches.touches[m].y * (float)touchWindowHeight);
                                     else
-                                        m_beforeY = (int)(m_prevTouches.touches[m].y * (float)touchWindowHeight);
+                                        beforeY = (int)(m_prevTouches.touches[m].y * (float)touchWindowHeight);
 
                                     temp_linewidth = zimage;
                                     // Each point is appended at the tail of crossline. Appending
@@ -574,8 +574,8 @@ namespace testprogram.testitem
                                     }
                                     m_pointcount++;
 
-                                    double dy = yimage - m_beforeY;
-                                    double dx = ximage - m_beforeX;
+                                    double dy = yimage - beforeY;
+                                    double dx = ximage - beforeX;
 
                                     // A zero dx is replaced by 1 to avoid dividing by zero.
                                     // Vertical moves therefore get an angle close to, but not
@@ -590,10 +590,10 @@ namespace testprogram.testitem
                                     if (dx < 0)
                                         slope = slope + Math.PI;
 
-                                    PointF upleft = new PointF(Convert.ToSingle(m_beforeX) + (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Sin(slope)), Convert.ToSingle(m_beforeY) - (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Cos(slope)));
+                                    PointF upleft = new PointF(Convert.ToSingle(beforeX) + (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Sin(slope)), Convert.ToSingle(beforeY) - (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Cos(slope)));
                                     PointF upright = new PointF(Convert.ToSingle(ximage) + (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Sin(slope)), Convert.ToSingle(yimage) - (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Cos(slope)));
                                     PointF downright = new PointF(Convert.ToSingle(ximage) - (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Sin(slope)), Convert.ToSingle(yimage) + (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Cos(slope)));
-                                    PointF downleft = new PointF(Convert.ToSingle(m_beforeX) - (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Sin(slope)), Convert.ToSingle(m_beforeY) + (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Cos(slope)));
+                                    PointF downleft = new PointF(Convert.ToSingle(beforeX) - (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Sin(slope)), Convert.ToSingle(beforeY) + (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Cos(slope)));
 
                                     points = new PointF[4];
                                     points[0] = upleft;
@@ -613,7 +613,7 @@ namespace testprogram.testitem
                                     // The half-pixel offset puts the line on pixel centres when
                                     // smoothing is off.
                                     using (Pen pen = new Pen(myColors[((int)m_Touches.touches[idx].ID - 1) % 10], (Convert.ToSingle(PaintThickness))))
-                                        trackedTouchesGfx.DrawLine(pen, Convert.ToSingle(m_beforeX) + 0.5f, Convert.ToSingle(m_beforeY) + 0.5f, Convert.ToSingle(ximage) + 0.5f, Convert.ToSingle(yimage) + 0.5f);
+                                        trackedTouchesGfx.DrawLine(pen, Convert.ToSingle(beforeX) + 0.5f, Convert.ToSingle(beforeY) + 0.5f, Convert.ToSingle(ximage) + 0.5f, Convert.ToSingle(yimage) + 0.5f);
                                 }
                                 m_CooltouchDevice.m_FullScreen.Invalidate();
                             }
