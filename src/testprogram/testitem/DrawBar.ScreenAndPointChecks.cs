@@ -379,7 +379,7 @@ namespace testprogram.testitem
             Brush BlueBrush = null;
             Brush BlackBrush = null;
             Point[] countpointF = null;
-            double slope;
+            double angle;
             int beforeX;
             int beforeY;
             coordinate* temp;
@@ -582,18 +582,18 @@ namespace testprogram.testitem
                                     // exactly, plus or minus 90 degrees.
                                     if (dx == 0)
                                         dx = 1;
-                                    slope = Math.Atan(dy / dx);
+                                    angle = Math.Atan(dy / dx);
 
                                     // Atan only covers -90 to 90 degrees. Adding pi turns leftward
                                     // moves into the opposite half-plane, so the angle follows the
                                     // full direction.
                                     if (dx < 0)
-                                        slope = slope + Math.PI;
+                                        angle = angle + Math.PI;
 
-                                    PointF upleft = new PointF(Convert.ToSingle(beforeX) + (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Sin(slope)), Convert.ToSingle(beforeY) - (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Cos(slope)));
-                                    PointF upright = new PointF(Convert.ToSingle(ximage) + (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Sin(slope)), Convert.ToSingle(yimage) - (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Cos(slope)));
-                                    PointF downright = new PointF(Convert.ToSingle(ximage) - (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Sin(slope)), Convert.ToSingle(yimage) + (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Cos(slope)));
-                                    PointF downleft = new PointF(Convert.ToSingle(beforeX) - (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Sin(slope)), Convert.ToSingle(beforeY) + (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Cos(slope)));
+                                    PointF upleft = new PointF(Convert.ToSingle(beforeX) + (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Sin(angle)), Convert.ToSingle(beforeY) - (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Cos(angle)));
+                                    PointF upright = new PointF(Convert.ToSingle(ximage) + (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Sin(angle)), Convert.ToSingle(yimage) - (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Cos(angle)));
+                                    PointF downright = new PointF(Convert.ToSingle(ximage) - (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Sin(angle)), Convert.ToSingle(yimage) + (Convert.ToSingle(zimage) / 2) * Convert.ToSingle(Math.Cos(angle)));
+                                    PointF downleft = new PointF(Convert.ToSingle(beforeX) - (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Sin(angle)), Convert.ToSingle(beforeY) + (Convert.ToSingle(temp_linewidth) / 2) * Convert.ToSingle(Math.Cos(angle)));
 
                                     points = new PointF[4];
                                     points[0] = upleft;
