@@ -373,7 +373,7 @@ namespace testprogram.testitem
             int xwid = 0;
             int ywid = 0;
 
-            Font Font36 = null;
+            Font countFont = null;
             StringFormat countformat = null;
             Brush WhiteBrush = null;
             Brush BlueBrush = null;
@@ -392,7 +392,7 @@ namespace testprogram.testitem
             System.Exception e = null;
             Pen PenWhite = null;
 
-            Font36 = null;
+            countFont = null;
             countformat = null;
             WhiteBrush = null;
             BlueBrush = null;
@@ -411,7 +411,7 @@ namespace testprogram.testitem
             PenWhite = new Pen(Color.White, 3);
             // The font size is xwid / 4 with integer division. An xwid below 4 gives size 0, which
             // the Font constructor rejects.
-            Font36 = new Font("Arial", xwid / 4);
+            countFont = new Font("Arial", xwid / 4);
             countformat = new StringFormat();
             countformat.Alignment = StringAlignment.Center;
             countformat.LineAlignment = StringAlignment.Center;
@@ -436,7 +436,7 @@ namespace testprogram.testitem
                 countpointF[2] = new Point(touchWindowWidth / 2 - 80 + 160, touchWindowHeight / 2 - 80 + 160);
                 countpointF[3] = new Point(touchWindowWidth / 2 - 80, touchWindowHeight / 2 - 80 + 160);
                 trackedTouchesGfx.FillPolygon(BlackBrush, countpointF);
-                trackedTouchesGfx.DrawString(testTime.ToString(), Font36, WhiteBrush, new RectangleF(touchWindowWidth / 2 - 80, touchWindowHeight / 2 - 80, 160, 160), countformat);
+                trackedTouchesGfx.DrawString(testTime.ToString(), countFont, WhiteBrush, new RectangleF(touchWindowWidth / 2 - 80, touchWindowHeight / 2 - 80, 160, 160), countformat);
 
                 m_tempCountDownTime = testTime;
                 // On timeout the test restarts from the first corner with all counters cleared and
