@@ -421,9 +421,9 @@ namespace testprogram.testitem
 
             // Seconds left equal m_TestTime minus the time elapsed since m_IniTime. For example, a
             // 30-second limit with 12 elapsed gives 18.
-            Int64 guiinit_time = Module1.time(0);
-            int temp_time = Convert.ToInt32(guiinit_time - this.m_IniTime);
-            testTime = this.m_TestTime - temp_time;
+            Int64 current_time = Module1.time(0);
+            int elapsed_time = Convert.ToInt32(current_time - this.m_IniTime);
+            testTime = this.m_TestTime - elapsed_time;
 
             // The countdown box is only repainted when the shown value changes, not on every pass.
             if (testTime != m_tempCountDownTime)
