@@ -119,7 +119,7 @@ namespace testprogram.testitem
                     // as the window makes this width zero and the slope infinite or NaN.
                     double k1 = (double)h1 / w1;
                     double b1 = (double)tempBarFrameH - k1 * 0;
-                    int w2 = (int)tempBarFrameW - touchWindowWidth;
+                    int w2 = tempBarFrameW - touchWindowWidth;
                     int h2 = 0 - (touchWindowHeight - tempBarFrameH);
                     double k2 = (double)h2 / w2;
                     double b2 = 0.0 - k2 * (double)tempBarFrameW;
@@ -142,7 +142,7 @@ namespace testprogram.testitem
                         if (PaintThickness == 1)
                             zimage = 0;
                         else
-                            zimage = (int)PaintThickness;
+                            zimage = PaintThickness;
                         // F1 and F2 mirror the x and y axes, so the drawing matches a flipped
                         // screen; the previous point is mirrored the same way below so both ends
                         // of a segment share one frame.
@@ -166,11 +166,11 @@ namespace testprogram.testitem
                             // A point counts as inside when it lies between the two edges of
                             // either bar. Once any point falls outside, the out-of-path flag stays
                             // set until the stroke is judged.
-                            if ((yimage <= get_y_value_in_equation((double)k1, (double)b1, (int)ximage)
-                                && yimage >= get_y_value_in_equation((double)k2, (double)b2, (int)ximage))
+                            if ((yimage <= get_y_value_in_equation(k1, b1, ximage)
+                                && yimage >= get_y_value_in_equation(k2, b2, ximage))
                                 ||
-                                (yimage <= get_y_value_in_equation((double)k4, (double)b4, (int)ximage)
-                                && yimage >= get_y_value_in_equation((double)k3, (double)b3, (int)ximage)))
+                                (yimage <= get_y_value_in_equation(k4, b4, ximage)
+                                && yimage >= get_y_value_in_equation(k3, b3, ximage)))
                             {
                                 ;
                             }
@@ -188,13 +188,13 @@ namespace testprogram.testitem
                         if (zimage == 0)
                         {
                             /* use rectangle if no thickness is set to fix error ussue about fill*/
-                            trackedTouchesGfx.FillRectangle(myColors[(m_Touches.touches[idx].ID - 1) % 10], (int)(ximage), (int)(yimage), 1, 1);
+                            trackedTouchesGfx.FillRectangle(myColors[(m_Touches.touches[idx].ID - 1) % 10], ximage, yimage, 1, 1);
                         }
                         else
                         {
                             try
                             {
-                                Rectangle touchRect = new Rectangle((int)ximage - zimage / 2, (int)yimage - zimage / 2, (int)zimage, (int)zimage);
+                                Rectangle touchRect = new Rectangle(ximage - zimage / 2, yimage - zimage / 2, zimage, zimage);
                                 trackedTouchesGfx.FillEllipse(myColors[(m_Touches.touches[idx].ID - 1) % 10], touchRect);
                             }
                             catch (Exception)

@@ -179,7 +179,7 @@ namespace testprogram.testitem
                 Brush myBrushBlue = System.Drawing.Brushes.Blue;
                 Brush myBrushGreen = System.Drawing.Brushes.Green;
                 Brush myBrushRed = System.Drawing.Brushes.Red;
-                for (idx = 0; (int)idx < m_NbOfFingerTest; ++idx)
+                for (idx = 0; idx < m_NbOfFingerTest; ++idx)
                 {
                     // Only IDs 1 to 60 are processed. This also keeps (ID - 1) % 10 in 0..9 for
                     // the myColors lookup below.

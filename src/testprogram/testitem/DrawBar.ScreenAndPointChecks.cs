@@ -514,7 +514,7 @@ namespace testprogram.testitem
 
                         if (zimage == 0)
                         {
-                            trackedTouchesGfx.FillRectangle(myColors[((int)m_Touches.touches[idx].ID - 1) % 10], ximage, yimage, 1, 1);
+                            trackedTouchesGfx.FillRectangle(myColors[(m_Touches.touches[idx].ID - 1) % 10], ximage, yimage, 1, 1);
                         }
                         else
                         {
@@ -523,7 +523,7 @@ namespace testprogram.testitem
                                 // A drawing failure skips only this touch. It does not abort the
                                 // pass.
                                 Rectangle dot = new Rectangle(ximage - zimage / 2, yimage - zimage / 2, zimage, zimage);
-                                trackedTouchesGfx.FillEllipse(myColors[((int)m_Touches.touches[idx].ID - 1) % 10], dot);
+                                trackedTouchesGfx.FillEllipse(myColors[(m_Touches.touches[idx].ID - 1) % 10], dot);
                             }
                             catch (System.Exception err)
                             {
@@ -612,7 +612,7 @@ namespace testprogram.testitem
                                     trackedTouchesGfx.SmoothingMode = SmoothingMode.None;
                                     // The half-pixel offset puts the line on pixel centres when
                                     // smoothing is off.
-                                    using (Pen pen = new Pen(myColors[((int)m_Touches.touches[idx].ID - 1) % 10], (Convert.ToSingle(PaintThickness))))
+                                    using (Pen pen = new Pen(myColors[(m_Touches.touches[idx].ID - 1) % 10], (Convert.ToSingle(PaintThickness))))
                                         trackedTouchesGfx.DrawLine(pen, Convert.ToSingle(beforeX) + 0.5f, Convert.ToSingle(beforeY) + 0.5f, Convert.ToSingle(ximage) + 0.5f, Convert.ToSingle(yimage) + 0.5f);
                                 }
                                 m_CooltouchDevice.m_FullScreen.Invalidate();

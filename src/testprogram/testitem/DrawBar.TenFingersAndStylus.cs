@@ -464,12 +464,12 @@ namespace testprogram.testitem {
             string str = "No Select Pen";
             // Picks the lowest set bit among the first five bits of type. If none is set, t ends
             // at 5 and the default label is used.
-            for (t = 0; t < (uint)5; t++)
+            for (t = 0; t < 5; t++)
             {
-                if ((((int)type >> (int)t) & 0x01) == 0) continue;
+                if (((type >> (int)t) & 0x01) == 0) continue;
                 break;
             }
-            switch ((uint)t)
+            switch (t)
             {
                 case 0:
                     str = "Active Stylus";

@@ -845,13 +845,13 @@ namespace testprogram.testitem
                         if (m_CooltouchDevice.m_FullScreen.IsDisposed || trackedTouchesGfx == null) return;
                         if (zimage == 0)
                         {
-                            trackedTouchesGfx.FillRectangle(myColors[5], (int)ximage, (int)yimage, 1, 1); // Blanc
+                            trackedTouchesGfx.FillRectangle(myColors[5], ximage, yimage, 1, 1); // Blanc
                         }
                         else
                         {
                             try
                             {
-                                imageRectangle = new System.Drawing.Rectangle((int)ximage - (int)(zimage / 2), (int)yimage - (int)(zimage / 2), zimage, zimage);
+                                imageRectangle = new System.Drawing.Rectangle(ximage - zimage / 2, yimage - zimage / 2, zimage, zimage);
                                 trackedTouchesGfx.FillEllipse(myColors[5], imageRectangle);
                             }
                             catch (Exception exc) { ex = exc; ErrMsg = ex.Message; continue; }
@@ -969,13 +969,13 @@ namespace testprogram.testitem
                         {
                             // A one-pixel pen dot uses myColors[0] (red in the basic palette).
                             // Thicker pen dots are painted with myColors[5].
-                            trackedTouchesGfx.FillRectangle(myColors[0], (int)ximage, (int)yimage, 1, 1);
+                            trackedTouchesGfx.FillRectangle(myColors[0], ximage, yimage, 1, 1);
                         }
                         else
                         {
                             try
                             {
-                                Rectangle rect = new System.Drawing.Rectangle((int)ximage - (int)(zimage / 2), (int)yimage - (int)(zimage / 2), zimage, zimage);
+                                Rectangle rect = new System.Drawing.Rectangle(ximage - zimage / 2, yimage - zimage / 2, zimage, zimage);
                                 trackedTouchesGfx.FillEllipse(myColors[5], rect);
                             }
                             catch (Exception exc) { ex = exc; ErrMsg = ex.Message; continue; }
