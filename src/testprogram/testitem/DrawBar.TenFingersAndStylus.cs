@@ -193,10 +193,9 @@ namespace testprogram.testitem {
         /// Stage is the index of the target just judged, 0..3 in order: top-left, top-right,
         /// bottom-right, bottom-left. Green fills mark passed targets and red marks the failing
         /// one. The untested targets keep a white outline and number. Stage 0 Pass only redraws all
-        /// four blank targets. The m_TestType parameter hides the field of the same name. Any other
-        /// Stage draws nothing.
+        /// four blank targets. TestType is not used. Any other Stage draws nothing.
         /// </summary>
-        public void update_drawing_four_points_check(Int32 m_TestType,Int32 Stage, [MarshalAs(UnmanagedType.U1)]  Boolean Pass)
+        public void update_drawing_four_points_check(Int32 TestType,Int32 Stage, [MarshalAs(UnmanagedType.U1)]  Boolean Pass)
         {
 
             int ty, tx;
