@@ -575,8 +575,7 @@ namespace testprogram.testitem {
         {
             get
             {
-                var result = m_WindowHandle;
-                return result;
+                return m_WindowHandle;
             }
             set
             {
