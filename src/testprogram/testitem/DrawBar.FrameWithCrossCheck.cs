@@ -415,8 +415,6 @@ namespace testprogram.testitem
             // completes a stage.
             if ((realcount == 0) && (m_MaxTouches >= m_NbOfFingerTest) && (m_pointcount > 1))
             {
-                double xq_min = 32768, xq_max =-32768, yq_min = 32768, yq_max =-32768;
-                double diagonal = 0.015;
                 // The first finger's list may be empty when only another finger moved.
                 tmp = line_head[0];
                 double xq_first = tmp == null ? 0 : tmp->x;

@@ -205,7 +205,6 @@ namespace testprogram.testitem {
             Font drawFont = null;
             Pen linepen = null;
 
-            Brush BG = null;
             Brush BG1 = null;
             Brush BG2 = null;
             Brush BG3 = null;
@@ -405,9 +404,6 @@ namespace testprogram.testitem {
             Font drawFont = null;
             Pen linepen = null;
 
-            Brush BG1 = null;
-            Brush BG2 = null;
-
             linepen = new Pen(Color.White, 3);
             drawFont = new Font("Arial", 30);
             format = new StringFormat();
@@ -426,9 +422,6 @@ namespace testprogram.testitem {
             Brush TEXT = null;
             Font drawFont = null;
             Pen linepen = null;
-
-            Brush BG1 = null;
-            Brush BG2 = null;
 
             linepen = new Pen(Color.White, 3);
             drawFont = new Font("Arial", 30);

@@ -735,19 +735,12 @@ namespace testprogram.testitem
 
         public void update_touches_tab(Panel BarTouches)
         {
-            double angle;
             double atan0;
             int d0;
             int d1;
-            PointF[] points;
             PointF[] projPts;
-            int xx;
-            int yy;
             int X2;
-            double distance;
-            int PaintThickness2;
             double x_dec;
-            double y_dec;
             Exception ex;
             PointF Q2;
             PointF Q3;
@@ -762,21 +755,14 @@ namespace testprogram.testitem
             string ErrMsg;
             Font fntBig;
             Font fntMiddle;
-            string trs;
-            Exception ex1;
-            Exception ex2;
             //
             
             bool Unused = true;
             
             fntBig = null;
             fntMiddle = null;
-            trs = null;
-            ex1 = null;
             projPts = null;
             ErrMsg = null;
-            ex2 = null;
-            points = null;
             fntBig = new Font("Arial", 48);
             fntMiddle = new Font("Arial", 20);
             // Nothing is written with them.
