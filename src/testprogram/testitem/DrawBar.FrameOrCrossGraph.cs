@@ -111,29 +111,29 @@ namespace testprogram.testitem {
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth / 3, topArrowY, touchWindowWidth / 3 + thirdWidth, topArrowY);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth / 3 + thirdWidth, topArrowY, touchWindowWidth / 3 + thirdWidth * 9 / 10, frameHeight + pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth / 3 + thirdWidth, topArrowY, touchWindowWidth / 3 + thirdWidth * 9 / 10, frameHeight + pathHeight * 2);
-                RectangleF layoutRectangle = new RectangleF((float) (touchWindowWidth / 2 - pathWidth / 2), (float) (frameHeight + pathHeight * 5 / 3), (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("1", font, textBrush, layoutRectangle, format);
+                RectangleF topLabel = new RectangleF((float) (touchWindowWidth / 2 - pathWidth / 2), (float) (frameHeight + pathHeight * 5 / 3), (float) pathWidth, (float) pathHeight);
+                this.trackedTouchesGfxCopy.DrawString("1", font, textBrush, topLabel, format);
 
                 double rightArrowX = touchWindowWidth - (1.5 * pathWidth + frameWidth);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (int) rightArrowX, touchWindowHeight / 3, (int) rightArrowX, touchWindowHeight / 3 + thirdHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (int) rightArrowX, touchWindowHeight / 3 + thirdHeight, (int) (rightArrowX + pathWidth * 0.5), touchWindowHeight / 3 + thirdHeight * 9 / 10);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (int) rightArrowX, touchWindowHeight / 3 + thirdHeight, (int) (rightArrowX - pathWidth * 0.5), touchWindowHeight / 3 + thirdHeight * 9 / 10);
-                RectangleF ef2 = new RectangleF((float) (touchWindowWidth - (pathWidth * 2.5 + frameWidth)), (float) (touchWindowHeight / 2 - pathHeight / 2), (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("2", font, textBrush, ef2, format);
+                RectangleF rightLabel = new RectangleF((float) (touchWindowWidth - (pathWidth * 2.5 + frameWidth)), (float) (touchWindowHeight / 2 - pathHeight / 2), (float) pathWidth, (float) pathHeight);
+                this.trackedTouchesGfxCopy.DrawString("2", font, textBrush, rightLabel, format);
 
                 int leftArrowX = (int) (pathWidth * 1.5 + frameWidth);
                 this.trackedTouchesGfxCopy.DrawLine(pen, leftArrowX, touchWindowHeight / 3, leftArrowX, touchWindowHeight / 3 + thirdHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, leftArrowX, touchWindowHeight / 3 + thirdHeight, pathWidth + frameWidth, touchWindowHeight / 3 + thirdHeight * 9 / 10);
                 this.trackedTouchesGfxCopy.DrawLine(pen, leftArrowX, touchWindowHeight / 3 + thirdHeight, pathWidth * 2 + frameWidth, touchWindowHeight / 3 + thirdHeight * 9 / 10);
-                RectangleF ef3 = new RectangleF((float) (pathWidth * 5 / 3 + frameWidth), (float) (touchWindowHeight / 2 - pathHeight / 2), (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("3", font, textBrush, ef3, format);
+                RectangleF leftLabel = new RectangleF((float) (pathWidth * 5 / 3 + frameWidth), (float) (touchWindowHeight / 2 - pathHeight / 2), (float) pathWidth, (float) pathHeight);
+                this.trackedTouchesGfxCopy.DrawString("3", font, textBrush, leftLabel, format);
 
                 int bottomArrowY = (int) (touchWindowHeight - (frameHeight + pathHeight * 1.5));
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth / 3, bottomArrowY, touchWindowWidth / 3 + thirdWidth, bottomArrowY);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth / 3 + thirdWidth, bottomArrowY, touchWindowWidth / 3 + thirdWidth * 9 / 10, touchWindowHeight - frameHeight - pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth / 3 + thirdWidth, bottomArrowY, touchWindowWidth / 3 + thirdWidth * 9 / 10, touchWindowHeight - (frameHeight + pathHeight * 2));
-                RectangleF ef4 = new RectangleF((float) (touchWindowWidth / 2 - pathWidth / 2), (float) (touchWindowHeight - (pathHeight * 2.5 + frameHeight)), (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("4", font, textBrush, ef4, format);
+                RectangleF bottomLabel = new RectangleF((float) (touchWindowWidth / 2 - pathWidth / 2), (float) (touchWindowHeight - (pathHeight * 2.5 + frameHeight)), (float) pathWidth, (float) pathHeight);
+                this.trackedTouchesGfxCopy.DrawString("4", font, textBrush, bottomLabel, format);
                 font.Dispose();
                 format.Dispose();
                 textBrush.Dispose();
@@ -219,28 +219,28 @@ namespace testprogram.testitem {
                 // The corner circles fill the margin squares. The labels 1 and 2 each appear
                 // twice, once at each end of one diagonal, because each diagonal is traced between
                 // the two corners that share a number.
-                Rectangle rectangle = new Rectangle(0, 0, frameWidth, frameHeight);
-                Rectangle rectangle2 = new Rectangle(touchWindowWidth - frameWidth, touchWindowHeight - frameHeight, frameWidth, frameHeight);
-                Rectangle rectangle3 = new Rectangle(touchWindowWidth - frameWidth, 0, frameWidth, frameHeight);
-                Rectangle rectangle4 = new Rectangle(0, touchWindowHeight - frameHeight, frameWidth, frameHeight);
-                this.trackedTouchesGfxCopy.DrawEllipse(dashPen, rectangle);
-                this.trackedTouchesGfxCopy.DrawEllipse(dashPen, rectangle2);
-                this.trackedTouchesGfxCopy.DrawEllipse(dashPen, rectangle3);
-                this.trackedTouchesGfxCopy.DrawEllipse(dashPen, rectangle4);
+                Rectangle topLeftCircle = new Rectangle(0, 0, frameWidth, frameHeight);
+                Rectangle bottomRightCircle = new Rectangle(touchWindowWidth - frameWidth, touchWindowHeight - frameHeight, frameWidth, frameHeight);
+                Rectangle topRightCircle = new Rectangle(touchWindowWidth - frameWidth, 0, frameWidth, frameHeight);
+                Rectangle bottomLeftCircle = new Rectangle(0, touchWindowHeight - frameHeight, frameWidth, frameHeight);
+                this.trackedTouchesGfxCopy.DrawEllipse(dashPen, topLeftCircle);
+                this.trackedTouchesGfxCopy.DrawEllipse(dashPen, bottomRightCircle);
+                this.trackedTouchesGfxCopy.DrawEllipse(dashPen, topRightCircle);
+                this.trackedTouchesGfxCopy.DrawEllipse(dashPen, bottomLeftCircle);
 
                 Font font2 = new Font("Arial", (float) (frameWidth * 2 / 3));
                 StringFormat format3 = new StringFormat();
                 format3.Alignment = StringAlignment.Center;
                 format3.LineAlignment = StringAlignment.Center;
                 Brush brush3 = new SolidBrush(Color.White);
-                RectangleF ef6 = new RectangleF(0f, 0f, (float) frameWidth, (float) frameHeight);
-                this.trackedTouchesGfxCopy.DrawString("1", font2, brush3, ef6, format3);
-                RectangleF ef7 = new RectangleF((float) (touchWindowWidth - frameWidth), 0f, (float) frameWidth, (float) frameHeight);
-                this.trackedTouchesGfxCopy.DrawString("2", font2, brush3, ef7, format3);
-                RectangleF ef8 = new RectangleF((float) (touchWindowWidth - frameWidth), (float) (touchWindowHeight - frameHeight), (float) frameWidth, (float) frameHeight);
-                this.trackedTouchesGfxCopy.DrawString("1", font2, brush3, ef8, format3);
-                RectangleF ef9 = new RectangleF(0f, (float) (touchWindowHeight - frameHeight), (float) frameWidth, (float) frameHeight);
-                this.trackedTouchesGfxCopy.DrawString("2", font2, brush3, ef9, format3);
+                RectangleF topLeftLabel = new RectangleF(0f, 0f, (float) frameWidth, (float) frameHeight);
+                this.trackedTouchesGfxCopy.DrawString("1", font2, brush3, topLeftLabel, format3);
+                RectangleF topRightLabel = new RectangleF((float) (touchWindowWidth - frameWidth), 0f, (float) frameWidth, (float) frameHeight);
+                this.trackedTouchesGfxCopy.DrawString("2", font2, brush3, topRightLabel, format3);
+                RectangleF bottomRightLabel = new RectangleF((float) (touchWindowWidth - frameWidth), (float) (touchWindowHeight - frameHeight), (float) frameWidth, (float) frameHeight);
+                this.trackedTouchesGfxCopy.DrawString("1", font2, brush3, bottomRightLabel, format3);
+                RectangleF bottomLeftLabel = new RectangleF(0f, (float) (touchWindowHeight - frameHeight), (float) frameWidth, (float) frameHeight);
+                this.trackedTouchesGfxCopy.DrawString("2", font2, brush3, bottomLeftLabel, format3);
                 font2.Dispose();
                 format3.Dispose();
                 brush3.Dispose();
@@ -309,8 +309,8 @@ namespace testprogram.testitem {
 
                     case 1:
                         if (Pass) {
-                            Point[] pointArray9 = new Point[] { new Point(0, 0), new Point(frameWidth, 0), new Point(touchWindowWidth, touchWindowHeight - frameHeight), new Point(touchWindowWidth, touchWindowHeight), new Point(touchWindowWidth - frameWidth, touchWindowHeight), new Point(0, frameHeight) };
-                            this.trackedTouchesGfxCopy.FillPolygon(Brushes.GreenYellow, pointArray9);
+                            Point[] diagonalBar = new Point[] { new Point(0, 0), new Point(frameWidth, 0), new Point(touchWindowWidth, touchWindowHeight - frameHeight), new Point(touchWindowWidth, touchWindowHeight), new Point(touchWindowWidth - frameWidth, touchWindowHeight), new Point(0, frameHeight) };
+                            this.trackedTouchesGfxCopy.FillPolygon(Brushes.GreenYellow, diagonalBar);
                         }
                         break;
                 }
@@ -363,26 +363,26 @@ namespace testprogram.testitem {
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth + pathWidth, frameHeight, frameWidth + pathWidth, frameHeight + pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth + pathWidth, frameHeight + pathHeight, frameWidth, frameHeight + pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth, frameHeight + pathHeight, frameWidth, frameHeight);
-                RectangleF ef12 = new RectangleF((float) frameWidth, (float) frameHeight, (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("1", font3, brush4, ef12, format4);
+                RectangleF topLeftLabel = new RectangleF((float) frameWidth, (float) frameHeight, (float) pathWidth, (float) pathHeight);
+                this.trackedTouchesGfxCopy.DrawString("1", font3, brush4, topLeftLabel, format4);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (touchWindowWidth - frameWidth) - pathWidth, frameHeight, touchWindowWidth - frameWidth, frameHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth - frameWidth, frameHeight, touchWindowWidth - frameWidth, frameHeight + pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth - frameWidth, frameHeight + pathHeight, (touchWindowWidth - frameWidth) - pathWidth, frameHeight + pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (touchWindowWidth - frameWidth) - pathWidth, frameHeight + pathHeight, (touchWindowWidth - frameWidth) - pathWidth, frameHeight);
-                RectangleF ef13 = new RectangleF((float) ((touchWindowWidth - frameWidth) - pathWidth), (float) frameHeight, (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("2", font3, brush4, ef13, format4);
+                RectangleF topRightLabel = new RectangleF((float) ((touchWindowWidth - frameWidth) - pathWidth), (float) frameHeight, (float) pathWidth, (float) pathHeight);
+                this.trackedTouchesGfxCopy.DrawString("2", font3, brush4, topRightLabel, format4);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (touchWindowWidth - frameWidth) - pathWidth, (touchWindowHeight - frameHeight) - pathHeight, touchWindowWidth - frameWidth, (touchWindowHeight - frameHeight) - pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth - frameWidth, (touchWindowHeight - frameHeight) - pathHeight, touchWindowWidth - frameWidth, touchWindowHeight - frameHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth - frameWidth, touchWindowHeight - frameHeight, (touchWindowWidth - frameWidth) - pathWidth, touchWindowHeight - frameHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (touchWindowWidth - frameWidth) - pathWidth, touchWindowHeight - frameHeight, (touchWindowWidth - frameWidth) - pathWidth, (touchWindowHeight - frameHeight) - pathHeight);
-                RectangleF ef14 = new RectangleF((float) ((touchWindowWidth - frameWidth) - pathWidth), (float) ((touchWindowHeight - frameHeight) - pathHeight), (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("3", font3, brush4, ef14, format4);
+                RectangleF bottomRightLabel = new RectangleF((float) ((touchWindowWidth - frameWidth) - pathWidth), (float) ((touchWindowHeight - frameHeight) - pathHeight), (float) pathWidth, (float) pathHeight);
+                this.trackedTouchesGfxCopy.DrawString("3", font3, brush4, bottomRightLabel, format4);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth, (touchWindowHeight - frameHeight) - pathHeight, frameWidth + pathWidth, (touchWindowHeight - frameHeight) - pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth + pathWidth, (touchWindowHeight - frameHeight) - pathHeight, frameWidth + pathWidth, touchWindowHeight - frameHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth + pathWidth, touchWindowHeight - frameHeight, frameWidth, touchWindowHeight - frameHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth, touchWindowHeight - frameHeight, frameWidth, (touchWindowHeight - frameHeight) - pathHeight);
-                RectangleF ef15 = new RectangleF((float) frameWidth, (float) ((touchWindowHeight - frameHeight) - pathHeight), (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("4", font3, brush4, ef15, format4);
+                RectangleF bottomLeftLabel = new RectangleF((float) frameWidth, (float) ((touchWindowHeight - frameHeight) - pathHeight), (float) pathWidth, (float) pathHeight);
+                this.trackedTouchesGfxCopy.DrawString("4", font3, brush4, bottomLeftLabel, format4);
                 font3.Dispose();
                 format4.Dispose();
                 brush4.Dispose();
