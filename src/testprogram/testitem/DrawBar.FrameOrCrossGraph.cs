@@ -228,22 +228,22 @@ namespace testprogram.testitem {
                 this.trackedTouchesGfxCopy.DrawEllipse(dashPen, topRightCircle);
                 this.trackedTouchesGfxCopy.DrawEllipse(dashPen, bottomLeftCircle);
 
-                Font font2 = new Font("Arial", (float) (frameWidth * 2 / 3));
-                StringFormat format3 = new StringFormat();
-                format3.Alignment = StringAlignment.Center;
-                format3.LineAlignment = StringAlignment.Center;
-                Brush brush3 = new SolidBrush(Color.White);
+                Font font = new Font("Arial", (float) (frameWidth * 2 / 3));
+                StringFormat format = new StringFormat();
+                format.Alignment = StringAlignment.Center;
+                format.LineAlignment = StringAlignment.Center;
+                Brush textBrush = new SolidBrush(Color.White);
                 RectangleF topLeftLabel = new RectangleF(0f, 0f, (float) frameWidth, (float) frameHeight);
-                this.trackedTouchesGfxCopy.DrawString("1", font2, brush3, topLeftLabel, format3);
+                this.trackedTouchesGfxCopy.DrawString("1", font, textBrush, topLeftLabel, format);
                 RectangleF topRightLabel = new RectangleF((float) (touchWindowWidth - frameWidth), 0f, (float) frameWidth, (float) frameHeight);
-                this.trackedTouchesGfxCopy.DrawString("2", font2, brush3, topRightLabel, format3);
+                this.trackedTouchesGfxCopy.DrawString("2", font, textBrush, topRightLabel, format);
                 RectangleF bottomRightLabel = new RectangleF((float) (touchWindowWidth - frameWidth), (float) (touchWindowHeight - frameHeight), (float) frameWidth, (float) frameHeight);
-                this.trackedTouchesGfxCopy.DrawString("1", font2, brush3, bottomRightLabel, format3);
+                this.trackedTouchesGfxCopy.DrawString("1", font, textBrush, bottomRightLabel, format);
                 RectangleF bottomLeftLabel = new RectangleF(0f, (float) (touchWindowHeight - frameHeight), (float) frameWidth, (float) frameHeight);
-                this.trackedTouchesGfxCopy.DrawString("2", font2, brush3, bottomLeftLabel, format3);
-                font2.Dispose();
-                format3.Dispose();
-                brush3.Dispose();
+                this.trackedTouchesGfxCopy.DrawString("2", font, textBrush, bottomLeftLabel, format);
+                font.Dispose();
+                format.Dispose();
+                textBrush.Dispose();
 
                 // The arrow length is one sixth of the width inside the margins. headBack is where
                 // the head strokes meet the shaft, one thirtieth of the window width short of the
@@ -352,11 +352,11 @@ namespace testprogram.testitem {
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth, touchWindowHeight - frameHeight * 2 - step + step / 4, frameWidth + pathWidth / 2, touchWindowHeight - frameHeight * 2 - step);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth + pathWidth, touchWindowHeight - frameHeight * 2 - step + step / 4, frameWidth + pathWidth / 2, touchWindowHeight - frameHeight * 2 - step);
 
-                Font font3 = new Font("Arial", (float) (pathWidth * 2 / 3));
-                StringFormat format4 = new StringFormat();
-                format4.Alignment = StringAlignment.Center;
-                format4.LineAlignment = StringAlignment.Center;
-                Brush brush4 = new SolidBrush(Color.White);
+                Font font = new Font("Arial", (float) (pathWidth * 2 / 3));
+                StringFormat format = new StringFormat();
+                format.Alignment = StringAlignment.Center;
+                format.LineAlignment = StringAlignment.Center;
+                Brush textBrush = new SolidBrush(Color.White);
                 // Outlines the four path-sized corner boxes and numbers them 1 to 4, going
                 // clockwise from the top left. This matches the order the arrows circle the frame.
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth, frameHeight, frameWidth + pathWidth, frameHeight);
@@ -364,28 +364,28 @@ namespace testprogram.testitem {
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth + pathWidth, frameHeight + pathHeight, frameWidth, frameHeight + pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth, frameHeight + pathHeight, frameWidth, frameHeight);
                 RectangleF topLeftLabel = new RectangleF((float) frameWidth, (float) frameHeight, (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("1", font3, brush4, topLeftLabel, format4);
+                this.trackedTouchesGfxCopy.DrawString("1", font, textBrush, topLeftLabel, format);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (touchWindowWidth - frameWidth) - pathWidth, frameHeight, touchWindowWidth - frameWidth, frameHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth - frameWidth, frameHeight, touchWindowWidth - frameWidth, frameHeight + pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth - frameWidth, frameHeight + pathHeight, (touchWindowWidth - frameWidth) - pathWidth, frameHeight + pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (touchWindowWidth - frameWidth) - pathWidth, frameHeight + pathHeight, (touchWindowWidth - frameWidth) - pathWidth, frameHeight);
                 RectangleF topRightLabel = new RectangleF((float) ((touchWindowWidth - frameWidth) - pathWidth), (float) frameHeight, (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("2", font3, brush4, topRightLabel, format4);
+                this.trackedTouchesGfxCopy.DrawString("2", font, textBrush, topRightLabel, format);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (touchWindowWidth - frameWidth) - pathWidth, (touchWindowHeight - frameHeight) - pathHeight, touchWindowWidth - frameWidth, (touchWindowHeight - frameHeight) - pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth - frameWidth, (touchWindowHeight - frameHeight) - pathHeight, touchWindowWidth - frameWidth, touchWindowHeight - frameHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, touchWindowWidth - frameWidth, touchWindowHeight - frameHeight, (touchWindowWidth - frameWidth) - pathWidth, touchWindowHeight - frameHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, (touchWindowWidth - frameWidth) - pathWidth, touchWindowHeight - frameHeight, (touchWindowWidth - frameWidth) - pathWidth, (touchWindowHeight - frameHeight) - pathHeight);
                 RectangleF bottomRightLabel = new RectangleF((float) ((touchWindowWidth - frameWidth) - pathWidth), (float) ((touchWindowHeight - frameHeight) - pathHeight), (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("3", font3, brush4, bottomRightLabel, format4);
+                this.trackedTouchesGfxCopy.DrawString("3", font, textBrush, bottomRightLabel, format);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth, (touchWindowHeight - frameHeight) - pathHeight, frameWidth + pathWidth, (touchWindowHeight - frameHeight) - pathHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth + pathWidth, (touchWindowHeight - frameHeight) - pathHeight, frameWidth + pathWidth, touchWindowHeight - frameHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth + pathWidth, touchWindowHeight - frameHeight, frameWidth, touchWindowHeight - frameHeight);
                 this.trackedTouchesGfxCopy.DrawLine(pen, frameWidth, touchWindowHeight - frameHeight, frameWidth, (touchWindowHeight - frameHeight) - pathHeight);
                 RectangleF bottomLeftLabel = new RectangleF((float) frameWidth, (float) ((touchWindowHeight - frameHeight) - pathHeight), (float) pathWidth, (float) pathHeight);
-                this.trackedTouchesGfxCopy.DrawString("4", font3, brush4, bottomLeftLabel, format4);
-                font3.Dispose();
-                format4.Dispose();
-                brush4.Dispose();
+                this.trackedTouchesGfxCopy.DrawString("4", font, textBrush, bottomLeftLabel, format);
+                font.Dispose();
+                format.Dispose();
+                textBrush.Dispose();
             }
             pen.Dispose();
             dashPen.Dispose();
