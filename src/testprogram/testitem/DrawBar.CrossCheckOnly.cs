@@ -42,12 +42,12 @@ namespace testprogram.testitem
             //Compute count down timer.
             if (m_UseTestTime == 1)
             {
-                Int64 m_CurrentTime = Module1.time(0);
-                int sub_time_i = Convert.ToInt32(m_CurrentTime - m_IniTime);
-                int real_time_i = m_TestTime - sub_time_i;
+                Int64 current_time = Module1.time(0);
+                int elapsed_time = Convert.ToInt32(current_time - m_IniTime);
+                int remaining_time = m_TestTime - elapsed_time;
                 // Redraw only when the whole-second value changes, so the number is not painted
                 // again on every poll.
-                if (real_time_i != m_tempCountDownTime)
+                if (remaining_time != m_tempCountDownTime)
                 {
                     Point[] point = new System.Drawing.Point[4];
                     point[0] = new System.Drawing.Point(touchWindowWidth / 2 - 80, touchWindowHeight / 4 - 80);
@@ -62,10 +62,10 @@ namespace testprogram.testitem
                     }
                     RectangleF countDownTimeRect = new RectangleF(touchWindowWidth / 2 - 80, touchWindowHeight / 4 - 80,
                                                                    160, 160);
-                    trackedTouchesGfx.DrawString(real_time_i.ToString(), room_num, whiteBrush,
+                    trackedTouchesGfx.DrawString(remaining_time.ToString(), room_num, whiteBrush,
                                            countDownTimeRect, writeRoomNum);
 
-                    m_tempCountDownTime = real_time_i;
+                    m_tempCountDownTime = remaining_time;
                     // On timeout the stage, counters and retry count go back to the start and the
                     // drawing restarts from the first bar, with a new start time.
                     if (m_tempCountDownTime <= 0)
