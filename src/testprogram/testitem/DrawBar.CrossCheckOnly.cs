@@ -33,10 +33,10 @@ namespace testprogram.testitem
 
             // Font size is a quarter of the path width in pixels; a path narrower than 4 px gives
             // size 0, which the Font constructor rejects.
-            Font room_num = new System.Drawing.Font("Arial", tempBarPathW / 4);
-            StringFormat writeRoomNum = new StringFormat();
-            writeRoomNum.Alignment = StringAlignment.Center;
-            writeRoomNum.LineAlignment = StringAlignment.Center;
+            Font countFont = new System.Drawing.Font("Arial", tempBarPathW / 4);
+            StringFormat countFormat = new StringFormat();
+            countFormat.Alignment = StringAlignment.Center;
+            countFormat.LineAlignment = StringAlignment.Center;
             Brush whiteBrush = new System.Drawing.SolidBrush(System.Drawing.Color.White);
             Brush blueBrush = System.Drawing.Brushes.Blue;
             //Compute count down timer.
@@ -62,8 +62,8 @@ namespace testprogram.testitem
                     }
                     RectangleF countDownTimeRect = new RectangleF(touchWindowWidth / 2 - 80, touchWindowHeight / 4 - 80,
                                                                    160, 160);
-                    trackedTouchesGfx.DrawString(remaining_time.ToString(), room_num, whiteBrush,
-                                           countDownTimeRect, writeRoomNum);
+                    trackedTouchesGfx.DrawString(remaining_time.ToString(), countFont, whiteBrush,
+                                           countDownTimeRect, countFormat);
 
                     m_tempCountDownTime = remaining_time;
                     // On timeout the stage, counters and retry count go back to the start and the
