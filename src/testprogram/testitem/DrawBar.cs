@@ -736,17 +736,17 @@ namespace testprogram.testitem
         public void update_touches_tab(Panel BarTouches)
         {
             double atan0;
-            int d0;
-            int d1;
+            int prevX;
+            int prevY;
             PointF[] projPts;
-            int X2;
-            double x_dec;
+            int dy;
+            double dx;
             Exception ex;
             PointF Q2;
             PointF Q3;
             PointF Q4;
             PointF Q1;
-            double X1;
+            double prevWidth;
             Rectangle imageRectangle;
             PointF p3;
             PointF p2;
@@ -809,7 +809,7 @@ namespace testprogram.testitem
 
                     // When m_PressF1 equals Unused (true), X is mirrored. With touchWindowWidth
                     // 800 and x 0.25 the result is 800 - 200 = 600; otherwise it is 200. The same
-                    // rule must be used for the previous point (d0) or segments would join
+                    // rule must be used for the previous point (prevX) or segments would join
                     // mirrored and unmirrored ends.
                     if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
                         ximage = touchWindowWidth - (int)((double)m_Touches.touches[idx].x * (float)(touchWindowWidth));
@@ -852,40 +852,40 @@ namespace testprogram.testitem
                                 if (m_prevTouches.touches[i].ID == m_Touches.touches[idx].ID && m_prevTouches.touches[i].tipsw == true)
                                 {
                                     if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
-                                        d0 = touchWindowWidth - (int)((double)m_prevTouches.touches[i].x * (float)(touchWindowWidth));
+                                        prevX = touchWindowWidth - (int)((double)m_prevTouches.touches[i].x * (float)(touchWindowWidth));
                                     else
-                                        d0 = (int)((double)m_prevTouches.touches[i].x * (float)(touchWindowWidth));
+                                        prevX = (int)((double)m_prevTouches.touches[i].x * (float)(touchWindowWidth));
 
                                     if (m_CooltouchDevice.m_FullScreen.m_PressF2 == Unused)
-                                        d1 = touchWindowHeight - (int)((double)m_prevTouches.touches[i].y * (float)(touchWindowHeight));
+                                        prevY = touchWindowHeight - (int)((double)m_prevTouches.touches[i].y * (float)(touchWindowHeight));
                                     else
-                                        d1 = (int)((double)m_prevTouches.touches[i].y * (float)(touchWindowHeight));
+                                        prevY = (int)((double)m_prevTouches.touches[i].y * (float)(touchWindowHeight));
 
-                                    X1 = zimage;
-                                    X2 = (yimage - d1);
-                                    x_dec = (ximage - d0);
+                                    prevWidth = zimage;
+                                    dy = (yimage - prevY);
+                                    dx = (ximage - prevX);
                                     // A zero X step is replaced by 1 so the division below never
                                     // divides by zero. A purely vertical stroke is then treated as
                                     // nearly vertical.
-                                    if (x_dec == 0) x_dec = 1;
-                                    // X2 is an int, but x_dec is a double, so this is a real
+                                    if (dx == 0) dx = 1;
+                                    // dy is an int, but dx is a double, so this is a real
                                     // division. Math.Atan only returns angles between -pi/2 and
                                     // pi/2.
-                                    atan0 = Math.Atan(X2 / x_dec);
+                                    atan0 = Math.Atan(dy / dx);
                                     // Adding pi when the stroke runs leftward gives the full
                                     // direction of travel. The corner order of the polygon then
                                     // stays consistent whichever way the finger moves.
-                                    if (x_dec < 0) atan0 += 3.14159265358979;
+                                    if (dx < 0) atan0 += 3.14159265358979;
 
                                     // The four corners are the previous and current points, each
                                     // offset by half the thickness at right angles to the stroke.
                                     // For example, going from (100,100) to (110,100) with
                                     // thickness 3 gives atan0 = 0 and corners (100,98.5),
                                     // (110,98.5), (110,101.5), (100,101.5).
-                                    p0 = new PointF((float)(Convert.ToSingle(d0) + Convert.ToSingle(X1) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(d1) - Convert.ToSingle(X1) / 2 * Math.Cos(atan0)));
+                                    p0 = new PointF((float)(Convert.ToSingle(prevX) + Convert.ToSingle(prevWidth) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(prevY) - Convert.ToSingle(prevWidth) / 2 * Math.Cos(atan0)));
                                     p1 = new PointF((float)(Convert.ToSingle(ximage) + Convert.ToSingle(zimage) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(yimage) - Convert.ToSingle(zimage) / 2 * Math.Cos(atan0)));
                                     p2 = new PointF((float)(Convert.ToSingle(ximage) - Convert.ToSingle(zimage) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(yimage) + Convert.ToSingle(zimage) / 2 * Math.Cos(atan0)));
-                                    p3 = new PointF((float)(Convert.ToSingle(d0) - Convert.ToSingle(X1) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(d1) + Convert.ToSingle(X1) / 2 * Math.Cos(atan0)));
+                                    p3 = new PointF((float)(Convert.ToSingle(prevX) - Convert.ToSingle(prevWidth) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(prevY) + Convert.ToSingle(prevWidth) / 2 * Math.Cos(atan0)));
 
                                     projPts = new PointF[4];
                                     projPts[0] = p0;
@@ -902,13 +902,13 @@ namespace testprogram.testitem
                                         // The 0.5 offsets put a one-pixel line on pixel centres,
                                         // with anti-aliasing off, so it stays one pixel wide.
                                         using (Pen pen = new Pen(myColors[5], Convert.ToSingle(PaintThickness)))
-                                            trackedTouchesGfx.DrawLine(pen, (float)(Convert.ToSingle(d0) + 0.5f), (float)(Convert.ToSingle(d1) + 0.5f), (float)(Convert.ToSingle(ximage) + 0.5f), (float)(Convert.ToSingle(yimage) + 0.5f));
+                                            trackedTouchesGfx.DrawLine(pen, (float)(Convert.ToSingle(prevX) + 0.5f), (float)(Convert.ToSingle(prevY) + 0.5f), (float)(Convert.ToSingle(ximage) + 0.5f), (float)(Convert.ToSingle(yimage) + 0.5f));
                                     }
                                     else if (PaintThickness == 2)
                                     {
                                         trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
                                         using (Pen pen = new Pen(myColors[5], Convert.ToSingle(PaintThickness)))
-                                            trackedTouchesGfx.DrawLine(pen, d0, d1, (float)ximage, (float)yimage);
+                                            trackedTouchesGfx.DrawLine(pen, prevX, prevY, (float)ximage, (float)yimage);
                                     }
                                     else
                                     {
@@ -975,26 +975,26 @@ namespace testprogram.testitem
                                 if (m_prevPens.pens[i].ID == m_Pens.pens[idx].ID && m_prevPens.pens[i].drawn == false)
                                 {
                                     if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
-                                        d0 = touchWindowWidth - (int)((double)m_prevPens.pens[i].x * (float)(touchWindowWidth));
+                                        prevX = touchWindowWidth - (int)((double)m_prevPens.pens[i].x * (float)(touchWindowWidth));
                                     else
-                                        d0 = (int)((double)m_prevPens.pens[i].x * (float)(touchWindowWidth));
+                                        prevX = (int)((double)m_prevPens.pens[i].x * (float)(touchWindowWidth));
 
                                     if (m_CooltouchDevice.m_FullScreen.m_PressF2 == Unused)
-                                        d1 = touchWindowHeight - (int)((double)m_prevPens.pens[i].y * (float)(touchWindowHeight));
+                                        prevY = touchWindowHeight - (int)((double)m_prevPens.pens[i].y * (float)(touchWindowHeight));
                                     else
-                                        d1 = (int)((double)m_prevPens.pens[i].y * (float)(touchWindowHeight));
+                                        prevY = (int)((double)m_prevPens.pens[i].y * (float)(touchWindowHeight));
 
-                                    X1 = zimage;
-                                    X2 = (yimage - d1);
-                                    x_dec = (ximage - d0);
-                                    if (x_dec == 0) x_dec = 1;
-                                    atan0 = Math.Atan(X2 / x_dec);
-                                    if (x_dec < 0) atan0 += 3.14159265358979; // + pi
+                                    prevWidth = zimage;
+                                    dy = (yimage - prevY);
+                                    dx = (ximage - prevX);
+                                    if (dx == 0) dx = 1;
+                                    atan0 = Math.Atan(dy / dx);
+                                    if (dx < 0) atan0 += 3.14159265358979; // + pi
 
-                                    Q1 = new PointF((float)(Convert.ToSingle(d0) + Convert.ToSingle(X1) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(d1) - Convert.ToSingle(X1) / 2 * Math.Cos(atan0)));
+                                    Q1 = new PointF((float)(Convert.ToSingle(prevX) + Convert.ToSingle(prevWidth) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(prevY) - Convert.ToSingle(prevWidth) / 2 * Math.Cos(atan0)));
                                     Q2 = new PointF((float)(Convert.ToSingle(ximage) + Convert.ToSingle(zimage) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(yimage) - Convert.ToSingle(zimage) / 2 * Math.Cos(atan0)));
                                     Q3 = new PointF((float)(Convert.ToSingle(ximage) - Convert.ToSingle(zimage) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(yimage) + Convert.ToSingle(zimage) / 2 * Math.Cos(atan0)));
-                                    Q4 = new PointF((float)(Convert.ToSingle(d0) - Convert.ToSingle(X1) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(d1) + Convert.ToSingle(X1) / 2 * Math.Cos(atan0)));
+                                    Q4 = new PointF((float)(Convert.ToSingle(prevX) - Convert.ToSingle(prevWidth) / 2 * Math.Sin(atan0)), (float)(Convert.ToSingle(prevY) + Convert.ToSingle(prevWidth) / 2 * Math.Cos(atan0)));
 
                                     projPts = new PointF[4];
                                     projPts[0] = Q1;
@@ -1007,13 +1007,13 @@ namespace testprogram.testitem
                                     {
                                         trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
                                         using (Pen pen = new Pen(myColors[0], Convert.ToSingle(PaintThickness)))
-                                            trackedTouchesGfx.DrawLine(pen, (float)(Convert.ToSingle(d0) + 0.5f), (float)(Convert.ToSingle(d1) + 0.5f), (float)(Convert.ToSingle(ximage) + 0.5f), (float)(Convert.ToSingle(yimage) + 0.5f));
+                                            trackedTouchesGfx.DrawLine(pen, (float)(Convert.ToSingle(prevX) + 0.5f), (float)(Convert.ToSingle(prevY) + 0.5f), (float)(Convert.ToSingle(ximage) + 0.5f), (float)(Convert.ToSingle(yimage) + 0.5f));
                                     }
                                     else if (PaintThickness == 2)
                                     {
                                         trackedTouchesGfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
                                         using (Pen pen = new Pen(myColors[0], Convert.ToSingle(PaintThickness)))
-                                            trackedTouchesGfx.DrawLine(pen, d0, d1, (float)ximage, (float)yimage);
+                                            trackedTouchesGfx.DrawLine(pen, prevX, prevY, (float)ximage, (float)yimage);
                                     }
                                     else
                                     {
