@@ -20,7 +20,7 @@ namespace testprogram.testitem
             int path_width_size, path_width_size_height, frame_width_size, frame_width_size_height;
             double dx;
             Point[] diamond = null, countdownBox = null;
-            coordinate* buf;
+            coordinate* new_point;
             double angle;
             Point[] passMark = null;
 
@@ -292,8 +292,8 @@ namespace testprogram.testitem
                                     // memory. The size passed here has to match the coordinate
                                     // layout, and every node is released only through
                                     // Module1.free.
-                                    buf = (coordinate*)Module1.malloc((uint)sizeof(coordinate));
-                                    if (buf == null)
+                                    new_point = (coordinate*)Module1.malloc((uint)sizeof(coordinate));
+                                    if (new_point == null)
                                     {
                                         m_Console = m_Console + "Can not allocate a space for new point." + Environment.NewLine;
                                         m_LogContent = "Can not allocate a space for new point." + Environment.NewLine;
@@ -325,23 +325,23 @@ namespace testprogram.testitem
                                         m_flagDrawCancel = true;
                                         return;
                                     }
-                                    buf->x = ximage;
-                                    buf->y = yimage;
-                                    buf->next = null;
+                                    new_point->x = ximage;
+                                    new_point->y = yimage;
+                                    new_point->next = null;
                                     // The new node is appended at the tail, found by walking the
                                     // list. That is linear in the stroke length on every sample,
                                     // but it keeps the points in drawing order for
                                     // CheckFirstPointLastPoint.
                                     tmp = line_head[i];
                                     if (line_head[i] == null)
-                                        line_head[i] = buf;
+                                        line_head[i] = new_point;
                                     else
                                     {
                                         while (tmp->next != null)
                                         {
                                             tmp = tmp->next;
                                         }
-                                        tmp->next = buf;
+                                        tmp->next = new_point;
                                     }
                                     m_pointcount++;
                                 }
