@@ -757,8 +757,6 @@ namespace testprogram.testitem
             Font fntMiddle;
             //
             
-            bool Unused = true;
-            
             fntBig = null;
             fntMiddle = null;
             projPts = null;
@@ -807,11 +805,11 @@ namespace testprogram.testitem
                     else
                         zimage = PaintThickness;
 
-                    // When m_PressF1 equals Unused (true), X is mirrored. With touchWindowWidth
-                    // 800 and x 0.25 the result is 800 - 200 = 600; otherwise it is 200. The same
+                    // When m_PressF1 is true, X is mirrored. With touchWindowWidth 800 and x
+                    // 0.25 the result is 800 - 200 = 600; otherwise it is 200. The same
                     // rule must be used for the previous point (prevX) or segments would join
                     // mirrored and unmirrored ends.
-                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
+                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                         ximage = touchWindowWidth - (int)((double)m_Touches.touches[idx].x * (float)(touchWindowWidth));
                     else
                         ximage = (int)((double)m_Touches.touches[idx].x * (float)(touchWindowWidth));
@@ -819,7 +817,7 @@ namespace testprogram.testitem
                     // Same mirroring for Y, driven by m_PressF2. For example, with height 600 and
                     // y 0.5 the result is 300 either way, and with y 0.1 it is 540 mirrored or 60
                     // unmirrored.
-                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == Unused)
+                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                         yimage = touchWindowHeight - (int)((double)m_Touches.touches[idx].y * (float)(touchWindowHeight));
                     else
                         yimage = (int)((double)m_Touches.touches[idx].y * (float)(touchWindowHeight));
@@ -851,12 +849,12 @@ namespace testprogram.testitem
                                 // dot but no line back to a stale position.
                                 if (m_prevTouches.touches[i].ID == m_Touches.touches[idx].ID && m_prevTouches.touches[i].tipsw == true)
                                 {
-                                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
+                                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                                         prevX = touchWindowWidth - (int)((double)m_prevTouches.touches[i].x * (float)(touchWindowWidth));
                                     else
                                         prevX = (int)((double)m_prevTouches.touches[i].x * (float)(touchWindowWidth));
 
-                                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == Unused)
+                                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                                         prevY = touchWindowHeight - (int)((double)m_prevTouches.touches[i].y * (float)(touchWindowHeight));
                                     else
                                         prevY = (int)((double)m_prevTouches.touches[i].y * (float)(touchWindowHeight));
@@ -938,12 +936,12 @@ namespace testprogram.testitem
                     else
                         zimage = PaintThickness;
 
-                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
+                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                         ximage = touchWindowWidth - (int)((double)m_Pens.pens[idx].x * (float)(touchWindowWidth));
                     else
                         ximage = (int)((double)m_Pens.pens[idx].x * (float)(touchWindowWidth));
 
-                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == Unused)
+                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                         yimage = touchWindowHeight - (int)((double)m_Pens.pens[idx].y * (float)(touchWindowHeight));
                     else
                         yimage = (int)((double)m_Pens.pens[idx].y * (float)(touchWindowHeight));
@@ -974,12 +972,12 @@ namespace testprogram.testitem
                                 // same ID and was not marked drawn in the previous frame.
                                 if (m_prevPens.pens[i].ID == m_Pens.pens[idx].ID && m_prevPens.pens[i].drawn == false)
                                 {
-                                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == Unused)
+                                    if (m_CooltouchDevice.m_FullScreen.m_PressF1 == true)
                                         prevX = touchWindowWidth - (int)((double)m_prevPens.pens[i].x * (float)(touchWindowWidth));
                                     else
                                         prevX = (int)((double)m_prevPens.pens[i].x * (float)(touchWindowWidth));
 
-                                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == Unused)
+                                    if (m_CooltouchDevice.m_FullScreen.m_PressF2 == true)
                                         prevY = touchWindowHeight - (int)((double)m_prevPens.pens[i].y * (float)(touchWindowHeight));
                                     else
                                         prevY = (int)((double)m_prevPens.pens[i].y * (float)(touchWindowHeight));
