@@ -167,7 +167,6 @@ namespace testprogram.testitem
                 }
                 if (m_Touches.nTotal != 0)//points on screen
                 {
-                    idx = 0;
                     for (idx = 0; idx < this.m_NbOfFingerTest; idx++)
                     {
                         // Slots with ID 0 or with an ID above 60 are treated as empty. The ID is
