@@ -392,13 +392,6 @@ namespace testprogram.testitem
             System.Exception e = null;
             Pen PenWhite = null;
 
-            countFont = null;
-            countformat = null;
-            WhiteBrush = null;
-            BlueBrush = null;
-            BlackBrush = null;
-            countpointF = null;
-            e = null;
             points = null;
 
             Module1.ConsoleShow("DrawBar::four_points_check()");
