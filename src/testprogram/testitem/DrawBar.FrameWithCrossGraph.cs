@@ -15,8 +15,8 @@ namespace testprogram.testitem
             // The margin is m_PathWidth scaled by 3.779527559055 and by window size over maximum
             // resolution, then truncated. For example, 10 * 3.7795 * (1920 / 3840) = 18.9 gives
             // 18.
-            int margin_width = (int)(m_PathWidth * 3.779527559055 * (double)((double)touchWindowWidth / (double)m_MaxResolutionWidth));
-            int margin_height = (int)(m_PathWidth * 3.779527559055 * (double)((double)touchWindowHeight / (double)m_MaxResolutionHeight));
+            int margin_width = (int)(m_PathWidth * 3.779527559055 * ((double)touchWindowWidth / (double)m_MaxResolutionWidth));
+            int margin_height = (int)(m_PathWidth * 3.779527559055 * ((double)touchWindowHeight / (double)m_MaxResolutionHeight));
 
             Point p1 = new Point(margin_width, margin_height);
             Point p2 = new Point(touchWindowWidth - margin_width, margin_height);
