@@ -322,16 +322,12 @@ namespace testprogram
 
         public tPState getState()
         {
-            tPState rc = m_ProgramState;
-
-            return rc;
+            return m_ProgramState;
         }
 
         public string getProgramName()
         {
-            string rc = m_ProgramName;
-
-            return rc;
+            return m_ProgramName;
         }
 
         /// <summary>
@@ -339,16 +335,12 @@ namespace testprogram
         /// </summary>
         public string getDatalogName()
         {
-            string rc = m_Datalog.FileName;
-
-            return rc;
+            return m_Datalog.FileName;
         }
 
         public string getConsole()
         {
-            string rc = m_Console;
-
-            return rc;
+            return m_Console;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -2479,9 +2471,7 @@ namespace testprogram
         {
             get
             {
-                CooltouchDevice rc = m_CooltouchDevice;
-
-                return rc;
+                return m_CooltouchDevice;
             }
             set
             {
@@ -2493,8 +2483,7 @@ namespace testprogram
         {
             get
             {
-                ProgressBar rc = m_progressBar;
-                return rc;
+                return m_progressBar;
             }
             set
             {
@@ -2506,9 +2495,7 @@ namespace testprogram
         {
             get
             {
-                RichTextBox rc = m_richTextBox;
-
-                return rc;
+                return m_richTextBox;
             }
             set
             {
@@ -2520,9 +2507,7 @@ namespace testprogram
         {
             get
             {
-                ushort rc = m_Tested;
-
-                return rc;
+                return m_Tested;
             }
             set
             {
@@ -2534,9 +2519,7 @@ namespace testprogram
         {
             get
             {
-                ushort rc = m_Passed;
-
-                return rc;
+                return m_Passed;
             }
             set
             {
@@ -2548,9 +2531,7 @@ namespace testprogram
         {
             get
             {
-                ushort rc = m_Failed;
-
-                return rc;
+                return m_Failed;
             }
             set
             {
@@ -2562,9 +2543,7 @@ namespace testprogram
         {
             get
             {
-                IntPtr rc = m_WindowHandle;
-
-                return rc;
+                return m_WindowHandle;
             }
             set
             {
