@@ -81,12 +81,9 @@ namespace testprogram
         {
             bool Y = true;
             string ClassName = null;
-            TestItem testitem = null;
 
-            foreach (TestItem currentTestitem in m_TestList)
+            foreach (TestItem testitem in m_TestList)
             {
-                testitem = currentTestitem;
-
                 ClassName = testitem.GetType().ToString().ToLower();
                 if ((ClassName.Contains("drawbar") == Y) || (ClassName.Contains("touchpanel") == Y) || 
                     (ClassName.Contains("openshort") == Y) || (ClassName.Contains("shortcheck") == Y))
@@ -106,14 +103,11 @@ namespace testprogram
         /// </summary>
         public void DefProgress(ProgressBar p_progressBar, RichTextBox p_richTextBox)
         {
-            TestItem testitem = null;
             m_progressBar = p_progressBar;
             m_richTextBox = p_richTextBox;
 
-            foreach (TestItem currentTestitem in m_TestList)
+            foreach (TestItem testitem in m_TestList)
             {
-                testitem = currentTestitem;
-
                 testitem.DefProgress(p_progressBar, p_richTextBox);
             }
 
@@ -210,16 +204,12 @@ namespace testprogram
         /// </summary>
         public void Reset()
         {
-            TestItem testitem = null;
-
             Module1.ConsoleShow("TestProgram::Reset()");
             m_ProgramState = tPState.PSTATE_OFFLINE;
             m_Console = "";                     
             
-            foreach (TestItem currentTestitem in m_TestList)
+            foreach (TestItem testitem in m_TestList)
             {
-                testitem = currentTestitem;
-
                 testitem.Reset();
             }
         }
@@ -234,7 +224,6 @@ namespace testprogram
         {
             bool Y = true;
             string[] buffers;
-            TestItem testitem = null;
             string ClassName = null;            
             string value;
 
@@ -249,10 +238,8 @@ namespace testprogram
             this.m_DefinedPID_DBG = 0;
             this.m_DefinedBootTime = 0;
 
-            foreach (TestItem currentTestitem in m_TestList)
+            foreach (TestItem testitem in m_TestList)
             {
-                testitem = currentTestitem;
-
                 ClassName = testitem.getTestName().ToString().ToLower();
                 if ((ClassName.Contains("customer pid/vid") == Y))
                 {
@@ -358,14 +345,11 @@ namespace testprogram
         public void updatePositions()
         {
             int idx;
-            TestItem testitem = null;
 
             idx = 0;
 
-            foreach (TestItem currentTestitem in m_TestList)
+            foreach (TestItem testitem in m_TestList)
             {
-                testitem = currentTestitem;
-
                 testitem.Position = idx;
                 idx++;
             }
@@ -1158,10 +1142,8 @@ namespace testprogram
         /// </summary>
         public void removeTestItem(int p_Position)
         {
-            TestItem testitem = null;
-            foreach (TestItem currentTestitem in m_TestList)
+            foreach (TestItem testitem in m_TestList)
             {
-                testitem = currentTestitem;
                 if (testitem.Position == p_Position)
                 {
                     m_TestList.Remove(testitem);
@@ -1264,13 +1246,11 @@ namespace testprogram
         public LinkedList<TestItem> getTestList()
         {
             LinkedList<TestItem> list = null;
-            TestItem testitem = null;
 
             list = new LinkedList<TestItem>();
 
-            foreach (TestItem currentTestitem in m_TestList)
+            foreach (TestItem testitem in m_TestList)
             {
-                testitem = currentTestitem;
                 list.AddLast(testitem);
             }
 
@@ -1298,12 +1278,10 @@ namespace testprogram
         /// </summary>
         public TestItem getTestItem(int p_Position)
         {
-            TestItem testitem = null;
             if (this.m_TestList.Count > 0)
             {
-                foreach (TestItem item in this.m_TestList)
+                foreach (TestItem testitem in this.m_TestList)
                 {
-                    testitem = item;
                     if (testitem.Position == p_Position)
                     {
                         return testitem;
@@ -1311,8 +1289,7 @@ namespace testprogram
                 }
             }
 
-            testitem = new TestItem(0);
-            return testitem;
+            return new TestItem(0);
         }
 
         /// <summary>
@@ -1321,14 +1298,11 @@ namespace testprogram
         /// </summary>
         public void showTestListResult()
         {
-            TestItem testitem = null;
-
             ResultForm = new PassFailItemList();
             
 
-            foreach (TestItem currentTestitem in m_TestList)
+            foreach (TestItem testitem in m_TestList)
             {
-                testitem = currentTestitem;
                 ResultForm.SetTestItem(testitem.XML_TestName, testitem.sState);
             }
 
@@ -1781,11 +1755,8 @@ namespace testprogram
             // This Title element is created but never appended to the document.
             tmp = document.CreateElement("Title");                       
 
-            TestItem testitem = null;
-            foreach (TestItem currentTestitem in m_TestList)
+            foreach (TestItem testitem in m_TestList)
             {
-                testitem = currentTestitem;
-
                 tmp = document.CreateElement("TestItem");
                 root = document.DocumentElement;
                 root.AppendChild(tmp);
