@@ -79,17 +79,16 @@ namespace testprogram
         /// </summary>
         public void PrepareEnv(Panel p_panelBar, Form p_formBar, int p_ScreenW, int p_ScreenH)
         {
-            bool Y = true;
             string ClassName = null;
 
             foreach (TestItem testitem in m_TestList)
             {
                 ClassName = testitem.GetType().ToString().ToLower();
-                if ((ClassName.Contains("drawbar") == Y) || (ClassName.Contains("touchpanel") == Y) || 
-                    (ClassName.Contains("openshort") == Y) || (ClassName.Contains("shortcheck") == Y))
+                if (ClassName.Contains("drawbar") || ClassName.Contains("touchpanel") ||
+                    ClassName.Contains("openshort") || ClassName.Contains("shortcheck"))
                 {
                     //setform handle for a window we draw in
-                    if (ClassName.Contains("touchpanel") == Y)
+                    if (ClassName.Contains("touchpanel"))
                         testitem.PrepareEnv(p_panelBar, p_formBar, p_ScreenW, p_ScreenH);
                     else
                         testitem.PrepareEnv(p_panelBar, p_formBar, Module1.GetSystemMetrics(0), Module1.GetSystemMetrics(1));//SM_CXSCREEN = 0; SM_CYSCREEN = 1; SM_CXVIRTUALSCREEN = 78; SM_CYVIRTUALSCREEN = 79;
@@ -222,7 +221,6 @@ namespace testprogram
         /// </summary>
         public void getPIDVID()
         {
-            bool Y = true;
             string[] buffers;
             string ClassName = null;            
             string value;
@@ -241,7 +239,7 @@ namespace testprogram
             foreach (TestItem testitem in m_TestList)
             {
                 ClassName = testitem.getTestName().ToString().ToLower();
-                if ((ClassName.Contains("customer pid/vid") == Y))
+                if (ClassName.Contains("customer pid/vid"))
                 {
                     this.m_DefinedPID = testitem.getLowLimit();
                     this.m_DefinedVID = testitem.getHighLimit();                    
