@@ -222,7 +222,7 @@ namespace testprogram
         public void getPIDVID()
         {
             string[] buffers;
-            string ClassName = null;            
+            string testName = null;
             string value;
 
             buffers = null;
@@ -238,8 +238,8 @@ namespace testprogram
 
             foreach (TestItem testitem in m_TestList)
             {
-                ClassName = testitem.getTestName().ToString().ToLower();
-                if (ClassName.Contains("customer pid/vid"))
+                testName = testitem.getTestName().ToLower();
+                if (testName.Contains("customer pid/vid"))
                 {
                     this.m_DefinedPID = testitem.getLowLimit();
                     this.m_DefinedVID = testitem.getHighLimit();                    
