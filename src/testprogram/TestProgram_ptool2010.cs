@@ -1224,17 +1224,14 @@ namespace testprogram
         }        
 
         /// <summary>
-        /// Empties the list. The TestItem created at the end is not stored anywhere.
+        /// Empties the list.
         /// </summary>
         public void clearTestList()
         {
-            TestItem testitem = null;
             if (getItemCount() > 0)
             {
                 m_TestList.Clear();
             }
-
-            testitem = new TestItem(0);
         }
 
         /// <summary>
