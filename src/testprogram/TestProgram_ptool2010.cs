@@ -1328,8 +1328,6 @@ namespace testprogram
             int temp_LoopCount;
             int TempNoise_Meas_Time;
             int temp_SubType;
-            int Temp1;
-            int Temp2;
             ProgFlash utoolprog_testitem = null;
             tp_testitem = null;
             limitBuffers = null;
@@ -1524,10 +1522,7 @@ namespace testprogram
 
                     // The final StrValue is always rebuilt from the clamped values, overriding the
                     // "10,100" set in the fallback branches above.
-                    Temp2 = (int)TempNoise_Meas_Time;
-                    Temp1 = (int)temp_LoopCount;
-                    testitem_Name = Temp1.ToString() + "," + Temp2.ToString();
-                    tp_testitem.setStrValue(testitem_Name);
+                    tp_testitem.setStrValue(temp_LoopCount.ToString() + "," + TempNoise_Meas_Time.ToString());
                 }
                 else if (SubType == 5)
                 {
@@ -1601,10 +1596,7 @@ namespace testprogram
                         }
                     }
 
-                    Temp2 = TempNoise_Meas_Time;
-                    Temp1 = temp_LoopCount;
-                    testitem_Name = Temp1.ToString() + "," + Temp2.ToString();
-                    tp_testitem.setStrValue(testitem_Name);
+                    tp_testitem.setStrValue(temp_LoopCount.ToString() + "," + TempNoise_Meas_Time.ToString());
                 }
                 else if (SubType == 7)
                 {
@@ -1663,10 +1655,7 @@ namespace testprogram
                         }
                     }
 
-                    Temp2 = TempNoise_Meas_Time;
-                    Temp1 = temp_LoopCount;
-                    testitem_Name = Temp1.ToString() + "," + Temp2.ToString();
-                    tp_testitem.setStrValue(testitem_Name);
+                    tp_testitem.setStrValue(temp_LoopCount.ToString() + "," + TempNoise_Meas_Time.ToString());
                 }
                 else
                 {
