@@ -1703,7 +1703,7 @@ namespace testprogram
             else//drawbar
             {
                 testitem_Name = "Draw Test";
-                drawbar_testitem = new DrawBar((uint)0, 0, testitem_Name, this.m_CooltouchDevice);
+                drawbar_testitem = new DrawBar(0, 0, testitem_Name, this.m_CooltouchDevice);
                 drawbar_testitem.setEnConsole(false);
                 drawbar_testitem.setEnLog(false);
                 drawbar_testitem.setHighLimit(300);
@@ -2201,8 +2201,8 @@ namespace testprogram
 
             if(hasNoiseCheck)
             {
-                (m_NoiseTest as IDisposable).Dispose();
-                (m_OpenShort as IDisposable).Dispose();
+                m_NoiseTest.Dispose();
+                m_OpenShort.Dispose();
                 rc = false;
             }
             else
@@ -2210,8 +2210,8 @@ namespace testprogram
                 rc = m_NoiseTest.NoiseGolden();
                 if (false == rc)
                 {
-                    (m_NoiseTest as IDisposable).Dispose();
-                    (m_OpenShort as IDisposable).Dispose();
+                    m_NoiseTest.Dispose();
+                    m_OpenShort.Dispose();
 
                     rc=false;
                     return rc;
@@ -2223,8 +2223,8 @@ namespace testprogram
                     rc = m_OpenShort.OpenShortGolden();                                        
                     if(false==rc)
                     {
-                        (m_NoiseTest as IDisposable).Dispose();
-                        (m_OpenShort as IDisposable).Dispose();
+                        m_NoiseTest.Dispose();
+                        m_OpenShort.Dispose();
 
                         rc=false;
                         return rc;            
@@ -2361,8 +2361,8 @@ namespace testprogram
                         m_ProgramState = tPState.PSTATE_GOODGOLDEN;
                         m_Console += ">> PASS <<";
 
-                        (m_OpenShort as IDisposable).Dispose();
-                        (m_NoiseTest as IDisposable).Dispose();
+                        m_OpenShort.Dispose();
+                        m_NoiseTest.Dispose();
                     }
                 }
             }
