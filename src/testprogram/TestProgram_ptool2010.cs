@@ -2169,20 +2169,20 @@ namespace testprogram
             string strWrite = "";
             string cdLine = "";
             int item;
-            string item_Name;
-            NoiseTest m_NoiseTest = null;
-            OpenShort m_OpenShort = null;
+            string line;
+            NoiseTest noiseTest = null;
+            OpenShort openShort = null;
             uint temp_Raw;
             ushort temp_CS;
             ushort temp_CD;
             int csCount;
             int cdCount;
             
-            StreamWriter file_DataCSV;
+            StreamWriter goldenFile;
 
             string filePath;
 
-            bool hasNoiseCheck = false;
+            bool modelCheckFailed = false;
             
             Module1.ConsoleShow("TestProgram::SaveGoldenFile()");
             
@@ -2192,51 +2192,51 @@ namespace testprogram
             if (0 < m_Console.Length)
                 m_Console = "";            
 
-            m_NoiseTest = new NoiseTest(0,0,"",this.m_CooltouchDevice);
-            m_OpenShort = new OpenShort(0,1,"",this.m_CooltouchDevice);
+            noiseTest = new NoiseTest(0,0,"",this.m_CooltouchDevice);
+            openShort = new OpenShort(0,1,"",this.m_CooltouchDevice);
 
             // A positive CheckModel result means no golden file is made, and false is returned.
-            if(m_NoiseTest.CheckModel() > 0)
-                hasNoiseCheck = true;
+            if(noiseTest.CheckModel() > 0)
+                modelCheckFailed = true;
 
-            if(hasNoiseCheck)
+            if(modelCheckFailed)
             {
-                m_NoiseTest.Dispose();
-                m_OpenShort.Dispose();
+                noiseTest.Dispose();
+                openShort.Dispose();
                 rc = false;
             }
             else
             {
-                rc = m_NoiseTest.NoiseGolden();
+                rc = noiseTest.NoiseGolden();
                 if (false == rc)
                 {
-                    m_NoiseTest.Dispose();
-                    m_OpenShort.Dispose();
+                    noiseTest.Dispose();
+                    openShort.Dispose();
 
                     rc=false;
                     return rc;
                 }
                 else
                 {
-                    m_Console += m_NoiseTest.getConsole();            
+                    m_Console += noiseTest.getConsole();            
 
-                    rc = m_OpenShort.OpenShortGolden();                                        
+                    rc = openShort.OpenShortGolden();                                        
                     if(false==rc)
                     {
-                        m_NoiseTest.Dispose();
-                        m_OpenShort.Dispose();
+                        noiseTest.Dispose();
+                        openShort.Dispose();
 
                         rc=false;
                         return rc;            
                     }
                     else
                     {
-                        m_Console += m_OpenShort.getConsole();
+                        m_Console += openShort.getConsole();
                         filePath = Module1.AppendCurrentPath("ptool_golden_limit.ini");
 
                         // StreamWriter overwrites any existing golden file. An exception while
                         // writing leaves it open.
-                        file_DataCSV = new System.IO.StreamWriter(filePath);
+                        goldenFile = new System.IO.StreamWriter(filePath);
 
                         // 127 CS and 79 CD channels. Each line is "KEY=" followed by
                         // comma-separated values with no trailing comma, for example "CS_AVG="
@@ -2248,25 +2248,25 @@ namespace testprogram
                         {
                             if(item == 0)
                             {
-                                item_Name = "[OPEN_SHORT]";        
-                                file_DataCSV.WriteLine(item_Name);
+                                line = "[OPEN_SHORT]";        
+                                goldenFile.WriteLine(line);
 
                                 for(int state = 0; state < 2; state++)
                                 {
                                     if(state == 0)
                                     {
-                                        item_Name = "CS_AVG=";
+                                        line = "CS_AVG=";
                                         cdLine = "CD_AVG=";
                                     }
                                     else
                                     {
-                                        item_Name = "CS_STD=";
+                                        line = "CS_STD=";
                                         cdLine = "CD_STD=";
                                     }
 
                                     for(i = 0; i < csCount; i++)
                                     {
-                                        temp_CS = m_OpenShort.get_CS_Golden(state, i);
+                                        temp_CS = openShort.get_CS_Golden(state, i);
                                         strWrite = temp_CS.ToString("d");
 
                                         if(i < csCount - 1)
@@ -2274,14 +2274,14 @@ namespace testprogram
                                             strWrite = strWrite + ",";
                                         }
 
-                                        item_Name = item_Name + strWrite;
+                                        line = line + strWrite;
                                     }
 
-                                    file_DataCSV.WriteLine(item_Name);
+                                    goldenFile.WriteLine(line);
 
                                     for(i = 0; i < cdCount; i++)
                                     {   
-                                        temp_CD = m_OpenShort.get_CD_Golden(state, i);
+                                        temp_CD = openShort.get_CD_Golden(state, i);
                                         strWrite = temp_CD.ToString("d");
 
                                         if(i < cdCount - 1)
@@ -2292,35 +2292,35 @@ namespace testprogram
                                         cdLine = cdLine + strWrite;
                                     }
                                     
-                                    file_DataCSV.WriteLine(cdLine);
+                                    goldenFile.WriteLine(cdLine);
                                 }
                             }
                             else
                             {
-                                item_Name = "[NOISE]";            
-                                file_DataCSV.WriteLine(item_Name);
+                                line = "[NOISE]";            
+                                goldenFile.WriteLine(line);
 
                                 for(int state = 0; state < 2; state++)
                                 {
                                     if(state == 0)
-                                        item_Name = "CS_MIN=";
+                                        line = "CS_MIN=";
                                     else
-                                        item_Name = "CS_MAX=";
+                                        line = "CS_MAX=";
 
                                     for(i = 0; i < csCount; i++)
                                     {
                                         ushort buf;
-                                        buf = m_NoiseTest.get_CS_Golden(state,i);
+                                        buf = noiseTest.get_CS_Golden(state,i);
                                         strWrite = buf.ToString("d");
 
                                         if(i < csCount - 1)
                                         {
                                             strWrite = strWrite + ",";
                                         }
-                                        item_Name = item_Name + strWrite;
+                                        line = line + strWrite;
                                     }
 
-                                    file_DataCSV.WriteLine(item_Name);
+                                    goldenFile.WriteLine(line);
                                 }
                             }
                         }
@@ -2328,20 +2328,20 @@ namespace testprogram
                         for(int fs=0; fs<2; fs++)
                         {
                             if(fs==0)
-                                item_Name = "[RAW_AVG]";
+                                line = "[RAW_AVG]";
                             else
-                                item_Name = "[RAW_STD]";
+                                line = "[RAW_STD]";
                                 
-                            file_DataCSV.WriteLine(item_Name);
+                            goldenFile.WriteLine(line);
                             for(int cd=0; cd<cdCount; cd++)
                             {
                                 int inttmpCD = cd;                       
-                                item_Name = "CD_" + inttmpCD.ToString("d") + "=";
+                                line = "CD_" + inttmpCD.ToString("d") + "=";
                             
                                 // Each raw line holds the 127 CS values for one CD index.
                                 for(int cs=0; cs<csCount; cs++)
                                 {
-                                    temp_Raw = m_OpenShort.get_Raw_Golden(fs, cs, cd);
+                                    temp_Raw = openShort.get_Raw_Golden(fs, cs, cd);
                                     strWrite = temp_Raw.ToString("d");
 
                                     if(cs < csCount - 1)
@@ -2349,20 +2349,20 @@ namespace testprogram
                                         strWrite = strWrite + ",";
                                     }
 
-                                    item_Name = item_Name + strWrite;
+                                    line = line + strWrite;
                                 }
 
-                                file_DataCSV.WriteLine(item_Name);
+                                goldenFile.WriteLine(line);
                             }
                         }
 
-                        file_DataCSV.Close();  
+                        goldenFile.Close();  
                         rc = true;
                         m_ProgramState = tPState.PSTATE_GOODGOLDEN;
                         m_Console += ">> PASS <<";
 
-                        m_OpenShort.Dispose();
-                        m_NoiseTest.Dispose();
+                        openShort.Dispose();
+                        noiseTest.Dispose();
                     }
                 }
             }
