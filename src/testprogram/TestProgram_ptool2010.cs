@@ -2309,9 +2309,7 @@ namespace testprogram
 
                                     for(i = 0; i < csCount; i++)
                                     {
-                                        ushort buf;
-                                        buf = noiseTest.get_CS_Golden(state,i);
-                                        strWrite = buf.ToString("d");
+                                        strWrite = noiseTest.get_CS_Golden(state,i).ToString("d");
 
                                         if(i < csCount - 1)
                                         {
@@ -2335,8 +2333,7 @@ namespace testprogram
                             goldenFile.WriteLine(line);
                             for(int cd=0; cd<cdCount; cd++)
                             {
-                                int inttmpCD = cd;                       
-                                line = "CD_" + inttmpCD.ToString("d") + "=";
+                                line = "CD_" + cd.ToString("d") + "=";
                             
                                 // Each raw line holds the 127 CS values for one CD index.
                                 for(int cs=0; cs<csCount; cs++)
