@@ -2391,8 +2391,7 @@ namespace testprogram
                 timeout = 0;
 
                 p_TestItem.SetRichText("Start Calibration ... ", true);
-                this.m_CooltouchDevice.ControllerSendCommand(this.m_CooltouchDevice.m_HidTouch, 0xA2, 0xFF);
-                // 0xA2 CONT_START_CAL             
+                this.m_CooltouchDevice.ControllerSendCommand(this.m_CooltouchDevice.m_HidTouch, CooltouchDevice.CMD_CALIBRATION, 0xFF);
                 Module1.Sleep(1000);
                 while (this.m_CooltouchDevice.CalibrationOnGoing() != 0 && timeout < 30)
                 {
