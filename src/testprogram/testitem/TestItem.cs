@@ -355,27 +355,27 @@ namespace testprogram.testitem
 
         #region Events
         [SpecialName]
-        protected void raise_EventMonitorReset(object value0, EventArgs value1)
+        protected void raise_EventMonitorReset(object p_Sender, EventArgs p_Args)
         {
             EventHandler handler = EventMonitorReset;
             if (handler != null)
-                handler(value0, value1);
+                handler(p_Sender, p_Args);
         }
 
         [SpecialName]
-        protected void raise_EventStartRun(object value0, EventArgs value1)
+        protected void raise_EventStartRun(object p_Sender, EventArgs p_Args)
         {
             EventHandler handler = EventStartRun;
             if (handler != null)
-                handler(value0, value1);
+                handler(p_Sender, p_Args);
         }
 
         [SpecialName]
-        protected void raise_EventStopRun(object value0, EventArgs value1)
+        protected void raise_EventStopRun(object p_Sender, EventArgs p_Args)
         {
             EventHandler handler = EventStopRun;
             if (handler != null)
-                handler(value0, value1);
+                handler(p_Sender, p_Args);
         }
         #endregion
 
