@@ -124,7 +124,7 @@ namespace testprogram.testitem
 
             // CheckModel() is reduced to 0 or 1 before the switch, so any positive result takes
             // the open-device branch and case 2 is never reached from here.
-            switch (Convert.ToInt32(CheckModel()) > 0 ? 1 : 0)
+            switch (CheckModel() > 0 ? 1 : 0)
             {
                 case 0:
                     {
@@ -234,7 +234,7 @@ namespace testprogram.testitem
             // logged as eight hex digits, for example 0x0000012A.
             uint romnum = MOD_GetUInt32((int)XMLS.E_ROM_XMLS_NUM);
 
-            gbuff = "     XMLS_ID                   ," + "0x" + romnum.ToString("X8"); ;
+            gbuff = "     XMLS_ID                   ," + "0x" + romnum.ToString("X8");
             m_SaveFileStream.WriteLine(gbuff);
 
 
@@ -255,8 +255,7 @@ namespace testprogram.testitem
         public int UpdateConfig(bool UpdateAll)
         {
             Module1.ConsoleShow("SetupConfig::UpdateConfig()");
-            int retval = UpdateConfig(UpdateAll, true);
-            return retval;
+            return UpdateConfig(UpdateAll, true);
         }
         
 
