@@ -146,9 +146,9 @@ namespace testprogram.testitem
                     }
             }
 
-            // DebugInterfaceOpen is read into flag before it is cleared, and flag decides at the
-            // end whether the debug interface is stopped again.
-            bool flag = m_CooltouchDevice.DebugInterfaceOpen;
+            // DebugInterfaceOpen is read into debugInterfaceWasOpen before it is cleared, and that
+            // decides at the end whether the debug interface is stopped again.
+            bool debugInterfaceWasOpen = m_CooltouchDevice.DebugInterfaceOpen;
             m_CooltouchDevice.DebugInterfaceOpen = false;
 
             m_CooltouchDevice.ControllerStartDebugInterface();
@@ -238,9 +238,9 @@ namespace testprogram.testitem
             m_SaveFileStream.WriteLine(gbuff);
 
 
-            // Stop the debug interface only if flag was false, so it is left in the state the flag
-            // reported.
-            if (!flag)
+            // Stop the debug interface only if it was closed before, so it is left in the state
+            // it was found in.
+            if (!debugInterfaceWasOpen)
             {
                 m_CooltouchDevice.ControllerStopDebugInterface();
             }
@@ -263,10 +263,10 @@ namespace testprogram.testitem
         /// Dispose SetupConfig
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool a)
+        protected override void Dispose(bool disposing)
         {
             // Managed clean-up: the finally block makes sure base.Dispose(true) runs.
-            if (a)
+            if (disposing)
             {
                 try
                 {
