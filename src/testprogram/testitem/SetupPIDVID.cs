@@ -169,7 +169,7 @@ namespace testprogram.testitem
             // CheckModel's result picks the case: 1 "Open Device Error", 2 "Not support this model".
             int devCode = CheckModel();
 
-            switch ((int)devCode)
+            switch (devCode)
             {
                 case 1:
                     m_ErrorCode = 1001;
