@@ -191,7 +191,7 @@ namespace testprogram.testitem
 
             // The flag is read before it is cleared, so the debug interface opened here is
             // stopped again at the end only if it was closed before.
-            bool isRunTest = m_CooltouchDevice.DebugInterfaceOpen;
+            bool debugInterfaceWasOpen = m_CooltouchDevice.DebugInterfaceOpen;
             m_CooltouchDevice.DebugInterfaceOpen = false;
             m_CooltouchDevice.ControllerStartDebugInterface();
 
@@ -225,7 +225,7 @@ namespace testprogram.testitem
 
             // The debug interface is stopped before the stop event is raised, so the window is
             // told the step has finished only after the device is released.
-            if (!isRunTest)
+            if (!debugInterfaceWasOpen)
             {
                 m_CooltouchDevice.ControllerStopDebugInterface();
             }
