@@ -164,11 +164,11 @@ namespace testprogram.testitem
                     m_Result = 0;
                     break;
                 case 1:
-                    m_ErrorCode = 1001;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_CODE_DEVICE_OPEN_FAILED;
                     m_ErrorMsg = "Open Device Error";
                     break;
                 default:
-                    m_ErrorCode = 1008;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_DEVICE_NOT_SUPPORT;
                     m_ErrorMsg = "Not support this model";
                     break;
             }            

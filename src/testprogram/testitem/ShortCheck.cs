@@ -647,13 +647,13 @@ namespace testprogram.testitem
                     break;
 
                 case 1:
-                    m_ErrorCode = 1001;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_CODE_DEVICE_OPEN_FAILED;
                     m_ErrorMsg = "Open Device Error";
                     FullProgress();
                     break;
 
                 default:
-                    m_ErrorCode = 1008;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_DEVICE_NOT_SUPPORT;
                     m_ErrorMsg = "Not support this model";
                     FullProgress();
                     break;
@@ -786,13 +786,13 @@ namespace testprogram.testitem
                     break;
 
                 case 1:
-                    m_ErrorCode = 1001;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_CODE_DEVICE_OPEN_FAILED;
                     m_ErrorMsg = "Open Device Error";
                     FullProgress();
                     break;
 
                 default:
-                    m_ErrorCode = 1008;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_DEVICE_NOT_SUPPORT;
                     m_ErrorMsg = "Not support this model";
                     FullProgress();
                     break;
@@ -837,13 +837,13 @@ namespace testprogram.testitem
                     break;
 
                 case 1:
-                    m_ErrorCode = 1001;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_CODE_DEVICE_OPEN_FAILED;
                     m_ErrorMsg = "Open Device Error";
                     FullProgress();
                     break;
 
                 default:
-                    m_ErrorCode = 1008;
+                    m_ErrorCode = (uint)ERROR_CODES.ERR_DEVICE_NOT_SUPPORT;
                     m_ErrorMsg = "Not support this model";
                     FullProgress();
                     break;
@@ -1278,7 +1278,7 @@ namespace testprogram.testitem
             SetProgress(1, 100);
             if (CheckModel() > 0)
             {
-                m_ErrorCode = 1001;
+                m_ErrorCode = (uint)ERROR_CODES.ERR_CODE_DEVICE_OPEN_FAILED;
                 m_ErrorMsg = "Open Device Error";
                 FullProgress();
                 return null;
