@@ -257,7 +257,7 @@ namespace testprogram.testitem
         }
 
 
-        private void chl()
+        private void ReleaseResources()
         {
             trackedTouchesImg?.Dispose();
             trackedTouchesGfx?.Dispose();
@@ -921,7 +921,7 @@ namespace testprogram.testitem
             {
                 try
                 {
-                    chl();
+                    ReleaseResources();
                 }
                 finally
                 {
