@@ -127,7 +127,7 @@ namespace testprogram.testitem
             }
         }
 
-        private void chp()
+        private void ReleaseResources()
         {}
 
         //*****************************************************
@@ -1112,8 +1112,8 @@ namespace testprogram.testitem
             {
                 try
                 {
-                    // The base dispose runs in finally, so it happens even if chp throws.
-                    chp();
+                    // The base dispose runs in finally, so it happens even if ReleaseResources throws.
+                    ReleaseResources();
                 }
                 finally
                 {
