@@ -566,7 +566,7 @@ namespace testprogram.testitem
 
         public void CS_check()
         {
-            String[] myString = null;
+            String[] fields = null;
 
             ResetProgress(1, 14);
             m_ErrorCode = 0;
@@ -579,12 +579,12 @@ namespace testprogram.testitem
             switch(CheckModel() > 0 ? 1 : 0)
             {
                 case 0:
-                    myString = StrValue.Split(new char[] { ';' });
+                    fields = StrValue.Split(new char[] { ';' });
 
                     // An unparsable frame count falls back to 8. A parsed value is cast to uint
                     // before Min, so a negative number becomes a large unsigned value and clamps
                     // to 32 instead of going below 1. Range after the next check: 1..32.
-                    if (!int.TryParse(myString[0], out m_NbOfFrames))
+                    if (!int.TryParse(fields[0], out m_NbOfFrames))
                         m_NbOfFrames = 8;
                     else
                         m_NbOfFrames = (int)Math.Min((uint)m_NbOfFrames, 32u);
@@ -596,11 +596,11 @@ namespace testprogram.testitem
                     // Each field after the first is optional. A missing or unparsable field gets
                     // the default on its line, so short strings such as older parameter sets still
                     // run.
-                    if (myString.Length <= 1 || !int.TryParse(myString[1], out m_ChannelMode))
+                    if (fields.Length <= 1 || !int.TryParse(fields[1], out m_ChannelMode))
                         m_ChannelMode = 0;
-                    if (myString.Length <= 2 || !int.TryParse(myString[2], out m_ShowMatrix))
+                    if (fields.Length <= 2 || !int.TryParse(fields[2], out m_ShowMatrix))
                         m_ShowMatrix = 0;
-                    if (myString.Length <= 3 || !int.TryParse(myString[3], out m_SampleChannel))
+                    if (fields.Length <= 3 || !int.TryParse(fields[3], out m_SampleChannel))
                         m_SampleChannel = 90;
                     // The sample channel value is clamped to the range 10..100, with 90 used when
                     // it is absent.
@@ -608,25 +608,25 @@ namespace testprogram.testitem
                         m_SampleChannel = 10;
                     else if (m_SampleChannel > 100)
                         m_SampleChannel = 100;
-                    if (myString.Length <= 4 || !int.TryParse(myString[4], out m_SaveData2Log))
+                    if (fields.Length <= 4 || !int.TryParse(fields[4], out m_SaveData2Log))
                         m_SaveData2Log = 0;
-                    if (myString.Length <= 5 || !int.TryParse(myString[5], out m_CS_head))
+                    if (fields.Length <= 5 || !int.TryParse(fields[5], out m_CS_head))
                         m_CS_head = 0;
-                    if (myString.Length <= 6 || !int.TryParse(myString[6], out m_CS_tail))
+                    if (fields.Length <= 6 || !int.TryParse(fields[6], out m_CS_tail))
                         m_CS_tail = 0;
-                    if (myString.Length <= 7 || !int.TryParse(myString[7], out m_lowLimit_1))
+                    if (fields.Length <= 7 || !int.TryParse(fields[7], out m_lowLimit_1))
                         m_lowLimit_1 = 0;
-                    if (myString.Length <= 8 || !int.TryParse(myString[8], out m_highLimit_1))
+                    if (fields.Length <= 8 || !int.TryParse(fields[8], out m_highLimit_1))
                         m_highLimit_1 = 10;
-                    if (myString.Length <= 9 || !int.TryParse(myString[9], out m_lowLimit_2))
+                    if (fields.Length <= 9 || !int.TryParse(fields[9], out m_lowLimit_2))
                         m_lowLimit_2 = 10;
-                    if (myString.Length <= 10 || !int.TryParse(myString[10], out m_highLimit_2))
+                    if (fields.Length <= 10 || !int.TryParse(fields[10], out m_highLimit_2))
                         m_highLimit_2 = 10;
-                    if (myString.Length <= 11 || !int.TryParse(myString[11], out m_DoCSCalibration))
+                    if (fields.Length <= 11 || !int.TryParse(fields[11], out m_DoCSCalibration))
                         m_DoCSCalibration = 1;
-                    if (myString.Length <= 12 || !int.TryParse(myString[12], out m_SaveTestRawdata))
+                    if (fields.Length <= 12 || !int.TryParse(fields[12], out m_SaveTestRawdata))
                         m_SaveTestRawdata = 0;
-                    if (myString.Length <= 13 || !int.TryParse(myString[13], out m_doubleLayer))
+                    if (fields.Length <= 13 || !int.TryParse(fields[13], out m_doubleLayer))
                         m_doubleLayer = 0;
 
                     // Zero selects the hardware path, and any other value selects the path without
@@ -741,7 +741,7 @@ namespace testprogram.testitem
 
         public void Check_Totem_TM2D1()
         {
-            String[] myString = null;
+            String[] fields = null;
 
             ResetProgress(1, 14);
             m_ErrorCode = 0;
@@ -751,13 +751,13 @@ namespace testprogram.testitem
             switch(CheckModel() > 0 ? 1 : 0)
             {
                 case 0:
-                    myString = StrValue.Split(new char[] { ';' });
+                    fields = StrValue.Split(new char[] { ';' });
 
                     // Split always returns at least one element, so this guard always passes. An
                     // empty string fails TryParse and falls back to 8 frames.
-                    if (myString.Length > 0)
+                    if (fields.Length > 0)
                     {
-                        if (!int.TryParse(myString[0], out m_NbOfFrames))
+                        if (!int.TryParse(fields[0], out m_NbOfFrames))
                             m_NbOfFrames = 8;
                         else
                             m_NbOfFrames = (int)Math.Min((uint)m_NbOfFrames, 32u);
@@ -765,13 +765,13 @@ namespace testprogram.testitem
                     if (m_NbOfFrames < 1)
                         m_NbOfFrames = 1;
 
-                    if (myString.Length <= 1 || !int.TryParse(myString[1], out m_SaveData2Log))
+                    if (fields.Length <= 1 || !int.TryParse(fields[1], out m_SaveData2Log))
                         m_SaveData2Log = 0;
-                    if (myString.Length <= 2 || !int.TryParse(myString[2], out m_SaveTestRawdata))
+                    if (fields.Length <= 2 || !int.TryParse(fields[2], out m_SaveTestRawdata))
                         m_SaveTestRawdata = 0;
-                    if (myString.Length <= 3 || !int.TryParse(myString[3], out m_MaskThreshold))
+                    if (fields.Length <= 3 || !int.TryParse(fields[3], out m_MaskThreshold))
                         m_MaskThreshold = 0;
-                    if (myString.Length <= 4 || !int.TryParse(myString[4], out m_TotemType))
+                    if (fields.Length <= 4 || !int.TryParse(fields[4], out m_TotemType))
                         m_TotemType = 0;
 
                     // Totem type 0 means the full totem, and any other value means the smaller
@@ -801,7 +801,7 @@ namespace testprogram.testitem
 
         public void Check_Totem_TM2D0()
         {
-            String[] myString = null;
+            String[] fields = null;
 
             ResetProgress(1, 14);
             m_ErrorCode = 0;
@@ -811,11 +811,11 @@ namespace testprogram.testitem
             switch(CheckModel() > 0 ? 1 : 0)
             {
                 case 0:
-                    myString = StrValue.Split(new char[] { ';' });
+                    fields = StrValue.Split(new char[] { ';' });
 
-                    if (myString.Length > 0)
+                    if (fields.Length > 0)
                     {
-                        if (!int.TryParse(myString[0], out m_NbOfFrames))
+                        if (!int.TryParse(fields[0], out m_NbOfFrames))
                             m_NbOfFrames = 8;
                         else
                             m_NbOfFrames = (int)Math.Min((uint)m_NbOfFrames, 32u);
@@ -823,11 +823,11 @@ namespace testprogram.testitem
                     if (m_NbOfFrames < 1)
                         m_NbOfFrames = 1;
 
-                    if (myString.Length <= 1 || !int.TryParse(myString[1], out m_SaveData2Log))
+                    if (fields.Length <= 1 || !int.TryParse(fields[1], out m_SaveData2Log))
                         m_SaveData2Log = 0;
-                    if (myString.Length <= 2 || !int.TryParse(myString[2], out m_SaveTestRawdata))
+                    if (fields.Length <= 2 || !int.TryParse(fields[2], out m_SaveTestRawdata))
                         m_SaveTestRawdata = 0;
-                    if (myString.Length <= 3 || !int.TryParse(myString[3], out m_MaskThreshold))
+                    if (fields.Length <= 3 || !int.TryParse(fields[3], out m_MaskThreshold))
                         m_MaskThreshold = 0;
 
                     Check_Totem_TM2D0_FullChannel();
