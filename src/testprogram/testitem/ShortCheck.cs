@@ -116,8 +116,8 @@ namespace testprogram.testitem
 
         bool m_DebugInterfaceWasOpen;
 
-        int m_CS_check1;
-        int m_CS_check2;
+        int m_CS_StdFailCount;
+        int m_CS_MeanFailCount;
 
         int m_lowLimit_1;
         int m_highLimit_1;
@@ -1398,9 +1398,10 @@ namespace testprogram.testitem
 
         /// <summary>
         /// Per column CS Head..CS Tail of the channel window, over the middle Sample Channel % of
-        /// its rows: the standard deviation within [p_Low, p_High] (m_CS_check1 counts the columns
-        /// outside) and the mean from Low Limit % below to High Limit % above the median column
-        /// mean (m_CS_check2 counts the columns outside); the matrix shown with Show Matrix.
+        /// its rows: the standard deviation within [p_Low, p_High] (m_CS_StdFailCount counts the
+        /// columns outside) and the mean from Low Limit % below to High Limit % above the median
+        /// column mean (m_CS_MeanFailCount counts the columns outside); the matrix shown with Show
+        /// Matrix.
         /// </summary>
         void CheckColumns(int[][] p_Frames, int p_Low, int p_High)
         {
@@ -1415,14 +1416,14 @@ namespace testprogram.testitem
             double median = (sorted[(sorted.Length - 1) / 2] + sorted[sorted.Length / 2]) / 2;
             Values("CS_AVG", new ArraySegment<double>(mean, window.Left, window.Width));
             Values("CS_STD", new ArraySegment<double>(std, window.Left, window.Width));
-            m_CS_check1 = m_CS_check2 = 0;
+            m_CS_StdFailCount = m_CS_MeanFailCount = 0;
             ResetChecks();
             for (int cs = window.Left; cs < window.Right; cs++)
             {
                 bool stdOk = std[cs] >= p_Low && std[cs] <= p_High;
                 bool meanOk = mean[cs] >= median * (1 - m_LowLimit / 100) && mean[cs] <= median * (1 + m_HighLimit / 100);
-                m_CS_check1 += stdOk ? 0 : 1;
-                m_CS_check2 += meanOk ? 0 : 1;
+                m_CS_StdFailCount += stdOk ? 0 : 1;
+                m_CS_MeanFailCount += meanOk ? 0 : 1;
                 Check(stdOk && meanOk, "CS " + cs, new Rectangle(cs, window.Top, 1, window.Height));
             }
             Verdict(0);
