@@ -183,7 +183,6 @@ namespace testprogram.testitem
                 Dispose();
                 throw;
             }
-            return;
         }
 
         public ShortCheck(UInt32 p_SubType, TestItem p_TestItem) : base(p_SubType, p_TestItem)
@@ -197,7 +196,6 @@ namespace testprogram.testitem
                 Dispose();
                 throw;
             }
-            return;
         }
 
         public ShortCheck(UInt32 p_SubType, int p_Position, string p_TestName, pelrevan.CooltouchDevice p_CooltouchDevice) : base(p_SubType, p_Position, p_TestName, p_CooltouchDevice)
@@ -211,7 +209,6 @@ namespace testprogram.testitem
                 Dispose();
                 throw;
             }
-            return;
         }
 
         public ShortCheck(UInt32 p_SubType, int p_Position, string p_TestName) : base(p_SubType, p_Position, p_TestName)
@@ -225,7 +222,6 @@ namespace testprogram.testitem
                 Dispose();
                 throw;
             }
-            return;
         }
 
         public ShortCheck(UInt32 p_SubType, int p_Position) : base(p_SubType, p_Position)
@@ -239,7 +235,6 @@ namespace testprogram.testitem
                 Dispose();
                 throw;
             }
-            return;
         }
 
         public ShortCheck(UInt32 p_SubType) : base(p_SubType)
@@ -253,7 +248,6 @@ namespace testprogram.testitem
                 Dispose();
                 throw;
             }
-            return;
         }
 
 
@@ -261,7 +255,6 @@ namespace testprogram.testitem
         {
             trackedTouchesImg?.Dispose();
             trackedTouchesGfx?.Dispose();
-            return;
         }
 
         public void SetupDesc(UInt32 p_SubType)
@@ -393,8 +386,6 @@ namespace testprogram.testitem
                 m_enLog     = true;
                 m_StrValue  = "1;0;0;90;0";
             }
-
-            return;
         }
 
         public override void Execute()
@@ -451,8 +442,6 @@ namespace testprogram.testitem
                 // CS_check_Ratio
                 CS_check_Ratio();
             }
-
-            return;
         }
 
         public override void PrepareEnv(Panel BarTouches, Form myForm, int p_ScreenW, int p_ScreenH)

@@ -1125,7 +1125,6 @@ namespace testprogram.testitem
                 // On the finalizer path only the base part is released.
                 base.Dispose(false);
             }
-            return;
         }
 
         //*****************************************************
