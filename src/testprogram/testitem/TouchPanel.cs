@@ -277,9 +277,9 @@ namespace testprogram.testitem
                 return;
             }
 
-            // prev_result is read before DebugInterfaceOpen is forced to false, so
+            // debugInterfaceWasOpen is read before DebugInterfaceOpen is forced to false, so
             // ControllerStopDebugInterface below runs only if the interface was closed before.
-            bool prev_result = m_CooltouchDevice.DebugInterfaceOpen;
+            bool debugInterfaceWasOpen = m_CooltouchDevice.DebugInterfaceOpen;
             m_CooltouchDevice.DebugInterfaceOpen = false;
             m_CooltouchDevice.ControllerStartDebugInterface();
 
@@ -353,7 +353,7 @@ namespace testprogram.testitem
 
             // m_Result is cleared after the state is set, so the next run starts from 0.
             m_Result = 0;
-            if (!prev_result) m_CooltouchDevice.ControllerStopDebugInterface(); //reset control to disabled, to previous state.
+            if (!debugInterfaceWasOpen) m_CooltouchDevice.ControllerStopDebugInterface(); //reset control to disabled, to previous state.
             FullProgress();
             raise_EventStopRun(this, EventArgs.Empty);
         }
@@ -453,9 +453,9 @@ namespace testprogram.testitem
                 m_Result = 100;
             }
 
-            // prev_result is read before the flag is set to false, so the stop call after the wait
-            // runs only if the interface was closed before.
-            bool prev_result = m_CooltouchDevice.DebugInterfaceOpen;
+            // debugInterfaceWasOpen is read before the flag is set to false, so the stop call after
+            // the wait runs only if the interface was closed before.
+            bool debugInterfaceWasOpen = m_CooltouchDevice.DebugInterfaceOpen;
             m_CooltouchDevice.DebugInterfaceOpen = false;
             m_CooltouchDevice.ControllerStartDebugInterface();
             MOD_RestartDevice();
@@ -507,7 +507,7 @@ namespace testprogram.testitem
             }
 
             MOD_EnableTouch();
-            if (!prev_result) m_CooltouchDevice.ControllerStopDebugInterface(); //reset control to disabled, to previous state.
+            if (!debugInterfaceWasOpen) m_CooltouchDevice.ControllerStopDebugInterface(); //reset control to disabled, to previous state.
 
             if (m_LowLimit > 0)
             {
@@ -532,12 +532,12 @@ namespace testprogram.testitem
 
                         // Debug mode is started again around Ctrl_AutoCal(0), because it may have
                         // been stopped just above.
-                        prev_result = m_CooltouchDevice.DebugInterfaceOpen;
+                        debugInterfaceWasOpen = m_CooltouchDevice.DebugInterfaceOpen;
                         m_CooltouchDevice.DebugInterfaceOpen = false;
                         m_CooltouchDevice.ControllerStartDebugInterface();
                         m_Result = Ctrl_AutoCal(0);
 
-                        if (!prev_result) m_CooltouchDevice.ControllerStopDebugInterface(); //reset control to disabled, to previous state.
+                        if (!debugInterfaceWasOpen) m_CooltouchDevice.ControllerStopDebugInterface(); //reset control to disabled, to previous state.
                     }
                 }
                 // The window is closed on every path of the two-phase mode, including a failed or
