@@ -659,16 +659,16 @@ namespace testprogram.testitem
                 m_Console += strValue;
                 m_LogContent += strValue;
             }
-            Int32 jj;
+            Int32 finger;
             // Ten finger slots are logged. The m_finger_X_End and m_finger_Y_End arrays must hold
             // at least ten entries.
-            for (jj = 0; jj < 10; jj += 1)
+            for (finger = 0; finger < 10; finger += 1)
             {
-                Int32 ii = jj + 1;
-                strValue = "X_coord[" + ii +
-                           "]=" + ShowTouchData_wnd.m_finger_X_End[jj] +
-                           ", Y_coord[" + ii +
-                           "]=" + ShowTouchData_wnd.m_finger_Y_End[jj] +
+                Int32 fingerNumber = finger + 1;
+                strValue = "X_coord[" + fingerNumber +
+                           "]=" + ShowTouchData_wnd.m_finger_X_End[finger] +
+                           ", Y_coord[" + fingerNumber +
+                           "]=" + ShowTouchData_wnd.m_finger_Y_End[finger] +
                            Environment.NewLine;
                 m_Console += strValue;
                 m_LogContent += strValue;
