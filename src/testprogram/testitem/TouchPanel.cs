@@ -711,7 +711,7 @@ namespace testprogram.testitem
             // m_HighLimit selects the show type and the direction of the limit check.
             ShowTouchData_wnd.m_ShowData = (Int32)m_LowLimit;
             ShowTouchData_wnd.m_ShowType = (Int32)m_HighLimit;
-            Int32 Timout_ms = 0;
+            Int32 Timeout_ms = 0;
             Int32 Max_Limit = 0, Min_Limit = 0, Avg_Limit = 0, StdDev_Limit = 0;
 
             char[] delimiterChars = { ';' };
@@ -720,7 +720,7 @@ namespace testprogram.testitem
             // m_StrValue throws here.
             split = m_StrValue.Split(delimiterChars);
             if (split.Length > 0)                                                 // Timeout_ms 
-                Int32.TryParse(split[0], out Timout_ms);
+                Int32.TryParse(split[0], out Timeout_ms);
             if (split.Length > 1)                                               // Max_Limit
                 Int32.TryParse(split[1], out Max_Limit);
             if (split.Length > 2)                                               // Min_Limit
@@ -730,7 +730,7 @@ namespace testprogram.testitem
             if (split.Length > 4)                                               // StdDev_Limit
                 Int32.TryParse(split[4], out StdDev_Limit);
 
-            ShowTouchData_wnd.m_TimeoutExit = (Int32)Timout_ms;
+            ShowTouchData_wnd.m_TimeoutExit = (Int32)Timeout_ms;
             ShowTouchData_wnd.m_Max_Limit = (Int32)Max_Limit;
             ShowTouchData_wnd.m_Min_Limit = (Int32)Min_Limit;
             ShowTouchData_wnd.m_Avg_Limit = (Int32)Avg_Limit;
@@ -819,7 +819,7 @@ namespace testprogram.testitem
             ShowTouchData_wnd.m_JetColor = 1;
             ShowTouchData_wnd.m_ShowData = (Int32)m_LowLimit;
             ShowTouchData_wnd.m_ShowType = 0;
-            Int32 Timout_ms = 0;
+            Int32 Timeout_ms = 0;
             Int32 Max_Limit = 0, Min_Limit = 0;
 
             char[] delimiterChars = { ';' };
@@ -827,13 +827,13 @@ namespace testprogram.testitem
             // disables that limit.
             split = m_StrValue.Split(delimiterChars);
             if (split.Length > 0)                                                 // Timeout_ms 
-                Int32.TryParse(split[0], out Timout_ms);
+                Int32.TryParse(split[0], out Timeout_ms);
             if (split.Length > 1)                                               // Max_Limit
                 Int32.TryParse(split[1], out Max_Limit);
             if (split.Length > 2)                                               // Min_Limit
                 Int32.TryParse(split[2], out Min_Limit);
 
-            ShowTouchData_wnd.m_TimeoutExit = (Int32)Timout_ms;
+            ShowTouchData_wnd.m_TimeoutExit = (Int32)Timeout_ms;
             ShowTouchData_wnd.m_Max_Limit = (Int32)Max_Limit;
             ShowTouchData_wnd.m_Min_Limit = (Int32)Min_Limit;
             ShowTouchData_wnd.m_Gaussian_Mode = 0;
