@@ -965,16 +965,16 @@ namespace testprogram.testitem
         public bool Check_DXDY_Model()
         {
             Int32 model;
-            String remain = null;
+            String modelDigits = null;
             Module1.ConsoleShow("TouchPanel::Check_DXDY_Model()");
 
             // The top four hex digits of firmwareId are parsed as a decimal number. For example,
             // 0x133000C2 gives "1330", so model = 1330. Any hex letter among those four digits
             // makes Convert.ToInt32 throw a FormatException.
-            remain = String.Format("{0:X8}", m_CooltouchDevice.firmwareId).Substring(0, 4);
+            modelDigits = String.Format("{0:X8}", m_CooltouchDevice.firmwareId).Substring(0, 4);
 
-            if (remain.Length > 0)
-                model = Convert.ToInt32(remain);
+            if (modelDigits.Length > 0)
+                model = Convert.ToInt32(modelDigits);
             else
                 model = 0;
 
