@@ -380,13 +380,13 @@ namespace testprogram.testitem
             // is disposed, and kept hidden until open_window shows it.
             if (m_CooltouchDevice.m_FullScreen != null)
                 m_CooltouchDevice.m_FullScreen.Dispose();
-            m_CooltouchDevice.m_FullScreen = new FullScreen(checked((int)ScreenWidth), checked((int)ScreenHeight), true, 3);
+            m_CooltouchDevice.m_FullScreen = new FullScreen(ScreenWidth, ScreenHeight, true, 3);
             m_CooltouchDevice.m_FullScreen.Owner = myForm;
 
-            m_CooltouchDevice.m_FullScreen.Width = checked((int)ScreenWidth);
-            m_CooltouchDevice.m_FullScreen.Height = checked((int)ScreenHeight);
-            m_CooltouchDevice.m_FullScreen.TrackedTouches.Width = checked((int)ScreenWidth);
-            m_CooltouchDevice.m_FullScreen.TrackedTouches.Height = checked((int)ScreenHeight);
+            m_CooltouchDevice.m_FullScreen.Width = ScreenWidth;
+            m_CooltouchDevice.m_FullScreen.Height = ScreenHeight;
+            m_CooltouchDevice.m_FullScreen.TrackedTouches.Width = ScreenWidth;
+            m_CooltouchDevice.m_FullScreen.TrackedTouches.Height = ScreenHeight;
 
             m_CooltouchDevice.m_FullScreen.Hide();
 
@@ -462,7 +462,7 @@ namespace testprogram.testitem
 
             // The wait lasts stayTime * 1000 = 6000 ms. The unsigned subtraction of GetTickCount
             // values still gives the right elapsed time when the counter wraps.
-            UInt32 prevTimeStamp, stayTime = (UInt32)6;
+            UInt32 prevTimeStamp, stayTime = 6;
             Single posX, posY;
             prevTimeStamp = Module1.GetTickCount();
             showmessage = false;
@@ -563,7 +563,7 @@ namespace testprogram.testitem
             // the stored screen size.
             if (m_CooltouchDevice.m_FullScreen.IsDisposed)
             {
-                m_CooltouchDevice.m_FullScreen = new FullScreen(checked((int)ScreenWidth), checked((int)ScreenHeight), true, 3);
+                m_CooltouchDevice.m_FullScreen = new FullScreen(ScreenWidth, ScreenHeight, true, 3);
             }
             // The old Graphics object is disposed before it is replaced by the full-screen form's
             // own one, unless it is that one already.
@@ -578,12 +578,12 @@ namespace testprogram.testitem
             m_CooltouchDevice.m_FullScreen.BringToFront();
             m_CooltouchDevice.m_FullScreen.trackedTouchesGfx.Clear(Color.Empty);
 
-            touchWindowWidth = checked((int)m_CooltouchDevice.m_FullScreen.Width);
-            touchWindowHeight = checked((int)m_CooltouchDevice.m_FullScreen.Height);
+            touchWindowWidth = m_CooltouchDevice.m_FullScreen.Width;
+            touchWindowHeight = m_CooltouchDevice.m_FullScreen.Height;
             trackedTouchesGfx.Clear(Color.Empty);
 
-            Single posX = (Single)((Int32)touchWindowWidth / 3.0),
-                   posY = (Single)((Int32)touchWindowHeight / 3.0);
+            Single posX = (Single)(touchWindowWidth / 3.0),
+                   posY = (Single)(touchWindowHeight / 3.0);
             font = new Font("Arial", 50f);
             trackedTouchesGfx.DrawString("Calibrating ...", font, myColorYellow, posX, posY);
             trackedTouchesGfx.DrawString("Don't Touch", font, myColorRed, posX, (Single)(posY + 200));
@@ -730,11 +730,11 @@ namespace testprogram.testitem
             if (split.Length > 4)                                               // StdDev_Limit
                 Int32.TryParse(split[4], out StdDev_Limit);
 
-            ShowTouchData_wnd.m_TimeoutExit = (Int32)Timeout_ms;
-            ShowTouchData_wnd.m_Max_Limit = (Int32)Max_Limit;
-            ShowTouchData_wnd.m_Min_Limit = (Int32)Min_Limit;
-            ShowTouchData_wnd.m_Avg_Limit = (Int32)Avg_Limit;
-            ShowTouchData_wnd.m_StdDev_Limit = (Int32)StdDev_Limit;
+            ShowTouchData_wnd.m_TimeoutExit = Timeout_ms;
+            ShowTouchData_wnd.m_Max_Limit = Max_Limit;
+            ShowTouchData_wnd.m_Min_Limit = Min_Limit;
+            ShowTouchData_wnd.m_Avg_Limit = Avg_Limit;
+            ShowTouchData_wnd.m_StdDev_Limit = StdDev_Limit;
             ShowTouchData_wnd.m_Gaussian_Mode = 1;
             ShowTouchData_wnd.m_ShowRange = 0;
 
@@ -833,9 +833,9 @@ namespace testprogram.testitem
             if (split.Length > 2)                                               // Min_Limit
                 Int32.TryParse(split[2], out Min_Limit);
 
-            ShowTouchData_wnd.m_TimeoutExit = (Int32)Timeout_ms;
-            ShowTouchData_wnd.m_Max_Limit = (Int32)Max_Limit;
-            ShowTouchData_wnd.m_Min_Limit = (Int32)Min_Limit;
+            ShowTouchData_wnd.m_TimeoutExit = Timeout_ms;
+            ShowTouchData_wnd.m_Max_Limit = Max_Limit;
+            ShowTouchData_wnd.m_Min_Limit = Min_Limit;
             ShowTouchData_wnd.m_Gaussian_Mode = 0;
             ShowTouchData_wnd.m_ShowRange = 1;
 
@@ -913,7 +913,7 @@ namespace testprogram.testitem
             // existing.
             if (m_CooltouchDevice.m_FullScreen.IsDisposed)
             {
-                m_CooltouchDevice.m_FullScreen = new FullScreen(checked((int)ScreenWidth), checked((int)ScreenHeight), true, 3);
+                m_CooltouchDevice.m_FullScreen = new FullScreen(ScreenWidth, ScreenHeight, true, 3);
             }
 
             // The dialog accepts offsets from -100 to 100 in both axes.
