@@ -38,7 +38,7 @@ namespace testprogram.testitem
 			_PartitionMismatch = false;
 			// The non short-circuit & evaluates both operands. A U controller must have
 			// AlgoVersion 35 or higher.
-			if ((int) CooltouchDevice.AlgoVersion >= 35 & CooltouchDevice.ControllerType == "U")
+			if (CooltouchDevice.AlgoVersion >= 35 & CooltouchDevice.ControllerType == "U")
 			{
 				// Only the low 12 bits of firmwareId are compared. For example, 0x1450 & 4095
 				// gives 1104, which is inside the range 1100 to 2113. The value 1633 is excluded
@@ -78,12 +78,12 @@ namespace testprogram.testitem
 						// marked for writing, and the others keep their current Checked value.
 						if (CooltouchDevice.m_Flash.m_Sections.Length == 3)
 						{
-							for (_SectionIndex = (ushort) 0; (int) _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex = (ushort) (_SectionIndex + 1))
+							for (_SectionIndex = 0; _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex++)
 							{
 								if (CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Type == 3)
 								{
 									CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Checked = true;
-									_CheckedCount = (ushort) (_CheckedCount + 1);
+									_CheckedCount++;
 								}
 							}
 						}
@@ -148,12 +148,12 @@ namespace testprogram.testitem
 				{
 					if (CooltouchDevice.m_Flash.m_Sections.Length == 3)
 					{
-						for (_SectionIndex = (ushort) 0; (int) _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex = (ushort) (_SectionIndex + 1))
+						for (_SectionIndex = 0; _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex++)
 						{
 							if (CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Type == 3)
 							{
 								CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Checked = true;
-								_CheckedCount = (ushort) (_CheckedCount + 1);
+								_CheckedCount++;
 							}
 						}
 					}

@@ -46,15 +46,15 @@ namespace testprogram.testitem
 				(m_ProgFlash).LogContent = "Program All Sections." + System.Environment.NewLine;
 				// This loop runs without a null check, so m_Sections must already be loaded when
 				// forcing.
-				for (_SectionIndex = (ushort) 0; (int) _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex = (ushort) (_SectionIndex + 1))
+				for (_SectionIndex = 0; _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex++)
 				{
 					CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Checked = true;
-					_CheckedCount = (ushort) (_CheckedCount + 1);
+					_CheckedCount++;
 				}
 			}
 			else
 			{
-				if ((int) CooltouchDevice.AlgoVersion >= 35 & CooltouchDevice.ControllerType == "U")
+				if (CooltouchDevice.AlgoVersion >= 35 & CooltouchDevice.ControllerType == "U")
 				{
 					if (CooltouchDevice.m_Flash.m_Sections != null)
 					{
@@ -73,29 +73,29 @@ namespace testprogram.testitem
 					{
 						// On a layout mismatch all sections are marked. The mismatch is still
 						// reported below, and Result becomes 999.
-						for (_SectionIndex = (ushort) 0; (int) _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex = (ushort) (_SectionIndex + 1))
+						for (_SectionIndex = 0; _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex++)
 						{
 							CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Checked = true;
-							_CheckedCount = (ushort) (_CheckedCount + 1);
+							_CheckedCount++;
 						}
 					}
 					else if (CooltouchDevice.m_Flash.m_Sections.Length == 3)
 					{
-						for (_SectionIndex = (ushort) 0; (int) _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex = (ushort) (_SectionIndex + 1))
+						for (_SectionIndex = 0; _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex++)
 						{
 							if (CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Type == 3)
 							{
 								CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Checked = true;
-								_CheckedCount = (ushort) (_CheckedCount + 1);
+								_CheckedCount++;
 							}
 						}
 					}
 					else
 					{
-						for (_SectionIndex = (ushort) 0; (int) _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex = (ushort) (_SectionIndex + 1))
+						for (_SectionIndex = 0; _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex++)
 						{
 							CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Checked = true;
-							_CheckedCount = (ushort) (_CheckedCount + 1);
+							_CheckedCount++;
 						}
 					}
 
@@ -117,29 +117,29 @@ namespace testprogram.testitem
 
 					if (_PartitionMismatch == true)
 					{
-						for (_SectionIndex = (ushort) 0; (int) _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex = (ushort) (_SectionIndex + 1))
+						for (_SectionIndex = 0; _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex++)
 						{
 							CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Checked = true;
-							_CheckedCount = (ushort) (_CheckedCount + 1);
+							_CheckedCount++;
 						}
 					}
 					else if (CooltouchDevice.m_Flash.m_Sections.Length == 3)
 					{
-						for (_SectionIndex = (ushort) 0; (int) _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex = (ushort) (_SectionIndex + 1))
+						for (_SectionIndex = 0; _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex++)
 						{
 							if (CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Type == 3)
 							{
 								CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Checked = true;
-								_CheckedCount = (ushort) (_CheckedCount + 1);
+								_CheckedCount++;
 							}
 						}
 					}
 					else
 					{
-						for (_SectionIndex = (ushort) 0; (int) _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex = (ushort) (_SectionIndex + 1))
+						for (_SectionIndex = 0; _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex++)
 						{
 							CooltouchDevice.m_Flash.m_Sections[_SectionIndex].Checked = true;
-							_CheckedCount = (ushort) (_CheckedCount + 1);
+							_CheckedCount++;
 						}
 					}
 
