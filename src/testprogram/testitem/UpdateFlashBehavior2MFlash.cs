@@ -62,12 +62,12 @@ namespace testprogram.testitem
 
 					if (_PartitionMismatch == true)
 					{
-						(m_ProgFlash).MOD_DisableFlash();
-						(m_ProgFlash).SetRichText("Flash partition mismatch ...", true);
+						m_ProgFlash.MOD_DisableFlash();
+						m_ProgFlash.SetRichText("Flash partition mismatch ...", true);
                         Module1.ConsoleShow("Flash partition mismatch ...");
-						(m_ProgFlash).Console = (m_ProgFlash).Console + "Warning: Flash partition mismatch !!" + System.Environment.NewLine;
+						m_ProgFlash.Console = m_ProgFlash.Console + "Warning: Flash partition mismatch !!" + System.Environment.NewLine;
 						m_ProgFlash.Result = 999;
-						(m_ProgFlash).Errorcode = 1912;
+						m_ProgFlash.Errorcode = 1912;
 
                         m_ProgFlash.ErrorMsg = "Flash Partition Mismatch";
 
@@ -89,12 +89,12 @@ namespace testprogram.testitem
 						}
 						else
 						{
-							(m_ProgFlash).MOD_DisableFlash();
-							(m_ProgFlash).SetRichText("Number of sections mismatch ...", true);
+							m_ProgFlash.MOD_DisableFlash();
+							m_ProgFlash.SetRichText("Number of sections mismatch ...", true);
                             Module1.ConsoleShow("Number of sections mismatch ...");
-							(m_ProgFlash).Console = (m_ProgFlash).Console + "Warning: Number of sections mismatch !!" + System.Environment.NewLine;
+							m_ProgFlash.Console = m_ProgFlash.Console + "Warning: Number of sections mismatch !!" + System.Environment.NewLine;
 							m_ProgFlash.Result = 999;
-							(m_ProgFlash).Errorcode = 1914;
+							m_ProgFlash.Errorcode = 1914;
 
                             m_ProgFlash.ErrorMsg = "Number Of Sections Mismatch";
 
@@ -105,12 +105,12 @@ namespace testprogram.testitem
 				}
 				else
 				{
-					(m_ProgFlash).MOD_DisableFlash();
-					(m_ProgFlash).SetRichText("Not supported firmware version ...", true);
+					m_ProgFlash.MOD_DisableFlash();
+					m_ProgFlash.SetRichText("Not supported firmware version ...", true);
                     Module1.ConsoleShow("Not supported firmware version ...");
-					(m_ProgFlash).Console = (m_ProgFlash).Console + "Warning: Not supported firmware version !!" + System.Environment.NewLine;
+					m_ProgFlash.Console = m_ProgFlash.Console + "Warning: Not supported firmware version !!" + System.Environment.NewLine;
 					m_ProgFlash.Result = 999;
-					(m_ProgFlash).Errorcode = 1915;
+					m_ProgFlash.Errorcode = 1915;
 
                     m_ProgFlash.ErrorMsg = "Not Supported Firmware Version";
 
@@ -134,12 +134,12 @@ namespace testprogram.testitem
 
 				if (_PartitionMismatch == true)
 				{
-					(m_ProgFlash).MOD_DisableFlash();
-					(m_ProgFlash).SetRichText("Flash partition mismatch ...", true);
+					m_ProgFlash.MOD_DisableFlash();
+					m_ProgFlash.SetRichText("Flash partition mismatch ...", true);
                     Module1.ConsoleShow("Flash partition mismatch ...");
-					(m_ProgFlash).Console = (m_ProgFlash).Console + "Warning: Flash partition mismatch !!" + System.Environment.NewLine;
+					m_ProgFlash.Console = m_ProgFlash.Console + "Warning: Flash partition mismatch !!" + System.Environment.NewLine;
 					m_ProgFlash.Result = 999;
-					(m_ProgFlash).Errorcode = 1912;
+					m_ProgFlash.Errorcode = 1912;
 
                     m_ProgFlash.ErrorMsg = "Flash Partition Mismatch";
 
@@ -159,12 +159,12 @@ namespace testprogram.testitem
 					}
 					else
 					{
-						(m_ProgFlash).MOD_DisableFlash();
-						(m_ProgFlash).SetRichText("Number of sections mismatch ...", true);
+						m_ProgFlash.MOD_DisableFlash();
+						m_ProgFlash.SetRichText("Number of sections mismatch ...", true);
                         Module1.ConsoleShow("Number of sections mismatch ...");
-						(m_ProgFlash).Console = (m_ProgFlash).Console + "Warning: Number of sections mismatch !!" + System.Environment.NewLine;
+						m_ProgFlash.Console = m_ProgFlash.Console + "Warning: Number of sections mismatch !!" + System.Environment.NewLine;
 						m_ProgFlash.Result = 999;
-						(m_ProgFlash).Errorcode = 1914;
+						m_ProgFlash.Errorcode = 1914;
 
                         m_ProgFlash.ErrorMsg = "Number Of Sections Mismatch";
 
@@ -175,12 +175,12 @@ namespace testprogram.testitem
 			}
 			else
 			{
-				(m_ProgFlash).MOD_DisableFlash();
-				(m_ProgFlash).SetRichText("Unknown device ...", true);
+				m_ProgFlash.MOD_DisableFlash();
+				m_ProgFlash.SetRichText("Unknown device ...", true);
                 Module1.ConsoleShow("Unknown device ...");
-				(m_ProgFlash).Console = (m_ProgFlash).Console + "Warning: Unknown device !!" + System.Environment.NewLine;
+				m_ProgFlash.Console = m_ProgFlash.Console + "Warning: Unknown device !!" + System.Environment.NewLine;
 				m_ProgFlash.Result = 999;
-				(m_ProgFlash).Errorcode = 1913;
+				m_ProgFlash.Errorcode = 1913;
 
                 m_ProgFlash.ErrorMsg = "Unknown Device";
 
@@ -211,7 +211,7 @@ namespace testprogram.testitem
 
 		public override int EraseConfig()
 		{
-			(m_ProgFlash).SetRichText("Erasing Config ...", true);
+			m_ProgFlash.SetRichText("Erasing Config ...", true);
             Module1.ConsoleShow("ProgFlash::Erasing Config ...");
 			int _Status;
 			// The config area is erased by a device opcode rather than through the flash object.
@@ -221,7 +221,7 @@ namespace testprogram.testitem
 
 		public override int EraseFlash()
 		{
-			(m_ProgFlash).SetRichText("Erasing ...", true);
+			m_ProgFlash.SetRichText("Erasing ...", true);
             Module1.ConsoleShow("ProgFlash::Erasing Program ...");
 			int _Status;
 			_Status = CooltouchDevice.m_Flash.EraseFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion);
@@ -232,7 +232,7 @@ namespace testprogram.testitem
 
 		public int ProgramFlash()
 		{
-			(m_ProgFlash).SetRichText("Programming ...", true);
+			m_ProgFlash.SetRichText("Programming ...", true);
             Module1.ConsoleShow("ProgFlash::Programming ...");
 			int _Status;
 			_Status = CooltouchDevice.m_Flash.WriteFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion, true);

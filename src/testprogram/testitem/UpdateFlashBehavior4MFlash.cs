@@ -41,9 +41,9 @@ namespace testprogram.testitem
 			if (m_AllowForceWriteAllPartition == true)
 			{
 				_PartitionMismatch = true;
-				(m_ProgFlash).SetRichText("Program all sections ...", true);
+				m_ProgFlash.SetRichText("Program all sections ...", true);
 				Module1.ConsoleShow("Program all sections ...");
-				(m_ProgFlash).LogContent = "Program All Sections." + System.Environment.NewLine;
+				m_ProgFlash.LogContent = "Program All Sections." + System.Environment.NewLine;
 				// This loop runs without a null check, so m_Sections must already be loaded when
 				// forcing.
 				for (_SectionIndex = 0; _SectionIndex < CooltouchDevice.m_Flash.m_Sections.Length; _SectionIndex++)
@@ -146,12 +146,12 @@ namespace testprogram.testitem
 				}
 				else
 				{
-					(m_ProgFlash).MOD_DisableFlash();
-					(m_ProgFlash).SetRichText("Unknown device ...", true);
+					m_ProgFlash.MOD_DisableFlash();
+					m_ProgFlash.SetRichText("Unknown device ...", true);
 	                Module1.ConsoleShow("Unknown device ...");
-					(m_ProgFlash).Console = (m_ProgFlash).Console + "Warning: Unknown device !!" + System.Environment.NewLine;
+					m_ProgFlash.Console = m_ProgFlash.Console + "Warning: Unknown device !!" + System.Environment.NewLine;
 					m_ProgFlash.Result = 999;
-					(m_ProgFlash).Errorcode = 1913;
+					m_ProgFlash.Errorcode = 1913;
 
 	                m_ProgFlash.ErrorMsg = "Unknown device";
 				}
@@ -160,12 +160,12 @@ namespace testprogram.testitem
 				// keeps error 1913, while a mismatch replaces the code with 1912.
 				if (_PartitionMismatch == true)
 				{
-					(m_ProgFlash).MOD_DisableFlash();
-					(m_ProgFlash).SetRichText("Flash partition mismatch ...", true);
+					m_ProgFlash.MOD_DisableFlash();
+					m_ProgFlash.SetRichText("Flash partition mismatch ...", true);
 	                Module1.ConsoleShow("Flash partition mismatch ...");
-					(m_ProgFlash).Console = (m_ProgFlash).Console + "Warning: Flash partition mismatch !!" + System.Environment.NewLine;
+					m_ProgFlash.Console = m_ProgFlash.Console + "Warning: Flash partition mismatch !!" + System.Environment.NewLine;
 					m_ProgFlash.Result = 999;
-					(m_ProgFlash).Errorcode = 1912;
+					m_ProgFlash.Errorcode = 1912;
 
 	                m_ProgFlash.ErrorMsg = "Flash Partition Mismatch";
 				}
@@ -213,9 +213,9 @@ namespace testprogram.testitem
 					// third try, and returns the last status.
 					do
 					{
-						(m_ProgFlash).SetRichText("Unprotect Flash ...", true);
+						m_ProgFlash.SetRichText("Unprotect Flash ...", true);
                         Module1.ConsoleShow("ProgFlash::Unprotect Flash ...");
-						_Status = (m_ProgFlash).m_CooltouchDevice.m_Flash.UnprotectFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion);
+						_Status = m_ProgFlash.m_CooltouchDevice.m_Flash.UnprotectFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion);
 						_UnprotectRetry = _UnprotectRetry + 1;
 					}
 					while (!(_UnprotectRetry >= 3 || _Status == 0));
@@ -225,7 +225,7 @@ namespace testprogram.testitem
 					_ProtectRetry = 0;
 					do
 					{
-						(m_ProgFlash).SetRichText("Protect Flash ...", true);
+						m_ProgFlash.SetRichText("Protect Flash ...", true);
                         Module1.ConsoleShow("ProgFlash::Protect Flash ...");
 						_Status = CooltouchDevice.m_Flash.ProtectFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion);
 						_ProtectRetry = _ProtectRetry + 1;
@@ -245,7 +245,7 @@ namespace testprogram.testitem
 
 		public override int EraseConfig()
 		{
-			(m_ProgFlash).SetRichText("Erasing Config ...", true);
+			m_ProgFlash.SetRichText("Erasing Config ...", true);
             Module1.ConsoleShow("ProgFlash::Erasing Config ...");
 			int _Status;
 			_Status = CooltouchDevice.PFlashOperation(flash.SetupConfigOpCode.EraseConfig);
@@ -254,7 +254,7 @@ namespace testprogram.testitem
 
 		public override int EraseFlash()
 		{
-			(m_ProgFlash).SetRichText("Erasing ...", true);
+			m_ProgFlash.SetRichText("Erasing ...", true);
             Module1.ConsoleShow("ProgFlash::Erasing Program ...");
 			int _Status;
 			_Status = CooltouchDevice.m_Flash.EraseFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion);
@@ -265,7 +265,7 @@ namespace testprogram.testitem
 
 		public int ProgramFlash()
 		{
-			(m_ProgFlash).SetRichText("Programming ...", true);
+			m_ProgFlash.SetRichText("Programming ...", true);
             Module1.ConsoleShow("ProgFlash::Programming ...");
 			int _Status;
 			_Status = CooltouchDevice.m_Flash.WriteFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion, true);
