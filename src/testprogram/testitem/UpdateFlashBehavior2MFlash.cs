@@ -213,19 +213,15 @@ namespace testprogram.testitem
 		{
 			m_ProgFlash.SetRichText("Erasing Config ...", true);
             Module1.ConsoleShow("ProgFlash::Erasing Config ...");
-			int _Status;
 			// The config area is erased by a device opcode rather than through the flash object.
-			_Status = CooltouchDevice.PFlashOperation(flash.SetupConfigOpCode.EraseConfig);
-			return _Status;
+			return CooltouchDevice.PFlashOperation(flash.SetupConfigOpCode.EraseConfig);
 		}
 
 		public override int EraseFlash()
 		{
 			m_ProgFlash.SetRichText("Erasing ...", true);
             Module1.ConsoleShow("ProgFlash::Erasing Program ...");
-			int _Status;
-			_Status = CooltouchDevice.m_Flash.EraseFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion);
-			return _Status;
+			return CooltouchDevice.m_Flash.EraseFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion);
 		}
 
 		public override int DoProgram() { return ProgramFlash(); }
@@ -234,9 +230,7 @@ namespace testprogram.testitem
 		{
 			m_ProgFlash.SetRichText("Programming ...", true);
             Module1.ConsoleShow("ProgFlash::Programming ...");
-			int _Status;
-			_Status = CooltouchDevice.m_Flash.WriteFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion, true);
-			return _Status;
+			return CooltouchDevice.m_Flash.WriteFlash(CooltouchDevice.m_HidCustom, CooltouchDevice.m_HidTouch, CooltouchDevice.ControllerType, CooltouchDevice.ProtocolVersion, true);
 		}
 
 		public CooltouchDevice CooltouchDevice
