@@ -114,7 +114,7 @@ namespace testprogram.testitem
         /// </summary>
         public override void Execute()
         {
-            string gbuff = null;
+            string logLine = null;
 
             Module1.ConsoleShow("SetupConfig::Execute()");
             ResetProgress(1, 14);
@@ -197,45 +197,45 @@ namespace testprogram.testitem
 
             m_SaveFileStream.WriteLine("");
 
-            // The Enable HID sub type gets no header here, so gbuff stays null and the log line
+            // The Enable HID sub type gets no header here, so logLine stays null and the log line
             // becomes just OK or NG.
             if (m_SubType == (uint)SetupConfigTestType.SetupConfig_XMLS_Prog_Flash)
             {
-                gbuff = "[Program Flash(XMLS)]          ,";
+                logLine = "[Program Flash(XMLS)]          ,";
             }
             else if (m_SubType == (uint)SetupConfigTestType.SetupConfig_XMLS_Compare_Flash)
             {
-                gbuff = "[Compare Flash(XMLS)]          ,";
+                logLine = "[Compare Flash(XMLS)]          ,";
             }
             else if (m_SubType == (uint)SetupConfigTestType.SetupConfig_XMLS_Prog_RAM)
             {
-                gbuff = "[Program RAM  (XMLS)]          ,";
+                logLine = "[Program RAM  (XMLS)]          ,";
             }
 
             if (m_Result == 100.0)
-                gbuff = gbuff + "OK";
+                logLine = logLine + "OK";
             else
-                gbuff = gbuff + "NG";
+                logLine = logLine + "NG";
            
-            m_SaveFileStream.WriteLine(gbuff);
+            m_SaveFileStream.WriteLine(logLine);
 
 
-            gbuff = "   (Specifications)            ,";
-            m_SaveFileStream.WriteLine(gbuff);
+            logLine = "   (Specifications)            ,";
+            m_SaveFileStream.WriteLine(logLine);
             // m_StrValue is written as the XMLS file entry; SetupDesc leaves it unset for Enable
             // HID, so that line then carries whatever value was already there.
-            gbuff = "     XMLS_FILE                 ," + m_StrValue;
-            m_SaveFileStream.WriteLine(gbuff);
+            logLine = "     XMLS_FILE                 ," + m_StrValue;
+            m_SaveFileStream.WriteLine(logLine);
 
-            gbuff = "   (Results)                   ,";
-            m_SaveFileStream.WriteLine(gbuff);
+            logLine = "   (Results)                   ,";
+            m_SaveFileStream.WriteLine(logLine);
 
             // The configuration ID is read back after the run whatever the result, and it is
             // logged as eight hex digits, for example 0x0000012A.
             uint romnum = MOD_GetUInt32((int)XMLS.E_ROM_XMLS_NUM);
 
-            gbuff = "     XMLS_ID                   ," + "0x" + romnum.ToString("X8");
-            m_SaveFileStream.WriteLine(gbuff);
+            logLine = "     XMLS_ID                   ," + "0x" + romnum.ToString("X8");
+            m_SaveFileStream.WriteLine(logLine);
 
 
             // Stop the debug interface only if it was closed before, so it is left in the state
