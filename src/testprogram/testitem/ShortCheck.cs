@@ -652,16 +652,15 @@ namespace testprogram.testitem
         public string CD_checkValid(int cd_index, int threshold, int diff, int ratio)
         {
             string result = "Succ";
-            int index = cd_index;
 
             // Edge lookups mirror at the ends: with no previous line, the value two lines ahead
             // stands in, and with no line two ahead, the previous one stands in. The caller must
             // keep cd_index + 1 below m_nbOfCD, or nextAvg reads past the array, and m_nbOfCD must
             // be at least 3 so the mirrored indexes exist.
-            int prevAvg  = (index - 1 < 0) ? (int)CD_avg[index + 2] : (int)CD_avg[index - 1];
-            int curAvg   = (int)CD_avg[index];
-            int nextAvg  = (int)CD_avg[index + 1];
-            int afterAvg = (index + 2 >= m_nbOfCD) ? (int)CD_avg[index - 1] : (int)CD_avg[index + 2];
+            int prevAvg  = (cd_index - 1 < 0) ? (int)CD_avg[cd_index + 2] : (int)CD_avg[cd_index - 1];
+            int curAvg   = (int)CD_avg[cd_index];
+            int nextAvg  = (int)CD_avg[cd_index + 1];
+            int afterAvg = (cd_index + 2 >= m_nbOfCD) ? (int)CD_avg[cd_index - 1] : (int)CD_avg[cd_index + 2];
 
             // leftDiff is the step up into this line and rightDiff the step down after the next
             // line. A flag needs leftDiff > 0 and rightDiff < 0, a rise then a fall.
