@@ -576,7 +576,7 @@ namespace pelrevan
         /// This releases the HID interfaces, the parameters and the flash, and drops the array
         /// references. m_PalmWaters is not touched here.
         /// </summary>
-        private void Dispose_Renamed()
+        private void ReleaseResources()
         {
             if (m_HidTouch != null) m_HidTouch.Dispose();
             if (m_HidCustom != null) m_HidCustom.Dispose();
@@ -1658,7 +1658,7 @@ namespace pelrevan
         {
             if ((disposing))
             {
-                Dispose_Renamed();
+                ReleaseResources();
             }
         }
 
