@@ -624,8 +624,7 @@ namespace pelrevan
         //flash
         public int PFlashOperation(SetupConfigOpCode p_Operation)
         {
-            var PFlashOperation = m_Flash.PFlashOperation(p_Operation, m_HidCustom, m_HidTouch, m_ControllerType);
-            return PFlashOperation;
+            return m_Flash.PFlashOperation(p_Operation, m_HidCustom, m_HidTouch, m_ControllerType);
         }
 
         /// <summary>
@@ -1581,8 +1580,7 @@ namespace pelrevan
         [return: MarshalAs(UnmanagedType.U1)]
         public bool getHidCapabilities()
         {
-            var getHidCapabilities = m_HidTouch.getHidCapabilities();
-            return getHidCapabilities;
+            return m_HidTouch.getHidCapabilities();
         }
 
         public void releaseHidCapabilities()
@@ -1593,8 +1591,7 @@ namespace pelrevan
         [return: MarshalAs(UnmanagedType.U1)]
         public bool parseLinkCollectionNode()
         {
-            var parseLinkCollectionNode = m_HidTouch.parseLinkCollectionNode();
-            return parseLinkCollectionNode;
+            return m_HidTouch.parseLinkCollectionNode();
         }
 
         public string get_fwIdString()
