@@ -1129,15 +1129,15 @@ namespace pelrevan
             // The index is row-major and is truncated to 16 bits, so an image of more than 65535
             // cells would wrap around. The `< 0` test can never be true for a ushort.
             ushort index = (ushort)((p_Y * FrameWidth) + p_X);
-            bool ControllerGetZ;
+            bool inImage;
             if (index < 0 || index >= m_Image.Length)
-                ControllerGetZ = false;
+                inImage = false;
             else
             {
                 p_Z = m_Image[(int)index];
-                ControllerGetZ = true;
+                inImage = true;
             }
-            return ControllerGetZ;
+            return inImage;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
