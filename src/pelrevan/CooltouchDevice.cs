@@ -1606,19 +1606,15 @@ namespace pelrevan
 
             // This uses the same digit-4 mapping as readDeviceID, but it never gives "R". Here an
             // all-F prefix falls through to the other letters.
-            var V = lockword[4];
-
-            if (V.CompareTo('1') == 0)
+            if (lockword[4].CompareTo('1') == 0)
                 get_fwIdString = "T";
             else
             {
-                var Y = lockword[4];
-                if (Y.CompareTo('2') == 0)
+                if (lockword[4].CompareTo('2') == 0)
                     get_fwIdString = "S";
                 else
                 {
-                    var W = lockword[4];
-                    if (W.CompareTo('3') == 0)
+                    if (lockword[4].CompareTo('3') == 0)
                         get_fwIdString = "U";
                     else
                         get_fwIdString = "X";
