@@ -1596,40 +1596,40 @@ namespace pelrevan
 
         public string get_fwIdString()
         {
-            string get_fwIdString = null;
+            string idString = null;
             string lockword = null;
-            get_fwIdString = "";
+            idString = "";
             // A zero id gives an empty string rather than a decoded "X0.0.00".
             if (firmwareId == 0)
-                return get_fwIdString;
+                return idString;
             lockword = ((firmwareId)).ToString("X8");
 
             // This uses the same digit-4 mapping as readDeviceID, but it never gives "R". Here an
             // all-F prefix falls through to the other letters.
             if (lockword[4].CompareTo('1') == 0)
-                get_fwIdString = "T";
+                idString = "T";
             else
             {
                 if (lockword[4].CompareTo('2') == 0)
-                    get_fwIdString = "S";
+                    idString = "S";
                 else
                 {
                     if (lockword[4].CompareTo('3') == 0)
-                        get_fwIdString = "U";
+                        idString = "U";
                     else
-                        get_fwIdString = "X";
+                        idString = "X";
                 }
             }
-            get_fwIdString = get_fwIdString + lockword[0];
-            get_fwIdString = get_fwIdString + "." + lockword[1];
-            get_fwIdString = get_fwIdString + "." + lockword[2];
-            get_fwIdString = get_fwIdString + lockword[3];
+            idString = idString + lockword[0];
+            idString = idString + "." + lockword[1];
+            idString = idString + "." + lockword[2];
+            idString = idString + lockword[3];
 
-            var U = firmwareId & 0xFFF;
+            var revision = firmwareId & 0xFFF;
             // The revision is printed in decimal. For example, 0x527 shows as "(r1319)".
-            get_fwIdString = get_fwIdString + " " + "(" + "r" + U.ToString() + ")";
+            idString = idString + " " + "(" + "r" + revision.ToString() + ")";
 
-            return get_fwIdString;
+            return idString;
         }
 
         public void closeThread()
