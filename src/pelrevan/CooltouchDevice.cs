@@ -920,10 +920,7 @@ namespace pelrevan
         public short SetDisablePin(usbHidCommunication hHidComm, ushort sub_cmd)
         {
             ushort index;
-            byte[] featureBuffer = null;
-            featureBuffer = new byte[(int)hHidComm.getFeatureByteLength()];
-            featureBuffer[0] = 0;
-            byte[] feature_buff = featureBuffer;
+            byte[] feature_buff = new byte[hHidComm.getFeatureByteLength()];
 
             index = 0;
             feature_buff[index] = (byte)0xC2;
@@ -1146,7 +1143,6 @@ namespace pelrevan
             ushort index;
             byte[] ColROW;
             int i;
-            byte[] bReport = null;
             byte[] dataBuf;
             byte status, Ncluster, ID;
 
@@ -1155,9 +1151,7 @@ namespace pelrevan
                 return false;
             }
 
-            bReport = new byte[(int)m_HidTouch.getFeatureByteLength()];
-            bReport[0] = 0;
-            dataBuf = bReport;
+            dataBuf = new byte[m_HidTouch.getFeatureByteLength()];
 
             // The feature request asks for the data set whose id is in byte 4: 0x07 clusters, 0x08
             // regions, 0x09 waters. The reply is checked for the same id.
@@ -1260,7 +1254,6 @@ namespace pelrevan
             ushort index;
             byte[] ColROW;
             int i;
-            byte[] bReport = null;
             byte[] dataBuf;
             byte status;
             byte Nregions;
@@ -1271,9 +1264,7 @@ namespace pelrevan
                 return false;
             }
 
-            bReport = new byte[(int)m_HidTouch.getFeatureByteLength()];
-            bReport[0] = 0;
-            dataBuf = bReport;
+            dataBuf = new byte[m_HidTouch.getFeatureByteLength()];
 
             dataBuf[0] = 0xC2;
             dataBuf[1] = 0x01;
@@ -1368,7 +1359,6 @@ namespace pelrevan
             byte[] ColROW;
             int i;
 
-            byte[] bReport = null;
             byte[] dataBuf;
 
             byte status;
@@ -1386,9 +1376,7 @@ namespace pelrevan
                 return false;
             }
 
-            bReport = new byte[(int)m_HidTouch.getFeatureByteLength()];
-            bReport[0] = 0;
-            dataBuf = bReport;
+            dataBuf = new byte[m_HidTouch.getFeatureByteLength()];
 
             dataBuf[0] = 0xC2;
             dataBuf[1] = 0x01;
