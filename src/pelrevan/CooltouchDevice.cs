@@ -1177,9 +1177,9 @@ namespace pelrevan
                 System.Threading.Thread.Sleep(1);
             }
 
-            bool tmpBuf = false;
-            ColROW = ControllerGetBuffer(ref tmpBuf);
-            if (!tmpBuf || ColROW.Length == 0)
+            bool bufferRead = false;
+            ColROW = ControllerGetBuffer(ref bufferRead);
+            if (!bufferRead || ColROW.Length == 0)
             {
                 return false;
             }
@@ -1287,9 +1287,9 @@ namespace pelrevan
                 System.Threading.Thread.Sleep(1);
             }
 
-            bool tmpBuf = false;
-            ColROW = ControllerGetBuffer(ref tmpBuf);
-            if (tmpBuf == false || ColROW.Length == 0)
+            bool bufferRead = false;
+            ColROW = ControllerGetBuffer(ref bufferRead);
+            if (bufferRead == false || ColROW.Length == 0)
             {
                 return false;
             }
@@ -1389,9 +1389,9 @@ namespace pelrevan
                 return false;
             }
             System.Threading.Thread.Sleep(1);
-            bool tmpBuf = false;
-            ColROW = ControllerGetBuffer(ref tmpBuf);
-            if (tmpBuf == false || ColROW.Length == 0)
+            bool bufferRead = false;
+            ColROW = ControllerGetBuffer(ref bufferRead);
+            if (bufferRead == false || ColROW.Length == 0)
             {
                 return false;
             }
