@@ -923,9 +923,9 @@ namespace pelrevan
             byte[] feature_buff = new byte[hHidComm.getFeatureByteLength()];
 
             index = 0;
-            feature_buff[index] = (byte)0xC2;
+            feature_buff[index] = 0xC2;
             index++;
-            feature_buff[index] = (byte)0x12;
+            feature_buff[index] = 0x12;
             index++;
             feature_buff[index] = (byte)sub_cmd;
             index++;
@@ -1028,15 +1028,15 @@ namespace pelrevan
                 index = (ushort)(index + 1);
                 // Unlike touch coordinates, pen high bytes are not masked, so xu and yu can reach
                 // 65535. Then x and y can be above 1.0, up to about 2.0.
-                X1 = (ushort)(((ushort)inBuf[index]) << 8);
+                X1 = (ushort)(inBuf[index] << 8);
                 index = (ushort)(index + 1);
                 Y0 = inBuf[index];
                 index = (ushort)(index + 1);
-                Y1 = (ushort)(((ushort)inBuf[index]) << 8);
+                Y1 = (ushort)(inBuf[index] << 8);
                 index = (ushort)(index + 1);
                 Z0 = inBuf[index];
                 index = (ushort)(index + 1);
-                Z1 = (ushort)(((ushort)inBuf[index]) << 8);
+                Z1 = (ushort)(inBuf[index] << 8);
                 index = (ushort)(index + 1);
 
                 ushort X = (ushort)(X0 + X1);
@@ -1045,23 +1045,23 @@ namespace pelrevan
 
                 // The status byte picks the pen slot: 2→0, 5→1, 6→2, 7→3, 8→4. Any other status
                 // frees the buffer and returns false without calling m_PensContainer.Assign.
-                if ((int)readStatus == 2) // new status for pen 0x00
+                if (readStatus == 2) // new status for pen 0x00
                 {
                     i = 0;
                 }
-                else if ((int)readStatus == 5) // new status for pen 0x01
+                else if (readStatus == 5) // new status for pen 0x01
                 {
                     i = 1;
                 }
-                else if ((int)readStatus == 6) // new status for pen 0x02
+                else if (readStatus == 6) // new status for pen 0x02
                 {
                     i = 2;
                 }
-                else if ((int)readStatus == 7) // new status for pen 0x03
+                else if (readStatus == 7) // new status for pen 0x03
                 {
                     i = 3;
                 }
-                else if ((int)readStatus == 8) // new status for pen 0x04
+                else if (readStatus == 8) // new status for pen 0x04
                 {
                     i = 4;
                 }
@@ -1131,7 +1131,7 @@ namespace pelrevan
                 inImage = false;
             else
             {
-                p_Z = m_Image[(int)index];
+                p_Z = m_Image[index];
                 inImage = true;
             }
             return inImage;
