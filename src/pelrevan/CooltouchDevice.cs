@@ -1076,8 +1076,8 @@ namespace pelrevan
                 p_Pens.pens[i].x = (float)(X / 32767.0);
                 p_Pens.pens[i].y = (float)(Y / 32767.0);
                 p_Pens.pens[i].z = Z;
-                p_Pens.pens[i].tipsw = (BUTTON_STATE & 1) != 0 ? true : false;
-                p_Pens.pens[i].eraser = (BUTTON_STATE & 8) >> 3 != 0 ? true : false;
+                p_Pens.pens[i].tipsw = (BUTTON_STATE & 1) != 0;
+                p_Pens.pens[i].eraser = (BUTTON_STATE & 8) >> 3 != 0;
                 p_Pens.pens[i].drawn = false;
                 // nTotal is just the tip-switch bit, so it is 0 or 1 and never a count of several
                 // pens.
