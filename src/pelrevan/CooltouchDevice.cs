@@ -527,8 +527,7 @@ namespace pelrevan
 
             // change here the vendor and device identification on the USB bus first and USB bus second
             m_HidTouch = new usbHidCommunication(0, 0x2, 0x8, 0x41, 0x0);
-            // The touch and custom interfaces share the first ids, and the first argument and the
-            // third id tell them apart.
+            // The custom link is interface 1 of the same two, with a longer output buffer.
             m_HidCustom = new usbHidCommunication(1, 0x2, 0x5FB, 0x41, 0x0);
             // Wake-up events from the touch interface are passed on through this object's own
             // events.
@@ -1536,8 +1535,8 @@ namespace pelrevan
         {
             // settings for setup configuration protocol
             if (m_HidParams == null){
-                // The params interface uses the same device ids as m_HidTouch, but with a
-                // different last argument.
+                // The params link opens interface 0 as m_HidTouch does, but its worker thread
+                // pauses 2 ms after each report.
                 m_HidParams = new usbHidCommunication(0, 0x2, 0x8, 0x41, 0x2);
             }
         }
