@@ -335,8 +335,7 @@ namespace UsbHid
 		{
 			// The handler is copied to a local first, so a concurrent remove cannot make it null
 			// between the check and the call.
-			EventHandler eventNewData = null;
-			eventNewData = newDataHandler;
+			EventHandler eventNewData = newDataHandler;
 			if (eventNewData != null)
 			{
 				eventNewData(value0, value1);
@@ -360,8 +359,7 @@ namespace UsbHid
 		[SpecialName]
 		protected void raise_EventStartWakingUp(object value0, EventArgs value1)
 		{
-			EventHandler eventStartWakingUp = null;
-			eventStartWakingUp = startWakingUpHandler;
+			EventHandler eventStartWakingUp = startWakingUpHandler;
 			if (eventStartWakingUp != null)
 			{
 				eventStartWakingUp(value0, value1);
@@ -385,8 +383,7 @@ namespace UsbHid
 		[SpecialName]
 		protected void raise_EventStopWakingUp(object value0, EventArgs value1)
 		{
-			EventHandler eventStopWakingUp = null;
-			eventStopWakingUp = stopWakingUpHandler;
+			EventHandler eventStopWakingUp = stopWakingUpHandler;
 			if (eventStopWakingUp != null)
 			{
 				eventStopWakingUp(value0, value1);
