@@ -481,8 +481,7 @@ namespace UsbHid
 		{
 			// Returns true only for message 537 with one of four wParam values. vid and pid are
 			// never consulted.
-			int num = ((m.Msg == 537 && (m.WParam.ToInt32() == 32768 || m.WParam.ToInt32() == 32771 || m.WParam.ToInt32() == 32772 || m.WParam.ToInt32() == 24)) ? 1 : 0);
-			return (byte)num != 0;
+			return m.Msg == 537 && (m.WParam.ToInt32() == 32768 || m.WParam.ToInt32() == 32771 || m.WParam.ToInt32() == 32772 || m.WParam.ToInt32() == 24);
 		}
 
 		/// <summary>
