@@ -557,13 +557,12 @@ namespace UsbHid
 		private Boolean waitForTheWorkerThreadToBeIdle()
 		{
 			int num = 0;
-			while (workerThreadState != 0 && num < 600)
+			while (workerThreadState != eWorkerThreadState.idle && num < 600)
 			{
-				uint ms = 5u;
-				Module1.Sleep(ms);
+				Module1.Sleep(5u);
 				num++;
 			}
-			if (workerThreadState != 0 && num >= 600)
+			if (workerThreadState != eWorkerThreadState.idle && num >= 600)
 			{
 				detachBrokenUsbDevice();
 				return false;
