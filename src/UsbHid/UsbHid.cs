@@ -437,11 +437,11 @@ namespace UsbHid
 			ReadHandle = (void*)(-1);
 			outputBuffer = new byte[outBufLen];
 			inputBuffer = new byte[inBufLen];
-			short num = 0;
-			while (num < outBufLen)
+			short index = 0;
+			while (index < outBufLen)
 			{
-				outputBuffer[num] = 0;
-				num++;
+				outputBuffer[index] = 0;
+				index++;
 			}
 			workerThreadState = eWorkerThreadState.idle;
 			m_threadRunning = false;
@@ -505,10 +505,10 @@ namespace UsbHid
 		[return: MarshalAs(UnmanagedType.U1)]
 		public Boolean isActive([MarshalAs(UnmanagedType.U1)] Boolean p_Reset)
 		{
-			Boolean flag;
+			Boolean active;
 			if (m_bytesRead <= 0)
 			{
-				flag = false;
+				active = false;
 			}
 			else
 			{
@@ -516,9 +516,9 @@ namespace UsbHid
 				{
 					m_bytesRead = 0u;
 				}
-				flag = true;
+				active = true;
 			}
-			return flag;
+			return active;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -556,13 +556,13 @@ namespace UsbHid
 		[return: MarshalAs(UnmanagedType.U1)]
 		private Boolean waitForTheWorkerThreadToBeIdle()
 		{
-			int num = 0;
-			while (workerThreadState != eWorkerThreadState.idle && num < 600)
+			int waits = 0;
+			while (workerThreadState != eWorkerThreadState.idle && waits < 600)
 			{
 				Module1.Sleep(5u);
-				num++;
+				waits++;
 			}
-			if (workerThreadState != eWorkerThreadState.idle && num >= 600)
+			if (workerThreadState != eWorkerThreadState.idle && waits >= 600)
 			{
 				detachBrokenUsbDevice();
 				return false;
