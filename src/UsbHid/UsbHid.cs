@@ -606,13 +606,12 @@ namespace UsbHid
 		/// </summary>
 		private unsafe void detachBrokenUsbDevice()
 		{
-			Boolean flag = true;
-			if (deviceAttached != flag)
+			if (!deviceAttached)
 			{
 				return;
 			}
 			deviceAttached = false;
-			deviceAttachedButBroken = flag;
+			deviceAttachedButBroken = true;
 			Module1.CancelIo(WriteHandle);
 			Module1.CancelIo(ReadHandle);
 			Module1.CloseHandle(WriteHandle);
@@ -632,8 +631,7 @@ namespace UsbHid
 		/// </summary>
 		public unsafe void detachUsbDevice()
 		{
-			Boolean flag = true;
-			if (deviceAttached != flag)
+			if (!deviceAttached)
 			{
 				return;
 			}
