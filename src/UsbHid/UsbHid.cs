@@ -466,11 +466,10 @@ namespace UsbHid
 		{
 			AbordThread();
 			detachUsbDevice();
-			uint** array = _preparsedData;
-			if (array != null)
+			if (_preparsedData != null)
 			{
-				Module1.HidD_FreePreparsedData(array);
-				Module1.delete(array);
+				Module1.HidD_FreePreparsedData(_preparsedData);
+				Module1.delete(_preparsedData);
 				_preparsedData = null;
 			}
 			releaseHidCapabilities();
