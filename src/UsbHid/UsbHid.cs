@@ -752,7 +752,7 @@ namespace UsbHid
 		}
 
 		/// <summary>
-		/// Resources are released only on the disposing path. No finalizer is shown, so unmanaged
+		/// Resources are released only on the disposing path. No finalizer is declared, so unmanaged
 		/// memory is freed only through Dispose.
 		/// </summary>
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
