@@ -66,17 +66,17 @@ namespace pelrevan
             {
                 m_TouchID = p_OneTouch.ID;
                 m_Time_ON = p_OneTouch.t;
-                m_CurrentTime = (UInt32)p_OneTouch.t;
+                m_CurrentTime = p_OneTouch.t;
                 m_SpeedMax = 0;
-                m_CurrentX = (double)p_OneTouch.x * (double)(float)m_TP_Width;
-                m_CurrentY = (double)p_OneTouch.y * (double)(float)m_TP_Height;
+                m_CurrentX = (double)p_OneTouch.x * m_TP_Width;
+                m_CurrentY = (double)p_OneTouch.y * m_TP_Height;
             }
             else
             {
                 // Time step is taken modulo 0x8000 so counter wrap still gives a small positive
                 // step, e.g. t=5 after current 0x7FFE gives 7.
-                Ldt =(Int16) ((UInt32)p_OneTouch.t - (UInt32)m_CurrentTime & 0x7fff);
-                Lnewlength = Math.Sqrt(Math.Pow(((double)p_OneTouch.x * (double)(float)m_TP_Width - m_CurrentX), 2.0) + Math.Pow(((double)p_OneTouch.y * (double)(float)m_TP_Height - m_CurrentY), 2.0));
+                Ldt =(Int16) ((UInt32)p_OneTouch.t - m_CurrentTime & 0x7fff);
+                Lnewlength = Math.Sqrt(Math.Pow(((double)p_OneTouch.x * m_TP_Width - m_CurrentX), 2.0) + Math.Pow(((double)p_OneTouch.y * m_TP_Height - m_CurrentY), 2.0));
 
                 m_Length += Lnewlength;
                 // A zero time step adds length but cannot give a speed, avoiding division by zero.
@@ -84,14 +84,14 @@ namespace pelrevan
                 {
                     // Distance per tick scaled by 10000, so speed is per second if a tick is 100
                     // µs; e.g. 2 units in 20 ticks gives 1000.
-                    Lspeed = Lnewlength * 1000 * 10 / (double)Ldt;
+                    Lspeed = Lnewlength * 1000 * 10 / Ldt;
                     m_SpeedMax = Math.Max(m_SpeedMax, Lspeed);
                 }
                 // Time advances by the masked step, not to p_OneTouch.t, so it stays continuous
                 // across counter wrap.
                 m_CurrentTime += (UInt32)Ldt;
-                m_CurrentX = (double)p_OneTouch.x * (double)(float)m_TP_Width;
-                m_CurrentY = (double)p_OneTouch.y * (double)(float)m_TP_Height;
+                m_CurrentX = (double)p_OneTouch.x * m_TP_Width;
+                m_CurrentY = (double)p_OneTouch.y * m_TP_Height;
 
                 // Tip switch off marks lift-off; the time is updated on every such frame.
                 if (p_OneTouch.tipsw == false)
@@ -150,7 +150,7 @@ namespace pelrevan
                 { 
                     // Equal on and off times divide by zero and give infinity or NaN rather than
                     // an exception.
-                    return (m_Length / (double)(Time_OFF_ms - Time_ON_ms) * 1000);
+                    return (m_Length / (Time_OFF_ms - Time_ON_ms) * 1000);
                 }
             }
         }
