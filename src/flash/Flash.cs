@@ -243,13 +243,13 @@ namespace flash
         }
 
         /// <summary>
-        /// Replaces the bridge's image by one of p_FileLen bytes of version p_Cmd3.p_Cmd9 (major,
-        /// minor), made of the checked sections at their addresses.
+        /// Replaces the bridge's image by one of p_FileLen bytes of version p_Major.p_Minor, made
+        /// of the checked sections at their addresses.
         /// </summary>
-        public int WriteFlashBridge(usbHidCommunication p_HidTouch, byte p_Cmd3, byte p_Cmd9, uint p_FileLen)
+        public int WriteFlashBridge(usbHidCommunication p_HidTouch, byte p_Major, byte p_Minor, uint p_FileLen)
         {
             Module1.ConsoleShow("Flash::WriteFlashBridge()");
-            if (!Command(p_HidTouch, CMD_BRIDGE_START, p_Cmd3 | p_Cmd9 << 8, p_FileLen, new byte[0]))
+            if (!Command(p_HidTouch, CMD_BRIDGE_START, p_Major | p_Minor << 8, p_FileLen, new byte[0]))
                 return -1;
             foreach (FlashSection section in CheckedSections)
             {
