@@ -1583,9 +1583,8 @@ namespace pelrevan
 
         public string get_fwIdString()
         {
-            string idString = null;
+            string idString = "";
             string lockword = null;
-            idString = "";
             // A zero id gives an empty string rather than a decoded "X0.0.00".
             if (firmwareId == 0)
                 return idString;
