@@ -283,7 +283,7 @@ namespace testprogram.testitem
             {
                 // The flag is read before it is cleared, so the debug interface is stopped again
                 // after the flash is disabled only if it was closed before.
-                bool isRunTest = m_CooltouchDevice.DebugInterfaceOpen;
+                bool debugInterfaceWasOpen = m_CooltouchDevice.DebugInterfaceOpen;
 
                 m_CooltouchDevice.DebugInterfaceOpen = false;
 
@@ -295,7 +295,7 @@ namespace testprogram.testitem
                 MOD_DisableFlash();
 
 
-                if (!isRunTest)
+                if (!debugInterfaceWasOpen)
                 {
                     m_CooltouchDevice.ControllerStopDebugInterface();
                 }

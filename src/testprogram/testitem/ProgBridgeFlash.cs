@@ -266,7 +266,7 @@ namespace testprogram.testitem {
                 case 0:
                     // The flag is copied before it is forced false, so a debug interface that was
                     // open before the run stays open after it.
-                    Boolean prevDebugInterfaceOpen = m_CooltouchDevice.DebugInterfaceOpen;
+                    Boolean debugInterfaceWasOpen = m_CooltouchDevice.DebugInterfaceOpen;
                     m_CooltouchDevice.DebugInterfaceOpen = false;
                     m_CooltouchDevice.ControllerStartDebugInterface();
                     raise_EventStartRun(this, EventArgs.Empty);
@@ -303,7 +303,7 @@ namespace testprogram.testitem {
                         m_TestState = t_TState.e_Failed;
                     m_Result    = 0;
                     
-                    if (!prevDebugInterfaceOpen)
+                    if (!debugInterfaceWasOpen)
                         m_CooltouchDevice.ControllerStopDebugInterface();
 
                     FullProgress();
