@@ -276,7 +276,7 @@ namespace testprogram.testitem
         public override void Execute()
         {
             Module1.ConsoleShow("NoiseTest::Execute()");
-            String[] myString = m_StrValue.Split(new char[] { ';' });
+            String[] fields = m_StrValue.Split(new char[] { ';' });
             int[][] frames = null;
             int[] reference = null;
             double[] mean, std;
@@ -289,9 +289,9 @@ namespace testprogram.testitem
             switch (CheckModel() > 0 ? 1 : 0)
             {
                 case 0:
-                    if (!int.TryParse(myString[0], out m_ChannelMode))
+                    if (!int.TryParse(fields[0], out m_ChannelMode))
                         m_ChannelMode = 0;
-                    if (myString.Length <= 1 || !int.TryParse(myString[1], out m_SaveTestRawdata))
+                    if (fields.Length <= 1 || !int.TryParse(fields[1], out m_SaveTestRawdata))
                         m_SaveTestRawdata = 0;
 
                     if (m_SubType >= 10)

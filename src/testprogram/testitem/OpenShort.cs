@@ -503,7 +503,7 @@ namespace testprogram.testitem
         public override void Execute()
         {
             Module1.ConsoleShow("OpenShort::Execute()");
-            String[] myString = m_StrValue.Split(new char[] { ';' });
+            String[] fields = m_StrValue.Split(new char[] { ';' });
             int nbOfFrames;
 
             ResetProgress(1, 14);
@@ -513,19 +513,19 @@ namespace testprogram.testitem
             switch (CheckModel() > 0 ? 1 : 0)
             {
                 case 0:
-                    if (!int.TryParse(myString[0], out nbOfFrames))
+                    if (!int.TryParse(fields[0], out nbOfFrames))
                         nbOfFrames = 8;
                     else
                         nbOfFrames = (int)Math.Min((uint)nbOfFrames, 32u);
                     if (nbOfFrames < 1)
                         nbOfFrames = 1;
-                    if (myString.Length <= 1 || !int.TryParse(myString[1], out m_ChannelMode))
+                    if (fields.Length <= 1 || !int.TryParse(fields[1], out m_ChannelMode))
                         m_ChannelMode = 0;
-                    if (myString.Length <= 2 || !int.TryParse(myString[2], out m_ShowMatrix))
+                    if (fields.Length <= 2 || !int.TryParse(fields[2], out m_ShowMatrix))
                         m_ShowMatrix = 0;
-                    if (myString.Length <= 3 || !int.TryParse(myString[3], out m_SaveTestRawdata))
+                    if (fields.Length <= 3 || !int.TryParse(fields[3], out m_SaveTestRawdata))
                         m_SaveTestRawdata = 0;
-                    if (myString.Length <= 4 || !int.TryParse(myString[4], out m_MethodOption) || m_MethodOption < 1)
+                    if (fields.Length <= 4 || !int.TryParse(fields[4], out m_MethodOption) || m_MethodOption < 1)
                         m_MethodOption = 1;
 
                     Rectangle window = MOD_ChannelWindow(m_ChannelMode);
